@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UniRx;
+using UniRx.Triggers;
+using DRAVILOR.Entities;
+using DRAVILOR.Utils;
+using DRAVILOR.Data;
+
+
+namespace DRAVILOR.ClubActivity
+{
+    /// <summary>
+    /// Labels of the quick finish confirm view: the message and the item count.
+    /// </summary>
+    public class QuickFinishConfirmView : MonoBehaviour
+    {
+        public Text msgTxt;
+        public Text numItemTxt;
+    }
+}

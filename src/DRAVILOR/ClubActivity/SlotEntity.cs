@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using DRAVILOR.Entities;
+using DRAVILOR.Data;
+
+namespace DRAVILOR.ClubActivity
+{
+    /// <summary>
+    /// Slots currently in use, keyed by string id, each holding a ClubActivityData.
+    /// </summary>
+    [Serializable]
+    public class SlotEntity : BaseEntity<SlotEntity>
+    {
+        public Dictionary<string, ClubActivityData> activity_slots;
+    }
+}

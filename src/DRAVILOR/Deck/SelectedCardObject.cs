@@ -1,0 +1,18 @@
+using System;
+using UniRx;
+using UnityEngine;
+using DRAVILOR;
+using DRAVILOR.Data;
+using DRAVILOR.Utils;
+using DRAVILOR.View.Thumb;
+
+namespace DRAVILOR.Deck
+{
+    /// <summary>
+    /// Holds the picked thumbnail and its list view; null means nothing is picked.
+    /// </summary>
+    public class SelectedCardObject : ReactiveProperty<UniRx.Tuple<CardThumbnail, PartyListView>?>
+    {
+        
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace DRAVILOR.Deck
+{
+  /// <summary>
+  /// Serializable so the slot-to-component map can be set in the inspector.
+  /// </summary>
+  [Serializable]
+  public class SlotComponentDic : Utils.SerializableDictionaryBase<DeckConstants.SlotType, DeckSupportComponent>
+  {
+  }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using DRAVILOR.Entities;
+using DRAVILOR.Data;
+
+namespace DRAVILOR.Friend
+{
+    [Serializable]
+    public class FellowRequestEntity : BaseEntity<FellowRequestEntity>
+    {
+        /// <summary>
+        /// Keyed by request id as a string; RemoveFellowRequest relies on this when it removes by
+        /// id.ToString().
+        /// </summary>
+        public Dictionary<string, FellowRequestData> fellow_requests;
+    }
+
+    public class FellowRequestData
+    {
+        public long id;
+        public FellowRequestStatus status;
+        public int created_at;
+        public UserInfoData from_user;
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using DRAVILOR.Entities;
+using DRAVILOR.Data;
+
+namespace DRAVILOR.Friend
+{
+    [Serializable]
+    public class FriendEntity : BaseEntity<FriendEntity>
+    {
+        /// <summary>
+        /// Keyed by string; the screen lists only the values, so key order does not matter.
+        /// </summary>
+        public Dictionary<string, UserInfoData> fellowships;
+    }
+}

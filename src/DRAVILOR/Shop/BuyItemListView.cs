@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DRAVILOR.Data;
+using DRAVILOR.Utils;
+
+namespace DRAVILOR.Shop
+{
+	/// <summary>
+	/// Opens the confirmation popup for a normal shop item, setting the maximum quantity shown for
+	/// its category.
+	/// </summary>
+	public class BuyItemListView : ItemListView<ConfirmBuyItemPopupView, BuyItemButton>
+    {
+        protected override void ShowPopupConfirmBuyItem(BaseBuyItemButton button)
+        {
+			// While a popup is open, further taps are ignored.
+			if (popup != null) return;
+
+			BuyItemButton b = (BuyItemButton)button;
+            
+            ShopEntity.ShopItem item = button.ShopItem;
+            popup = CreatePopupConfirm();
+
+            // Categories not listed keep the popup's default display maximum.
+            switch (item.item_category_id)
+            {
+                case Data.ItemCategory.EnhancementItem:
+                    popup.displayMaxquantity = Data.DisplayMaxCount.EnhancementItem;
+                    break;
+                case Data.ItemCategory.EvolutionItem:
+                    popup.displayMaxquantity = Data.DisplayMaxCount.EvolutionItem;
+                    break;
+                case Data.ItemCategory.StaminaItem:
+                    popup.displayMaxquantity = Data.DisplayMaxCount.StaminaItem;
+                    break;
+            }
+
+			popup.SetData(b.MasterData.name, item, b.GetHadCount());
+            popup.SetIcon(b.thumb);
+            base.ShowPopupConfirmBuyItem(button);
+        }
+    }
+}

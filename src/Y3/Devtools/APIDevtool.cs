@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Y3.Entities;
+using y3unity.MasterData;
+using y3unity.UserData;
+using Y3.Interface;
+using UniRx;
+using Y3;
+using biscuit.Utils.Extension;
+using FlatBuffers;
+using Y3.Data;
+using Y3.Factory;
+using Y3.Events;
+using Y3.LocalData;
+using P31RestKit.Networking.JSON;
+using PaymentMethodId = Y3.P31BillingProcessor.PaymentMethodId;
+using Y3.Communications;
+using Y3.LocalData.Models.Entity.User;
+using Y3.LocalData.Models.Common;
+using Live2DUnity;
+using Y3.Presenter;
+using Y3.Modal;
+namespace Y3.Devtools
+{
+    /// <summary>
+    /// Holds the scene references for the API tool: send and login buttons, API dropdown, console
+    /// field, page tabs, custom input and a base popup.
+    /// </summary>
+    public class APIDevtool : MonoBehaviour
+    {
+        [SerializeField]
+        private Button sendButton;
+        [SerializeField]
+        private Button loginButton;
+        [SerializeField]
+        private Dropdown apiList;
+        [SerializeField]
+        private InputField console;
+        private int selectIndex = 0;
+        private string userId;
+        [SerializeField]
+        private ToggleTab tabbers;
+        [SerializeField]
+        private InputField customInput;
+        [SerializeField]
+        private ModalComponent basePopup;
+
+
+        private Entities.APIType type;
+        /// <summary>
+        /// Starts empty rather than null.
+        /// </summary>
+        private string postPutData = string.Empty;
+    }
+}

@@ -548,7 +548,8 @@ namespace UnityEngine
             foreach (var f in SerializedFields(comp.GetType()))
             {
                 var t = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(t) || !ReferenceEquals(f.GetValue(comp), null) || t.IsAbstract) continue;
+                if (!typeof(Object).IsAssignableFrom(t) || !ReferenceEquals(f.GetValue(comp), null) || t.IsAbstract
+                    || f.IsDefined(typeof(NoPlaceholderAttribute), false)) continue;
                 Object value = null;
                 if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                 {

@@ -72,6 +72,8 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type).ToArray();
 
-        internal Object ShallowCopy() { var c = (Object)MemberwiseClone(); c.id = System.Threading.Interlocked.Increment(ref nextId); return c; }
+        internal Object ShallowCopy() { var c = (Object)MemberwiseClone(); c.id = System.Threading.Interlocked.Increment(ref nextId); c.AfterCopy(); return c; }
+        // An asset whose state lives in collections gives its copy collections of its own.
+        internal virtual void AfterCopy() { }
     }
 }

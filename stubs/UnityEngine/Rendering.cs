@@ -56,9 +56,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
-        readonly Dictionary<string, string> tags = new Dictionary<string, string>();
+        Dictionary<string, object> values = new Dictionary<string, object>();
+        HashSet<string> keywords = new HashSet<string>();
+        Dictionary<string, string> tags = new Dictionary<string, string>();
         int queue = -1;
 
         Material() { shader = Shader.Find("Standard"); }
@@ -67,11 +67,12 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            values = new Dictionary<string, object>(source.values);
-            keywords = new HashSet<string>(source.keywords);
-            tags = new Dictionary<string, string>(source.tags);
             queue = source.queue;
+            (values, keywords, tags) = (source.values, source.keywords, source.tags);
+            AfterCopy();
         }
+        internal override void AfterCopy() =>
+            (values, keywords, tags) = (new Dictionary<string, object>(values), new HashSet<string>(keywords), new Dictionary<string, string>(tags));
 
         public Shader shader { get; set; }
         // -1 means the shader's own queue (Geometry for a blank shader).

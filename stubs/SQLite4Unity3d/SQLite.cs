@@ -159,7 +159,7 @@ namespace SQLite4Unity3d
     {
         readonly SQLiteConnection connection;
 
-        public TableQuery(SQLiteConnection connection)
+        internal TableQuery(SQLiteConnection connection)
         {
             this.connection = connection;
         }

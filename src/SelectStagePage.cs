@@ -885,6 +885,7 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 		public int page;
 		public long charaLocQuestId;
 		public int difficulty;
+		public SelectQuestCache Copy() { return this; }
 	}
 	#endregion
 	#region MoveChara

@@ -27,6 +27,8 @@ public static class StoryConstants
 		Daily = 0, // 平日の探索
 		Battle = 1, //イベントの特別
 		Boss = 2, //ボスイベントのみ
+		Scene = 3,
+		TreeBattle = 4,
 		EventDifficutlyType1 = 100,
 		EventDifficutlyType2 = 101,
 		EventDifficutlyType3 = 102,
@@ -35,5 +37,7 @@ public static class StoryConstants
 		EventDifficutlyType6 = 105,
 		EventDifficutlyType7 = 106,
 		EventDifficutlyType8 = 107,
+		SupportEventQuestEasy = 200,
+		ArenaLeagueBattle001 = 201,
 	}
 }

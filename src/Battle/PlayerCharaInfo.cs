@@ -11,7 +11,7 @@ namespace Battle
 		public class PlayerCharaInfo
 		{
 			public CardBaseInfo base_info = new CardBaseInfo ();
-			public ActiveSkill active_skill;
+			public Y3.Data.ActiveSkill active_skill;
 
 			public int hp;
 

@@ -15,6 +15,8 @@ namespace Battle.BattleMain
     /// </summary>
     public class BattleItem : BattleObject
     {
+        public enum BattleItemType { Attack = 1, Recovery, ChargeMax, ChargeUpperLimit, Hetatty, KinkyoDamageStop, Suppressor }
+
         /// <summary>
         /// バトルアイテムID
         /// </summary>

@@ -86,7 +86,7 @@ namespace Battle.BattleMain
                     int enemyAttributeRate = 1;
                     // A weak-attack matchup triples experience from the enemy.
                     AttackCompatibitityType typeCompatibility = BattleUtil.GetAttackCompatibility(telegram.extraMsg.enemyAttributeType, entity.AttributeType);
-                    if (typeCompatibility == AttackCompatibitityType.WEAK_ATTACK)
+                    if (typeCompatibility == AttackCompatibitityType.GOOD)
                     {
                         enemyAttributeRate = 3;
                     }
@@ -105,7 +105,7 @@ namespace Battle.BattleMain
 							{
 								// NORMAL entries add for every enemy, others only for matching
 								// attribute.
-								if (skillPartInfo.attributeType == AttributeType.NORMAL)
+								if (skillPartInfo.attributeType == AttributeType.NONE)
 								{
 									//全属性の場合は、数値を無条件にくっつける.
 									specificAttributeExpUp += skillPartInfo.attack;

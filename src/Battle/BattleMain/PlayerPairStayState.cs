@@ -199,7 +199,7 @@ namespace Battle.BattleMain
             switch (telegram.msgType)
             {
                 // 移動指示
-                case TelegramType.CommandMove:
+                case TelegramType.PlayerPairCommandMove:
                     entity.Fsm.ChangeState(new PlayerPairCommandMoveState(telegram.extraMsg.targetGameX, telegram.extraMsg.targetGameY));
                     return true;
 

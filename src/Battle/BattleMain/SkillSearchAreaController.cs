@@ -188,7 +188,7 @@ namespace Battle.BattleMain
                 // Active skills use the owner's side sprite. Other skills use Buff when buffStatus
                 // is 0 or attack is above 0, and Debuff otherwise.
                 var type = SkillSearchAreaBase.SpriteType.PlayerActive;
-                if (skillType == SkillSearchAreaBase.SkillType.Active)
+                if (skillType == SkillSearchAreaBase.SkillType.ACTIVE)
                 {
                     if (enemy)
                     {

@@ -708,7 +708,7 @@ namespace Battle.BattleMain
                     }
 
                     //状態異常でないし、攻撃力は減っているし、永続効果でない
-                    if (e.buffType != BuffType.AilmentBuff && e.buffType != BuffType.Nothing && e.attack < 0 && e.effectTime != 999999f)
+                    if (e.buffType != BuffType.AilmentBuff && e.buffType != BuffType.None && e.attack < 0 && e.effectTime != 999999f)
                     {
                         targets.Add(e);
                     }

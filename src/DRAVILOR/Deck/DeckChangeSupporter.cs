@@ -184,13 +184,13 @@ namespace DRAVILOR.Deck
 
 			slots[DeckConstants.SlotType.SUPPORTER].Setup(data.support_user_card_id);
 			slots[DeckConstants.SlotType.SUPPORTER].SetupFamiliarLevel(data.support_user_card_id, data.user_card_id);
-			slots[DeckConstants.SlotType.SUPPORTER].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, evolveCount) ? DeckSlot.Status.UNSELECT : DeckSlot.Status.LOCKED);
+			slots[DeckConstants.SlotType.SUPPORTER].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, evolveCount) ? DeckSlot.Status.UNUSED : DeckSlot.Status.LOCKED);
 
 			slots[DeckConstants.SlotType.ACC_1].Setup(acc1, true);
-			slots[DeckConstants.SlotType.ACC_1].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_1, evolveCount) ? DeckSlot.Status.UNSELECT : DeckSlot.Status.LOCKED);
+			slots[DeckConstants.SlotType.ACC_1].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_1, evolveCount) ? DeckSlot.Status.UNUSED : DeckSlot.Status.LOCKED);
 
 			slots[DeckConstants.SlotType.ACC_2].Setup(acc2, true);
-			slots[DeckConstants.SlotType.ACC_2].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_2, evolveCount) ? DeckSlot.Status.UNSELECT : DeckSlot.Status.LOCKED);
+			slots[DeckConstants.SlotType.ACC_2].SetLockType(LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_2, evolveCount) ? DeckSlot.Status.UNUSED : DeckSlot.Status.LOCKED);
 
 			// Run after the slots are set up so their lock state is in place before the glow is
 			// reset and put back on selectedSlot.

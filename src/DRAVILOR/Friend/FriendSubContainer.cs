@@ -9,6 +9,7 @@ using DRAVILOR.Scene;
 
 namespace DRAVILOR.Friend
 {
+    using FriendCell = Y3.Friend.FriendCell;
     /// <summary>
     /// Passed to the confirm page: the user found, the cell prefab that draws it, and whether the
     /// user is already a friend.

@@ -14,6 +14,7 @@ using DRAVILOR.LocalData;
 
 namespace DRAVILOR.Friend
 {
+    using FriendCell = Y3.Friend.FriendCell;
     /// <summary>
     /// Drives the friends scene: the menu tabs, the list sort and order, accept, reject and delete,
     /// and the search by code.

@@ -437,6 +437,8 @@ namespace Y3.Data
     [SQLRegisteryAttribute("cards.db")]
     public class MasterCardData : BaseMasterData
     {
+        public enum Rarity { Great = 2, Super = 3 }
+
         private List<string> home_voice;
 
         public long image_id { get; set; }

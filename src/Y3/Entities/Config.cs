@@ -9,7 +9,7 @@ namespace Y3.Entities
 		/// <summary>
 		/// Only apiPath is stored; stubPath and env are accepted but discarded.
 		/// </summary>
-		public Config(string apiPath, string stubPath, int env)
+		public Config(string apiPath, string stubPath, int env = 0)
 		{
 			this.apiPath     = apiPath;
 		}

@@ -10,6 +10,8 @@ using biscuit.Utils;
 namespace Y3.View {
     public class PageView : MonoBehaviour
     {
+        public static class AnimType { public const PageViewTransitionTypeEnum.Enum None = PageViewTransitionTypeEnum.Enum.Empty; }
+
         public PageViewController Controller { get; set; }
 
         private IPageViewInteface baseView;

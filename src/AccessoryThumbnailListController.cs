@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.Data;
 using DRAVILOR.View.Thumb;
 using DRAVILOR.UI;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using UniRx;
 using DRAVILOR.View;
 using DRAVILOR.Data.Module;

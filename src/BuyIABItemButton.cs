@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
 using DRAVILOR.Shop;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 public class BuyIABItemButton : BaseBuyItemButton
 {

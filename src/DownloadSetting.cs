@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRAVILOR.Download;
+using Y3.Download;
 
 /// <summary>
 /// Tells the download screen what to fetch and which scene to move to before and after.

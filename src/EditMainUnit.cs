@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 using DRAVILOR.Deck;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.View;
 using DRAVILOR.View.Thumb;
 

@@ -7,11 +7,11 @@ using UniRx.Triggers;
 using biscuit.Utils;
 using DRAVILOR;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Gacha;
-using DRAVILOR.Scene;
-using DRAVILOR.Tutorial;
-using DRAVILOR.Utils;
+using Y3.Scene;
+using Y3.Tutorial;
+using Y3.Utils;
 
 /// <summary>
 /// Result screen shown after a draw: one thumbnail per hero card and per accessory entry, a count

@@ -5,8 +5,8 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR;
-using DRAVILOR.Scene;
-using DRAVILOR.Utils;
+using Y3.Scene;
+using Y3.Utils;
 
 /// <summary>
 /// Root of the paid-currency shop scene: lists the packs, demands a birthdate before the first

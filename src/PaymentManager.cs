@@ -7,7 +7,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 /// <summary>
 /// Scene-independent purchase flow: starts store purchases, sends receipts to the server, consumes

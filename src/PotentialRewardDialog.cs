@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 
 /// <summary>

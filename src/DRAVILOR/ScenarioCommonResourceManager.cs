@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using biscuit;
-using DRAVILOR.Download;
+using Y3.Download;
 using biscuit.Utils;
 using biscuit.ABControl;
 

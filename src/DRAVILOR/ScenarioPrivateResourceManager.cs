@@ -2,7 +2,7 @@ using biscuit;
 using UnityEngine;
 using System;
 using biscuit.Utils;
-using DRAVILOR.Download;
+using Y3.Download;
 using biscuit.ABControl;
 using System.IO;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-using DRAVILOR.Entities;
+using Y3.Entities;
 using System;
 
 namespace DRAVILOR.ClubActivity

@@ -1,4 +1,4 @@
-using DRAVILOR.Entities;
+using Y3.Entities;
 
 namespace DRAVILOR.ClubActivity
 {

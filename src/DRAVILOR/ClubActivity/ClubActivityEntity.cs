@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Data;
 
 namespace DRAVILOR.ClubActivity

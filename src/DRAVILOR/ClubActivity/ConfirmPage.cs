@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using UniRx;
 using UniRx.Triggers;
 using DRAVILOR.Serialize;
-using DRAVILOR.Entities;
-using DRAVILOR.Utils;
+using Y3.Entities;
+using Y3.Utils;
 using DRAVILOR.Data;
 
 namespace DRAVILOR.ClubActivity

@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UniRx;
 using UniRx.Triggers;
-using DRAVILOR.Entities;
-using DRAVILOR.Utils;
+using Y3.Entities;
+using Y3.Utils;
 using DRAVILOR.Data;
 
 

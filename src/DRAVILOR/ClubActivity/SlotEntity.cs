@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Data;
 
 namespace DRAVILOR.ClubActivity

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using System.Collections.Generic;
 
 namespace DRAVILOR.Deck

@@ -7,10 +7,10 @@ using System.Collections.Generic;
 using DRAVILOR.View;
 using DRAVILOR.View.Thumb;
 using System;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using System.Linq;
-using DRAVILOR.Scene;
-using DRAVILOR.Tutorial;
+using Y3.Scene;
+using Y3.Tutorial;
 
 namespace DRAVILOR.Deck
 {

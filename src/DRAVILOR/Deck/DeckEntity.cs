@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 
 namespace DRAVILOR.Deck
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
 using DG.Tweening;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 #pragma warning disable 0246, 0618
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.Data;
 
 namespace DRAVILOR.Deck

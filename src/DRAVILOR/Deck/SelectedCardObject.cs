@@ -3,7 +3,7 @@ using UniRx;
 using UnityEngine;
 using DRAVILOR;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.View.Thumb;
 
 namespace DRAVILOR.Deck

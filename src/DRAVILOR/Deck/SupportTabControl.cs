@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using System.Collections.Generic;
 using DRAVILOR.Data;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Data;
 
 namespace DRAVILOR.Friend

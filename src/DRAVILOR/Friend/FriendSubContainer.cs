@@ -3,9 +3,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using UniRx;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Friend;
-using DRAVILOR.Scene;
+using Y3.Scene;
 
 namespace DRAVILOR.Friend
 {

@@ -2,14 +2,14 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using UniRx;
 using DRAVILOR.Data;
 using DRAVILOR.UI;
 using DRAVILOR.View.Thumb;
 using System.Collections.Generic;
 using static DRAVILOR.Friend.FriendConstants;
-using static DRAVILOR.Utils.ConvertUtil;
+using static Y3.Utils.ConvertUtil;
 using DRAVILOR.LocalData;
 
 namespace DRAVILOR.Friend
@@ -93,7 +93,7 @@ namespace DRAVILOR.Friend
             {
                 if (_controller == null)
                 {
-                    _controller = DRAVILOR.Scene.SceneTransfer.GetSceneRootController<FriendRootController>(gameObject.scene);
+                    _controller = Y3.Scene.SceneTransfer.GetSceneRootController<FriendRootController>(gameObject.scene);
                 }
 
                 return _controller;
@@ -106,10 +106,10 @@ namespace DRAVILOR.Friend
             Last_Login
         }
 
-        public Dictionary<Sort, DRAVILOR.Utils.TextData.IDs> sortLabels = new Dictionary<Sort, DRAVILOR.Utils.TextData.IDs>
+        public Dictionary<Sort, Y3.Utils.TextData.IDs> sortLabels = new Dictionary<Sort, Y3.Utils.TextData.IDs>
         {
-            { Sort.Rank , DRAVILOR.Utils.TextData.IDs.Fr_User_Level},
-            { Sort.Last_Login , DRAVILOR.Utils.TextData.IDs.Last_Login },
+            { Sort.Rank , Y3.Utils.TextData.IDs.Fr_User_Level},
+            { Sort.Last_Login , Y3.Utils.TextData.IDs.Last_Login },
         };
 
         public enum Order
@@ -144,9 +144,9 @@ namespace DRAVILOR.Friend
         private void Awake()
         {
             titleTextDict = new Dictionary<Menu, string>();
-            titleTextDict.Add(Menu.FriendList, DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Title_FriendList).text);
-            titleTextDict.Add(Menu.FellowRequestList, DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Title_Approval).text);
-            titleTextDict.Add(Menu.SendFellowRequest, DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Title_Invite).text);
+            titleTextDict.Add(Menu.FriendList, Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Title_FriendList).text);
+            titleTextDict.Add(Menu.FellowRequestList, Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Title_Approval).text);
+            titleTextDict.Add(Menu.SendFellowRequest, Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Title_Invite).text);
             // メインメニューボタンのアクション
             menuTab.OnPageChangedAsObservable().Where(arg => arg.IsOn).Subscribe(obj =>
             {
@@ -229,7 +229,7 @@ namespace DRAVILOR.Friend
                 SetCell();
             });
             // ID検索ボタンのアクション
-            toSerchIdButton.GetComponentInChildren<Text>().text = DRAVILOR.Utils.ConvertUtil.ConvertToString(DRAVILOR.Utils.TextData.IDs.Fr_ID_Search);
+            toSerchIdButton.GetComponentInChildren<Text>().text = Y3.Utils.ConvertUtil.ConvertToString(Y3.Utils.TextData.IDs.Fr_ID_Search);
             toSerchIdButton.OnClickAsObservable().Subscribe(_ =>
             {
                 TapMenu(Menu.SendFellowRequest);
@@ -243,7 +243,7 @@ namespace DRAVILOR.Friend
 
         private void SetOrderbyText(Order order)
         {
-            var type = order == Order.Ascending ? DRAVILOR.Utils.TextData.IDs.up : DRAVILOR.Utils.TextData.IDs.down;
+            var type = order == Order.Ascending ? Y3.Utils.TextData.IDs.up : Y3.Utils.TextData.IDs.down;
             orderbyButton.GetComponentInChildren<Text>().text = type.ConvertToString();
         }
 
@@ -347,15 +347,15 @@ namespace DRAVILOR.Friend
 
         private void SetCautionLabel(bool isAppear)
         {
-            DRAVILOR.Utils.TextData.IDs id = DRAVILOR.Utils.TextData.IDs.Empty;
+            Y3.Utils.TextData.IDs id = Y3.Utils.TextData.IDs.Empty;
             switch (controller.CurrentMenuType)
             {
                 case Menu.FriendList:
-                    id = DRAVILOR.Utils.TextData.IDs.Fr_FriendList_Nothing;
+                    id = Y3.Utils.TextData.IDs.Fr_FriendList_Nothing;
                     break;
 
                 case Menu.FellowRequestList:
-                    id = DRAVILOR.Utils.TextData.IDs.Fr_Approval_Nothing;
+                    id = Y3.Utils.TextData.IDs.Fr_Approval_Nothing;
                     break;
             }
             this.cautionLabel.gameObject.SetActive(isAppear);
@@ -370,11 +370,11 @@ namespace DRAVILOR.Friend
             switch (type)
             {
                 case Sort.Rank:
-                    list = DRAVILOR.Utils.SorterUtil.Sort(list, arg => arg.level, orderType == Order.Ascending);
+                    list = Y3.Utils.SorterUtil.Sort(list, arg => arg.level, orderType == Order.Ascending);
                     break;
 
                 case Sort.Last_Login:
-                    list = DRAVILOR.Utils.SorterUtil.Sort(list, arg => arg.accessed_at, orderType == Order.Ascending);
+                    list = Y3.Utils.SorterUtil.Sort(list, arg => arg.accessed_at, orderType == Order.Ascending);
                     break;
             }
 
@@ -454,9 +454,9 @@ namespace DRAVILOR.Friend
                     // changed.
                     ReLoadFellowRequests();
                     OpenConfirm(Confirm.Approve, data, 
-                                DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_UI_Approval).text, 
-                                DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Approval_1).text, 
-                                DRAVILOR.Utils.ButtonDisplayMode.Gray, 
+                                Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_UI_Approval).text, 
+                                Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Approval_1).text, 
+                                Y3.Utils.ButtonDisplayMode.Gray, 
                                 () => {});
                 });
         }
@@ -466,9 +466,9 @@ namespace DRAVILOR.Friend
             // Resolved before the dialog opens; the server call runs only if the player confirms.
             var request = fellorRequests.Values.Where(arg => arg.from_user.id == data.id).FirstOrDefault();
             OpenConfirm(Confirm.Reject, data, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_UI_Approval).text, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Reject_1).text, 
-                        DRAVILOR.Utils.ButtonDisplayMode.RedGray, 
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_UI_Approval).text, 
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Reject_1).text, 
+                        Y3.Utils.ButtonDisplayMode.RedGray, 
                         () => { controller.RejectFellowRequest(request.id, RemoveFellowRequest); });
         }
 
@@ -476,9 +476,9 @@ namespace DRAVILOR.Friend
         {
             // Reuses the Reject confirm type with the red button style for deleting a friend.
             OpenConfirm(Confirm.Reject, data, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_UI_Delete).text, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Delete_Friend_1).text, 
-                        DRAVILOR.Utils.ButtonDisplayMode.RedGray,
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_UI_Delete).text, 
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Delete_Friend_1).text, 
+                        Y3.Utils.ButtonDisplayMode.RedGray,
              () =>
             {
                 controller.DeleteFriend(data.id, () =>
@@ -499,9 +499,9 @@ namespace DRAVILOR.Friend
 
                 ModalObject.Popup(
                   "Layouts/Prefabs/Modal/GenericMsgBoxOk",
-                  (DRAVILOR.Utils.TextData.IDs.Fr_UI_Send).ConvertToString(),
-                  (DRAVILOR.Utils.TextData.IDs.Fr_ID_Search_Own).ConvertToString(),
-                  (DRAVILOR.Utils.TextData.IDs.Close).ConvertToString()
+                  (Y3.Utils.TextData.IDs.Fr_UI_Send).ConvertToString(),
+                  (Y3.Utils.TextData.IDs.Fr_ID_Search_Own).ConvertToString(),
+                  (Y3.Utils.TextData.IDs.Close).ConvertToString()
                 );
                 return;
             }
@@ -517,11 +517,11 @@ namespace DRAVILOR.Friend
             );
         }
 
-        private void OpenConfirm(Confirm type, UserInfoData contentData, string title, string comment, DRAVILOR.Utils.ButtonDisplayMode displayMode, Action successAction)
+        private void OpenConfirm(Confirm type, UserInfoData contentData, string title, string comment, Y3.Utils.ButtonDisplayMode displayMode, Action successAction)
         {
             // The shared cell prefab is filled with this user and shown as the dialog's contents.
             friendCell.SetData(contentData);
-            DRAVILOR.Utils.ContentsDialogData data = new DRAVILOR.Utils.ContentsDialogData();
+            Y3.Utils.ContentsDialogData data = new Y3.Utils.ContentsDialogData();
             data.Title = title;
             data.TopText = comment;
             data.BottomText = string.Empty;
@@ -530,7 +530,7 @@ namespace DRAVILOR.Friend
             popup
             .OnInit((component, _, __) =>
             {
-                component["base"].FetchComponent<DRAVILOR.Utils.ConfirmContentsDialog>().SetData(data);
+                component["base"].FetchComponent<Y3.Utils.ConfirmContentsDialog>().SetData(data);
             })
             .OnSuccess(_ =>
             {
@@ -542,9 +542,9 @@ namespace DRAVILOR.Friend
         private void Request(UserInfoData data)
         {
             OpenConfirm(Confirm.Approve, data, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_UI_Send).text, 
-                        DRAVILOR.Utils.TextData.Get(DRAVILOR.Utils.TextData.IDs.Fr_Invite_1).text, 
-                        DRAVILOR.Utils.ButtonDisplayMode.GreenGray, 
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_UI_Send).text, 
+                        Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Fr_Invite_1).text, 
+                        Y3.Utils.ButtonDisplayMode.GreenGray, 
                         () =>
                         {
                             controller.SendFelloeRequest(data.id, () =>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DRAVILOR.Entities;
+using Y3.Entities;
 
 namespace DRAVILOR.Friend
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DRAVILOR.Data;
 using DRAVILOR.UI;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR;
 using UnityEngine;
 using UnityEngine.UI;

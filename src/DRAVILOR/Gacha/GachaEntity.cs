@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using biscuit.Network;
-using DRAVILOR.Entities;
+using Y3.Entities;
 
 namespace DRAVILOR.Gacha
 {

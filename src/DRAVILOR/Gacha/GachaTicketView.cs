@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.UI.RecycleScrollView;
 using DRAVILOR.Sound;
 

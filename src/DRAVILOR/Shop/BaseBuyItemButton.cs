@@ -3,7 +3,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 namespace DRAVILOR.Shop
 {

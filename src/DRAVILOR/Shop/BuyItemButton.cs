@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 namespace DRAVILOR.Shop
 {

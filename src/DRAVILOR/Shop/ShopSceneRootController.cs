@@ -10,10 +10,10 @@ using UnityEngine.UI;
 using DRAVILOR;
 using DRAVILOR.Auth;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
-using DRAVILOR.Scene;
+using Y3.Entities;
+using Y3.Scene;
 using DRAVILOR.Sound;
-using DRAVILOR.Utils;
+using Y3.Utils;
 
 namespace DRAVILOR.Shop
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using System;
-using DRAVILOR.Utils;
+using Y3.Utils;
 namespace DRAVILOR.UI
 {
 	/// <summary>

@@ -4,9 +4,9 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Extension;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.Sound;
 
 namespace DRAVILOR.Card.Enhancement {

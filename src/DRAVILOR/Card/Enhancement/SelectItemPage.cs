@@ -9,17 +9,17 @@ using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Itemlist;
 using DRAVILOR.UI;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using DRAVILOR.Shop;
 using DRAVILOR.Extension;
-using DRAVILOR.Scene;
+using Y3.Scene;
 using DRAVILOR.View;
 using DRAVILOR.View.Card;
 using DRAVILOR.Sound;
-using DRAVILOR.Tutorial;
+using Y3.Tutorial;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

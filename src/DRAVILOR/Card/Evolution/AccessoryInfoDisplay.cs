@@ -1,8 +1,8 @@
 using DRAVILOR.Itemlist;
 using DRAVILOR.Data;
 using DRAVILOR.View.Card;
-using DRAVILOR.Utils;
-using DRAVILOR.Tutorial;
+using Y3.Utils;
+using Y3.Tutorial;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,12 +8,12 @@ using UnityEngine.SceneManagement;
 using biscuit.Utils;
 using biscuit.Network;
 
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Data;
 using DRAVILOR.Network;
-using DRAVILOR.Scene;
-using DRAVILOR.Utils;
-using DRAVILOR.Tutorial;
+using Y3.Scene;
+using Y3.Utils;
+using Y3.Tutorial;
 using DRAVILOR.Scenario;
 
 namespace DRAVILOR.Card.Evolution {

@@ -5,7 +5,7 @@ using UniRx;
 using biscuit.Utils;
 using DRAVILOR.Data;
 using DRAVILOR.UI;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using System.Collections.Generic;
 using System;
 
@@ -41,7 +41,7 @@ namespace DRAVILOR.Gacha.Top
                 // may not be registered yet during Awake.
                 if (_controller == null)
                 {
-                    _controller = DRAVILOR.Scene.SceneTransfer.GetSceneRootController<GachaTopController>(gameObject.scene);
+                    _controller = Y3.Scene.SceneTransfer.GetSceneRootController<GachaTopController>(gameObject.scene);
                 }
                 return _controller;
             }

@@ -4,14 +4,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UniRx;
-using DRAVILOR.Scene;
+using Y3.Scene;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Animation;
-using DRAVILOR.Utils;
-using DRAVILOR.Scene.Modal;
+using Y3.Utils;
+using Y3.Scene.Modal;
 using DRAVILOR.Sound;
-using DRAVILOR.Tutorial;
+using Y3.Tutorial;
 using DRAVILOR.Data.Tutorial;
 
 namespace DRAVILOR.Gacha.Top
@@ -31,7 +31,7 @@ namespace DRAVILOR.Gacha.Top
         CommonPartsView commonPartsView;
 
         [SerializeField]
-        DRAVILOR.Utils.UILoading uiloading;
+        Y3.Utils.UILoading uiloading;
 
         GachaTopController _controller;
         /// <summary>
@@ -44,7 +44,7 @@ namespace DRAVILOR.Gacha.Top
             {
                 if (_controller == null)
                 {
-                    _controller = DRAVILOR.Scene.SceneTransfer.GetSceneRootController<GachaTopController>(gameObject.scene);
+                    _controller = Y3.Scene.SceneTransfer.GetSceneRootController<GachaTopController>(gameObject.scene);
                 }
                 return _controller;
             }

@@ -3,11 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using DRAVILOR.Entities;
-using DRAVILOR.Scene;
-using DRAVILOR.Utils;
+using Y3.Entities;
+using Y3.Scene;
+using Y3.Utils;
 using DRAVILOR.Data;
-using DRAVILOR.Scene.Modal;
+using Y3.Scene.Modal;
 using DRAVILOR.Sound;
 
 namespace DRAVILOR.Gacha.Top
@@ -85,7 +85,7 @@ namespace DRAVILOR.Gacha.Top
         void LoadShop(string targetScene)
         {
             DRAVILOR.Sound.Conductor.PlaySE(SEList.system_se_common_button);
-            DRAVILOR.Scene.SceneTransfer.LoadSceneAdditive("App/Scenes/Shop/ShopScene", null, targetScene, false, true);
+            Y3.Scene.SceneTransfer.LoadSceneAdditive("App/Scenes/Shop/ShopScene", null, targetScene, false, true);
         }
 
         /// <summary>

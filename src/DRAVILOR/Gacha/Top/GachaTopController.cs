@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
 using DRAVILOR.Data;
-using DRAVILOR.Scene;
-using DRAVILOR.Entities;
+using Y3.Scene;
+using Y3.Entities;
 using DRAVILOR.Animation;
-using DRAVILOR.Utils;
-using DRAVILOR.Scene.Modal;
-using DRAVILOR.Tutorial;
+using Y3.Utils;
+using Y3.Scene.Modal;
+using Y3.Tutorial;
 using DRAVILOR.Data.Tutorial;
 
 namespace DRAVILOR.Gacha.Top

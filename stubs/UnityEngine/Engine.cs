@@ -14,6 +14,16 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    // One object of a scene in the scene table: the component it carries, its children, and the
+    // values the scene would have serialized (set before Awake).
+    public sealed class SceneObject
+    {
+        public Type Component { get; }
+        public SceneObject[] Children { get; }
+        public Action<Component> Setup { get; set; }
+        public SceneObject(Type component, params SceneObject[] children) { Component = component; Children = children; }
+    }
+
     public static class Engine
     {
         // How deep the blank objects for a placeholder's serialized fields go.
@@ -27,7 +37,7 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static readonly List<(string key, int index, LoadSceneMode mode, AsyncOperation op)> pendingLoads = new List<(string, int, LoadSceneMode, AsyncOperation)>();
-        static readonly Dictionary<string, (int index, Type[] roots)> sceneTable = new Dictionary<string, (int, Type[])>();
+        static readonly Dictionary<string, (int index, SceneObject[] roots)> sceneTable = new Dictionary<string, (int, SceneObject[])>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         internal static readonly List<SceneData> loaded = new List<SceneData>();
@@ -49,7 +59,9 @@ namespace UnityEngine
         // Adds a scene to the table that SceneManager loads from: a name or path, its build index and
         // the component types its root objects carry.
         public static void AddScene(string nameOrPath, int buildIndex, params Type[] rootComponents) =>
-            sceneTable[nameOrPath] = (buildIndex, rootComponents);
+            AddScene(nameOrPath, buildIndex, rootComponents.Select(t => new SceneObject(t)).ToArray());
+        public static void AddScene(string nameOrPath, int buildIndex, params SceneObject[] roots) =>
+            sceneTable[nameOrPath] = (buildIndex, roots);
 
         // Moves the one pointer (a finger or the mouse) that Input reports from the next frame on.
         public static void SetPointer(Vector2 position, bool pressed) => Input.SetPointer(position, pressed);
@@ -503,17 +515,22 @@ namespace UnityEngine
                 suspend++;
                 try
                 {
-                    foreach (var type in entry.roots)
-                    {
-                        var go = new GameObject(type.Name, true, scene, false) { placeholder = true };
-                        AddComponent(go, type);
-                        roots.Add(go);
-                    }
+                    foreach (var root in entry.roots) roots.Add(Build(root, null, scene));
                 }
                 finally { suspend--; }
                 foreach (var r in roots) Activate(r);
                 op.isDoneValue = true;
             }
+        }
+
+        static GameObject Build(SceneObject o, Transform parent, SceneData scene)
+        {
+            var go = new GameObject(o.Component.Name, true, parent == null ? scene : null, false) { placeholder = true };
+            if (parent != null) { go.placeholderDepth = parent.gameObject.placeholderDepth + 1; SetParent(go.transform, parent, false); }
+            var c = AddComponent(go, o.Component);
+            foreach (var child in o.Children) Build(child, go.transform, scene);
+            o.Setup?.Invoke(c);
+            return go;
         }
 
         internal static void Unload(SceneData s)

@@ -81,14 +81,14 @@ public class DeckSelectPreparePage : Y3.View.BaseView, IPageViewOnAppear
         // Normal stamina drives the attack button only for non-event stages; the weekday stream
         // below covers event stages, so only one stream writes interactable.
         UserManager.IData.CurrentStamina
-            .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return UniRx.Tuple.Create(arg1, arg2); })
+            .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return Tuple.Create(arg1, arg2); })
             .Select(arg => arg.Item1 - arg.Item2 >= 0)
             .Where(_ => !isUseQuestStamina)
             .SubscribeToInteractable(attackButton)
             .AddTo(this);
 
         UserManager.IData.WeekdayStamina.CurrentWeekdayStamina
-            .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return UniRx.Tuple.Create(arg1, arg2); })
+            .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return Tuple.Create(arg1, arg2); })
             .Select(arg => arg.Item1 - arg.Item2 >= 0)
             .Where(_ => isUseQuestStamina)
             .SubscribeToInteractable(attackButton)

@@ -14,9 +14,9 @@ using Y3;
 public class FriendCell : MonoBehaviour
     , SorterUtil.ISorter<FriendCell, FriendSortType>
 {
-    public UniRx.IObservable<Unit> SelectButtonAsObservable => selectButton.OnClickAsObservable();
+    public IObservable<Unit> SelectButtonAsObservable => selectButton.OnClickAsObservable();
 
-    public UniRx.IObservable<Unit> SkillButtonAsObservable =>
+    public IObservable<Unit> SkillButtonAsObservable =>
         Observable.Merge(
             skillButton.OnClickAsObservable(),
             guestSkillButton.OnClickAsObservable()

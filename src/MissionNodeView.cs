@@ -97,7 +97,7 @@ public class MissionNodeView : MonoBehaviour
 		}
 		// Only the first reward is shown, so every mission needs at least one reward.
 		MissionListEntity.RewardData presentData = missionData.rewards[0];
-		UniRx.Tuple<BaseMasterData, string, string> tuple = ResourceUtil.CreateThumbnail(presentData.item_category, presentData.item_master_id, icon);
+		Tuple<BaseMasterData, string, string> tuple = ResourceUtil.CreateThumbnail(presentData.item_category, presentData.item_master_id, icon);
 		lblReward.text = tuple.Item2 + "x" + presentData.quantity;
 		// Card and accessory thumbnails are moved down 10 units.
 		if (presentData.item_category == ItemCategory.Card || presentData.item_category == ItemCategory.Accessory)

@@ -69,7 +69,7 @@ namespace DRAVILOR.Deck
         /// </summary>
         Subject<long?> onDataSetObserver = new Subject<long?>();
 
-        public UniRx.IObservable<long?> AsDataSetObservable()
+        public IObservable<long?> AsDataSetObservable()
         {
             return onDataSetObserver.AsObservable();
         }

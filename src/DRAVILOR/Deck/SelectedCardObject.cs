@@ -11,7 +11,7 @@ namespace DRAVILOR.Deck
     /// <summary>
     /// Holds the picked thumbnail and its list view; null means nothing is picked.
     /// </summary>
-    public class SelectedCardObject : ReactiveProperty<UniRx.Tuple<CardThumbnail, PartyListView>?>
+    public class SelectedCardObject : ReactiveProperty<Tuple<CardThumbnail, PartyListView>?>
     {
         
     }

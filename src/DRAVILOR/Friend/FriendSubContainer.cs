@@ -37,12 +37,12 @@ namespace DRAVILOR.Friend
         private Subject<UserInfoData> onApprovalObserver = new Subject<UserInfoData>();
         private Subject<UserInfoData> onRejectObserver = new Subject<UserInfoData>();
 
-        public UniRx.IObservable<UserInfoData> AsApprovalObserver()
+        public IObservable<UserInfoData> AsApprovalObserver()
         {
             return onApprovalObserver.AsObservable();
         }
 
-        public UniRx.IObservable<UserInfoData> AsRejectObserver()
+        public IObservable<UserInfoData> AsRejectObserver()
         {
             return onRejectObserver.AsObservable();
         }

@@ -29,7 +29,7 @@ namespace Y3.Card {
 
 		[SerializeField] private Button leftButton;
 		[SerializeField] private Button rightButton;
-		public UniRx.Tuple<Button, Button> FlickButton{ get { return UniRx.Tuple.Create(leftButton, rightButton); } }
+		public Tuple<Button, Button> FlickButton{ get { return Tuple.Create(leftButton, rightButton); } }
 
 		[SerializeField, Header ("--- 能力")] private RectTransform abilityContainer;
 		[SerializeField] private StatusInfoDisplay statusInfo;

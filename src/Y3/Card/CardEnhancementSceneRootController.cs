@@ -64,7 +64,7 @@ namespace Y3.Card
 		/// effect and one completion signal exist at a time. The clear full-screen tap or the
 		/// effect's own next-page callback ends it, and both call EndEffect.
 		/// </summary>
-		private UniRx.IObservable<Unit> ShowEffect(EnhancementResultEntitiy data, long sourceId)
+		private IObservable<Unit> ShowEffect(EnhancementResultEntitiy data, long sourceId)
 		{
 			if (effect != null)
 			{

@@ -228,11 +228,11 @@ namespace Y3.Data
 		/// <summary>
 		/// Keyed by an ordered id pair; each relation is stored under both orders.
 		/// </summary>
-		static Dictionary<UniRx.Tuple<long, long>, FamiliarData> Familiarity
+		static Dictionary<Tuple<long, long>, FamiliarData> Familiarity
 		{
 			get
 			{
-				return Singleton<DataStore>.Instance.dataStorageContainer.Get<FamiliarData>() as Dictionary<UniRx.Tuple<long, long>, FamiliarData>;
+				return Singleton<DataStore>.Instance.dataStorageContainer.Get<FamiliarData>() as Dictionary<Tuple<long, long>, FamiliarData>;
 			}
 			set
 			{
@@ -245,7 +245,7 @@ namespace Y3.Data
 		/// </summary>
 		public static void UpdateFamiliarData(CharacterFamiliarityEntity enitity)
 		{
-			var dict = new Dictionary<UniRx.Tuple<long, long>, FamiliarData>();
+			var dict = new Dictionary<Tuple<long, long>, FamiliarData>();
 			foreach (var v in enitity.character_familiarities.Values)
 			{
 				// character_group must be in the form "a-b"; without a dash, tmp[1] throws.
@@ -256,8 +256,8 @@ namespace Y3.Data
 				var data = new FamiliarData { familiarity = v.familiarity, rank = v.rank };
 				// Both key orders point at one shared FamiliarData object; a group with equal ids,
 				// or a repeated pair, makes Add throw.
-				dict.Add(UniRx.Tuple.Create(first, second), data);
-				dict.Add(UniRx.Tuple.Create(second, first), data);
+				dict.Add(Tuple.Create(first, second), data);
+				dict.Add(Tuple.Create(second, first), data);
 			}
 
 			Familiarity = dict;
@@ -271,7 +271,7 @@ namespace Y3.Data
 			if (Familiarity == null)
 				return null;
 
-			var item = UniRx.Tuple.Create(firstId, secondId);
+			var item = Tuple.Create(firstId, secondId);
 			if (Familiarity.ContainsKey(item))
 				return Familiarity[item];
 

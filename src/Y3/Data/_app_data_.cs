@@ -636,9 +636,9 @@ namespace Y3.Data
     /// </summary>
     public static class CardParameterRankData
     {
-        static UniRx.Tuple<string, int, int>[] agilityRanks;
-        static UniRx.Tuple<string, int, int>[] criticalRanks;
-        static UniRx.Tuple<string, int, int>[] weightRanks;
+        static Tuple<string, int, int>[] agilityRanks;
+        static Tuple<string, int, int>[] criticalRanks;
+        static Tuple<string, int, int>[] weightRanks;
 
         /// <summary>
         /// Ranges must stay contiguous and non-overlapping. The last upper bound is a catch-all,
@@ -714,7 +714,7 @@ namespace Y3.Data
         /// Parsed lazily on first access and cached; the same array instance is returned each time,
         /// so callers must not modify it.
         /// </summary>
-        public static UniRx.Tuple<string, int, int>[] AgilityRanks
+        public static Tuple<string, int, int>[] AgilityRanks
         {
             get
             {
@@ -723,7 +723,7 @@ namespace Y3.Data
             }
         }
 
-        public static UniRx.Tuple<string, int, int>[] CriticalRanks
+        public static Tuple<string, int, int>[] CriticalRanks
         {
             get
             {
@@ -732,7 +732,7 @@ namespace Y3.Data
             }
         }
 
-        public static UniRx.Tuple<string, int, int>[] WeightRanks
+        public static Tuple<string, int, int>[] WeightRanks
         {
             get
             {
@@ -745,13 +745,13 @@ namespace Y3.Data
         /// Expects exactly three comma fields per line with integer bounds; a trailing newline or
         /// malformed line throws.
         /// </summary>
-        static UniRx.Tuple<string, int, int>[] Parse(string csv)
+        static Tuple<string, int, int>[] Parse(string csv)
         {
             var lines = csv.Split('\n');
             return lines.Select(arg =>
             {
                 var ss = arg.Split(',');
-                return new UniRx.Tuple<string, int, int>(ss[0], int.Parse(ss[1]), int.Parse(ss[2]));
+                return new Tuple<string, int, int>(ss[0], int.Parse(ss[1]), int.Parse(ss[2]));
             }).ToArray();
         }
     }

@@ -388,7 +388,7 @@ namespace Y3.Deck {
 			} else if (card == null) {
 				this.selectedCard.Value = null;
 			} else {
-				this.selectedCard.Value = UniRx.Tuple.Create (card, view);
+				this.selectedCard.Value = Tuple.Create (card, view);
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace Y3.Sound
 
 
 
-        public static UniRx.IObservable<int> AsPlayVoiceObserver()
+        public static IObservable<int> AsPlayVoiceObserver()
         {
             return onPlayVoiceObserver.AsObservable();
         }

@@ -50,7 +50,7 @@ namespace Y3.UI {
 	    /// The stream survives OFF and ON, because the subject belongs to the persistent instance
 	    /// and not to the destroyed root.
 	    /// </summary>
-	    public static UniRx.IObservable<Unit> OnTapObservable() {
+	    public static IObservable<Unit> OnTapObservable() {
 	        return Instance.onTap.AsObservable();
 	    }
 

@@ -227,7 +227,7 @@ namespace Y3.Utils
         /// takes the first label, and one above the last range takes the last label. A value in a
         /// gap gives an empty string.
         /// </summary>
-        private static string Find(UniRx.Tuple<string, int, int>[] data, int param)
+        private static string Find(Tuple<string, int, int>[] data, int param)
         {
             foreach (var i in data)
             {

@@ -34,7 +34,7 @@ namespace Y3.Card.Enhancement
         /// Item1 is the index of the finished segment and Item2 the total. The last segment shows
         /// the final card, and earlier ones show the values for the level in between.
         /// </summary>
-        void DoBarProgress( UniRx.Tuple<int, int> progress ){
+        void DoBarProgress( Tuple<int, int> progress ){
             if (progress.Item1 + 1 >= progress.Item2)
             {
                 SetAfterLevel(endCard.level, endCard.MasterData().max_level);
@@ -159,7 +159,7 @@ namespace Y3.Card.Enhancement
                 expFill.StopAnimation();
                 // Tuple (0, 0) meets the last-segment condition, so the final values are applied
                 // at once.
-                DoBarProgress( UniRx.Tuple.Create( 0, 0 ) );
+                DoBarProgress( Tuple.Create( 0, 0 ) );
                 expFill.Value = progLevel;
             })
             .AddTo(gameObject);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System;
 using UniRx;
 using DG.Tweening;
 using Y3.Utils;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

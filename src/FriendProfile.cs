@@ -2,6 +2,7 @@ using biscuit;
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
+using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Assertions;

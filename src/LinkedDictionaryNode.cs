@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Y3.Utils.TextData;
+using System;
 using UniRx;
 
 

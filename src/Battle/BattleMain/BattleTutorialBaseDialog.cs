@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using UniRx.Triggers;
 using Y3.Tutorial;
 using System.Collections.Generic;
 using DG.Tweening;

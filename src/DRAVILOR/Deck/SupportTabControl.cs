@@ -3,6 +3,7 @@ using DRAVILOR.Utils;
 using System.Collections.Generic;
 using DRAVILOR.Data;
 using UnityEngine.UI;
+using System;
 using UniRx;
 using System.Linq;
 

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using DG.Tweening;
+using System;
 using UniRx;
 using Y3.Data;
 using Y3.UI;

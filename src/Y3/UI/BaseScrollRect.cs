@@ -30,7 +30,7 @@ namespace Y3.UI
         /// <summary>
         /// Taps are reported both here, with the cell, and through onTapCell, with the model.
         /// </summary>
-        public IObservable<BaseCell> OnTapCellObservable() { return onTapSubject.AsObservable(); }
+        public System.IObservable<BaseCell> OnTapCellObservable() { return onTapSubject.AsObservable(); }
 
         private Vector2 verticalPivot = new Vector2(0.5f, 1f);
         private Vector2 horizontalPivot = new Vector2(0f, 0.5f);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System;
 using UniRx;
 
 namespace Y3.Utils {

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 using Y3.Data;
+using System;
 using UniRx;
 
 namespace Y3.Utils

@@ -184,7 +184,7 @@ namespace Y3.View
             // Restoring waits until no scene transfer is running and all additive scenes have
             // loaded. It then waits one more frame and needs at least one registered page. Take(1)
             // makes it run once, and AddTo ends the subscription when this object is destroyed.
-            this.EveryLateUpdate().Where(_ => !SceneTransfer.SceneIsTransferring && this.allLoaded).Select(_ => this.viewList.Count).DelayFrame(1).Where(arg => arg > 0).Take(1).Subscribe(
+            Observable.EveryLateUpdate().Where(_ => !SceneTransfer.SceneIsTransferring && this.allLoaded).Select(_ => this.viewList.Count).DelayFrame(1).Where(arg => arg > 0).Take(1).Subscribe(
                 obj =>
                 {
                     if (this.loadingStacksAndHistory != null)

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine.UI;
 using UnityEngine;
+using System;
 using UniRx;
 
 namespace Y3.View.Thumb

@@ -1,7 +1,8 @@
-// Stand-in for DOTween's shortcut extensions (DG.Tweening.ShortcutExtensions) on Transform and
-// RectTransform: each tweens one property of its target and dies with the target.
+// Stand-in for DOTween's shortcut extensions (DG.Tweening.ShortcutExtensions) on Transform,
+// RectTransform and the UI: each tweens one property of its target and dies with the target.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace DG.Tweening
 {
@@ -95,5 +96,33 @@ namespace DG.Tweening
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
             V3(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration, snapping);
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
+            DOTween.Make(() => target.color, c => target.color = c, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b, target);
+
+        // Only the alpha moves: the other channels stay whatever they are as it goes.
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
+            DOTween.Float(() => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, target);
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+            DOTween.Float(() => target.alpha, a => target.alpha = a, endValue, duration, target);
+
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
+            DOTween.Float(() => target.fillAmount, f => target.fillAmount = f, Mathf.Clamp01(endValue), duration, target);
+
+        // Types the text out: the first part of endValue replaces the old text as it goes.
+        public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None,
+            string scrambleChars = null) =>
+            DOTween.Make(() => target.text ?? "", s => target.text = s, endValue ?? "", duration, (a, b, t) =>
+            {
+                int n = Mathf.Clamp(Mathf.RoundToInt(t * b.Length), 0, b.Length);
+                return b.Substring(0, n) + (a.Length > n ? a.Substring(n) : "");
+            }, null, target);
+
+        public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false) =>
+            Axis(target, () => target.horizontalNormalizedPosition, v => target.horizontalNormalizedPosition = v, endValue, duration, snapping);
+
+        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false) =>
+            Axis(target, () => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = v, endValue, duration, snapping);
     }
 }

@@ -3,12 +3,13 @@ using UnityEngine;
 using System.Collections.Generic;
 using UniRx;
 using DRAVILOR.Data;
-using DRAVILOR.Entities;
+using Y3.Entities;
 using DRAVILOR.Friend;
-using DRAVILOR.Scene;
+using Y3.Scene;
 
 namespace DRAVILOR.Friend
 {
+    using FriendCell = Y3.Friend.FriendCell;
     /// <summary>
     /// Passed to the confirm page: the user found, the cell prefab that draws it, and whether the
     /// user is already a friend.

@@ -1,8 +1,9 @@
 using UnityEngine;
-using DRAVILOR.Utils;
+using Y3.Utils;
 using System.Collections.Generic;
 using DRAVILOR.Data;
 using UnityEngine.UI;
+using System;
 using UniRx;
 using System.Linq;
 

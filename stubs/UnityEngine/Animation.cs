@@ -103,6 +103,8 @@ namespace UnityEngine
     public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
     public enum ParticleSystemRenderSpace { View, World, Local, Facing }
 
+    // Unity gives every particle system its renderer.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         [SerializeField] bool m_Emission = true;

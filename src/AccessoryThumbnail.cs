@@ -9,6 +9,7 @@ using DG.Tweening;
 using Y3.View.Thumb;
 using UniRx;
 using biscuit.Utils;
+using DRAVILOR.View.Thumb;
 
 /// <summary>
 /// A single thumbnail cell. SetData(null) shows the remove icon in place of an item.

@@ -10,6 +10,8 @@ using DRAVILOR.NOAH;
 using DRAVILOR.View;
 using UniRx;
 using UniRx.Triggers;
+using Y3.Data;
+using Y3.View.Thumb;
 
 /// <summary>
 /// Thumbnail grid of accessories with element filtering and sorting chosen in a settings modal.

@@ -6,6 +6,7 @@ using UniRx;
 using DRAVILOR.View;
 using DRAVILOR.Data.Module;
 using DG.Tweening;
+using Y3.Data;
 
 public abstract class BaseCardDetailView : BaseDetailView
 {

@@ -10,6 +10,7 @@ using Y3.Session;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.View.Thumb;
+using DRAVILOR.View.Thumb;
 
 public class CardThumbListController : BaseThumbnailListController<CardData> {
 	public enum SortType {

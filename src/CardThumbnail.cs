@@ -7,6 +7,7 @@ using Y3;
 using Y3.Data;
 using Y3.Utils;
 using Y3.View.Thumb;
+using DRAVILOR.View.Thumb;
 
 /// <summary>
 /// Thumbnail for one card or master card; every SetData starts from Reset so state from a previous

@@ -8,6 +8,8 @@ using DRAVILOR.Data;
 using Y3.Utils;
 using DRAVILOR.View;
 using DRAVILOR.View.Thumb;
+using Y3.Data;
+using Y3.View.Thumb;
 
 public class EditMainUnit : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using Y3.Data;
 using Y3.Utils;
 using UnityEngine.UI;
 using Y3.View.Thumb;
+using DRAVILOR.View.Thumb;
 
 /// <summary>
 /// Item icon with a frame and background chosen by the item master data.

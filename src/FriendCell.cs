@@ -7,6 +7,7 @@ using Y3.Utils;
 using Y3.Deck;
 using static SelectFriendPage;
 using Y3;
+using DRAVILOR.Deck;
 
 /// <summary>
 /// 勇者管理の勇者セル

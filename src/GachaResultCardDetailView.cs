@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using DRAVILOR.Data;
 using System.Text;
+using Y3.Data;
 
 public class GachaResultCardDetailView : MonoBehaviour
 {

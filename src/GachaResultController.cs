@@ -12,6 +12,8 @@ using DRAVILOR.Gacha;
 using Y3.Scene;
 using Y3.Tutorial;
 using Y3.Utils;
+using Y3.Data;
+using Y3.Gacha;
 
 /// <summary>
 /// Result screen shown after a draw: one thumbnail per hero card and per accessory entry, a count

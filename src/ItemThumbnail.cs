@@ -6,6 +6,7 @@ using UnityEngine;
 using Y3.Data;
 using biscuit.Utils;
 using UnityEngine.UI;
+using DRAVILOR.View.Thumb;
 
 
 /// <summary>

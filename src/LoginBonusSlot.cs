@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Constants;
 using Y3.Sound;
+using Y3.Data;
 
 /// <summary>
 /// One reward slot; status 1 plays the just-claimed stamp animation and then runs the finish

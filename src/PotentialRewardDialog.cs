@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DRAVILOR;
 using DRAVILOR.Data;
 using Y3.Utils;
+using Y3.Data;
 
 
 /// <summary>

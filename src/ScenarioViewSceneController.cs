@@ -13,6 +13,7 @@ using Y3.Sound;
 using UniRx;
 using biscuit.Network;
 using Y3.Data;
+using DRAVILOR;
 
 /// <summary>
 /// Scene that checks the scenario's resource version, downloads it if needed after asking the

@@ -64,6 +64,8 @@ using Y3.Tutorial;
 using Y3.Tutorial.DefinitionTutorial;
 using Y3.Entities;
 using Y3.Card;
+using DRAVILOR.ClubActivity;
+using DRAVILOR.Gacha;
 
 /// <summary>
 /// Answers client requests locally. Each public handler is named after the response type it

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Diagnostics;
 using System;
+using Y3.Entities;
 
 namespace Battle.BattleMain
 {

@@ -8,6 +8,8 @@ using DRAVILOR.Serialize;
 using Y3.Entities;
 using Y3.Utils;
 using DRAVILOR.Data;
+using Y3.Data;
+using Y3.ClubActivity;
 
 namespace DRAVILOR.ClubActivity
 {

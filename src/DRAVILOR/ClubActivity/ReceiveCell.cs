@@ -6,6 +6,8 @@ using UniRx.Triggers;
 using Y3.Entities;
 using Y3.Utils;
 using DRAVILOR.Data;
+using Y3.ClubActivity;
+using Y3.Data;
 
 namespace DRAVILOR.ClubActivity
 {

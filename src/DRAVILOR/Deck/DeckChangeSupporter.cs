@@ -11,6 +11,9 @@ using Y3.Utils;
 using System.Linq;
 using Y3.Scene;
 using Y3.Tutorial;
+using Y3.Data;
+using Y3.Deck;
+using Y3.View.Thumb;
 
 namespace DRAVILOR.Deck
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DRAVILOR.Data;
 using Y3.Entities;
+using Y3.Data;
 
 namespace DRAVILOR.Deck
 {

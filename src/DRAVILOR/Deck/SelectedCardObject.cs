@@ -5,6 +5,7 @@ using DRAVILOR;
 using DRAVILOR.Data;
 using Y3.Utils;
 using DRAVILOR.View.Thumb;
+using Y3.Deck;
 
 namespace DRAVILOR.Deck
 {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System;
 using UniRx;
 using System.Linq;
+using Y3.Data;
 
 namespace DRAVILOR.Deck
 {

@@ -6,6 +6,7 @@ using DRAVILOR.Data;
 using Y3.Entities;
 using DRAVILOR.Friend;
 using Y3.Scene;
+using Y3.Friend;
 
 namespace DRAVILOR.Friend
 {

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
 using DRAVILOR.LocalData;
+using Y3.Friend;
 
 namespace DRAVILOR.Friend
 {

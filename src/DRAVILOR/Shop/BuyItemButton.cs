@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
 using Y3.Utils;
+using Y3.Data;
 
 namespace DRAVILOR.Shop
 {

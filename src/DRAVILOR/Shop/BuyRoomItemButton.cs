@@ -1,3 +1,4 @@
+using Y3.Data;
 namespace DRAVILOR.Shop
 {
     using System.Linq;

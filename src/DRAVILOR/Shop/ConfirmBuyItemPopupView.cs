@@ -1,3 +1,4 @@
+using Y3.Shop;
 namespace DRAVILOR.Shop
 {
     using UniRx;

@@ -1,3 +1,5 @@
+using Y3.Shop;
+using Y3.UI;
 namespace DRAVILOR.Shop
 {
     using System;

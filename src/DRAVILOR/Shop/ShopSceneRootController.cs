@@ -14,6 +14,7 @@ using Y3.Entities;
 using Y3.Scene;
 using DRAVILOR.Sound;
 using Y3.Utils;
+using Y3.Shop;
 
 namespace DRAVILOR.Shop
 {

@@ -8,6 +8,7 @@ using Y3.UI.RecycleScrollView;
 using UniRx;
 using Y3.Scene;
 using Y3.Utils;
+using DRAVILOR.UI;
 
 namespace Y3.BraveSystem
 {

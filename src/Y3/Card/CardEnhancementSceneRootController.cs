@@ -17,6 +17,7 @@ using Y3.UI;
 using Y3.Tutorial;
 using System.Linq;
 using System.Collections.Generic;
+using DRAVILOR.Card.Enhancement;
 
 namespace Y3.Card
 {

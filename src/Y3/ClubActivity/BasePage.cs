@@ -10,6 +10,7 @@ using Y3.Data;
 using Y3.Scene;
 using Y3.UI;
 using Y3.Utils;
+using DRAVILOR.ClubActivity;
 
 namespace Y3.ClubActivity
 {

@@ -8,6 +8,7 @@ using Y3.Data;
 using Y3.UI;
 using Y3.View.Thumb;
 using Y3.Utils;
+using DRAVILOR.View.Thumb;
 
 
 namespace Y3.ClubActivity

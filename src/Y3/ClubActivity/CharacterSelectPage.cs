@@ -8,6 +8,7 @@ using Y3.UI;
 using Y3.Utils;
 using UniRx;
 using System;
+using DRAVILOR.ClubActivity;
 
 namespace Y3.ClubActivity
 {

@@ -8,6 +8,7 @@ using System;
 using biscuit.Events;
 using biscuit.Network.APIClient;
 using UniRx;
+using DRAVILOR.ClubActivity;
 
 namespace Y3.ClubActivity
 {

@@ -9,6 +9,7 @@ using Y3.Utils;
 using UnityEngine;
 using Y3.Tutorial;
 using UniRx;
+using DRAVILOR.Deck;
 
 namespace Y3.Data
 {

@@ -1,4 +1,5 @@
 using SQLite4Unity3d;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

@@ -1,6 +1,7 @@
 using System.Linq;
 using SQLite4Unity3d;
 using Y3.Utils;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

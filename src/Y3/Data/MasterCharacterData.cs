@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SQLite4Unity3d;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

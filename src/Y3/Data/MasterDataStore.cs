@@ -12,6 +12,7 @@ using Y3.Gacha;
 using Y3.Utils;
 
 using Gk;
+using DRAVILOR.Gacha;
 
 
 namespace Y3.Data

@@ -1,5 +1,6 @@
 using SQLite4Unity3d;
 using UnityEngine;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

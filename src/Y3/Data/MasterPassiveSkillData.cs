@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

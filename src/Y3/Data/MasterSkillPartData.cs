@@ -1,5 +1,6 @@
 using SQLite4Unity3d;
 using Y3.Utils;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

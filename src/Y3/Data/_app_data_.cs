@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Y3.Utils;
+using DRAVILOR.Data;
 
 namespace Y3.Data
 {

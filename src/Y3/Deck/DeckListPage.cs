@@ -15,6 +15,7 @@ using Y3.Scene;
 using Y3.UI;
 using Y3.UI.PortraitView;
 using Y3.Utils;
+using DRAVILOR.Deck;
 
 namespace Y3.Deck
 {

@@ -13,6 +13,7 @@ using Y3.Status;
 using Y3.Utils;
 using Y3.View.Thumb;
 using static Y3.Deck.DeckConstants;
+using DRAVILOR.Deck;
 
 namespace Y3.Deck
 {

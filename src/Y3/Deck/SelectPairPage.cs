@@ -1,3 +1,4 @@
+using DRAVILOR.Deck;
 namespace Y3.Deck {
 	using System;
 	using biscuit;

@@ -1,5 +1,6 @@
 using Y3.Data;
 using Y3.View.Thumb;
+using DRAVILOR.View.Thumb;
 
 namespace Y3.Deck {
     public class DeckAccessoryThumbnailListController : AccessoryThumbnailListController {

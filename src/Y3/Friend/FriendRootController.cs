@@ -4,6 +4,7 @@ using UnityEngine;
 using UniRx;
 using Y3.Data;
 using Y3.Scene;
+using DRAVILOR.Friend;
 
 namespace Y3.Friend
 {

@@ -15,6 +15,7 @@ using Y3.Tutorial;
 using Y3.Utils;
 using System;
 using Y3.UI;
+using DRAVILOR.Deck;
 
 namespace Y3.Home
 {

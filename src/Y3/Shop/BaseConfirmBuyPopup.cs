@@ -5,6 +5,7 @@ using Y3.Data;
 using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
+using DRAVILOR.Shop;
 
 namespace Y3.Shop
 {

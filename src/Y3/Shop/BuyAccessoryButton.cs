@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using DG.Tweening;
+using DRAVILOR.Shop;
 
 namespace Y3.Shop
 {

@@ -4,6 +4,7 @@ using Y3.Scene;
 using Y3.Utils;
 using UnityEngine;
 using UnityEngine.UI;
+using DRAVILOR.Shop;
 
 namespace Y3.Shop
 {

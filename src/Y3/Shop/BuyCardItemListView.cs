@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Data;
 using Y3.Scene;
+using DRAVILOR.Shop;
 
 namespace Y3.Shop
 {

@@ -10,6 +10,7 @@ using Y3.Data;
 using Y3.Utils;
 using Y3.Gacha;
 using Y3.Entities;
+using DRAVILOR.Gacha;
 
 namespace Y3.Tutorial
 {

@@ -7,6 +7,7 @@ using UniRx;
 using System.Linq;
 using Y3.View;
 using System;
+using DRAVILOR.UI;
 
 namespace Y3.UI
 {

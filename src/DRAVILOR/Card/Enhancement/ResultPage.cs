@@ -8,6 +8,9 @@ using Y3.Entities;
 using DRAVILOR.Extension;
 using Y3.Utils;
 using DRAVILOR.Sound;
+using Y3.Card;
+using Y3.Card.Enhancement;
+using Y3.Data;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

@@ -20,6 +20,10 @@ using DRAVILOR.View;
 using DRAVILOR.View.Card;
 using DRAVILOR.Sound;
 using Y3.Tutorial;
+using Y3.Card;
+using Y3.Card.Enhancement;
+using Y3.Data;
+using Y3.Itemlist;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

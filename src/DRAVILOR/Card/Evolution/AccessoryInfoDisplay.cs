@@ -7,6 +7,7 @@ using Y3.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using Y3.Data;
 
 namespace DRAVILOR.Card.Evolution {
 	/// <summary>

@@ -15,6 +15,9 @@ using Y3.Scene;
 using Y3.Utils;
 using Y3.Tutorial;
 using DRAVILOR.Scenario;
+using Y3.Card;
+using Y3.Card.Evolution;
+using Y3.Data;
 
 namespace DRAVILOR.Card.Evolution {
 	public class CardEvolutionSceneRootController : GlobalNavSceneRootController {

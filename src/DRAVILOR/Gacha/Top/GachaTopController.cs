@@ -13,6 +13,7 @@ using Y3.Utils;
 using Y3.Scene.Modal;
 using Y3.Tutorial;
 using DRAVILOR.Data.Tutorial;
+using Y3.Gacha;
 
 namespace DRAVILOR.Gacha.Top
 {

@@ -13,6 +13,7 @@ using Y3.Menu;
 using Y3.Data.Logger;
 using Y3.Battle.Helper;
 using biscuit.Utils;
+using DRAVILOR.Card.Enhancement;
 
 namespace Y3.Card.Enhancement
 {

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using UnityUtils;
 
 using Logger = biscuit.Utils.Logger;
+using DRAVILOR.Card.Evolution;
 
 namespace Y3.Card.Evolution
 {

@@ -7,6 +7,7 @@ using Y3.Data;
 using Y3.Entities;
 using Y3.Scene;
 using Y3.Tutorial;
+using DRAVILOR.Card.Evolution;
 
 namespace Y3.Card.Evolution
 {

@@ -2,6 +2,7 @@ using Y3.Card.Evolution;
 using Y3.Data;
 using UnityEngine;
 using UnityEngine.UI;
+using DRAVILOR.Card.Evolution;
 
 namespace Y3.Card.Evolution
 {

@@ -8,6 +8,7 @@ using UniRx.Triggers;
 using Y3.Data;
 using Y3.Sound;
 using Y3.Utils;
+using DRAVILOR.View.Thumb;
 
 namespace Y3.View.Thumb {
     /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using System;
 using UniRx;
+using DRAVILOR.View.Thumb;
 
 namespace Y3.View.Thumb
 {

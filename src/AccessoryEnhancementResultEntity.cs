@@ -1,5 +1,4 @@
 using biscuit.Network;
-using biscuit.Network.Forms;
 using Y3.Entities;
 using Y3.Data;
 

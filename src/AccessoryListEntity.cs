@@ -1,4 +1,3 @@
-using biscuit.Network.Forms;
 using Y3.Entities;
 using Y3.Data;
 using System.Collections.Generic;

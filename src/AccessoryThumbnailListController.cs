@@ -6,7 +6,6 @@ using Y3.Utils;
 using DRAVILOR.Data;
 using DRAVILOR.View.Thumb;
 using DRAVILOR.UI;
-using DRAVILOR.NOAH;
 using DRAVILOR.View;
 using UniRx;
 using UniRx.Triggers;

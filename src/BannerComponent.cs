@@ -7,7 +7,6 @@ using Y3.Scene;
 using Y3.Utils;
 using DG.Tweening;
 using UnityEngine.UI;
-using Y3.Logger;
 using Y3.Sound;
 
 /// <summary>

@@ -4,7 +4,6 @@ using DRAVILOR.Data;
 using Y3.Utils;
 using UniRx;
 using DRAVILOR.View;
-using DRAVILOR.Data.Module;
 using DG.Tweening;
 using Y3.Data;
 

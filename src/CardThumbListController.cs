@@ -6,7 +6,6 @@ using UnityEngine;
 using UniRx;
 
 using Y3.Data;
-using Y3.Session;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.View.Thumb;

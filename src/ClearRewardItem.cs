@@ -3,7 +3,6 @@ using UniRx;
 using UnityEngine;
 using Y3;
 using Y3.Data;
-using Y3.Net;
 using Y3.Utils;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Y3;
-using Y3.Communications;
 using Y3.Entities;
 using Y3.LocalData;
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Y3;
-using Y3.Common;
 using Y3.Data;
 using Y3.Entities;
 using Y3.Scene;

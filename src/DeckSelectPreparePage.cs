@@ -1,4 +1,3 @@
-using biscuit.Network.APIClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +13,6 @@ using Y3.Utils;
 using biscuit.Utils;
 using Y3.Deck;
 using UnityEngine.EventSystems;
-using Y3.CalleRoLive2D;
 using UnityEngine.SceneManagement;
 
 /// <summary>

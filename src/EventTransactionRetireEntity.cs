@@ -3,7 +3,6 @@ using System;
 using Y3.Constants;
 using Y3.Data;
 using Y3.Utils;
-using Y3.Net;
 
 /// <summary>
 /// イベントのクエストトランザクションの削除.

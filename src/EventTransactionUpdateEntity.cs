@@ -1,6 +1,5 @@
 using System;
 using Y3.Entities;
-using Y3.Net;
 using Y3.Data;
 using Y3.Utils;
 

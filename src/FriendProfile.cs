@@ -9,7 +9,6 @@ using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Y3.App.Ads;
 using Y3.Data;
 using Y3.Deck;
 using Y3.Sound;

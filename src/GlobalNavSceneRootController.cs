@@ -1,11 +1,9 @@
-using Y3.App;
 using Y3.Scene;
 using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Y3.Utils;
-using Y3.Scene.Partition;
 
 public class GlobalNavSceneRootController : SceneRootController
 {

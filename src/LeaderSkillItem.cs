@@ -1,6 +1,4 @@
-using Y3.App;
 using Y3.Data;
-using Y3.InGame;
 using Y3.UI;
 using Y3.Utils;
 using UnityEngine;

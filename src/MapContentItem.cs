@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3;
 using Y3.Data;
-using Y3.Net;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.Entities;

@@ -10,12 +10,9 @@ using UniRx;
 using Y3.UI;
 using Y3.Data;
 using Y3.Utils;
-using Y3.Scene.WindowScene;
 using Y3.Sound;
-using Y3.Layout;
 using Y3.Config;
 using biscuit;
-using Y3.Services;
 
 /// <summary>
 /// Mission list panel. It builds one node per mission, drives the milestone gauge and chains the

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Y3;
 using Y3.Utils;
 using Y3.Scene;
-using Y3.Scene.WindowScene;
 using Y3.Data;
 using Y3.Config;
 using DG.Tweening;

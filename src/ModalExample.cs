@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using Y3.UI;
 using Y3.Data;
 using System.Linq;
-using Y3.Native;
 
 public class ModalExample : MonoBehaviour
 {

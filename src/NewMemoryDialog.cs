@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Y3;
 using Y3.Data;
 using Y3.Utils;
-using Y3.Net;
 using FlatBuffers;
 
 public class NewMemoryDialog : MonoBehaviour, ModalBase

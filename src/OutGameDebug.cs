@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using B83.Image.NGIF;
-using Y3.App;
 using Y3.Battle;
 using Y3.Data;
 using Y3.Sound;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Y3.Data;
 using Y3.UI;
-using RecycleScrollView = Y3.UI.RecycleScrollView;
+using RecycleScrollView = DRAVILOR.UI.RecycleScrollView;
 using Random = UnityEngine.Random;
 public class RecycleScrollSample : MonoBehaviour {
     public RecycleScrollView sc;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using Y3.Download;
 using Y3.Scenario;
-using Y3.ABControl;
 using DG.Tweening;
 using System.Collections.Generic;
 using biscuit.Scenario;

@@ -14,7 +14,6 @@ using Y3.Scene;
 using Y3.Config;
 using Y3.View;
 using Y3;
-using Y3.Entities.BraveSystem;
 using biscuit.Utils;
 using System;
 using Y3.Tutorial;

@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using UniRx;
 using Y3;
 using Y3.Data;
-using Y3.Data.Extensions;
 using Y3.Modal;
 using Y3.Utils;
-using Y3.Story;
 using DG.Tweening;
 
 #pragma warning disable 0414

@@ -4,9 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using UserManager;
 using Envr;
-using Y3.Data.Helper;
 using Race.User.Logic;
 
 public class SpecialStaminaBar:MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Coroutine = Y3.Utils.Coroutine;
 
 /// <summary>
 /// Showing and hiding only turn the GameObject on and off.

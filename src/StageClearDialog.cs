@@ -6,7 +6,6 @@ using Y3.Utils;
 using Y3.Entities;
 using Y3.Sound;
 using Y3;
-using Y3.Net;
 using System.Linq;
 using System.Collections.Generic;
 using UniRx;

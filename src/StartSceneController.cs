@@ -17,7 +17,6 @@ using biscuit.Utils;
 using biscuit.Network;
 using Y3.LocalData;
 using biscuit.ABControl;
-using Y3.UI.NotificationWindow;
 using Y3.Download;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;

@@ -10,7 +10,6 @@ using UnityEngine.AI;
 
 using Y3.Data;
 using DragonBones;
-using Y3.Model;
 using Live2D.Cubism.Core;
 using Live2D.Cubism.Framework.MouthMovement;
 

@@ -1,11 +1,9 @@
-using biscuit.FrameWork;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using UnityEngine;
 using DG.Tweening;
-using Y3.Story;
 using Y3.Data;
 using biscuit;
 using Y3.Utils;
@@ -18,7 +16,6 @@ using Y3.Deck;
 using Y3;
 using Y3.Tutorial;
 using System.Collections;
-using Y3.Master;
 using Y3.Entities;
 using biscuit.Utils;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Y3;
-using Y3.Common;
 using Y3.Utils;
 
 /// <summary>

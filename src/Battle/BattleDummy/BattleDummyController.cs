@@ -1,5 +1,4 @@
 using Battle.BattleMain;
-using Y3.ApiInterface;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;

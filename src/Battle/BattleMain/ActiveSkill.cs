@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UniRx;
 using Y3.Data;	// master data
 using System.Linq;
-using Y3.Api;	// api
 using Battle.BattleMain;
 
 #region アクティブスキルの情報

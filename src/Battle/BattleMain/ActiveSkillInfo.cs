@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UniRx;
 using Y3.Data;	// master data
-using Y3.Api;	// api
 
 #region スキルデータ管理クラス
 //********************************************************************************

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using biscuit;
-using Y3.Master;
 
 namespace Battle.BattleMain
 {	

@@ -5,7 +5,6 @@ using UnityEngine;
 using biscuit;
 using DG.Tweening;
 using Y3;
-using Y3.Master;
 using Y3.Scene;
 using Y3.Sound;
 

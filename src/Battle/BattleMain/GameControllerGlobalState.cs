@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Battle.Logic;
 using Battle.Logic.Behavior.RegularBattle;
-using Define;
 
 namespace Battle.BattleMain
 {

@@ -3,7 +3,6 @@ using Y3.Data;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Define;
 
 namespace Battle.BattleMain
 {

@@ -1,5 +1,4 @@
 using biscuit.Utils;
-using Common.Define;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UniRx;
 using UniRx.Triggers;
-using DRAVILOR.Serialize;
 using Y3.Entities;
 using Y3.Utils;
 using DRAVILOR.Data;

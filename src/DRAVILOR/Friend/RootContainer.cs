@@ -10,7 +10,6 @@ using DRAVILOR.View.Thumb;
 using System.Collections.Generic;
 using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
-using DRAVILOR.LocalData;
 using Y3.Friend;
 
 namespace DRAVILOR.Friend

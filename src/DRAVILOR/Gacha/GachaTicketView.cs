@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using UniRx;
 using DRAVILOR.Data;
 using Y3.Utils;
-using DRAVILOR.UI.RecycleScrollView;
 using DRAVILOR.Sound;
 
 namespace DRAVILOR.Gacha

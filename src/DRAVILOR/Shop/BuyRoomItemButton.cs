@@ -2,11 +2,9 @@ using Y3.Data;
 namespace DRAVILOR.Shop
 {
     using System.Linq;
-    using Api.RequestEntity;
     using DG.Tweening;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utils;
     using Data;
 
     public class BuyRoomItemButton : Shop.BaseBuyItemButton

@@ -8,7 +8,6 @@ namespace DRAVILOR.Shop
     using UniRx;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utils;
     using Sound;
     using UI;
     using Data;

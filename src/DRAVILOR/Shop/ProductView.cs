@@ -3,12 +3,8 @@ namespace DRAVILOR.Shop
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;
-    using Api.RequestEntity;
     using Data;
-    using Utils;
-    using Character;
     using Sound;
-    using Script.UI;
 
     /// <summary>
     /// Product display card; only the sold-out flag is held here, and the serialized text and image

@@ -8,7 +8,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR;
-using DRAVILOR.Auth;
 using DRAVILOR.Data;
 using Y3.Entities;
 using Y3.Scene;

@@ -3,7 +3,6 @@ using Y3.Entities;
 using Y3.Data;
 using MiniJSON;
 using System.Collections.Generic;
-using Y3.TitleScene;
 
 namespace Y3.BraveSystem{
 	/// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Y3.Data;
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using UniRx;
 using Y3.Scene;
 using Y3.Utils;

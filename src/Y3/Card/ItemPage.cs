@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Y3.Items;
 using UniRx;
 using UnityEngine.SceneManagement;
 using Y3.View;

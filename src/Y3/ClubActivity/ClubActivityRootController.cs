@@ -5,8 +5,6 @@ using Y3.Data;
 using Y3.Scene;
 using biscuit.Utils;
 using System;
-using biscuit.Events;
-using biscuit.Network.APIClient;
 using UniRx;
 using DRAVILOR.ClubActivity;
 

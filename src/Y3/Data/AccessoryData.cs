@@ -1,6 +1,5 @@
 using System.Linq;
 using Y3.Utils;
-using Y3.App;
 
 namespace Y3.Data
 {

@@ -13,7 +13,6 @@ using Y3.Data;
 using Y3.Entities;
 using Y3.Scene;
 using Y3.UI;
-using Y3.UI.PortraitView;
 using Y3.Utils;
 using DRAVILOR.Deck;
 

@@ -3,13 +3,11 @@ namespace Y3.Deck {
 	using System;
 	using biscuit;
 	using DG.Tweening;
-	using MasterData;
 	using System.Collections.Generic;
 	using System.Linq;
 	using UnityEngine;
 	using UnityEngine.UI;
 	using UniRx;
-	using UpdateData;
 	using View;
 	using Y3.Card;
 	using Y3.Data;
@@ -19,7 +17,6 @@ namespace Y3.Deck {
 	using Y3.Utils;
 	using Y3.Utils.TextData;
 	using Y3.View;
-	using Y3.View.Gacha;
 	using Y3.View.Thumb;
 	using Y3.Tutorial;
 	using static Y3.View.Thumb.BaseThumbnailListController<Y3.Data.CardData>;

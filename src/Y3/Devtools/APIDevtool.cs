@@ -3,22 +3,13 @@ using UnityEngine.UI;
 using Y3.Entities;
 using y3unity.MasterData;
 using y3unity.UserData;
-using Y3.Interface;
 using UniRx;
 using Y3;
-using biscuit.Utils.Extension;
 using FlatBuffers;
 using Y3.Data;
-using Y3.Factory;
-using Y3.Events;
 using Y3.LocalData;
 using P31RestKit.Networking.JSON;
-using PaymentMethodId = Y3.P31BillingProcessor.PaymentMethodId;
-using Y3.Communications;
-using Y3.LocalData.Models.Entity.User;
-using Y3.LocalData.Models.Common;
 using Live2DUnity;
-using Y3.Presenter;
 using Y3.Modal;
 namespace Y3.Devtools
 {

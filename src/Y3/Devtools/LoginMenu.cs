@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using P31RestKit.Networking.JSON;
-using Y3.Events;
 using Y3.LocalData;
 using UniRx;
 

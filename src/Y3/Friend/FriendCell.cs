@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Y3.Data;
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using Y3.Scene;
 using Y3.Utils;
 using UniRx;

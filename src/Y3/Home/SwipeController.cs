@@ -11,7 +11,6 @@ using Y3.Utils;
 using Y3.Constants;
 using Y3.Sound;
 using biscuit.Utils;
-using Y3.Extensions;
 
 namespace Y3.Home
 {

@@ -1,4 +1,4 @@
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using Y3.Data;
 using UnityEngine.UI;
 using UnityEngine;

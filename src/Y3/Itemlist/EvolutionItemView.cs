@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Y3.Data;
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using Y3.Utils;
 using UniRx;
 using UniRx.Triggers;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Y3.Data;
 using Y3.Scene;
 using Y3.Sound;
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using Y3.Utils;
 using Y3.View;
 using UniRx.Triggers;

@@ -3,7 +3,6 @@ using Y3.Utils;
 using biscuit.Utils;
 using Y3.Scene;
 using DG.Tweening;
-using Y3.Language;
 using Y3.View;
 
 namespace Y3.Scene {

@@ -1,4 +1,3 @@
-using biscuit.Network.APIClient;
 using biscuit.Utils;
 using DG.Tweening;
 using UnityEngine;

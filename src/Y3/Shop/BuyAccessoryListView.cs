@@ -1,4 +1,3 @@
-using Y3.Conversation;
 using Y3.Data;
 using Y3.Scene;
 using Y3.Utils;

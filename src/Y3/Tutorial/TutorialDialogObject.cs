@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.Data;
-using Y3.Extensions;
 
 namespace Y3.Tutorial {
 	public class TutorialDialogObject : MonoBehaviour {

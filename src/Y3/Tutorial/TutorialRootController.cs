@@ -9,7 +9,6 @@ using Y3.Scene;
 using Y3.Gacha;
 using Y3.Data;
 using DG.Tweening;
-using biscuit.AssetBundle;
 using UnityEngine;
 
 namespace Y3.Tutorial

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Y3.Scene;
 using Y3.Entities;
-using Y3.MasterData;
 using Y3.Utils;
 using biscuit.Network;
 using biscuit.Utils;

@@ -5,7 +5,6 @@ namespace Y3.Utils
         using System.Linq;
         using System.Collections.Generic;
         using biscuit.Utils;
-        using biscuit.Resource.ResourceLoader;
 
 	/// <summary>
 	/// Caches one Sprite per character id so repeated menu visits reuse the loaded portrait.

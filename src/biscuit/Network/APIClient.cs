@@ -10,7 +10,6 @@ using System;
 using biscuit.App;
 using biscuit.Data;
 using biscuit.Data.Crypt;
-using biscuit.UI;
 
 using LitJson;
 

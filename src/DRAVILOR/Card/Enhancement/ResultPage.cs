@@ -5,7 +5,6 @@ using DG.Tweening;
 
 using DRAVILOR.Data;
 using Y3.Entities;
-using DRAVILOR.Extension;
 using Y3.Utils;
 using DRAVILOR.Sound;
 using Y3.Card;

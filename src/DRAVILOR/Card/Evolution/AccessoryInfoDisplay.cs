@@ -1,6 +1,4 @@
-using DRAVILOR.Itemlist;
 using DRAVILOR.Data;
-using DRAVILOR.View.Card;
 using Y3.Utils;
 using Y3.Tutorial;
 

@@ -10,11 +10,9 @@ using biscuit.Network;
 
 using Y3.Entities;
 using DRAVILOR.Data;
-using DRAVILOR.Network;
 using Y3.Scene;
 using Y3.Utils;
 using Y3.Tutorial;
-using DRAVILOR.Scenario;
 using Y3.Card;
 using Y3.Card.Evolution;
 using Y3.Data;

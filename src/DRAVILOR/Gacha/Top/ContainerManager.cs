@@ -7,12 +7,10 @@ using UniRx;
 using Y3.Scene;
 using DRAVILOR.Data;
 using Y3.Entities;
-using DRAVILOR.Animation;
 using Y3.Utils;
 using Y3.Scene.Modal;
 using DRAVILOR.Sound;
 using Y3.Tutorial;
-using DRAVILOR.Data.Tutorial;
 
 namespace DRAVILOR.Gacha.Top
 {

@@ -8,11 +8,9 @@ using UniRx;
 using DRAVILOR.Data;
 using Y3.Scene;
 using Y3.Entities;
-using DRAVILOR.Animation;
 using Y3.Utils;
 using Y3.Scene.Modal;
 using Y3.Tutorial;
-using DRAVILOR.Data.Tutorial;
 using Y3.Gacha;
 
 namespace DRAVILOR.Gacha.Top

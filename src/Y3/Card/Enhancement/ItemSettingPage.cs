@@ -9,8 +9,6 @@ using Y3.Tutorial;
 using Y3.Battle;
 using P31RestKit;
 using Y3.Scene;
-using Y3.Menu;
-using Y3.Data.Logger;
 using Y3.Battle.Helper;
 using biscuit.Utils;
 using DRAVILOR.Card.Enhancement;

@@ -1,6 +1,5 @@
 using Y3.Data;
 using Y3.Entities;
-using Y3.Networking;
 using Y3.Utils;
 using biscuit.Utils;
 using System;

@@ -9,7 +9,7 @@ namespace Y3.View.Thumb
 {
 
     // 一覧リスト
-    public class ThumbnailListView : Y3.UI.RecycleScrollView
+    public class ThumbnailListView : DRAVILOR.UI.RecycleScrollView
     {
         [UnityEngine.SerializeField]
         private MenuButton chgOrderButton;

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 using biscuit;
-using biscuit.UI;
 using biscuit.ABControl;
 
 using Elranix;
-using Elranix.Statement;
 
 namespace biscuit.Scenario.Command
 {

@@ -1,12 +1,10 @@
 using UnityEngine;
 
 using biscuit;
-using biscuit.UI;
 using biscuit.ABControl;
 using biscuit.Utils;
 
 using Elranix;
-using Elranix.Statement;
 
 using biscuit.Scenario.Entity;
 

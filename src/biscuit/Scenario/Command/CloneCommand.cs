@@ -1,7 +1,6 @@
 using UnityEngine;
 using Elranix;
 using biscuit.Scenario.Common;
-using biscuit.Utils.FastPath;
 using biscuit.Scenario.Entity;
 
 namespace biscuit.Scenario.Command

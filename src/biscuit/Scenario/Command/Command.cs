@@ -7,7 +7,6 @@ namespace biscuit.Scenario.Command
     using Elranix.Command;
     using DG.Tweening;
 
-    using biscuit.Scenario.View;
     using biscuit.Scenario.Entity;
     using biscuit.Scenario.Common;
 

@@ -1,0 +1,72 @@
+// The player's stand-in for the renderer and the pointer: the tree that `dump` prints and the lookup
+// of what `click` and `type` reach.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public static class Dump
+    {
+        // Active objects, scene by scene; a branch with nothing to show (no text, picture or control) is left out.
+        public static void Write(TextWriter o)
+        {
+            foreach (var scene in Engine.Scenes)
+            {
+                var lines = new List<string>();
+                foreach (var root in scene.GetRootGameObjects()) Walk(root, 1, lines);
+                if (lines.Count > 0) { o.WriteLine($"[{scene.name}]"); foreach (var l in lines) o.WriteLine(l); }
+            }
+        }
+
+        static bool Walk(GameObject go, int depth, List<string> lines)
+        {
+            if (!go.activeInHierarchy) return false;
+            int at = lines.Count;
+            var own = Describe(go);
+            lines.Add(new string(' ', depth * 2) + go.name + own);
+            bool shown = own.Length > 0;
+            foreach (Transform child in go.transform) shown |= Walk(child.gameObject, depth + 1, lines);
+            if (!shown) lines.RemoveRange(at, lines.Count - at);
+            return shown;
+        }
+
+        static string Describe(GameObject go)
+        {
+            var parts = new List<string>();
+            foreach (var t in go.GetComponents<Text>()) if (t.enabled && !string.IsNullOrEmpty(t.text)) parts.Add($"\"{t.text.Replace("\n", "\\n")}\"");
+            foreach (var i in go.GetComponents<Image>()) if (i.enabled && i.sprite != null) parts.Add($"image={i.sprite.name}");
+            foreach (var b in go.GetComponents<Button>()) parts.Add(b.IsInteractable() ? "[button]" : "[button, not interactable]");
+            foreach (var t in go.GetComponents<Toggle>()) parts.Add(t.isOn ? "[toggle on]" : "[toggle off]");
+            foreach (var f in go.GetComponents<InputField>()) parts.Add($"[input \"{f.text}\"]");
+            if (parts.Count == 0 && go.GetComponents<IPointerClickHandler>().Length > 0) parts.Add("[tap]");
+            return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
+        }
+    }
+
+    public static class Finder
+    {
+        static IEnumerable<GameObject> Active() =>
+            Engine.Scenes.SelectMany(s => s.GetRootGameObjects()).SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject);
+
+        static bool Named(GameObject go, string name) =>
+            go.name == name || go.GetComponentsInChildren<Text>().Any(t => t.text?.Trim() == name);
+
+        // An object name wins over a text; the first in tree order wins among equals.
+        public static GameObject Clickable(string name)
+        {
+            var all = Active().Where(g => g.GetComponents<Button>().Length > 0 || g.GetComponents<Toggle>().Length > 0
+                                          || g.GetComponents<IPointerClickHandler>().Length > 0).ToList();
+            return all.FirstOrDefault(g => g.name == name) ?? all.FirstOrDefault(g => Named(g, name));
+        }
+
+        public static GameObject Field(string name)
+        {
+            var all = Active().Where(g => g.GetComponents<InputField>().Length > 0).ToList();
+            return all.FirstOrDefault(g => g.name == name) ?? all.FirstOrDefault(g => Named(g, name));
+        }
+    }
+}

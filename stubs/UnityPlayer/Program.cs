@@ -1,0 +1,120 @@
+// Stand-in for the Unity player: the host's part and nothing more. It sets the data folder, starts the
+// game server stand-in on 127.0.0.1 and points the code's server host at it, loads build scene 0 from
+// the scene table, runs the [RuntimeInitializeOnLoadMethod] methods where Unity does (after the first
+// scene's Awake, before Start), drives the frame loop at about 60 frames a second, and reads typed
+// commands from standard input, one a line:
+//   dump               the loaded scenes' active objects as an indented tree (the renderer's stand-in)
+//   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
+//   type NAME TEXT     sets an InputField's text and ends the edit
+//   wait SECONDS       lets the game run that long before the next command
+//   quit               (end of input quits too)
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace UnityPlayer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            var data = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault()
+                ?? Environment.GetEnvironmentVariable("UNITY_DATA_DIR") ?? Path.Combine(Environment.CurrentDirectory, "player-data");
+            using var player = new Player(data, Console.Out);
+            player.Start();
+            var lines = new BlockingCollection<string>();
+            new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+            player.Run(lines);
+            return 0;
+        }
+    }
+
+    public sealed class Player : IDisposable
+    {
+        public const string ServerHost = "app.gameserver.example";
+        readonly TextWriter output;
+        readonly string dataDir;
+        float waitUntil;
+        bool quit;
+
+        public Player(string dataDir, TextWriter output)
+        {
+            this.dataDir = Path.GetFullPath(dataDir);
+            this.output = output;
+        }
+
+        public void Start()
+        {
+            Directory.CreateDirectory(dataDir);
+            Environment.SetEnvironmentVariable("UNITY_DATA_DIR", dataDir);
+            Engine.Reset();
+            SceneTable.Register();
+            var assembly = typeof(SceneBuildIndex).Assembly;
+            var init = assembly.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null).ToList();
+            foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad)) Call(m);
+            SceneManager.LoadScene(0);
+            Engine.LoadPendingScenes();
+            foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad)) Call(m);
+        }
+
+        static void Call(MethodInfo m)
+        {
+            try { m.Invoke(null, null); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine($"Exception in {m.DeclaringType}.{m.Name}: {e.InnerException}"); }
+        }
+
+        // Runs frames and the commands as they come, until quit or the end of input.
+        public void Run(BlockingCollection<string> commands)
+        {
+            while (!quit && !Engine.QuitRequested)
+            {
+                var start = Time.realtimeSinceStartup;
+                if (start >= waitUntil)
+                {
+                    if (commands.TryTake(out var line)) { Execute(line); continue; }
+                    if (commands.IsCompleted) break;
+                }
+                Engine.Frame();
+                int rest = (int)((1f / 60f - (Time.realtimeSinceStartup - start)) * 1000);
+                if (rest > 0) Thread.Sleep(rest);
+            }
+            Engine.SendToAll("OnApplicationQuit");
+        }
+
+        public void Execute(string line)
+        {
+            var parts = line.Trim().Split(' ', 2);
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "": break;
+                case "dump": Dump.Write(output); break;
+                case "click":
+                    var target = Finder.Clickable(arg);
+                    output.WriteLine(target != null && UnityEngine.EventSystems.EventSystem.Click(target) ? $"clicked {arg}" : $"nothing to click: {arg}");
+                    break;
+                case "type":
+                    var words = arg.Split(' ', 2);
+                    var field = Finder.Field(words[0]);
+                    output.WriteLine(field != null && UnityEngine.EventSystems.EventSystem.Type(field, words.Length > 1 ? words[1] : "")
+                        ? $"typed into {words[0]}" : $"no input field: {words[0]}");
+                    break;
+                case "wait":
+                    waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+                    break;
+                case "quit": quit = true; break;
+                default: output.WriteLine("commands: dump, click NAME, type NAME TEXT, wait SECONDS, quit"); break;
+            }
+            output.Flush();
+        }
+
+        public void Dispose() { }
+    }
+}

@@ -6,10 +6,11 @@ using Y3.Utils;
 using DRAVILOR.Data;
 using DRAVILOR.View.Thumb;
 using DRAVILOR.UI;
-using DRAVILOR.NOAH;
 using DRAVILOR.View;
 using UniRx;
 using UniRx.Triggers;
+using Y3.Data;
+using Y3.View.Thumb;
 
 /// <summary>
 /// Thumbnail grid of accessories with element filtering and sorting chosen in a settings modal.

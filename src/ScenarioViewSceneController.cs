@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using Y3.Download;
 using Y3.Scenario;
-using Y3.ABControl;
 using DG.Tweening;
 using System.Collections.Generic;
 using biscuit.Scenario;
@@ -13,6 +12,7 @@ using Y3.Sound;
 using UniRx;
 using biscuit.Network;
 using Y3.Data;
+using DRAVILOR;
 
 /// <summary>
 /// Scene that checks the scenario's resource version, downloads it if needed after asking the

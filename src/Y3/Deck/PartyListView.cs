@@ -7,12 +7,11 @@ using UnityEngine.UI;
 using UniRx;
 using Y3.Data;
 using Y3.Entities;
-using Y3.Formula.Character;
 using Y3.Sound;
-using Y3.Status;
 using Y3.Utils;
 using Y3.View.Thumb;
 using static Y3.Deck.DeckConstants;
+using DRAVILOR.Deck;
 
 namespace Y3.Deck
 {

@@ -1,12 +1,11 @@
-using DRAVILOR.Itemlist;
 using DRAVILOR.Data;
-using DRAVILOR.View.Card;
 using Y3.Utils;
 using Y3.Tutorial;
 
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using Y3.Data;
 
 namespace DRAVILOR.Card.Evolution {
 	/// <summary>

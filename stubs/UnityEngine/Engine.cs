@@ -571,7 +571,11 @@ namespace UnityEngine
                 if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                 {
                     if (depth >= PlaceholderDepth) continue;
-                    var child = PlaceholderChild(comp.transform, f.Name);
+                    // Each sits in a panel of its own, as scene objects sit under the controller's
+                    // canvas rather than on it, so a field's parent is never the controller itself.
+                    var panel = PlaceholderChild(comp.transform, f.Name + "Panel");
+                    panel.gameObject.placeholderDepth--;
+                    var child = PlaceholderChild(panel, f.Name);
                     value = t == typeof(GameObject) ? (Object)child.gameObject : child.gameObject.GetComponent(t);
                 }
                 else value = Blank(t, f.Name);

@@ -116,7 +116,7 @@ namespace Tests.UnityEngineStandIn
             Engine.Frame();
             var h = Object.FindObjectOfType<Holder>();
             Assert.NotNull(h.Inner);
-            Assert.Same(h.transform, h.Inner.parent);
+            Assert.Same(h.transform, h.Inner.parent.parent);
             Assert.Equal("outside", h.outside.name);
             Assert.Empty(h.list);
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using DRAVILOR.Data;
 using Y3.Data;
 using Y3.Sound;
 using Y3.UI;

@@ -10,6 +10,7 @@ using DRAVILOR.View;
 using DRAVILOR.View.Thumb;
 using Y3.Data;
 using Y3.View.Thumb;
+using Y3.Deck;
 
 public class EditMainUnit : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Utils;
 using DRAVILOR.Data;
+using Y3.Deck;
 
 namespace DRAVILOR.Deck
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Y3.Deck;
 
 namespace DRAVILOR.Deck
 {

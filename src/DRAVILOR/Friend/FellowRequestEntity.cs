@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Y3.Entities;
 using DRAVILOR.Data;
+using Y3.Data;
 
 namespace DRAVILOR.Friend
 {

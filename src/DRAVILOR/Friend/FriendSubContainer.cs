@@ -7,6 +7,7 @@ using Y3.Entities;
 using DRAVILOR.Friend;
 using Y3.Scene;
 using Y3.Friend;
+using Y3.Data;
 
 namespace DRAVILOR.Friend
 {

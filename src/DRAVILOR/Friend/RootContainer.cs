@@ -12,6 +12,7 @@ using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
 using DRAVILOR.LocalData;
 using Y3.Friend;
+using Y3.Data;
 
 namespace DRAVILOR.Friend
 {

@@ -47,7 +47,7 @@ namespace DRAVILOR.Gacha
     public class PickupContent
     {
         //アイテム種別
-        public Data.ItemCategory item_category_id;
+        public Y3.Data.ItemCategory item_category_id;
         //アイテムマスターID
         public long master_id;
     }
@@ -73,7 +73,7 @@ namespace DRAVILOR.Gacha
         }
     }
 
-    public class GachaTicketData : Data.IMasterDataLinkable<GachaTicketData, MasterGachaTicketData, int>
+    public class GachaTicketData : Y3.Data.IMasterDataLinkable<GachaTicketData, MasterGachaTicketData, int>
     {
         public int id;
         public int master_id;

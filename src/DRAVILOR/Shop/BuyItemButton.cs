@@ -26,11 +26,11 @@ namespace DRAVILOR.Shop
             // availability.
             switch (itemData.GetItemCategory())
             {
-                case Data.ItemCategory.EnhancementItem:
+                case Y3.Data.ItemCategory.EnhancementItem:
                     this.exist = GetExistEnhance(itemData);
                     this.m = itemData.GetEnhancementItemData();
                     break;
-                case Data.ItemCategory.EvolutionItem:
+                case Y3.Data.ItemCategory.EvolutionItem:
                     this.exist = GetExistEvo(itemData);
                     this.m = itemData.GetEvolutionItemData();
                     break;

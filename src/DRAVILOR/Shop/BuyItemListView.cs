@@ -24,13 +24,13 @@ namespace DRAVILOR.Shop
             // Categories not listed keep the popup's default display maximum.
             switch (item.item_category_id)
             {
-                case Data.ItemCategory.EnhancementItem:
+                case Y3.Data.ItemCategory.EnhancementItem:
                     popup.displayMaxquantity = Data.DisplayMaxCount.EnhancementItem;
                     break;
-                case Data.ItemCategory.EvolutionItem:
+                case Y3.Data.ItemCategory.EvolutionItem:
                     popup.displayMaxquantity = Data.DisplayMaxCount.EvolutionItem;
                     break;
-                case Data.ItemCategory.StaminaItem:
+                case Y3.Data.ItemCategory.StaminaItem:
                     popup.displayMaxquantity = Data.DisplayMaxCount.StaminaItem;
                     break;
             }

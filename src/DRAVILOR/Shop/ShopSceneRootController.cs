@@ -15,6 +15,7 @@ using Y3.Scene;
 using DRAVILOR.Sound;
 using Y3.Utils;
 using Y3.Shop;
+using Y3.Data;
 
 namespace DRAVILOR.Shop
 {

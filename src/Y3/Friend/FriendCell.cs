@@ -6,6 +6,7 @@ using Y3.Scene;
 using Y3.Utils;
 using UniRx;
 using UnityEngine.SceneManagement;
+using DRAVILOR.Friend;
 
 namespace Y3.Friend
 {

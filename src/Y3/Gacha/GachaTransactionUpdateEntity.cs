@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Y3.Data;
 using Y3.Entities;
+using DRAVILOR.Gacha;
 
 namespace Y3.Gacha
 {

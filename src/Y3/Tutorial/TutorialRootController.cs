@@ -11,6 +11,7 @@ using Y3.Data;
 using DG.Tweening;
 using biscuit.AssetBundle;
 using UnityEngine;
+using DRAVILOR.Gacha;
 
 namespace Y3.Tutorial
 {

@@ -14,6 +14,7 @@ using Y3.Scene.Modal;
 using Y3.Tutorial;
 using DRAVILOR.Data.Tutorial;
 using Y3.Gacha;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha.Top
 {

@@ -31,8 +31,7 @@ namespace Tests.Entities
                 calls.Add(req.Method + " " + req.Target + " " + req.Body);
                 return (200, "Content-Type: application/json\r\n", Encoding.UTF8.GetBytes(answers[req.Method + " " + req.Target]));
             });
-            System.Environment.SetEnvironmentVariable("UNITY_HOSTS", System.Environment.GetEnvironmentVariable("UNITY_HOSTS").Replace("api.game.test", "app.gameserver.example"));
-            APIClient.Instance.EndPoint = "http://app.gameserver.example/api/v1";
+            APIClient.Instance.EndPoint = "http://api.game.test/api/v1";
 
             ShopEntity shops = null;
             BaseEntity<ShopEntity>.Get(x => shops = x, e => Assert.Fail(e.bodyText));

@@ -32,8 +32,7 @@ namespace Tests.Story
                 calls.Add(req.Method + " " + req.Target);
                 return (200, "Content-Type: application/json\r\n", Encoding.UTF8.GetBytes(answers[req.Target]));
             });
-            System.Environment.SetEnvironmentVariable("UNITY_HOSTS", System.Environment.GetEnvironmentVariable("UNITY_HOSTS").Replace("api.game.test", "app.gameserver.example"));
-            APIClient.Instance.EndPoint = "http://app.gameserver.example/api/v1";
+            APIClient.Instance.EndPoint = "http://api.game.test/api/v1";
             var story = new StoryData();
             bool done = false;
             void Run(System.Action<System.Action> refresh) { done = false; refresh(() => done = true); Assert.True(Engine.RunUntil(() => done, 10)); }

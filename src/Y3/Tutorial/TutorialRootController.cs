@@ -10,6 +10,7 @@ using Y3.Gacha;
 using Y3.Data;
 using DG.Tweening;
 using UnityEngine;
+using DRAVILOR.Gacha;
 
 namespace Y3.Tutorial
 {

@@ -12,6 +12,7 @@ using Y3.Utils;
 using Y3.Scene.Modal;
 using Y3.Tutorial;
 using Y3.Gacha;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha.Top
 {

@@ -15,7 +15,7 @@ using Y3.View.Thumb;
 /// <summary>
 /// Thumbnail grid of accessories with element filtering and sorting chosen in a settings modal.
 /// </summary>
-public class AccessoryThumbnailListController : BaseThumbnailListController<DRAVILOR.Data.AccessoryData>
+public class AccessoryThumbnailListController : BaseThumbnailListController<Y3.Data.AccessoryData>
 {
 	[SerializeField]
 	private AccessoryThumbnail thumbnailPrefab;

@@ -1040,7 +1040,7 @@ public class BattleGridManager : MonoBehaviour
         public List<int> MoveTargetPairId;
 
         public GameObject PosObj;
-        public Battle.BattleMain.GridPosController PosCtr;
+        public BattleMain.GridPosController PosCtr;
 
         public int PosX                 = 0;
         public int PosY                 = 0;

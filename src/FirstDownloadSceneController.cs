@@ -37,7 +37,7 @@ public class FirstDownloadSceneController : SceneRootController {
 	private UnityEngine.UI.Text progressText;
 
 	private Y3.GameResourceManager gameResource;
-	private Y3.ScenarioCommonResourceManager scenarioResource;
+	private DRAVILOR.ScenarioCommonResourceManager scenarioResource;
 
 	/// <summary>
 	/// Crypt type in effect on entry, restored after each stretch where crypting is turned off for

@@ -24,7 +24,7 @@ public class IABSceneRootController : SceneRootController, ILoading
     [SerializeField] UILoading loading;
     [SerializeField] Button nextButton;
     [SerializeField] Button prevButton;
-    [SerializeField] DRAVILOR.UI.Pagenation pagenation;
+    [SerializeField] Y3.UI.Pagenation pagenation;
 
     private bool hasRegistered;
 

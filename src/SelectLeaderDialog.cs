@@ -31,7 +31,7 @@ public class SelectLeaderDialog : MonoBehaviour, ModalBase
     /// Shows the card's name, description and element bar; element starts at 1, so it maps to
     /// sprite index 0.
     /// </summary>
-    public void SetData(DRAVILOR.Data.CardData data)
+    public void SetData(Y3.Data.CardData data)
     {
         var instance = Instantiate(thumbPrefab, thumbSlot, false) as CardThumbnail;
         instance.SetData(data);

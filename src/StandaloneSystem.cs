@@ -42,14 +42,14 @@ using DRAVILOR.Gacha;
 /// </summary>
 public class StandaloneSystem
 {
-	private static Y3.Gacha.GachaEntity gachaEntity;
+	private static DRAVILOR.Gacha.GachaEntity gachaEntity;
 	private static int lot_count;
 	private static ShopEntity shopData;
 	private static GuestEntity guestData;
 	private static Y3.Present.PresentsEntity presentData;
-	private static Y3.Friend.FriendEntity friendData;
-	private static Y3.ClubActivity.ReceivableRequestEntity activityRequestData;
-	private static Y3.ClubActivity.SlotEntity activitySlotData;
+	private static DRAVILOR.Friend.FriendEntity friendData;
+	private static DRAVILOR.ClubActivity.ReceivableRequestEntity activityRequestData;
+	private static DRAVILOR.ClubActivity.SlotEntity activitySlotData;
 
 	/// <summary>
 	/// Runs once, before the first member access, so master data is loaded before any handler reads
@@ -404,7 +404,7 @@ public class StandaloneSystem
 
 	#region Friend
 
-	public static void FriendEntity(Action<Y3.Friend.FriendEntity> onSuccess)
+	public static void FriendEntity(Action<DRAVILOR.Friend.FriendEntity> onSuccess)
 	{
 		if (friendData == null)
 		{
@@ -416,19 +416,19 @@ public class StandaloneSystem
 		Success(onSuccess, copyData);
 	}
 
-	public static void SendFellowRequestEntity(Y3.Friend.SendFellowRequestEntity.Request req, Action<Y3.Friend.SendFellowRequestEntity> onSuccess)
+	public static void SendFellowRequestEntity(DRAVILOR.Friend.SendFellowRequestEntity.Request req, Action<DRAVILOR.Friend.SendFellowRequestEntity> onSuccess)
 	{
 		Y3.Friend.SendFellowRequestEntity session = new Y3.Friend.SendFellowRequestEntity();
 		Success(onSuccess, session);
 	}
 
-	public static void UpdateFellowRequestEntity(Y3.Friend.UpdateFellowRequestEntity.Request req, Action<Y3.Friend.UpdateFellowRequestEntity> onSuccess)
+	public static void UpdateFellowRequestEntity(DRAVILOR.Friend.UpdateFellowRequestEntity.Request req, Action<DRAVILOR.Friend.UpdateFellowRequestEntity> onSuccess)
 	{
 		Y3.Friend.UpdateFellowRequestEntity session = new Y3.Friend.UpdateFellowRequestEntity();
 		Success(onSuccess, session);
 	}
 
-	public static void DeleteFriendEntity(Y3.Friend.DeleteFriendEntity.Request req, Action<Y3.Friend.DeleteFriendEntity> onSuccess)
+	public static void DeleteFriendEntity(DRAVILOR.Friend.DeleteFriendEntity.Request req, Action<DRAVILOR.Friend.DeleteFriendEntity> onSuccess)
 	{
 		Y3.Friend.DeleteFriendEntity session = new Y3.Friend.DeleteFriendEntity();
 		Success(onSuccess, session);
@@ -491,7 +491,7 @@ public class StandaloneSystem
 
 	#endregion
 
-	public static void DeckUpdateEntity(Y3.Deck.DeckUpdateEntity.Request req, Action<Y3.Deck.DeckUpdateEntity> onSuccess)
+	public static void DeckUpdateEntity(DRAVILOR.Deck.DeckUpdateEntity.Request req, Action<DRAVILOR.Deck.DeckUpdateEntity> onSuccess)
 	{
 	}
 

@@ -10,7 +10,7 @@ using biscuit;
 
 using DG.Tweening;
 using Y3.Data;
-using BattleConstants = Y3.BattleConstants;
+using BattleConstants = Battle.BattleMain.BattleConstants;
 using Track = Y3.SplineClip.Track;
 
 namespace Battle.BattleMain

@@ -54,7 +54,7 @@ namespace DRAVILOR.Deck
         DeckCardData data;
         long? mainCardId;
 
-		public DRAVILOR.Data.DeckCardData DeckData { get { return data; } }
+		public Y3.Data.DeckCardData DeckData { get { return data; } }
 
 		/// <summary>
 		/// Reads as 0 when there is no data or no main card, so callers get a plain long instead of

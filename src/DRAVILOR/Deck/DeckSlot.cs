@@ -125,7 +125,7 @@ namespace DRAVILOR.Deck
     /// <summary>
     /// A null accessory only hides an existing thumbnail and never creates one.
     /// </summary>
-    public void Setup(Data.AccessoryData data = null, bool animateAlways = false, bool isFriend = false)
+    public void Setup(Y3.Data.AccessoryData data = null, bool animateAlways = false, bool isFriend = false)
     {
       if (data != null)
       {
@@ -179,7 +179,7 @@ namespace DRAVILOR.Deck
     }
     
     
-    public void Setup(Data.CardData data = null, bool animateAlways = false, bool isFriend = false)
+    public void Setup(Y3.Data.CardData data = null, bool animateAlways = false, bool isFriend = false)
     {
       if (data != null)
       {

@@ -109,7 +109,7 @@ namespace DRAVILOR.Gacha
     /// Master tables read with SQLite; the table name must match the database.
     /// </summary>
     [SQLite4Unity3d.Table("gacha_tickets")]
-    public class MasterGachaTicketData : Data.MasterItemData
+    public class MasterGachaTicketData : Y3.Data.MasterItemData
     {
         //ガチャ種別
         public int gacha_kind { get; set; }
@@ -118,7 +118,7 @@ namespace DRAVILOR.Gacha
     }
 
     [SQLite4Unity3d.Table("gachas")]
-    public class MasterGachas : Data.BaseMasterData
+    public class MasterGachas : Y3.Data.BaseMasterData
     {
         //レアリティ1のピックアップ内容の種別
         public string pickup_type { get; set; }

@@ -16,7 +16,7 @@ namespace Y3.View
         protected Text titleTxt;
 
         [SerializeField]
-        protected Y3.UI.RecycleScrollView recScroll;
+        protected DRAVILOR.UI.RecycleScrollView recScroll;
 
         /// <summary>
         /// Both count texts must be assigned, or this throws.

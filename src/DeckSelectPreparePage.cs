@@ -1,3 +1,4 @@
+using static biscuit.Network.APIClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,14 +3,14 @@ namespace DRAVILOR.ClubActivity
     /// <summary>
     /// Response of the challenge result call. The reward and familiarity change arrive in result.
     /// </summary>
-    public class ChallengeResultEntity : Entities.BaseEntity<ChallengeResultEntity>
+    public class ChallengeResultEntity : Y3.Entities.BaseEntity<ChallengeResultEntity>
     {
         public ResultData result;
 
         /// <summary>
         /// チャレンジ結果取得のリクエスト
         /// </summary>
-        public class Request : Entities.EntityRequest
+        public class Request : Y3.Entities.EntityRequest
         {
             public long activity_challenge_id;
 

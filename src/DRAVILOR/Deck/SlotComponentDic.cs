@@ -8,7 +8,7 @@ namespace DRAVILOR.Deck
   /// Serializable so the slot-to-component map can be set in the inspector.
   /// </summary>
   [Serializable]
-  public class SlotComponentDic : Utils.SerializableDictionaryBase<DeckConstants.SlotType, DeckSupportComponent>
+  public class SlotComponentDic : Y3.Utils.SerializableDictionaryBase<DeckConstants.SlotType, DeckSupportComponent>
   {
   }
 }

@@ -7,6 +7,7 @@ using biscuit.Utils;
 using System;
 using UniRx;
 using DRAVILOR.ClubActivity;
+using static biscuit.Network.APIClient;
 
 namespace Y3.ClubActivity
 {

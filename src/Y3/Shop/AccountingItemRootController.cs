@@ -1,3 +1,4 @@
+using static biscuit.Network.APIClient;
 using biscuit.Utils;
 using DG.Tweening;
 using UnityEngine;

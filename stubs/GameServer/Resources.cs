@@ -301,6 +301,17 @@ namespace GameServer
                 var file = list?.FirstOrDefault(f => f.Name == m.Groups[3].Value);
                 return file == null ? NotFound() : new HttpResponse { ContentType = "application/octet-stream", Body = file.Bytes };
             }
+            if (request.Path.StartsWith("/web/gachas/") && long.TryParse(request.Path.Substring("/web/gachas/".Length), out var gacha))
+            {
+                // The gacha's detail page: its prizes and their rates, from the weights.
+                var prizes = Master.Rows("SELECT * FROM gacha_prizes WHERE product_id = $1 ORDER BY weight DESC", gacha);
+                if (prizes.Count == 0) return NotFound();
+                double total = prizes.Sum(p => p.Int("weight"));
+                var rows = string.Concat(prizes.Select(p => "<tr><td>" + Html(ItemName(p.Int("item_category_id"), p.Long("master_id"))) + "</td><td>" +
+                    (p.Int("weight") * 100 / total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "%</td></tr>"));
+                var page = "<html><body><table>" + rows + "</table></body></html>";
+                return new HttpResponse { ContentType = "text/html; charset=UTF-8", Body = Encoding.UTF8.GetBytes(page) };
+            }
             if (request.Path.StartsWith("/web/articles/"))
             {
                 var article = Master.Row("SELECT * FROM articles WHERE label = $1", request.Path.Substring("/web/articles/".Length));

@@ -1,6 +1,6 @@
 // Stand-in of the game's server (see /work/shared/DESIGN.md, "The game server stand-in"): HTTP on
-// 127.0.0.1, the paths of Y3/Entities/BaseEntity.cs under /api/v1, bodies GK-encoded both ways when the
-// client sends them so (Content-Type application/x-gk-json), a session cookie, and answers computed from
+// 127.0.0.1, the paths of Y3/Entities/BaseEntity.cs under /api/v1, bodies GK-encoded both ways
+// (Content-Type application/x-gk-json), a session cookie, and answers computed from
 // the user's state and the master data. Calls before login go under the client's built-in key (new GK());
 // after POST /sessions, under the session's gk_key.
 using System;
@@ -129,14 +129,16 @@ namespace GameServer
         }
 
         /// <summary>
-        /// GK-encoded when the client sent the GK content type (it decodes an answer only then), under the
-        /// key its call came under; errors go as plain JSON, so that a client holding another key still
-        /// reads them.
+        /// GK-encoded under the key the call came under, as the client (in GK mode for every API call,
+        /// ApplicationInitialize's use_gk) reads it; plain when the call declares another content type (the
+        /// client without GK). A bodiless GET carries no content type. Errors go as plain JSON, so that a
+        /// client holding another key still reads them.
         /// </summary>
         static HttpResponse Answer(HttpRequest request, int status, string json, GK key)
         {
             var response = new HttpResponse { Status = status, Body = Encoding.UTF8.GetBytes(json) };
-            if (key != null && request.Header("Content-Type") == GkContentType)
+            var type = request.Header("Content-Type");
+            if (key != null && (type == null || type == GkContentType))
             {
                 response.ContentType = GkContentType;
                 response.Body = key.Encode(response.Body);

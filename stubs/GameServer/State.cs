@@ -76,7 +76,7 @@ namespace GameServer
         public long Id;
         public string Uuid, Code, SessionKey;
         public string Nickname = string.Empty, Comment = string.Empty;
-        public string InheritedPassword;
+        public string InheritedPassword, Birthdate;
         public int TutorialProgress;
         public bool Tutee = true;
         public int RegulationVersion;
@@ -93,6 +93,7 @@ namespace GameServer
         public List<Item> EvolutionItems = new List<Item>();
         public List<Item> StaminaItems = new List<Item>();
         public List<Item> GachaTickets = new List<Item>();
+        public List<Item> ClubSheets = new List<Item>();
         public List<Deck> Decks = new List<Deck>();
         public List<Gift> Gifts = new List<Gift>();
         public List<StageProgress> Stages = new List<StageProgress>();
@@ -103,8 +104,11 @@ namespace GameServer
         public Dictionary<long, int> BraveComponents = new Dictionary<long, int>();
         public List<long> AdventureBooksRead = new List<long>();
         public List<long> AdventureBooks = new List<long>();
-        public List<long> Friends = new List<long>();
-        public List<long> FriendRequestsSent = new List<long>();
+        /// <summary>Friends by user code.</summary>
+        public List<string> Friends = new List<string>();
+        public List<FellowRequest> FellowRequests = new List<FellowRequest>();
+        public List<ClubSlot> ClubSlots = new List<ClubSlot>();
+        public List<OrderedSheet> OrderedSheets = new List<OrderedSheet>();
         public Dictionary<string, int> Counters = new Dictionary<string, int>();
 
         public int Count(string counter) => Counters.TryGetValue(counter, out var n) ? n : 0;

@@ -128,6 +128,7 @@ namespace GameServer
                 Grant(user, grant.Int("item_category_id"), grant.Long("content_id"), grant.Int("quantity"));
             }
             NewDecks(user);
+            SeedRequests(user);
             return user;
         }
 
@@ -157,6 +158,9 @@ namespace GameServer
         }
 
         public static int Int(JsonData data, string name) => (int)Long(data, name);
+
+        public static long? AsLong(JsonData v) => v == null ? (long?)null : v.IsLong ? (long)v : v.IsInt ? (int)v : v.IsDouble ? (long)(double)v
+            : v.IsString && long.TryParse((string)v, out var n) ? n : (long?)null;
 
         public static JsonData Member(JsonData data, string name)
         {

@@ -10,6 +10,9 @@ namespace GameServer
             RouteGacha();
             RouteMissions();
             RouteShop();
+            RouteCards();
+            RouteFriends();
+            RouteClub();
         }
     }
 }

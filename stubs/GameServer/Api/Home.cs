@@ -123,6 +123,7 @@ namespace GameServer
             if (user.LastCheckinDay == today || user.Tutee) return Arr(calendars);
             user.LastCheckinDay = today;
             user.CheckinDays++;
+            user.AddCount("checkin_days");
             foreach (var bonus in Master.Rows("SELECT * FROM login_bonuses ORDER BY id"))
             {
                 var items = Master.Rows("SELECT * FROM login_bonus_items WHERE login_bonus_id = $1 ORDER BY day", bonus.Long("id"));
@@ -334,23 +335,20 @@ namespace GameServer
             {
                 case ItemCategory.Card:
                     Card card = null;
-                    for (int i = 0; i < quantity; i++)
-                    {
-                        var m = CardMaster(masterId);
-                        card = new Card { Id = State.NewId(), MasterId = masterId, Level = m.Int("min_level"), EvolutionLevel = m.Int("evolution_level") };
-                        user.Cards.Add(card);
-                    }
+                    for (int i = 0; i < quantity; i++) card = GainCard(user, masterId);
                     return card;
                 case ItemCategory.Accessory:
                     if (Master.ById("accessories", masterId) == null) throw new ApiError(404, "E2002", "no accessory " + masterId);
                     var accessory = user.Accessories.FirstOrDefault(a => a.MasterId == masterId);
+                    // Quantity counts the spare copies, which enhancement uses up.
                     if (accessory != null) accessory.Quantity += quantity;
-                    else user.Accessories.Add(accessory = new Accessory { Id = State.NewId(), MasterId = masterId, Quantity = quantity });
+                    else user.Accessories.Add(accessory = new Accessory { Id = State.NewId(), MasterId = masterId, Quantity = quantity - 1 });
                     return accessory;
                 case ItemCategory.EnhancementItem: return AddItem(user.EnhancementItems, "enhancement_items", masterId, quantity);
                 case ItemCategory.EvolutionItem: return AddItem(user.EvolutionItems, "evolution_items", masterId, quantity);
                 case ItemCategory.StaminaItem: return AddItem(user.StaminaItems, "stamina_items", masterId, quantity);
                 case ItemCategory.GachaTicket: return AddItem(user.GachaTickets, "gacha_tickets", masterId, quantity);
+                case ItemCategory.ClubActivityRequest: return AddItem(user.ClubSheets, "activity_request_sheets", masterId, quantity);
                 case ItemCategory.GameCoinPoint: user.Money += quantity; return null;
                 case ItemCategory.FriendPoint: user.FriendPoint += quantity; return null;
                 case ItemCategory.BillingPoint: user.FreeBillingPoint += quantity; return null;

@@ -17,7 +17,23 @@ INSERT INTO settings VALUES
   ('se_seconds', '1'),
   ('voice_seconds', '3'),
   ('adv_bgm_seconds', '120'),
-  ('adv_se_seconds', '2');
+  ('adv_se_seconds', '2'),
+  ('big_hit_percent', '20'),
+  ('max_skill_level', '20'),
+  ('enhancement_familiarity', '10'),
+  ('max_potential', '10'),
+  ('accessory_brave_coin', '1'),
+  ('stamina_recovery_price', '50'),
+  ('weekday_stamina_recovery_price', '30'),
+  ('item_capacity_price', '50'),
+  ('item_capacity_step', '10'),
+  ('max_item_capacity', '400'),
+  ('friend_point_fellow', '10'),
+  ('friend_point_guest', '5'),
+  ('supporter_count', '10'),
+  ('club_slot_count', '3'),
+  ('club_quick_finish_price', '10'),
+  ('club_big_hit_percent', '15');
 
 -- The pages GET /articles links to (served at /web/articles/<label>).
 CREATE TABLE articles (kind INTEGER PRIMARY KEY, label TEXT, title TEXT, body TEXT);
@@ -39,7 +55,9 @@ INSERT INTO new_user_grants VALUES
   (7, enum_of('ItemCategory', 'EnhancementItem'), 2, 3),
   (8, enum_of('ItemCategory', 'EvolutionItem'), 1, 2),
   (9, enum_of('ItemCategory', 'StaminaItem'), 1, 3),
-  (10, enum_of('ItemCategory', 'GachaTicket'), 1, 2);
+  (10, enum_of('ItemCategory', 'GachaTicket'), 1, 2),
+  (11, enum_of('ItemCategory', 'ClubActivityRequest'), 1, 2),
+  (12, enum_of('ItemCategory', 'ClubActivityRequest'), 2, 1);
 
 -- Login bonuses (LoginBonusData): a daily calendar that repeats, a start dash for the first days, and a
 -- continue bonus every seventh day. The item of the day goes to the present box.
@@ -98,17 +116,17 @@ INSERT INTO gacha_products VALUES
   (2, 2, 'Moon Arrow Gacha', 'Mira Kato appears more often.', 0, 0, 302, enum_of('Kind', 'Billing'), enum_of('ItemCategory', 'Card'), 10021),
   (3, 3, 'Beginner Gacha', 'One draw for newcomers, once only.', 0, 0, 303, enum_of('Kind', 'First'), enum_of('ItemCategory', 'Card'), 10041);
 
--- consumable: false for a lineup that can be drawn only once per user (a daily or first-time price).
-CREATE TABLE gacha_lineups (id INTEGER PRIMARY KEY, product_id INTEGER, consumable INTEGER, consumption_resource_id INTEGER,
+-- once_per: '' for a lineup drawn at will, 'day' for one drawn once a game day, 'ever' for one drawn once.
+CREATE TABLE gacha_lineups (id INTEGER PRIMARY KEY, product_id INTEGER, once_per TEXT, consumption_resource_id INTEGER,
   consumption_amount INTEGER, lot_count INTEGER);
 INSERT INTO gacha_lineups VALUES
-  (1, 1, 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 100, 1),
-  (2, 1, 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 1000, 10),
-  (3, 1, 1, enum_of('ConsumptionResourceId', 'TicketSingle'), 1, 1),
-  (4, 2, 1, enum_of('ConsumptionResourceId', 'BillingPoint'), 50, 1),
-  (5, 2, 1, enum_of('ConsumptionResourceId', 'BillingPoint'), 500, 10),
-  (6, 2, 0, enum_of('ConsumptionResourceId', 'DailyBillingPoint'), 10, 1),
-  (7, 3, 0, enum_of('ConsumptionResourceId', 'BillingPoint'), 0, 1);
+  (1, 1, '', enum_of('ConsumptionResourceId', 'FriendPoint'), 100, 1),
+  (2, 1, '', enum_of('ConsumptionResourceId', 'FriendPoint'), 1000, 10),
+  (3, 1, '', enum_of('ConsumptionResourceId', 'TicketSingle'), 1, 1),
+  (4, 2, '', enum_of('ConsumptionResourceId', 'BillingPoint'), 50, 1),
+  (5, 2, '', enum_of('ConsumptionResourceId', 'BillingPoint'), 500, 10),
+  (6, 2, 'day', enum_of('ConsumptionResourceId', 'DailyBillingPoint'), 10, 1),
+  (7, 3, 'ever', enum_of('ConsumptionResourceId', 'BillingPoint'), 0, 1);
 
 CREATE TABLE gacha_prizes (id INTEGER PRIMARY KEY, product_id INTEGER, item_category_id INTEGER, master_id INTEGER,
   quantity INTEGER, weight INTEGER);
@@ -123,3 +141,92 @@ INSERT INTO gacha_prizes VALUES
   (8, 2, enum_of('ItemCategory', 'Accessory'), 3, 1, 25),
   (9, 2, enum_of('ItemCategory', 'Accessory'), 4, 1, 20),
   (10, 3, enum_of('ItemCategory', 'Card'), 10041, 1, 1);
+
+-- What the cook and the eater say at a card enhancement (EnhancementResultEntitiy).
+CREATE TABLE enhancement_lines (id INTEGER PRIMARY KEY, character_id INTEGER, kind TEXT, message TEXT, voice_id TEXT);
+INSERT INTO enhancement_lines (character_id, kind, message, voice_id) VALUES
+  (1, 'cook', 'One bowl, coming right up!', 'c01_word'), (1, 'eat', 'Warm and filling. Thank you!', 'c01_self'),
+  (2, 'cook', 'I measured everything twice.', 'c02_word'), (2, 'eat', 'Just the right amount of salt.', 'c02_self'),
+  (3, 'cook', 'Extra noodles, just for you.', 'c03_word'), (3, 'eat', 'I could eat three more.', 'c03_self'),
+  (4, 'cook', 'Careful, it is hot.', 'c04_word'), (4, 'eat', 'That gave me strength.', 'c04_self'),
+  (5, 'cook', 'Fresh herbs from the garden.', 'c05_word'), (5, 'eat', 'It tastes like spring.', 'c05_self');
+
+-- Missions (MissionListEntity): a mission counts a counter of the user up to its target; a claim sends the
+-- rewards to the present box. Counters: checkin_days, stage_clears, battle_wins, gacha_draws,
+-- card_enhancements, card_evolutions, accessory_enhancements, friends.
+CREATE TABLE missions (id INTEGER PRIMARY KEY, title TEXT, reward_message TEXT, rank INTEGER, transition_screen_kind TEXT,
+  counter TEXT, target INTEGER, beginner INTEGER);
+INSERT INTO missions VALUES
+  (1, 'Clear your first stage', 'For your first clear', 1, 'story', 'stage_clears', 1, 1),
+  (2, 'Enhance a card', 'For a stronger card', 1, 'card/enhancement', 'card_enhancements', 1, 1),
+  (3, 'Draw a gacha', 'For your first draw', 1, 'gacha', 'gacha_draws', 1, 1),
+  (4, 'Check in on three days', 'For coming back', 2, '', 'checkin_days', 3, 0),
+  (5, 'Win five battles', 'For five victories', 2, 'story', 'battle_wins', 5, 0),
+  (6, 'Evolve a card', 'For an evolution', 2, 'card/evolution', 'card_evolutions', 1, 0),
+  (7, 'Enhance an accessory', 'For a brighter accessory', 2, 'accessory', 'accessory_enhancements', 1, 0),
+  (8, 'Make a friend', 'For a new friend', 3, 'friend', 'friends', 1, 0);
+
+CREATE TABLE mission_rewards (id INTEGER PRIMARY KEY, mission_id INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER);
+INSERT INTO mission_rewards (mission_id, item_category_id, master_id, quantity) VALUES
+  (1, enum_of('ItemCategory', 'BillingPoint'), 0, 20), (1, enum_of('ItemCategory', 'EnhancementItem'), 1, 3),
+  (2, enum_of('ItemCategory', 'GameCoinPoint'), 0, 2000),
+  (3, enum_of('ItemCategory', 'FriendPoint'), 0, 100),
+  (4, enum_of('ItemCategory', 'StaminaItem'), 1, 2),
+  (5, enum_of('ItemCategory', 'EvolutionItem'), 2, 1), (5, enum_of('ItemCategory', 'BillingPoint'), 0, 30),
+  (6, enum_of('ItemCategory', 'BraveCoin'), 0, 20),
+  (7, enum_of('ItemCategory', 'EvolutionItem'), 20120, 2),
+  (8, enum_of('ItemCategory', 'GachaTicket'), 1, 1);
+
+-- Rewards for the number of missions claimed, with who shows them.
+CREATE TABLE achievement_rewards (id INTEGER PRIMARY KEY, achievement_count INTEGER, item_category_id INTEGER, master_id INTEGER,
+  quantity INTEGER, message TEXT, character_id INTEGER, making_character_id INTEGER, voice_id TEXT);
+INSERT INTO achievement_rewards (achievement_count, item_category_id, master_id, quantity, message, character_id, making_character_id, voice_id) VALUES
+  (3, enum_of('ItemCategory', 'BillingPoint'), 0, 50, 'Three missions done', 1, 2, 'c01_word'),
+  (6, enum_of('ItemCategory', 'Accessory'), 3, 1, 'Six missions done', 2, 3, 'c02_word'),
+  (8, enum_of('ItemCategory', 'GachaTicket'), 2, 1, 'Every mission done', 3, 1, 'c03_word');
+
+-- The point shop (ShopEntity): the list index is the shop's kind (0 cards, 1 accessories, 2 items). A product's
+-- unit price grows from first_price to last_price over its purchase limit (LogicUtil.CalcPriceByQuantity).
+CREATE TABLE shops (id TEXT PRIMARY KEY, kind INTEGER, end_at INTEGER);
+INSERT INTO shops VALUES ('cards', 0, 0), ('accessories', 1, 0), ('items', 2, 0);
+
+CREATE TABLE shop_products (id INTEGER PRIMARY KEY, shop_id TEXT, sort_order INTEGER, item_category_id INTEGER, item_master_id INTEGER,
+  consumption_resource_id INTEGER, first_price INTEGER, last_price INTEGER, growth REAL, purchase_limit_quantity INTEGER);
+INSERT INTO shop_products VALUES
+  (1, 'cards', 1, enum_of('ItemCategory', 'Card'), 10051, enum_of('ConsumptionResourceId', 'FriendPoint'), 500, 500, 1.0, 1),
+  (2, 'cards', 2, enum_of('ItemCategory', 'Card'), 10011, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 20000, 60000, 1.0, 3),
+  (3, 'accessories', 1, enum_of('ItemCategory', 'Accessory'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 1000, 5000, 1.5, 5),
+  (4, 'accessories', 2, enum_of('ItemCategory', 'Accessory'), 2, enum_of('ConsumptionResourceId', 'BraveCoinPoint'), 10, 30, 1.0, 3),
+  (5, 'items', 1, enum_of('ItemCategory', 'EnhancementItem'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 100, 400, 1.2, 20),
+  (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 200, 600, 1.0, 5),
+  (7, 'items', 3, enum_of('ItemCategory', 'StaminaItem'), 1, enum_of('ConsumptionResourceId', 'BillingPoint'), 20, 20, 1.0, 10);
+
+-- The store's products of billing points (GET /platform_products); nothing is ever paid on this server.
+CREATE TABLE platform_products (product_id TEXT PRIMARY KEY, price INTEGER, point INTEGER);
+INSERT INTO platform_products VALUES ('points_small', 120, 10), ('points_medium', 480, 42), ('points_large', 980, 90);
+
+-- Other players (the friend and supporter calls): a leader set of cards, whether they ask a new user to be
+-- friends and whether they accept a request.
+CREATE TABLE players (id INTEGER PRIMARY KEY, code TEXT, nickname TEXT, comment TEXT, level INTEGER, leader_card_master_id INTEGER,
+  leader_level INTEGER, leader_potential INTEGER, support_card_master_id INTEGER, support_level INTEGER, last_login_minutes INTEGER,
+  fellowship_count INTEGER, sends_request INTEGER, accepts_request INTEGER);
+INSERT INTO players VALUES
+  (1, '900000001', 'Kaito', 'Tea after every battle.', 12, 10022, 30, 1, 10031, 15, 30, 8, 1, 1),
+  (2, '900000002', 'Nanami', 'Looking for friends!', 20, 10042, 45, 2, 10012, 30, 5, 15, 0, 1),
+  (3, '900000003', 'Hiro', 'Busy with exams.', 7, 10011, 12, 0, 0, 0, 1440, 3, 0, 0);
+
+-- Club activity: the requests other players post (a sheet, how long it takes, what it pays the one who does it),
+-- and what a sheet the user posts pays back when someone has done it.
+CREATE TABLE club_requests (id TEXT PRIMARY KEY, player_id INTEGER, sheet_id INTEGER, time INTEGER, description TEXT,
+  item_category_id INTEGER, master_id INTEGER, quantity INTEGER, unit_exp INTEGER, familiarity INTEGER);
+INSERT INTO club_requests VALUES
+  ('r1', 1, 1, 600, 'The garden needs water before noon.', enum_of('ItemCategory', 'EnhancementItem'), 1, 2, 150, 20),
+  ('r2', 2, 2, 1800, 'The cat was last seen near the bakery.', enum_of('ItemCategory', 'GameCoinPoint'), 0, 3000, 300, 30),
+  ('r3', 3, 3, 3600, 'We need two more hands at the stall.', enum_of('ItemCategory', 'EvolutionItem'), 1, 1, 500, 50);
+
+CREATE TABLE club_sheet_rewards (sheet_id INTEGER PRIMARY KEY, time INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER,
+  challenger_player_id INTEGER);
+INSERT INTO club_sheet_rewards VALUES
+  (1, 600, enum_of('ItemCategory', 'FriendPoint'), 0, 30, 1),
+  (2, 1800, enum_of('ItemCategory', 'GameCoinPoint'), 0, 2000, 2),
+  (3, 3600, enum_of('ItemCategory', 'EnhancementItem'), 2, 1, 3);

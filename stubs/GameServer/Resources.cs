@@ -157,9 +157,10 @@ namespace GameServer
         // Contents ----------------------------------------------------------------------------------
 
         /// <summary>
-        /// The bundles GameResourceManager loads, one for each image the master data names: card icons and
-        /// pictures, accessories, character models, story backgrounds, gacha and event banners. Pictures
-        /// are empty files (the bundle stand-in answers a blank placeholder for them).
+        /// The bundles GameResourceManager and the battle load, one for each image the data names: card icons
+        /// and pictures, accessories, characters' battle pictures, motions and models, enemies, story
+        /// backgrounds, gacha and event banners. Pictures are empty files (the bundle stand-in answers a
+        /// blank placeholder for them).
         /// </summary>
         Dictionary<string, Dictionary<string, byte[]>> GameBundles()
         {
@@ -184,7 +185,24 @@ namespace GameServer
                     string.Format("accessory_image_{0:0000}.prefab", id), string.Format("accessory_battle_{0:0000}.png", id),
                     string.Format("accessory_crop_{0:0000}.png", id));
             }
-            foreach (var c in Master.Rows("SELECT id FROM characters")) Add(string.Format("battle/model_{0:00}", c.Long("id")), "CharacterModel.prefab");
+            foreach (var c in Master.Rows("SELECT id FROM characters"))
+            {
+                long id = c.Long("id");
+                Add(string.Format("battle/model_{0:00}", id), "CharacterModel.prefab");
+                Add(string.Format("battle/character_{0:00}", id), string.Format("BattleCharacterAtlas_{0:00}_01.png", id));
+                foreach (var motion in new[] { "Idle_L", "Idle_R", "Run_L", "Run_R", "Attack_R", "Attack_L", "Damage_R", "Damage_L", "Die_L" })
+                {
+                    Add(string.Format("battle/character_{0:00}", id), string.Format("BattleCharacterMotion_{0:00}_01_{1}.anim", id, motion));
+                }
+            }
+            Add("battle/character_common", "BattleCharacterAnimatorBase.controller");
+            Add("battle/enemy_common");
+            Add("character/sd");
+            foreach (var e in Master.Rows("SELECT DISTINCT enemy_type FROM enemies"))
+            {
+                long type = e.Long("enemy_type");
+                Add(string.Format("battle/enemy_{0:0000}", type), string.Format("enemy_{0:0000}.prefab", type), string.Format("{0:0000}.png", type));
+            }
             foreach (var e in Master.Rows("SELECT DISTINCT background_id AS id FROM episodes UNION SELECT background_id FROM special_episodes"))
             {
                 Add(string.Format("ui/story_bg_{0:0000}", e.Long("id")), string.Format("story_bg_{0:0000}.png", e.Long("id")));

@@ -67,6 +67,9 @@ namespace Tests.GameServer
             return session;
         }
 
+        /// <summary>The values of a JSON object (an entity's dictionary).</summary>
+        public static System.Collections.Generic.IEnumerable<JsonData> Values(JsonData obj) => System.Linq.Enumerable.Select(obj.Keys, k => obj[k]);
+
         public void Dispose() => http.Dispose();
     }
 }

@@ -33,7 +33,13 @@ INSERT INTO settings VALUES
   ('supporter_count', '10'),
   ('club_slot_count', '3'),
   ('club_quick_finish_price', '10'),
-  ('club_big_hit_percent', '15');
+  ('club_big_hit_percent', '15'),
+  ('battle_loop_start_time', '60'),
+  ('battle_enemy_limit', '12'),
+  ('battle_tree_hp', '1000'),
+  ('user_exp_per_stamina', '10'),
+  ('card_exp_per_stamina', '20'),
+  ('battle_familiarity', '5');
 
 -- The pages GET /articles links to (served at /web/articles/<label>).
 CREATE TABLE articles (kind INTEGER PRIMARY KEY, label TEXT, title TEXT, body TEXT);
@@ -230,3 +236,75 @@ INSERT INTO club_sheet_rewards VALUES
   (1, 600, enum_of('ItemCategory', 'FriendPoint'), 0, 30, 1),
   (2, 1800, enum_of('ItemCategory', 'GameCoinPoint'), 0, 2000, 2),
   (3, 3600, enum_of('ItemCategory', 'EnhancementItem'), 2, 1, 3);
+
+-- Event chapters run between start_at and end_at (unix seconds).
+CREATE TABLE event_periods (special_chapter_id INTEGER PRIMARY KEY, start_at INTEGER, end_at INTEGER);
+INSERT INTO event_periods VALUES (1, 1577836800, 4102444800);
+
+-- Battles (QuestTransactionUpdateEntity). A character's battle values (character 0 for any other); a card's
+-- attack radius is attack_radius times its AttackType (1 short, 2 middle, 3 long).
+CREATE TABLE battle_characters (character_id INTEGER PRIMARY KEY, radius REAL, attack_radius REAL, attack_pace REAL, move_speed REAL,
+  defense INTEGER, hit_rate REAL, different_line_attack INTEGER);
+INSERT INTO battle_characters VALUES
+  (0, 0.5, 1.0, 1.2, 1.0, 20, 0.95, 0),
+  (1, 0.5, 1.2, 1.0, 1.2, 30, 0.95, 0),
+  (2, 0.5, 1.5, 1.5, 0.9, 15, 0.98, 1),
+  (3, 0.6, 1.0, 1.2, 1.0, 40, 0.92, 0),
+  (4, 0.5, 1.3, 0.9, 1.3, 25, 0.96, 0),
+  (5, 0.5, 1.4, 1.3, 1.0, 20, 0.97, 1);
+
+-- Enemies: enemy_type names their bundle (battle/enemy_%04d); skills are active (with weight and interval) or passive.
+CREATE TABLE enemies (id TEXT PRIMARY KEY, enemy_type INTEGER, name TEXT, image_scale REAL, exp INTEGER, exp_per_attack INTEGER,
+  size_type INTEGER, move_type INTEGER, move_to_x REAL, wait_time REAL, move_time REAL, lc_move_type INTEGER, lc_trigger_type INTEGER,
+  lc_max_count INTEGER, lc_interval REAL, radius REAL, attack INTEGER, hp INTEGER, attack_radius REAL, attack_pace REAL, move_speed REAL,
+  defense INTEGER, avoid_rate REAL, hit_rate REAL, footing_point REAL, critical_point REAL, battle_item_drop_rate REAL, battle_item_id INTEGER,
+  notice INTEGER, vertex INTEGER, attack_effect_size INTEGER, attack_type INTEGER, hp_gauge_type INTEGER, hit_effect_height REAL,
+  as_first_interval REAL);
+INSERT INTO enemies VALUES
+  ('shade', 1, 'Shade', 1.0, 10, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0.5, 120, 800, 1.0, 1.5, 0.8, 10, 0.02, 0.9, 30, 10, 0.1, 1, 0, 0, 1, 1, 0, 1.0, 5),
+  ('wisp', 2, 'Wisp', 0.8, 8, 1, 1, 2, 0, 0, 0, 0, 0, 0, 0, 0.4, 90, 500, 2.0, 1.2, 1.2, 5, 0.05, 0.9, 20, 15, 0.1, 1, 0, 0, 1, 3, 0, 0.8, 5),
+  ('golem', 3, 'Stone Golem', 1.5, 30, 3, 2, 1, 0, 0, 0, 0, 0, 0, 0, 0.8, 200, 2500, 1.2, 2.0, 0.5, 40, 0.0, 0.85, 80, 5, 0.2, 1, 0, 0, 2, 1, 0, 1.5, 8),
+  ('keeper', 4, 'Station Master', 2.0, 100, 5, 3, 1, 0, 0, 0, 0, 0, 0, 0, 1.0, 300, 8000, 1.5, 1.8, 0.6, 50, 0.03, 0.95, 120, 20, 0, 0, 1, 1, 3, 2, 1, 2.0, 6),
+  ('spirit', 5, 'River Spirit', 2.0, 120, 5, 3, 2, 0, 0, 0, 0, 0, 0, 0, 1.0, 320, 9000, 2.5, 1.6, 0.7, 40, 0.05, 0.95, 100, 25, 0, 0, 1, 1, 3, 3, 1, 2.0, 6);
+
+CREATE TABLE enemy_skills (id INTEGER PRIMARY KEY, enemy_id TEXT, kind TEXT, skill_id INTEGER, level INTEGER, weight REAL, interval REAL);
+INSERT INTO enemy_skills (enemy_id, kind, skill_id, level, weight, interval) VALUES
+  ('keeper', 'active', 1, 3, 1.0, 12), ('keeper', 'passive', 1, 2, 0, 0),
+  ('spirit', 'active', 2, 3, 1.0, 10), ('golem', 'passive', 3, 1, 0, 0);
+
+-- The waves of each stage (event 1 for the special stages): when an enemy appears, on which lane, how strong,
+-- and the drop box it leaves when destroyed. element is Battle.BattleMain.AttributeType (RED 1, BLUE 2, GREEN 3,
+-- YELLOW 4, PURPLE 5; the battle's enums are not in the build yet, so their numbers stand here).
+CREATE TABLE stage_waves (id TEXT PRIMARY KEY, stage_id INTEGER, event INTEGER, pop_time REAL, battle_level INTEGER, line_num INTEGER,
+  enemy_id TEXT, atk_level REAL, hp_level REAL, element INTEGER, drop_box_type INTEGER);
+INSERT INTO stage_waves VALUES
+  ('w1002a', 1002, 0, 2, 1, 1, 'shade', 1.0, 1.0, 1, 1),
+  ('w1002b', 1002, 0, 6, 1, 2, 'wisp', 1.0, 1.0, 1, NULL),
+  ('w1002c', 1002, 0, 10, 2, 3, 'shade', 1.1, 1.2, 1, 1),
+  ('w1003a', 1003, 0, 2, 2, 2, 'golem', 1.0, 1.0, 2, 2),
+  ('w1003b', 1003, 0, 8, 2, 1, 'wisp', 1.1, 1.1, 1, NULL),
+  ('w1004a', 1004, 0, 2, 2, 1, 'wisp', 1.1, 1.1, 2, 1),
+  ('w1004b', 1004, 0, 5, 2, 3, 'shade', 1.2, 1.2, 2, 1),
+  ('w1005a', 1005, 0, 3, 3, 2, 'golem', 1.2, 1.3, 4, 2),
+  ('w1006a', 1006, 0, 2, 3, 1, 'shade', 1.3, 1.3, 3, 1),
+  ('w1006b', 1006, 0, 6, 3, 2, 'golem', 1.3, 1.4, 3, 2),
+  ('w5001a', 5001, 1, 2, 2, 1, 'wisp', 1.2, 1.2, 4, 3),
+  ('w5002a', 5002, 1, 2, 3, 2, 'golem', 1.3, 1.4, 5, 3);
+
+CREATE TABLE stage_bosses (id TEXT PRIMARY KEY, stage_id INTEGER, event INTEGER, enemy_id TEXT, line_num INTEGER, pop_value REAL,
+  pop_type INTEGER, drop_box_type INTEGER, element INTEGER, battle_level INTEGER, atk_level REAL, hp_level REAL);
+INSERT INTO stage_bosses VALUES
+  ('b1002', 1002, 0, 'golem', 2, 20, 1, 2, 1, 2, 1.0, 1.0),
+  ('b1003', 1003, 0, 'keeper', 2, 20, 1, 2, 1, 3, 1.0, 1.0),
+  ('b1004', 1004, 0, 'golem', 2, 15, 1, 2, 2, 3, 1.1, 1.1),
+  ('b1005', 1005, 0, 'keeper', 2, 20, 1, 2, 4, 4, 1.2, 1.2),
+  ('b1006', 1006, 0, 'golem', 2, 20, 1, 2, 3, 4, 1.3, 1.3),
+  ('b5001', 5001, 1, 'spirit', 2, 20, 1, 3, 4, 3, 1.0, 1.0),
+  ('b5002', 5002, 1, 'spirit', 2, 25, 1, 3, 5, 4, 1.2, 1.2);
+
+-- What a drop box holds, one item drawn by weight.
+CREATE TABLE drop_boxes (id INTEGER PRIMARY KEY, type INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER, weight INTEGER);
+INSERT INTO drop_boxes (type, item_category_id, master_id, quantity, weight) VALUES
+  (1, enum_of('ItemCategory', 'EnhancementItem'), 1, 1, 70), (1, enum_of('ItemCategory', 'GameCoinPoint'), 0, 200, 30),
+  (2, enum_of('ItemCategory', 'EnhancementItem'), 2, 1, 50), (2, enum_of('ItemCategory', 'EvolutionItem'), 1, 1, 30), (2, enum_of('ItemCategory', 'EvolutionItem'), 20120, 1, 20),
+  (3, enum_of('ItemCategory', 'EvolutionItem'), 2, 1, 40), (3, enum_of('ItemCategory', 'GachaTicket'), 1, 1, 10), (3, enum_of('ItemCategory', 'FriendPoint'), 0, 50, 50);

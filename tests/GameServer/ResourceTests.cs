@@ -111,15 +111,18 @@ namespace Tests.GameServer
 
             var id = "ss001_m001_a";
             Assert.Contains(List("scenario/" + id, "sound").Cast<JsonData>(), e => (string)e["name"] == id + ".acb");
-            var bundles = List("scenario/" + id, "asset_bundle").Cast<JsonData>()
-                .Concat(List("scenario_common", "asset_bundle").Cast<JsonData>())
-                .Concat(List("game", "asset_bundle").Cast<JsonData>().Take(3));
+            // The manifests as AssetManager reads them (JsonUtility into AssetBundleInfoList).
+            biscuit.ABControl.AssetBundleInfo[] Manifest(string type) => UnityEngine.JsonUtility.FromJson<biscuit.ABControl.AssetBundleInfoList>(Encoding.UTF8.GetString(
+                client.Download((string)client.Ok("GET", "/resource_versions/" + type)["version"]["asset_bundle"]["url"]))).resources;
+            var bundles = Manifest("scenario/" + id).Concat(Manifest("scenario_common")).Concat(Manifest("game").Take(3));
             var files = new Dictionary<string, ZipArchive>();
             foreach (var entry in bundles)
             {
-                var data = Fetch(entry);
+                var data = client.Download(entry.url);
+                Assert.Equal(entry.hash, BitConverter.ToString(MD5.HashData(data)).Replace("-", string.Empty));
+                Assert.True(entry.encrypt);
                 // AssetManager.AssetBundleLoad
-                if ((string)entry["encrypt_type"] == "AES")
+                if (entry.encrypt_type == "AES")
                 {
                     data = AES.DecryptAes(data);
                 }
@@ -129,7 +132,7 @@ namespace Tests.GameServer
                     gk.SetKey(LHBParam.YUYUYU.key, LHBParam.YUYUYU.iv);
                     data = gk.FromLFB(data);
                 }
-                files[(string)entry["name"]] = new ZipArchive(new MemoryStream(data));
+                files[entry.name] = new ZipArchive(new MemoryStream(data));
             }
             var script = files["scenario/" + id].GetEntry(id + "_script.txt");
             Assert.Contains("init_end", new StreamReader(script.Open()).ReadToEnd());

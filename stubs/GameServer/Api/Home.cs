@@ -316,7 +316,7 @@ namespace GameServer
             }
         }
 
-        static JsonData FamiliarityJson(string group, long familiarity) => Obj("character_group", group, "familiarity", (int)familiarity, "rank", 0);
+        JsonData FamiliarityJson(string group, long familiarity) => Obj("character_group", group, "familiarity", (int)familiarity, "rank", FamiliarityRank(familiarity));
 
         // Grants ---------------------------------------------------------------------------------------
 

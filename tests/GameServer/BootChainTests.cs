@@ -120,6 +120,29 @@ namespace Tests.GameServer
         }
 
         [Fact]
+        public void TransferMovesTheAccountToTheNewDeviceOnceWithItsPassword()
+        {
+            using (var server = Start())
+            using (var client = new ServerClient(server))
+            {
+                var code = (string)client.Login(Uuid, true)["code"];
+                var password = (string)client.Ok("POST", "/my/inherited_password", new { })["inherited_password"];
+
+                var device = new ServerClient(server);
+                var newUuid = new string('c', 64);
+                Assert.Equal(System.Net.HttpStatusCode.Forbidden, device.Call("POST", "/inherited_executions", new { code, inherited_password = "wrong", uuid = newUuid }).status);
+                var moved = device.Ok("POST", "/inherited_executions", new { code, inherited_password = password, uuid = newUuid });
+                Assert.Equal(newUuid, (string)moved["uuid"]);
+                Assert.Equal(code, (string)device.Login(newUuid, false)["code"]);
+                Assert.Equal(System.Net.HttpStatusCode.Forbidden, device.Call("POST", "/inherited_executions", new { code, inherited_password = password, uuid = Uuid }).status);
+                // The old device's uuid and session are gone.
+                Assert.Equal(System.Net.HttpStatusCode.Unauthorized, client.Call("GET", "/my/header").status);
+                client.Key = new GK();
+                Assert.Equal(System.Net.HttpStatusCode.NotFound, client.Call("POST", "/sessions", new { uuid = Uuid }).status);
+            }
+        }
+
+        [Fact]
         public void SessionsEndWithTheNextLoginAndBodiesUnderAnotherKeyAreRefused()
         {
             using (var server = Start())

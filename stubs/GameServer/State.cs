@@ -67,7 +67,7 @@ namespace GameServer
     {
         public long StageId;
         public bool Event, Finished;
-        public int ClearCount, BestScore;
+        public int ClearCount;
         public List<int> Scores = new List<int>();
     }
 
@@ -98,7 +98,8 @@ namespace GameServer
         public List<Gift> Gifts = new List<Gift>();
         public List<StageProgress> Stages = new List<StageProgress>();
         public List<Transaction> Transactions = new List<Transaction>();
-        public Dictionary<long, int> MissionsClaimed = new Dictionary<long, int>();
+        /// <summary>Mission id → 1 reported complete, 2 claimed.</summary>
+        public Dictionary<long, int> Missions = new Dictionary<long, int>();
         /// <summary>Familiarity by character pair "a-b" (a &lt; b).</summary>
         public Dictionary<string, long> Familiarities = new Dictionary<string, long>();
         public Dictionary<long, int> BraveComponents = new Dictionary<long, int>();

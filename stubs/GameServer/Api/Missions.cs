@@ -26,11 +26,11 @@ namespace GameServer
                         "rewards", Arr(Master.Rows("SELECT * FROM mission_rewards WHERE mission_id = $1 ORDER BY id", m.Long("id")).Select(r =>
                             Obj("item_category", r.Int("item_category_id"), "item_master_id", r.Long("master_id"), "quantity", r.Int("quantity")))));
                     // A complete mission is reported with this list; the next list says so.
-                    if (Progress(user, m) == m.Int("target")) user.MissionsClaimed[m.Long("id")] = Reported;
+                    if (Progress(user, m) == m.Int("target")) user.Missions[m.Long("id")] = Reported;
                     return json;
                 });
                 var thresholds = Master.Rows("SELECT DISTINCT achievement_count FROM achievement_rewards ORDER BY achievement_count").Select(r => r.Int("achievement_count")).ToList();
-                int claimed = user.MissionsClaimed.Count(m => m.Value == Claimed);
+                int claimed = user.Missions.Count(m => m.Value == Claimed);
                 return Obj(
                     "beginner_complete", Master.Rows("SELECT * FROM missions WHERE beginner = 1").All(m => MissionState(user, m) == Claimed),
                     "achievement_count_reward", Obj("achievement_count", claimed,
@@ -46,8 +46,8 @@ namespace GameServer
                 var m = Master.ById("missions", c.Id()) ?? throw new ApiError(404, "E6001", "no mission " + c.Id());
                 if (MissionState(user, m) == Claimed) throw new ApiError(409, "E6002", "the mission is claimed already");
                 if (Progress(user, m) < m.Int("target")) throw new ApiError(422, "E6003", "the mission is not complete");
-                int before = user.MissionsClaimed.Count(x => x.Value == Claimed);
-                user.MissionsClaimed[m.Long("id")] = Claimed;
+                int before = user.Missions.Count(x => x.Value == Claimed);
+                user.Missions[m.Long("id")] = Claimed;
                 var rewards = Master.Rows("SELECT * FROM mission_rewards WHERE mission_id = $1 ORDER BY id", m.Long("id"));
                 foreach (var r in rewards) AddGift(user, r.Int("item_category_id"), r.Long("master_id"), r.Int("quantity"), m.Str("reward_message"));
                 // The achievement rewards whose count this claim reaches.
@@ -62,7 +62,7 @@ namespace GameServer
             });
         }
 
-        int MissionState(User user, Row mission) => user.MissionsClaimed.TryGetValue(mission.Long("id"), out var s) ? s : 0;
+        int MissionState(User user, Row mission) => user.Missions.TryGetValue(mission.Long("id"), out var s) ? s : 0;
 
         int Progress(User user, Row mission) => Math.Min(mission.Int("target"), user.Count(mission.Str("counter")));
 

@@ -39,6 +39,7 @@ namespace UnityPlayer
         public const string ServerHost = "app.gameserver.example";
         readonly TextWriter output;
         readonly string dataDir;
+        public GameServer.Server Server { get; private set; }
         float waitUntil;
         bool quit;
 
@@ -52,6 +53,9 @@ namespace UnityPlayer
         {
             Directory.CreateDirectory(dataDir);
             Environment.SetEnvironmentVariable("UNITY_DATA_DIR", dataDir);
+            Server = new GameServer.Server(Path.Combine(dataDir, "server"));
+            Server.Start();
+            Environment.SetEnvironmentVariable("UNITY_HOSTS", $"{ServerHost}=127.0.0.1:{Server.Port}");
             Engine.Reset();
             SceneTable.Register();
             var assembly = typeof(SceneBuildIndex).Assembly;
@@ -115,6 +119,6 @@ namespace UnityPlayer
             output.Flush();
         }
 
-        public void Dispose() { }
+        public void Dispose() => Server?.Dispose();
     }
 }

@@ -520,6 +520,7 @@ namespace UnityEngine
                 finally { suspend--; }
                 foreach (var r in roots) Activate(r);
                 op.isDoneValue = true;
+                Guard(() => SceneManager.Loaded(new Scene(scene), mode), null);
             }
         }
 

@@ -36,6 +36,9 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static int sceneCount => Engine.loaded.Count;
+        // Sent when a loaded scene's objects have had Awake and OnEnable, before their Start.
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        internal static void Loaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
         public static Scene GetActiveScene() => new Scene(Engine.active);
         public static bool SetActiveScene(Scene scene)
         {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Y3.Utils.TextData;
+using static Y3.Utils.TextData;
 using System;
 using UniRx;
 

@@ -17,7 +17,7 @@ namespace Y3.Deck {
 	using Y3.Scene;
 	using Y3.Sound;
 	using Y3.Utils;
-	using Y3.Utils.TextData;
+	using static Y3.Utils.TextData;
 	using Y3.View;
 	using Y3.View.Gacha;
 	using Y3.View.Thumb;

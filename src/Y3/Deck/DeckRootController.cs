@@ -1,0 +1,18 @@
+using UnityEngine;
+using Y3.Tutorial;
+
+namespace Y3.Deck
+{
+    /// <summary>The root of the deck scene (CardScene_Deck); in the tutorial its pages move the tutorial on through it.</summary>
+    public class DeckRootController : GlobalNavSceneRootController
+    {
+        /// <summary>The deck list is up: the tutorial's deck step.</summary>
+        internal void UpdateStateLoaded() => TutorialRootController.Instance.ProcessUpdateState(TutorialState.Deck);
+
+        /// <summary>The deck list was opened to set a supporter: the tutorial's support step.</summary>
+        internal void UpdateStateSupportSetting() => TutorialRootController.Instance.ProcessUpdateState(TutorialState.SupportSetting);
+
+        /// <summary>Points the tutorial at the object the player is to tap next.</summary>
+        internal void ShowUI(GameObject obj) => transform.GetOrAddComponent<TutorialCommonUIObject>().Show(obj);
+    }
+}

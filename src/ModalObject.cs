@@ -11,8 +11,9 @@ using SEList = DRAVILOR.Sound.SEList;
 /// <summary>
 /// A dialog, built fluently and opened from the prefab path the code names (or a prefab component) into
 /// ModalController's canvas. Its parts (ModalComponents) reach the callbacks by name: "base" is the
-/// dialog itself, and a dialog whose prefab isn't shipped makes the parts the callers use as they are
-/// asked for (title, label, desc, term, input; the buttons ok and success, which succeed, and cancel).
+/// dialog itself, and a dialog whose prefab isn't shipped makes the parts the callers use (title, label,
+/// desc, term, input, success, which succeeds; the buttons ok, which succeeds, and cancel); those besides
+/// ok and cancel that OnInit leaves untouched are hidden.
 /// A button part closes the dialog as its ComponentDismiss says: Success runs OnSuccess with the parts
 /// ("__SPECIALPRESSED" is the button pressed), Cancel runs OnCancel; OnClose follows every close.
 /// </summary>
@@ -61,6 +62,7 @@ public class ModalObject
     ModalCreatorItem[] creatorItems;
     GameObject instance, background;
     readonly HashSet<ModalComponent> wired = new HashSet<ModalComponent>();
+    readonly List<ModalComponent> made = new List<ModalComponent>();
 
     public bool playOpenSE = true;
     public bool playSuccessCloseSE = true;
@@ -197,6 +199,9 @@ public class ModalObject
         if (playOpenSE) Conductor.PlaySE(SEList.system_se_common_open);
         onInit?.Invoke(Components, () => Dismiss(ModalComponent.ComponentDissmissEnum.Success, null), () => Dismiss(ModalComponent.ComponentDissmissEnum.Cancel, null));
         if (closed || instance == null) return;
+        foreach (var part in made)
+            if (part != null && part.GetComponents<Button>().Length == 0 && part.GetComponents<Component>().Length == 2 && part.transform.childCount == 0)
+                part.gameObject.SetActive(false);
         Collect(Components);
         foreach (var part in Components.Values.Where(p => p != null && !wired.Contains(p)))
         {
@@ -221,7 +226,8 @@ public class ModalObject
             if (component == null || !string.IsNullOrEmpty(component.ComponentName)) continue;
             component.ComponentName = name;
             component.ComponentDismiss = dismiss;
-            if (dismiss != ModalComponent.ComponentDissmissEnum.None) part.GetComponent<Button>();
+            if (name == "ok" || name == "cancel") part.GetComponent<Button>();
+            else made.Add(component);
         }
         foreach (var component in instance.GetComponentsInChildren<ModalComponent>(true))
         {

@@ -10,7 +10,6 @@ using DRAVILOR.View.Thumb;
 using System.Collections.Generic;
 using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
-using DRAVILOR.LocalData;
 using Y3.Friend;
 
 namespace DRAVILOR.Friend
@@ -62,7 +61,7 @@ namespace DRAVILOR.Friend
         private ModalComponent friendSortDialog = null;
 
         [SerializeField]
-        private DRAVILOR.UI.ExText cautionLabel = null;
+        private Y3.UI.ExText cautionLabel = null;
 
         private ModalObject _popup;
 

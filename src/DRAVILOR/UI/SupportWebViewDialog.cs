@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Y3.UI;
 using DRAVILOR.View;
 
 namespace DRAVILOR.UI

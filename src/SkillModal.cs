@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using Y3;
 using Y3.Data;
-using Y3.Modal;
 using Y3.Utils;
 using DG.Tweening;
 

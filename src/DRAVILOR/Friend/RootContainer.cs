@@ -62,7 +62,7 @@ namespace DRAVILOR.Friend
         private ModalComponent friendSortDialog = null;
 
         [SerializeField]
-        private DRAVILOR.UI.ExText cautionLabel = null;
+        private Y3.UI.ExText cautionLabel = null;
 
         private ModalObject _popup;
 

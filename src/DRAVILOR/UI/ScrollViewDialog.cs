@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Y3.UI;
 
 namespace DRAVILOR.UI
 {

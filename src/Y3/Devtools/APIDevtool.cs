@@ -10,7 +10,6 @@ using Y3.Data;
 using Y3.LocalData;
 using P31RestKit.Networking.JSON;
 using Live2DUnity;
-using Y3.Modal;
 namespace Y3.Devtools
 {
     /// <summary>

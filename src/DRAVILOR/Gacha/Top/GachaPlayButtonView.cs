@@ -7,7 +7,6 @@ using Y3.Entities;
 using Y3.Scene;
 using Y3.Utils;
 using DRAVILOR.Data;
-using Y3.Scene.Modal;
 using DRAVILOR.Sound;
 
 namespace DRAVILOR.Gacha.Top

@@ -256,7 +256,7 @@ namespace Elranix
             var l = this._source.Length();
             for (int i = 0; i < src.Length(); i++)
             {
-                this._source.Append(src);
+                this._source.Append(src[i]);
 
                 if ("function" == src[i].Command())
                 {

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Elranix;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.ElranixScript
+{
+    public class InterpreterTests
+    {
+        public InterpreterTests() { Engine.Reset(); }
+
+        const string Script =
+            "set total=0\n" +
+            "set i=0\n" +
+            "function add a b\n" +
+            "  set total=a+b\n" +
+            "endfunction\n" +
+            "while i<4\n" +
+            "  set i=i+1\n" +
+            "  if i%2==0\n" +
+            "    add total i\n" +
+            "  else\n" +
+            "    console \"odd \"+i\n" +
+            "  endif\n" +
+            "endwhile\n" +
+            "goto done\n" +
+            "set total=-1\n" +
+            "done:\n" +
+            "wait 0.3\n" +
+            "set after=total*10\n" +
+            "console \"total \"+total\n" +
+            "end \"finished\"\n" +
+            "set after=-1\n";
+
+        [Fact]
+        public void ScriptRunsItsLoopBranchesCallJumpAndWait()
+        {
+            var ip = new GameObject("script").AddComponent<Interpreter>();
+            ip.Init();
+            var printed = new List<string>();
+            string finished = null;
+            ip.onError += printed.Add;
+            ip.onFinish += r => finished = r;
+            ip.LoadText(Script);
+
+            var start = Time.realtimeSinceStartup;
+            ip.Run();
+            // Every line before the wait runs at once.
+            Assert.Equal(6f, ip.HeapValue("total"));
+            Assert.Equal(4f, ip.HeapValue("i"));
+            Assert.Null(ip.HeapValue("after"));
+            Assert.Equal(new[] { "odd 1", "odd 3" }, printed);
+
+            Assert.True(Engine.RunUntil(() => finished != null, 5));
+            Assert.True(Time.realtimeSinceStartup - start >= 0.3f);
+            Assert.Equal("finished", finished);
+            Assert.Equal(60f, ip.HeapValue("after"));
+            Assert.Equal(new[] { "odd 1", "odd 3", "total 6" }, printed);
+        }
+    }
+}

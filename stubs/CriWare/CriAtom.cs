@@ -133,6 +133,9 @@ public class CriAtomExPlayerOutputAnalyzer
     public CriAtomExPlayerOutputAnalyzer(Type[] types) { }
 
     public void AttachExPlayer(CriAtomExPlayer player) => this.player = player;
+
+    // The output's loudness on a channel: silence, since nothing sounds.
+    public float GetRms(int channel) => 0f;
 }
 
 // Sequence events would come from playing cues; none play, so the callback is kept and never called.

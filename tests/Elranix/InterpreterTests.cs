@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Tests.ElranixScript
 {
+    public class Box { public int n = 1; }
+
     public class InterpreterTests
     {
         public InterpreterTests() { Engine.Reset(); }
@@ -43,7 +45,6 @@ namespace Tests.ElranixScript
             ip.onFinish += r => finished = r;
             ip.LoadText(Script);
 
-            var start = Time.realtimeSinceStartup;
             ip.Run();
             // Every line before the wait runs at once.
             Assert.Equal(6f, ip.HeapValue("total"));
@@ -52,10 +53,23 @@ namespace Tests.ElranixScript
             Assert.Equal(new[] { "odd 1", "odd 3" }, printed);
 
             Assert.True(Engine.RunUntil(() => finished != null, 5));
-            Assert.True(Time.realtimeSinceStartup - start >= 0.3f);
+            Assert.True(Time.time >= 0.3f);
             Assert.Equal("finished", finished);
             Assert.Equal(60f, ip.HeapValue("after"));
             Assert.Equal(new[] { "odd 1", "odd 3", "total 6" }, printed);
+        }
+
+        [Fact]
+        public void CsvScriptMakesARegisteredTypeAndReadsAndWritesItsField()
+        {
+            TypeFactory.AddTypes("box", typeof(Box));
+            var ip = new GameObject("csv").AddComponent<Interpreter>();
+            ip.Init();
+            var printed = new List<string>();
+            ip.onError += printed.Add;
+            ip.LoadCSV("set,b=new(box)\r\nset,b.n=b.n*4+1\r\n,,,\r\nset,\"msg=\"\"n, now \"\"+b.n\"\r\nconsole,msg\r\n");
+            ip.Run();
+            Assert.Equal(new[] { "n, now 5" }, printed);
         }
     }
 }

@@ -4,8 +4,8 @@ using DRAVILOR.Data;
 using Y3.Utils;
 using UniRx;
 using DRAVILOR.View;
-using DRAVILOR.Data.Module;
 using DG.Tweening;
+using Y3.Data;
 
 public abstract class BaseCardDetailView : BaseDetailView
 {

@@ -9,12 +9,12 @@ using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Y3.App.Ads;
 using Y3.Data;
 using Y3.Deck;
 using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
+using DRAVILOR.Deck;
 
 public class FriendProfile : MonoBehaviour
 {

@@ -8,12 +8,12 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR;
-using DRAVILOR.Auth;
 using DRAVILOR.Data;
 using Y3.Entities;
 using Y3.Scene;
 using DRAVILOR.Sound;
 using Y3.Utils;
+using Y3.Shop;
 
 namespace DRAVILOR.Shop
 {

@@ -1,6 +1,5 @@
 using Y3.Data;
 using Y3.Entities;
-using Y3.Networking;
 using Y3.Utils;
 using biscuit.Utils;
 using System;
@@ -10,6 +9,7 @@ using UnityEngine.UI;
 using UnityUtils;
 
 using Logger = biscuit.Utils.Logger;
+using DRAVILOR.Card.Evolution;
 
 namespace Y3.Card.Evolution
 {

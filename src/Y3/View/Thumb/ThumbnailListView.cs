@@ -3,12 +3,13 @@ using UnityEngine.UI;
 using UnityEngine;
 using System;
 using UniRx;
+using DRAVILOR.View.Thumb;
 
 namespace Y3.View.Thumb
 {
 
     // 一覧リスト
-    public class ThumbnailListView : Y3.UI.RecycleScrollView
+    public class ThumbnailListView : DRAVILOR.UI.RecycleScrollView
     {
         [UnityEngine.SerializeField]
         private MenuButton chgOrderButton;

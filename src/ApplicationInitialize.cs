@@ -4,7 +4,7 @@ using UnityEngine;
 using biscuit.Network;
 using Y3;
 using biscuit.Utils;
-using biscuit.Data;
+using Crypt = biscuit.Data.Crypt;
 
 public class ApplicationInitialize {
 

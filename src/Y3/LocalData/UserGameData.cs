@@ -1,5 +1,5 @@
 using UnityEngine;
-using biscuit.Data;
+using Crypt = biscuit.Data.Crypt;
 using biscuit.Utils;
 using FlatBuffers;
 using System;

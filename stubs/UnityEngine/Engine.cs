@@ -114,12 +114,12 @@ namespace UnityEngine
             foreach (var mb in behaviours.ToArray()) if (!mb.destroyed) SendIfDefined(mb, message, args);
         }
 
-        // Forgets every object, scene and queue (the scene table stays), so a test starts afresh.
+        // Forgets every object, scene, queue and the scene table, so a test starts afresh.
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear(); invokes.Clear();
-            pendingLoads.Clear(); loaded.Clear(); active = null; while (posted.TryDequeue(out _)) { }
+            pendingLoads.Clear(); loaded.Clear(); sceneTable.Clear(); active = null; while (posted.TryDequeue(out _)) { }
             dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
             time = unscaledTime = 0; timeScale = 1f; lastTick = -1; FrameCount = 0; QuitRequested = false;
             Resources.ClearCache();

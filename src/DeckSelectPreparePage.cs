@@ -15,6 +15,7 @@ using biscuit.Utils;
 using Y3.Deck;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Y3.View;
 
 /// <summary>
 /// デッキ編成ページ

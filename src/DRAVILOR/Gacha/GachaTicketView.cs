@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using UniRx;
 using DRAVILOR.Data;
 using Y3.Utils;
+using static DRAVILOR.UI.RecycleScrollView;
 using DRAVILOR.Sound;
 
 namespace DRAVILOR.Gacha

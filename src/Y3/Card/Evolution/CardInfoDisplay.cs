@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityUtils;
 
-using Logger = biscuit.Utils.Logger;
 using DRAVILOR.Card.Evolution;
 
 namespace Y3.Card.Evolution

@@ -531,9 +531,9 @@ public class BattleGridManager : MonoBehaviour
                     positions[i][j] = new PositionSet(j, i);
                 }
                 positions[i][j].PosObj = newObj;
-                positions[i][j].PosCtr = newObj.GetComponent<Battle.BattleMain.GridPosController>();
+                positions[i][j].PosCtr = newObj.GetComponent<BattleMain.GridPosController>();
 
-                positions[i][j].PosCtr.SetType(Battle.BattleMain.GridPosController.GridViewType.NONE);
+                positions[i][j].PosCtr.SetType(BattleMain.GridPosController.GridViewType.NONE);
             }
         }
     }
@@ -604,20 +604,20 @@ public class BattleGridManager : MonoBehaviour
             for (int j = 0; j < PointCount; j++)
             {
                 PositionSet tmpPos = positions[i][j];
-                Battle.BattleMain.GridPosController.GridViewType type = Battle.BattleMain.GridPosController.GridViewType.NONE;
+                BattleMain.GridPosController.GridViewType type = BattleMain.GridPosController.GridViewType.NONE;
 
                 // Pair takes priority over enemy when the cell colour is chosen.
                 if (tmpPos.ExistPairId >= 0)
                 {
-                    type = Battle.BattleMain.GridPosController.GridViewType.PAIR;
+                    type = BattleMain.GridPosController.GridViewType.PAIR;
                 }
                 else if (tmpPos.IsEnemy)
                 {
-                    type = Battle.BattleMain.GridPosController.GridViewType.ENEMY;
+                    type = BattleMain.GridPosController.GridViewType.ENEMY;
                 }
                 else
                 {
-                    type = Battle.BattleMain.GridPosController.GridViewType.NONE;
+                    type = BattleMain.GridPosController.GridViewType.NONE;
                 }
 
                 tmpPos.PosCtr.SetType(type);
@@ -634,7 +634,7 @@ public class BattleGridManager : MonoBehaviour
         {
             for (int j = 0; j < PointCount; j++)
             {
-                positions[i][j].PosCtr.SetType(Battle.BattleMain.GridPosController.GridViewType.NONE);
+                positions[i][j].PosCtr.SetType(BattleMain.GridPosController.GridViewType.NONE);
             }
         }
 
@@ -1040,7 +1040,7 @@ public class BattleGridManager : MonoBehaviour
         public List<int> MoveTargetPairId;
 
         public GameObject PosObj;
-        public Battle.BattleMain.GridPosController PosCtr;
+        public BattleMain.GridPosController PosCtr;
 
         public int PosX                 = 0;
         public int PosY                 = 0;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using B83.Image.NGIF;
 using Y3.App;
-using Y3.Battle;
+using Battle.BattleMain;
 using Y3.Data;
 using Y3.Sound;
 

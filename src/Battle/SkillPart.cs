@@ -357,7 +357,7 @@ namespace Battle
                 AreaSkillInfo info = AreaSkillInfo.Create(part.areaSkillId, skillLevel);
 
                 /** エリアスキルタイプが条件間違い */
-                if( info.areaType == AreaSkillType.NONE )  return;
+                if( info.areaType == AreaSkillInfo.AreaType.NONE )  return;
 
 
                 /** エリアスキル設定者が、前衛かどうか */

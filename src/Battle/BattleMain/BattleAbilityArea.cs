@@ -415,7 +415,7 @@ namespace Battle.BattleMain
         /// </summary>
         bool TargetCheckPair(SkillPartInfo part,PlayerPair pair) {
             //Attribute
-            if(part.attributeType != ATTRIBUTE.NONE && pair.AttributeType != part.attributeType){
+            if(part.attributeType != AttributeType.NONE && pair.AttributeType != part.attributeType){
                 return false;
             }
 
@@ -457,7 +457,7 @@ namespace Battle.BattleMain
         /// </summary>
         bool TargetCheckEnemy(SkillPartInfo part,Enemy enemy) {
             //Attribute
-            if(part.attributeType != ATTRIBUTE.NONE && enemy.attributeType != part.attributeType){
+            if(part.attributeType != AttributeType.NONE && enemy.attributeType != part.attributeType){
                 return false;
             }
 

@@ -10,8 +10,7 @@ using biscuit;
 
 using DG.Tweening;
 using Y3.Data;
-using BattleConstants = Y3.BattleConstants;
-using Track = Y3.SplineClip.Track;
+using BattleConstants = Battle.BattleMain.BattleConstants;
 
 namespace Battle.BattleMain
 {

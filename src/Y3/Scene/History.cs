@@ -7,7 +7,7 @@ using Y3.Utils;
 using biscuit.Manager;
 using Y3.View;
 using Y3.Proto;
-using Y3.Battle;
+using Battle.BattleMain;
 using Y3.Sound;
 using Y3.Tutorial;
 

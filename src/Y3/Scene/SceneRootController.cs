@@ -9,7 +9,7 @@ using Y3.Language;
 using Y3.EventCallback;
 using UniRx;
 using Y3.Utils;
-using Y3.Battle;
+using Battle.BattleMain;
 using Y3.Tutorial;
 using Y3.View;
 using Y3.UI;

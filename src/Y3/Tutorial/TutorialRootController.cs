@@ -1,7 +1,7 @@
 using Rukkhadevata;
 using System;
 using Y3.Utils;
-using Y3.Battle;
+using Battle.BattleMain;
 using Y3.Sound;
 using biscuit;
 using Y3.Entities;
@@ -168,7 +168,7 @@ namespace Y3.Tutorial
 				// States after Home load additively over the home scene, with fresh sample cards
 				// and home music.
 				if ((int)state > (int)TutorialState.Home) {
-					Y3.Battle.BattleMain.BattleUtil.IsSoundPlay = true;
+					Battle.BattleMain.BattleUtil.IsSoundPlay = true;
 					TutorialData.Instance.InitializeCard ();
 					SoundUtil.PlayHomeBGM ();
 				}

@@ -6,7 +6,7 @@ using Y3.Data;
 using Y3.Utils;
 using System.Linq;
 using Y3.Tutorial;
-using Y3.Battle;
+using Battle.BattleMain;
 using P31RestKit;
 using Y3.Scene;
 using Y3.Menu;

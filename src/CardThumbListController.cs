@@ -6,10 +6,10 @@ using UnityEngine;
 using UniRx;
 
 using Y3.Data;
-using Y3.Session;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.View.Thumb;
+using DRAVILOR.View.Thumb;
 
 public class CardThumbListController : BaseThumbnailListController<CardData> {
 	public enum SortType {

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using B83.Image.NGIF;
-using Y3.App;
-using Battle.BattleMain;
 using Y3.Data;
 using Y3.Sound;
 

@@ -3,9 +3,6 @@ using Y3;
 using Y3.ClubActivity;
 using Y3.Data;
 using Y3.Friend;
-using Y3.Live2D;
-using Y3.Webview;
-using Y3.Gacha.Prepare;
 
 using System;
 using System.Collections.Generic;
@@ -17,53 +14,27 @@ using LitJson;
 using DG.Tweening;
 using biscuit.Utils;
 
-using Y3.Information;
 using Y3.Card;
 using Y3.Deck;
-using Y3.Menu;
-using Y3.SaveData;
 using Y3.Scenario;
-using Y3.Conf;
-using Y3.Menu;
 
-using Y3.Data.Inquiry;
-using Y3.UserInfo;
-using Y3.Inquiry;
 
 using Y3.Gacha;
-using Y3.UserInfo;
-using Y3.Information;
 using Y3.Shop;
-using Y3.Billing;
-using Y3.Login;
-using Y3.UserInfo;
-using Y3.Banner;
-using Y3.Gacha.Result;
 using Y3.Gacha;
 using Y3.Shop;
 using Y3.Entities;
 using Y3.Friend;
-using Y3.TitleCall;
-using Y3.Title;
-using Y3.Achievement;
-using Y3.Mission;
-using Y3.TowerDefence;
-using Y3.QuestDrop;
-using Y3.Achievement;
 using Y3.Entities;
-using Y3.Scratch;
-using Y3.Scratch.V4;
 
-using Y3.Api.Request;
-using Y3.Character;
 using Y3.Data;
-using Y3.Data.Master;
 using Y3.Entities;
 using Y3.Friend;
 using Y3.Tutorial;
-using Y3.Tutorial.DefinitionTutorial;
 using Y3.Entities;
 using Y3.Card;
+using DRAVILOR.ClubActivity;
+using DRAVILOR.Gacha;
 
 /// <summary>
 /// Answers client requests locally. Each public handler is named after the response type it

@@ -4,10 +4,11 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UniRx;
 using UniRx.Triggers;
-using DRAVILOR.Serialize;
 using Y3.Entities;
 using Y3.Utils;
 using DRAVILOR.Data;
+using Y3.Data;
+using Y3.ClubActivity;
 
 namespace DRAVILOR.ClubActivity
 {

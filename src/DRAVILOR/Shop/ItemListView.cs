@@ -1,3 +1,5 @@
+using Y3.Shop;
+using Y3.UI;
 namespace DRAVILOR.Shop
 {
     using System;
@@ -6,7 +8,6 @@ namespace DRAVILOR.Shop
     using UniRx;
     using UnityEngine;
     using UnityEngine.UI;
-    using Utils;
     using Sound;
     using UI;
     using Data;

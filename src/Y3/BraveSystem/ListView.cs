@@ -4,10 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Y3.Data;
-using Y3.UI.RecycleScrollView;
+using static DRAVILOR.UI.RecycleScrollView;
 using UniRx;
 using Y3.Scene;
 using Y3.Utils;
+using DRAVILOR.UI;
 
 namespace Y3.BraveSystem
 {

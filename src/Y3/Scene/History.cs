@@ -2,12 +2,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using biscuit.Network;
 using biscuit.Utils;
-using Y3.EventCallback;
 using Y3.Utils;
-using biscuit.Manager;
 using Y3.View;
-using Y3.Proto;
-using Battle.BattleMain;
 using Y3.Sound;
 using Y3.Tutorial;
 

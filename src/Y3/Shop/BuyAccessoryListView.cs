@@ -1,9 +1,9 @@
-using Y3.Conversation;
 using Y3.Data;
 using Y3.Scene;
 using Y3.Utils;
 using UnityEngine;
 using UnityEngine.UI;
+using DRAVILOR.Shop;
 
 namespace Y3.Shop
 {

@@ -1,7 +1,6 @@
 using Rukkhadevata;
 using System;
 using Y3.Utils;
-using Battle.BattleMain;
 using Y3.Sound;
 using biscuit;
 using Y3.Entities;
@@ -9,7 +8,6 @@ using Y3.Scene;
 using Y3.Gacha;
 using Y3.Data;
 using DG.Tweening;
-using biscuit.AssetBundle;
 using UnityEngine;
 
 namespace Y3.Tutorial

@@ -10,16 +10,17 @@ using UnityEngine;
 using UnityEngine.UI;
 using DRAVILOR.Data;
 using Y3.Entities;
-using DRAVILOR.Itemlist;
 using DRAVILOR.UI;
 using Y3.Utils;
 using DRAVILOR.Shop;
-using DRAVILOR.Extension;
 using Y3.Scene;
 using DRAVILOR.View;
-using DRAVILOR.View.Card;
 using DRAVILOR.Sound;
 using Y3.Tutorial;
+using Y3.Card;
+using Y3.Card.Enhancement;
+using Y3.Data;
+using Y3.Itemlist;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

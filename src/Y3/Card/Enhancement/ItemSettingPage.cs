@@ -6,13 +6,10 @@ using Y3.Data;
 using Y3.Utils;
 using System.Linq;
 using Y3.Tutorial;
-using Battle.BattleMain;
 using P31RestKit;
 using Y3.Scene;
-using Y3.Menu;
-using Y3.Data.Logger;
-using Y3.Battle.Helper;
 using biscuit.Utils;
+using DRAVILOR.Card.Enhancement;
 
 namespace Y3.Card.Enhancement
 {

@@ -1,10 +1,7 @@
-using Battle.Logic.StateMachine;
 using Y3.Data;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Battle.Logic;
-using Battle.Logic.Behavior.RegularBattle;
 
 namespace Battle.BattleMain
 {

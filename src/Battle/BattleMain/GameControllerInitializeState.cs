@@ -1,4 +1,3 @@
-using Battle.Logic.StateMachine;
 using biscuit.Utils;
 using Y3.Data;
 using System.Linq;

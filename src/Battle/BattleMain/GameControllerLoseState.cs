@@ -1,4 +1,3 @@
-using Battle.Logic.StateMachine;
 using Y3.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;

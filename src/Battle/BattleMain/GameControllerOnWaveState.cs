@@ -1,4 +1,3 @@
-using Battle.Logic.StateMachine;
 using Y3.Data;
 using System.Collections.Generic;
 using System.Linq;

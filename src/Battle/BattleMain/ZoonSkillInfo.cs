@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle.Effect;
 using Y3.Data;
 
 namespace Battle.BattleMain

@@ -30,7 +30,7 @@ namespace Battle
 				}
 			}
 
-			public PassiveSkill[] passive_skills;
+			public Y3.Data.PassiveSkill[] passive_skills;
 
 			public Accessorie[] accessories;
 

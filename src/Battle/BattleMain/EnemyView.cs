@@ -225,7 +225,7 @@ namespace Battle.BattleMain
 		private void ShowDamageCounter(int damage, AttackCompatibitityType compati, bool isCritical = false)
 		{			
 			DamageCounter dc = DamageCounter.Get();
-			dc.Damaged(damage, compati, isCritical);
+			dc.Damaged(damage, compati, isCritical, false);
 			// A random X offset from 0 to 1.2 keeps numbers from repeated hits from overlapping
 			// exactly.
 			dc.transform.position = transform.position + new Vector3(UnityEngine.Random.Range(0.0f, 1.2f), 0);

@@ -52,7 +52,7 @@ namespace Battle.BattleMain
 			this.name = null;
 			this.parts = new List<SkillPartInfo>();
 		}
-		public static PassiveSkillInfo Create(int passiveSkillId, int skillLevel, bool isLeader, long mId = 0L)
+		public static PassiveSkillInfo Create(int passiveSkillId, int skillLevel, bool isLeader = false, long mId = 0L)
 		{
 			return PassiveSkillInfo.CreatePassiveSkillInfo(passiveSkillId, skillLevel, isLeader, mId);
 		}

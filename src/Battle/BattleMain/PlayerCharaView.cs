@@ -82,7 +82,7 @@ namespace Battle.BattleMain
 		//**************************************************
 		//移動アニメーションの設定
 		//**************************************************
-		public void Walk( bool on )
+		public void Walk( bool on = true )
 		{
 			// pair is filled in lazily here and in GuardEffect. ShowDamageCounter, Heal, Miss and
 			// ViewDamage read pair.transform directly, so one of these must run before them.
@@ -603,7 +603,7 @@ namespace Battle.BattleMain
 		private	void ViewDamage( int damage, AttackCompatibitityType compati, bool isCritical = false )
 		{
 			DamageCounter dc = DamageCounter.Get();
-			dc.Damaged(damage,compati, isCritical);
+			dc.Damaged(damage,compati, isCritical, true);
 			dc.transform.position = pair.transform.position + new Vector3(UnityEngine.Random.Range(0, 1.2f),0f); // 2015.2.20 ランダムの0~1.2追加
 
 			// A hit of zero or less is shown as a guard.

@@ -530,7 +530,7 @@ namespace Battle.BattleMain
 		/// </summary>
 		/// <returns>The player move result.</returns>
 		/// <param name="stepX">Step x.</param>
-		public MoveResultType CalcPlayerMoveResult(float stepX)
+		public MoveResultType CalcPlayerMoveResult(float stepX = 0f)
 		{
 			// ぶつかる可能性があるか
 			foreach( var p in PlayerManager.Instance.Pairs)

@@ -4,7 +4,6 @@ using biscuit.Network;
 using biscuit.Utils;
 using Y3.Utils;
 using Y3.View;
-using Y3.Battle;
 using Y3.Sound;
 using Y3.Tutorial;
 

@@ -6,7 +6,6 @@ using biscuit.Utils;
 using biscuit.Network;
 using UniRx;
 using Y3.Utils;
-using Y3.Battle;
 using Y3.Tutorial;
 using Y3.View;
 using Y3.UI;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Battle.BattleMain;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// Skill cut-in for an ally; Initialize must run before the animation event that calls OnCutscene.

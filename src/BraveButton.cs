@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Sound;
 using Y3.Utils;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// ブレイブガチャボタン

@@ -16,6 +16,7 @@ using Y3.Deck;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Y3.View;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// デッキ編成ページ

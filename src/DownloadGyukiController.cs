@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 public class DownloadGyukiController : MonoBehaviour
 {

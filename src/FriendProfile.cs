@@ -15,6 +15,7 @@ using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
 using DRAVILOR.Deck;
+using DRAVILOR.Sound;
 
 public class FriendProfile : MonoBehaviour
 {

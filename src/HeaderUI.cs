@@ -15,6 +15,8 @@ using Y3.Itemlist;
 using Y3.Data;
 using Y3.Sound;
 using UniRx;
+using DRAVILOR.Sound;
+using DRAVILOR.UI;
 
 /// <summary>
 /// Binds the user data streams to the header labels, gauge and stamina countdown, and opens the

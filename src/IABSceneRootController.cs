@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using DRAVILOR;
 using Y3.Scene;
 using Y3.Utils;
+using Y3;
 
 /// <summary>
 /// Root of the paid-currency shop scene: lists the packs, demands a birthdate before the first

@@ -14,6 +14,7 @@ using Y3.Sound;
 using Y3.LocalData;
 using biscuit.Utils;
 using Y3.Utils;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// Drives the sign-in scene: shows each pending calendar in turn, a reward popup after each, and

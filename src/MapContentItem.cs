@@ -9,6 +9,7 @@ using Y3.Data;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.Entities;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// ステージ選択画面用アイテム.

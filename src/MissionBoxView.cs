@@ -13,6 +13,7 @@ using Y3.Utils;
 using Y3.Sound;
 using Y3.Config;
 using biscuit;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// Mission list panel. It builds one node per mission, drives the milestone gauge and chains the

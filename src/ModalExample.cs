@@ -6,6 +6,8 @@ using UnityEngine.Events;
 using Y3.UI;
 using Y3.Data;
 using System.Linq;
+using DRAVILOR.UI;
+using Y3.Native;
 
 public class ModalExample : MonoBehaviour
 {

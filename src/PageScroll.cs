@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// 横Swipeスクロールをページごとに止まるように調整するコンポーネント

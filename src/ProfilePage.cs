@@ -4,6 +4,7 @@ using UniRx;
 using Y3.Sound;
 using Y3.View;
 using Y3.Scene;
+using DRAVILOR.Sound;
 
 
 public class ProfilePage : BaseView, IPageViewOnAppear {

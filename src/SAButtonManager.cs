@@ -7,6 +7,7 @@ using System.Collections;
 using System.Linq;
 using Y3.Data;
 using Battle.BattleMain;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// SAボタン管理

@@ -10,6 +10,7 @@ using Y3.Data;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.Tutorial;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// Story chapter list page. Shows scenario or event chapters in two tabs, rotates event banners

@@ -9,6 +9,8 @@ using Y3.Scene;
 using Y3.Sound;
 using System.Collections.Generic;
 using Y3.Data;
+using DRAVILOR.Sound;
+using Y3.Entities;
 
 /// <summary>
 /// Helper selection before battle: loads supporters, filters them by element, sorts by level,

@@ -19,6 +19,7 @@ using System;
 using Y3.Tutorial;
 using Battle.BattleMain;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UniRx;
 using System;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// ステージクリアダイアログ.

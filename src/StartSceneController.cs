@@ -21,6 +21,10 @@ using Y3.Download;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using Y3.Data;
+using DRAVILOR;
+using DRAVILOR.Sound;
+using DRAVILOR.UI;
+using Y3;
 
 /// <summary>
 /// スタートシーンコントローラクラス.

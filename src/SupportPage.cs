@@ -2,6 +2,7 @@ using UnityEngine;
 using Y3.View;
 using Y3.Sound;
 using UnityEngine.EventSystems;
+using DRAVILOR.Sound;
 
 public class SupportPage : BaseView, IPageViewOnAppear {
 	/// <summary>ウィンドウがオープン時</summary>

@@ -9,6 +9,7 @@ using Y3.Sound;
 using Y3.Scene;
 using Y3.Entities;
 using Y3.Preferences;
+using DRAVILOR.Sound;
 
 public class SystemPage : BaseView, IPageViewOnAppear {
 	[Header("--- System Items")]

@@ -9,6 +9,7 @@ using UnityEngine.Events;
 using biscuit.Utils;
 using biscuit.Network;
 using Y3.LocalData;
+using DRAVILOR.Sound;
 
 public class TransferPage : BaseView,IPageViewOnAppear {
 	[SerializeField]

@@ -6,6 +6,7 @@ using biscuit.Utils;
 using UnityEngine.UI;
 using UniRx;
 using UnityEngine.EventSystems;
+using DRAVILOR.Sound;
 
 public class WebPage : BaseView,IPageViewOnAppear, IPageViewOnDissapear {
 	[Header ("--- WebPage Item")]

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UniRx;
 using Y3.Utils;
 using Y3.Tutorial;
+using Y3.Scene;
 
 
 namespace Y3

@@ -7,6 +7,7 @@ using Y3.Sound;
 using Y3;
 
 using DG.Tweening;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

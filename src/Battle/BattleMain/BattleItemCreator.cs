@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using DRAVILOR;
+using Y3;
 
 namespace Battle.BattleMain
 {

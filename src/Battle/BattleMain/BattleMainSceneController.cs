@@ -17,6 +17,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Linq;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

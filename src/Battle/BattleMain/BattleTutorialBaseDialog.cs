@@ -6,6 +6,7 @@ using Y3.Tutorial;
 using System.Collections.Generic;
 using DG.Tweening;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

@@ -6,6 +6,7 @@ using System;
 using UniRx.Triggers;
 using Y3.Sound;
 using System.Linq;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using Y3.Sound;
 using UniRx;
 using Y3.Data;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain {
 	/// <summary>

@@ -7,6 +7,7 @@ using DG.Tweening;
 using Y3;
 using Y3.Scene;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

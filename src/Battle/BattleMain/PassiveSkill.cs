@@ -5,6 +5,7 @@ using UnityEngine;
 using Y3;
 using Y3.Data;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

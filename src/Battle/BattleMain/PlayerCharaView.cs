@@ -14,6 +14,7 @@ using System.Linq;
 using UniRx;
 
 using UniRx.Triggers;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleMain
 {

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Battle.BattleMain;
 using biscuit.Utils;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult
 {

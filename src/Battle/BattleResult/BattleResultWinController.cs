@@ -15,6 +15,7 @@ using Battle.BattleMain;
 using biscuit.Utils;
 using Y3.Utils;
 using UniRx;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult
 {

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Y3.Utils;
 using DRAVILOR.Data;
 using Y3.Deck;
+using Y3.Data;
 
 namespace DRAVILOR.Deck
 {

@@ -12,6 +12,8 @@ using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
 using Y3.Friend;
 using Y3.Data;
+using Y3.LocalData;
+using Y3.View.Thumb;
 
 namespace DRAVILOR.Friend
 {

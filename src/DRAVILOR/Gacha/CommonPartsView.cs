@@ -6,6 +6,8 @@ using Y3.Utils;
 using DRAVILOR;
 using UnityEngine;
 using UnityEngine.UI;
+using Y3.Data;
+using Y3.UI;
 
 namespace DRAVILOR.Gacha
 {

@@ -6,6 +6,7 @@ using DRAVILOR.Data;
 using Y3.Utils;
 using static DRAVILOR.UI.RecycleScrollView;
 using DRAVILOR.Sound;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha
 {

@@ -1,5 +1,6 @@
 using Y3.Shop;
 using Y3.UI;
+using Y3.Sound;
 namespace DRAVILOR.Shop
 {
     using System;

@@ -15,6 +15,7 @@ using DRAVILOR.Sound;
 using Y3.Utils;
 using Y3.Shop;
 using Y3.Data;
+using Y3.Sound;
 
 namespace DRAVILOR.Shop
 {

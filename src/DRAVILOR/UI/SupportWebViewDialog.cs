@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.UI;
 using DRAVILOR.View;
+using Y3.View;
 
 namespace DRAVILOR.UI
 {

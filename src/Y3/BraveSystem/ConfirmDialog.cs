@@ -9,6 +9,7 @@ using UniRx.Triggers;
 using Y3.Utils;
 using Y3.Sound;
 using Battle.BattleMain;
+using DRAVILOR.Sound;
 
 namespace Y3.BraveSystem
 {

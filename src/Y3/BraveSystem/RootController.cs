@@ -10,6 +10,7 @@ using Y3.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Y3.BraveSystem
 {

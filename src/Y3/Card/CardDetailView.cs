@@ -10,6 +10,7 @@ using System;
 using Y3;
 using UniRx;
 using biscuit.Utils;
+using DRAVILOR.Sound;
 
 namespace Y3.Card {
 	/// <summary>

@@ -18,6 +18,7 @@ using Y3.Tutorial;
 using System.Linq;
 using System.Collections.Generic;
 using DRAVILOR.Card.Enhancement;
+using DRAVILOR.View.Thumb;
 
 namespace Y3.Card
 {

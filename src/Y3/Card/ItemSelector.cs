@@ -6,6 +6,7 @@ using UniRx;
 using Y3.Utils;
 using Y3.Data;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Y3.Card
 {

@@ -13,6 +13,7 @@ using Y3.Utils;
 
 using Gk;
 using DRAVILOR.Gacha;
+using DRAVILOR.Data;
 
 
 namespace Y3.Data

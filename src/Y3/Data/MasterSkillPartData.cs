@@ -1,6 +1,7 @@
 using SQLite4Unity3d;
 using Y3.Utils;
 using DRAVILOR.Data;
+using Battle.BattleMain;
 
 namespace Y3.Data
 {

@@ -12,6 +12,7 @@ using Y3.Utils;
 using Y3.View.Thumb;
 using static Y3.Deck.DeckConstants;
 using DRAVILOR.Deck;
+using DRAVILOR.Sound;
 
 namespace Y3.Deck
 {

@@ -17,6 +17,10 @@ using Y3.ClubActivity;
 using Y3.StoryAlbum;
 using Y3.Deck;
 using Y3.Download;
+using DRAVILOR.ClubActivity;
+using DRAVILOR.Deck;
+using DRAVILOR.Friend;
+using DRAVILOR.Gacha;
 
 namespace Y3.Entities
 {

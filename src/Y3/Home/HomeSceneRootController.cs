@@ -16,6 +16,7 @@ using Y3.Utils;
 using System;
 using Y3.UI;
 using DRAVILOR.Deck;
+using DRAVILOR.Sound;
 
 namespace Y3.Home
 {

@@ -11,6 +11,7 @@ using Y3.Utils;
 using Y3.Constants;
 using Y3.Sound;
 using biscuit.Utils;
+using DRAVILOR.Sound;
 
 namespace Y3.Home
 {

@@ -10,6 +10,7 @@ using static DRAVILOR.UI.RecycleScrollView;
 using Y3.Utils;
 using Y3.View;
 using UniRx.Triggers;
+using DRAVILOR.Sound;
 
 namespace Y3.Itemlist
 {

@@ -5,6 +5,7 @@ using biscuit.ABControl;
 using biscuit.Scenario.Common;
 using biscuit.Utils;
 using Y3.Utils;
+using DRAVILOR;
 
 namespace Y3.Scenario
 {

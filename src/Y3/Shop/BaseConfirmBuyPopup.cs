@@ -7,6 +7,7 @@ using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
 using DRAVILOR.Shop;
+using DRAVILOR.Sound;
 
 namespace Y3.Shop
 {

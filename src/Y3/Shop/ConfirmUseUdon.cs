@@ -5,6 +5,7 @@ using Y3.Entities;
 using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
+using DRAVILOR.Sound;
 
 namespace Y3.Shop
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Sound;
 using Y3.Utils;
+using DRAVILOR.Sound;
 
 namespace Y3.Shop
 {

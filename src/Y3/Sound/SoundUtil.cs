@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UniRx;
+using DRAVILOR.Sound;
 
 
 namespace Y3.Sound

@@ -8,6 +8,7 @@ using UniRx.Triggers;
 using Y3.Data;
 using Y3.Sound;
 using Y3.Utils;
+using DRAVILOR.Sound;
 
 namespace Y3.Tutorial {
 	public class TutorialBaseDialog : MonoBehaviour {

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using Y3.Sound;
 using Y3.Utils;
 using Y3.Data;
+using DRAVILOR.Sound;
 
 namespace Y3.Tutorial {
 	public class TutorialDialogObject : MonoBehaviour {

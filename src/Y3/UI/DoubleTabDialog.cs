@@ -8,6 +8,7 @@ using System.Linq;
 using Y3.View;
 using System;
 using DRAVILOR.UI;
+using DRAVILOR.Sound;
 
 namespace Y3.UI
 {

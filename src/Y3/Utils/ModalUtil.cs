@@ -10,6 +10,7 @@ using Y3.Sound;
 using UniRx;
 using DG.Tweening;
 using UniRx.Triggers;
+using DRAVILOR.Sound;
 
 namespace Y3.Utils
 {

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Y3.LocalData;
 using Y3.Scene;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 namespace Y3.View
 {

@@ -9,6 +9,7 @@ using Y3.Utils;
 using BitmapFontRenderer;
 using Battle.BattleMain;
 using biscuit.Utils;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult.UI
 {

@@ -6,6 +6,7 @@ using BitmapFontRenderer;
 using Y3.Sound;
 using UnityEngine.UI;
 using UniRx;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult.UI
 {

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Y3.Sound;
 using Battle.BattleMain;
+using DRAVILOR.Sound;
 
 
 namespace Battle.BattleResult.UI

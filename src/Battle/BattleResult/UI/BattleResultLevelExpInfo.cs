@@ -8,6 +8,7 @@ using Y3.Data;
 using Y3.Sound;
 using Y3.UI;
 using Battle.BattleMain;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult.UI
 {

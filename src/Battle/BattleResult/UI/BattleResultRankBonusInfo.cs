@@ -6,6 +6,7 @@ using UniRx;
 using Battle.BattleMain;
 using Y3.Sound;
 using Y3.UI;
+using DRAVILOR.Sound;
 
 namespace Battle.BattleResult.UI
 {

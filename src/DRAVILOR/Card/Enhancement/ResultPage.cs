@@ -10,6 +10,8 @@ using DRAVILOR.Sound;
 using Y3.Card;
 using Y3.Card.Enhancement;
 using Y3.Data;
+using Y3;
+using Y3.Sound;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

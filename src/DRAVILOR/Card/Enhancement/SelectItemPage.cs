@@ -21,6 +21,7 @@ using Y3.Card;
 using Y3.Card.Enhancement;
 using Y3.Data;
 using Y3.Itemlist;
+using Y3.Sound;
 
 namespace DRAVILOR.Card.Enhancement {
   /// <summary>

@@ -16,6 +16,7 @@ using Y3.Tutorial;
 using Y3.Card;
 using Y3.Card.Evolution;
 using Y3.Data;
+using Y3;
 
 namespace DRAVILOR.Card.Evolution {
 	public class CardEvolutionSceneRootController : GlobalNavSceneRootController {

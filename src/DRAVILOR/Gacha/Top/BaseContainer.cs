@@ -8,6 +8,9 @@ using DRAVILOR.UI;
 using Y3.Utils;
 using System.Collections.Generic;
 using System;
+using Y3;
+using Y3.Tutorial;
+using Y3.UI;
 
 namespace DRAVILOR.Gacha.Top
 {

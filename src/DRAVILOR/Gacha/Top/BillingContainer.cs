@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DRAVILOR.Data;
 using DRAVILOR.UI;
 using Y3.Utils;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha.Top
 {

@@ -9,6 +9,7 @@ using Y3.Data;
 using Y3.Sound;
 using Y3.Utils;
 using DRAVILOR.View.Thumb;
+using DRAVILOR.Sound;
 
 namespace Y3.View.Thumb {
     /// <summary>

@@ -218,8 +218,8 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
     {
         if (!isEnhanceResult) return;
         this.braveCoinBase.SetActive(true);
-        Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_007);
-        Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_008);
+        Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_007);
+        Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_008);
 
         int coins = LogicUtil.GetBraveCoinByAccessoryEnhacement(d);
 

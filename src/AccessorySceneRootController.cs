@@ -75,7 +75,7 @@ public class AccessorySceneRootController: BaseAccessorySceneRootController
             .ThrottleFirst(TimeSpan.FromMilliseconds(1000))
             .Subscribe(_ =>
             {
-                Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_ok_button);
+                Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_ok_button);
                 ProcessEnhancement(data);
             });
         // The button is enabled only when the item can be enhanced and the player's coins are at

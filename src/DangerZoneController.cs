@@ -49,7 +49,7 @@ public class DangerZoneController : MonoBehaviour
     // the sound's completion callback runs.
     if (!this.warningSound) {
       this.warningSound = true;
-      Battle.BattleMain.BattleUtil.PlaySound(Sound.SEList.battle_se_074, (string obj) =>
+      Battle.BattleMain.BattleUtil.PlaySound(DRAVILOR.Sound.SEList.battle_se_074, (string obj) =>
       {
         this.warningSound = false;
       });

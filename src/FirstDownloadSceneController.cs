@@ -56,7 +56,7 @@ public class FirstDownloadSceneController : SceneRootController {
 
 		//管理クラスのインスタンス化は早めに
 		gameResource = biscuit.Utils.SingletonMonoBehaviour<Y3.GameResourceManager>.Instance;
-		scenarioResource = biscuit.Utils.SingletonMonoBehaviour<Y3.ScenarioCommonResourceManager>.Instance;
+		scenarioResource = biscuit.Utils.SingletonMonoBehaviour<DRAVILOR.ScenarioCommonResourceManager>.Instance;
 		Debug.Log (Application.temporaryCachePath);
 
 		// Read before InitializeProgress zeroes the bar, so this holds the full designed width
@@ -106,7 +106,7 @@ ModalObject.Popup( "Layouts/Prefabs/Modal/GenericMsgBoxOk", "データダウン�
 			biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.EnableBasicAuth = true;
 			biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.CryptType = crypt_buffer;
 
-			GameResourceVersion.ProgressDownload( Y3.ScenarioCommonResourceManager.RESOURCE_TYPE, ScenarioResourceVersionCheckEnd, ApiErrorCallback );
+			GameResourceVersion.ProgressDownload( DRAVILOR.ScenarioCommonResourceManager.RESOURCE_TYPE, ScenarioResourceVersionCheckEnd, ApiErrorCallback );
 		}
 		else
 		{
@@ -188,7 +188,7 @@ ModalObject.Popup( "Layouts/Prefabs/Modal/GenericMsgBoxOk", "データダウン�
 							// Only story counters reset here, but the retry restarts from the game
 							// version callback, whose matching path keeps the game target as is.
 							scenarioDLstate = new DonlowadState();
-							GameResourceVersion.ProgressDownload( Y3.ScenarioCommonResourceManager.RESOURCE_TYPE, GameResourceVersionCheckEnd, ApiErrorCallback );
+							GameResourceVersion.ProgressDownload( DRAVILOR.ScenarioCommonResourceManager.RESOURCE_TYPE, GameResourceVersionCheckEnd, ApiErrorCallback );
 						},
 						() => {
 
@@ -228,7 +228,7 @@ ModalObject.Popup( "Layouts/Prefabs/Modal/GenericMsgBoxOk", "データダウン�
 		biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.CryptType = crypt_buffer;
 
 		//シナリオリソースのバージョンチェック
-		GameResourceVersion.ProgressDownload( Y3.ScenarioCommonResourceManager.RESOURCE_TYPE, ScenarioResourceVersionCheckEnd, ApiErrorCallback );
+		GameResourceVersion.ProgressDownload( DRAVILOR.ScenarioCommonResourceManager.RESOURCE_TYPE, ScenarioResourceVersionCheckEnd, ApiErrorCallback );
 	}
 
 	//----------シナリオリソースリスト取得---------

@@ -40,8 +40,8 @@ public class GachaResultController : GlobalNavSceneRootController
         {
             SceneTransfer.LoadSceneAdditive("App/Scenes/StartScene");
         }
-        DRAVILOR.Sound.Conductor.PlayBGM("bgm_home", 0);
-        DRAVILOR.Sound.Conductor.StopAllVOICE();
+        Y3.Sound.Conductor.PlayBGM("bgm_home", 0);
+        Y3.Sound.Conductor.StopAllVOICE();
     }
 
     internal override void OnLoaded(object data = null)
@@ -203,7 +203,7 @@ public class GachaResultController : GlobalNavSceneRootController
     /// <param name="kind">ガチャの種類</param>
     void ReturnGachaTop(DRAVILOR.Gacha.Kind kind)
     {
-        DRAVILOR.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_ok_button);
+        Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_ok_button);
         SceneTransfer.LoadSceneAdditive("App/Scenes/Gacha/GachaScene", null, kind.ToString());
     }
 

@@ -19,8 +19,8 @@ public class ScrollRectExampleController : MonoBehaviour
         vData.Setpadding(20, 20);
         // Both lists get their own copy of the values, built by ToList at setup time.
         vertiacl.Setup(
-            dataList: DataStore.EnhancementItemData.Values.ToList(),
-            itemCell: itemCell,
+            models: DataStore.EnhancementItemData.Values.ToList(),
+            prefab: itemCell,
             vData
         );
 
@@ -36,8 +36,8 @@ public class ScrollRectExampleController : MonoBehaviour
         var hData = new LayoutGroupData(LayoutGroupType.Horizontal, spacing: 20);
         hData.Setpadding(20, 20);
         horizontal.Setup(
-            dataList: DataStore.EnhancementItemData.Values.ToList(),
-            itemCell: itemCell,
+            models: DataStore.EnhancementItemData.Values.ToList(),
+            prefab: itemCell,
             hData
         );
 

@@ -4,6 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using static UserManager;
 using Envr;
 using Race.User.Logic;
 

@@ -409,7 +409,7 @@ public class StandaloneSystem
 		if (friendData == null)
 		{
 			var at = Resources.Load<TextAsset>("Json/Friend/friend");
-			friendData = JsonMapper.ToObject<Y3.Friend.FriendEntity>(at.text);
+			friendData = JsonMapper.ToObject<DRAVILOR.Friend.FriendEntity>(at.text);
 		}
 
 		var copyData = friendData;
@@ -418,19 +418,19 @@ public class StandaloneSystem
 
 	public static void SendFellowRequestEntity(DRAVILOR.Friend.SendFellowRequestEntity.Request req, Action<DRAVILOR.Friend.SendFellowRequestEntity> onSuccess)
 	{
-		Y3.Friend.SendFellowRequestEntity session = new Y3.Friend.SendFellowRequestEntity();
+		DRAVILOR.Friend.SendFellowRequestEntity session = new DRAVILOR.Friend.SendFellowRequestEntity();
 		Success(onSuccess, session);
 	}
 
 	public static void UpdateFellowRequestEntity(DRAVILOR.Friend.UpdateFellowRequestEntity.Request req, Action<DRAVILOR.Friend.UpdateFellowRequestEntity> onSuccess)
 	{
-		Y3.Friend.UpdateFellowRequestEntity session = new Y3.Friend.UpdateFellowRequestEntity();
+		DRAVILOR.Friend.UpdateFellowRequestEntity session = new DRAVILOR.Friend.UpdateFellowRequestEntity();
 		Success(onSuccess, session);
 	}
 
 	public static void DeleteFriendEntity(DRAVILOR.Friend.DeleteFriendEntity.Request req, Action<DRAVILOR.Friend.DeleteFriendEntity> onSuccess)
 	{
-		Y3.Friend.DeleteFriendEntity session = new Y3.Friend.DeleteFriendEntity();
+		DRAVILOR.Friend.DeleteFriendEntity session = new DRAVILOR.Friend.DeleteFriendEntity();
 		Success(onSuccess, session);
 	}
 

@@ -70,7 +70,7 @@ public class StorySceneController :
     [UnityEngine.SerializeField]
     UnityEngine.Sprite[] spriteList;
 
-    public Sprite GetSprite(long spriteId, bool isEvent)
+    public Sprite GetSprite(long spriteId, bool isEvent = false)
     {
         if (!isEvent)
         {
@@ -185,7 +185,7 @@ public class StorySceneController :
         // yields null, which the handlers below treat as nothing to update.
         var cardOperation = DataStore.CardData != null ? BaseEntity<CardsEntity>.Return(null) : BaseEntity<CardsEntity>.ProcessAPIRx(new EntityRequest());
         var accOperation = DataStore.AccessoryData != null ? BaseEntity<AccessoryListEntity>.Return(null) : BaseEntity<AccessoryListEntity>.ProcessAPIRx(new EntityRequest());
-        var deckOperation = DataStore.DeckData != null ? BaseEntity<Y3.Deck.DeckEntity>.Return(null) : BaseEntity<Y3.Deck.DeckEntity>.ProcessAPIRx(new EntityRequest());
+        var deckOperation = DataStore.DeckData != null ? BaseEntity<DRAVILOR.Deck.DeckEntity>.Return(null) : BaseEntity<DRAVILOR.Deck.DeckEntity>.ProcessAPIRx(new EntityRequest());
         // The requests are chained so cards are stored before accessories, and accessories before
         // decks.
         cardOperation
@@ -376,7 +376,7 @@ public class StorySceneController :
         BaseEntity<CardsEntity>.Get((CardsEntity x) =>
                 {
                     DataStore.UpdateCardData(x);
-                    BaseEntity<Y3.Deck.DeckEntity>.Get(
+                    BaseEntity<DRAVILOR.Deck.DeckEntity>.Get(
                     (y) =>
                     {
                         DataStore.DeckData = y.decks.ToDictionary(arg => arg.id, arg => arg);

@@ -246,7 +246,7 @@ namespace Battle
                     levelText.Format(data.prevLevel);
 
                     // 経験値獲得SEを鳴らす
-                    BattleMain.BattleUtil.PlaySoundRx(Y3.Sound.SEList.battle_se_086);
+                    BattleMain.BattleUtil.PlaySoundRx(DRAVILOR.Sound.SEList.battle_se_086);
                 });
             }
         }

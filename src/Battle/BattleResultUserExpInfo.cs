@@ -106,7 +106,7 @@ namespace Battle
                 // loop sound from starting.
                 gaugeSeq.OnPlay(() =>{
                     if (seIndex != -1) { return; }
-                    seIndex = BattleMain.BattleUtil.PlayLoopSound(Y3.Sound.SEList.battle_se_076);
+                    seIndex = BattleMain.BattleUtil.PlayLoopSound(DRAVILOR.Sound.SEList.battle_se_076);
                 });
                 // The loop sound stops on both pause and kill, so it is silent during a rank-up
                 // effect and after a skip.

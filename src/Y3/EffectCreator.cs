@@ -6,7 +6,7 @@ namespace Y3
     /// <summary> 共通エフェクトを生成するクラスです </summary>
     public static class EffectCreator
     {
-        public static T Create<T>(string prefabName,Transform parent, bool worldPositionStays=false) where T:MonoBehaviour
+        public static T Create<T>(string prefabName,Transform parent = null, bool worldPositionStays=false) where T:MonoBehaviour
         {
             // The name is a Resources path. Load returns null when nothing is found there.
             var prefab = Resources.Load<T>(prefabName);

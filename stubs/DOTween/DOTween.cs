@@ -28,6 +28,16 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) =>
             Make(() => getter(), v => setter(v), endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * t), (a, b) => a + b);
 
+        public static Tweener To(DOGetter<string> getter, DOSetter<string> setter, string endValue, float duration) =>
+            Make(() => getter() ?? "", v => setter(v), endValue ?? "", duration, TypeOut, null);
+
+        // A text tween types the end value out: its first part replaces the old text as it goes.
+        internal static string TypeOut(string a, string b, float t)
+        {
+            int n = Mathf.Clamp(Mathf.RoundToInt(t * b.Length), 0, b.Length);
+            return b.Substring(0, n) + (a.Length > n ? a.Substring(n) : "");
+        }
+
         // A virtual tween: tells setter the values from startValue to endValue.
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {

@@ -110,14 +110,9 @@ namespace DG.Tweening
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             DOTween.Float(() => target.fillAmount, f => target.fillAmount = f, Mathf.Clamp01(endValue), duration, target);
 
-        // Types the text out: the first part of endValue replaces the old text as it goes.
         public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None,
             string scrambleChars = null) =>
-            DOTween.Make(() => target.text ?? "", s => target.text = s, endValue ?? "", duration, (a, b, t) =>
-            {
-                int n = Mathf.Clamp(Mathf.RoundToInt(t * b.Length), 0, b.Length);
-                return b.Substring(0, n) + (a.Length > n ? a.Substring(n) : "");
-            }, null, target);
+            DOTween.Make(() => target.text ?? "", s => target.text = s, endValue ?? "", duration, DOTween.TypeOut, null, target);
 
         public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false) =>
             Axis(target, () => target.horizontalNormalizedPosition, v => target.horizontalNormalizedPosition = v, endValue, duration, snapping);

@@ -196,11 +196,11 @@ namespace Battle.BattleMain
                 int questKind = entity.masterQuestData.kind;
                 if (questKind == 1)
                 {
-                    BattleUtil.PlaySound(Y3.Sound.SEList.battle_se_081, null);
+                    BattleUtil.PlaySound(DRAVILOR.Sound.SEList.battle_se_081, null);
                 }
                 else if (questKind == 2)
                 {
-                    BattleUtil.PlaySound(Y3.Sound.SEList.battle_se_082, null);
+                    BattleUtil.PlaySound(DRAVILOR.Sound.SEList.battle_se_082, null);
                 }
                 BattleMainSceneController.GameController.battleUI.BossHpInit(bossEnemy, bossAtts);
                 entity.battleUI.warningCtr.Hide();

@@ -541,9 +541,9 @@ public class PlayerChara : PlayerCharaStatus
 		}
 
 		enemy.view.Attack (() => {return;});
-		if (enemy.isBoss) BattleUtil.PlaySound (Y3.Sound.SEList.battle_se_017);
+		if (enemy.isBoss) BattleUtil.PlaySound (DRAVILOR.Sound.SEList.battle_se_017);
 		else
-			BattleUtil.PlaySound (Y3.Sound.SEList.battle_se_016);
+			BattleUtil.PlaySound (DRAVILOR.Sound.SEList.battle_se_016);
 		WasCounteredCallback (enemy);
 
 	}

@@ -217,13 +217,13 @@ namespace Battle.BattleResult
       ShowResultAnimation();
 
       Battle.BattleMain.BattleUtil.IsSoundPlay = true;
-      Battle.BattleMain.BattleUtil.PlaySound(Y3.Sound.SEList.battle_jingle_win);
+      Battle.BattleMain.BattleUtil.PlaySound(DRAVILOR.Sound.SEList.battle_jingle_win);
 
       // The win BGM starts 3.8 seconds after the jingle so the two do not overlap.
       Observable.Timer(TimeSpan.FromSeconds(3.8))
       .Subscribe(_ =>
       {
-        Battle.BattleMain.BattleUtil.PlayBgm(Y3.Sound.SEList.battle_bgm_win);
+        Battle.BattleMain.BattleUtil.PlayBgm(DRAVILOR.Sound.SEList.battle_bgm_win);
       });
 
       var objects = gameObject.scene.GetRootGameObjects();
@@ -398,10 +398,10 @@ namespace Battle.BattleResult
       Conductor.PlaySE(SEList.system_se_ok_button);
 
       // The friend's user id is sent as a string; only a successful response moves on to OnNext.
-      var request = new Y3.Friend.SendFellowRequestEntity.Request(resultParam.friendInfo.userId.ToString());
-      Y3.Friend.SendFellowRequestEntity.Post(
+      var request = new DRAVILOR.Friend.SendFellowRequestEntity.Request(resultParam.friendInfo.userId.ToString());
+      DRAVILOR.Friend.SendFellowRequestEntity.Post(
         request,
-        (Y3.Friend.SendFellowRequestEntity obj) =>
+        (DRAVILOR.Friend.SendFellowRequestEntity obj) =>
         {
           this.OnNext(); // 送信が成功した際は次の処理に移行する
         },

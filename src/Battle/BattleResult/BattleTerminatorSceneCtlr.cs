@@ -93,7 +93,7 @@ namespace Battle.BattleResult
     {
       // The sound system is recreated and stopped before the battle cue sheets are removed, so no
       // battle audio keeps playing.
-      Y3.Sound.MenuItem.CreateSoundObject();
+      DRAVILOR.Sound.MenuItem.CreateSoundObject();
       Y3.Sound.Conductor.Initialize();
       Y3.Sound.Conductor.StopBGM();
       Y3.Sound.Conductor.StopAllSE();

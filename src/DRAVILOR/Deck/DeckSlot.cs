@@ -37,7 +37,8 @@ namespace DRAVILOR.Deck
     {
       NORMAL,
       UNUSED,
-      LOCKED
+      LOCKED,
+      EMPTY
     }
 
     protected void Awake()
@@ -142,14 +143,14 @@ namespace DRAVILOR.Deck
           
           rect
             .OnLongPointerDownAsObservable()
-            .Where(_ => !Scene.SceneTransfer.SceneIsTransferring)
+            .Where(_ => !Y3.Scene.SceneTransfer.SceneIsTransferring)
             .Subscribe(obj =>
             {
               // isFriend and the pointer value are captured at first creation; later Setup calls
               // with other values do not change this handler.
               if (!isFriend && obj)
               {
-                Utils.ModalUtil.AccessoryOpen(Data.DataStore.GetAccessoryData(accThumb.AccessoryId), AccessoryThumbnail.DisplayMode.Gacha);
+                Y3.Utils.ModalUtil.AccessoryOpen(Y3.Data.DataStore.GetAccessoryData(accThumb.AccessoryId), AccessoryThumbnail.DisplayMode.Gacha);
               }
               else
                 onClickObserver.OnNext(obj);
@@ -193,12 +194,12 @@ namespace DRAVILOR.Deck
           
           rect
             .OnLongPointerDownAsObservable()
-            .Where(_ => !Scene.SceneTransfer.SceneIsTransferring)
+            .Where(_ => !Y3.Scene.SceneTransfer.SceneIsTransferring)
             .Subscribe(obj =>
             {
               if (!isFriend && obj)
               {
-                Utils.ModalUtil.CardOpne(Data.DataStore.GetCardData(cardThumb.CardId));
+                Y3.Utils.ModalUtil.CardOpne(Y3.Data.DataStore.GetCardData(cardThumb.CardId));
               }
               else
                 onClickObserver.OnNext(obj);

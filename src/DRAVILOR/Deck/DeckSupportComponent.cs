@@ -88,7 +88,7 @@ namespace DRAVILOR.Deck
             // The card is used without a null check here, so id must be a known card.
             costText.SetTextAnimated((card.cost - bonus.additional_support_point).ToString());
             costText.GetComponent<CircleOutline>().enabled = !(bonus.additional_support_point == 0);
-            costText.color = bonus.additional_support_point == 0 ? DRAVILOR.Data.ColorPreset.Black : DRAVILOR.Data.ColorPreset.Green;
+            costText.color = bonus.additional_support_point == 0 ? Y3.Data.ColorPreset.Black : Y3.Data.ColorPreset.Green;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace DRAVILOR.Deck
 				if (costText != null)
 				{
 					costText.GetComponent<CircleOutline>().enabled = false;
-                    costText.color = DRAVILOR.Data.ColorPreset.Black;
+                    costText.color = Y3.Data.ColorPreset.Black;
 				}
 				
 				var data = DataStore.GetCardData(id);

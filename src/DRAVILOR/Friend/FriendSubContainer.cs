@@ -85,7 +85,7 @@ namespace DRAVILOR.Friend
                 var item = (FriendCell)obj;
                 // Each cell is told the current menu, so it can show the buttons that fit that
                 // menu.
-                item.SetMenuType(SceneTransfer.GetSceneRootController<DRAVILOR.Friend.FriendRootController>(gameObject.scene).CurrentMenuType);
+                item.SetMenuType(SceneTransfer.GetSceneRootController<Y3.Friend.FriendRootController>(gameObject.scene).CurrentMenuType);
                 item.HitArea
                 .OnClickAsObservable()
                 .Select(_ => item)

@@ -224,7 +224,7 @@ namespace DRAVILOR.Friend
             SetOrderbyText(orderType);
             orderbyButton.OnClickAsObservable().Subscribe(_ =>
             {
-                DRAVILOR.Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+                Y3.Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
                 // Each tap flips the direction and re-sorts the data already loaded, without a
                 // server request.
                 orderType = orderType == Order.Ascending ? Order.Descending : Order.Ascending;
@@ -260,7 +260,7 @@ namespace DRAVILOR.Friend
         {
             if (!isFirstSE)
             {
-                DRAVILOR.Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+                Y3.Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
             }
             // Cleared after the first call whatever happens, so every later call plays the sound.
             isFirstSE = false;

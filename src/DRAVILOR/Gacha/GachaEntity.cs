@@ -90,7 +90,7 @@ namespace DRAVILOR.Gacha
 
         public MasterGachaTicketData MasterData()
         {
-            return Data.MasterDataStore.GetGachaTicketData(master_id);
+            return Y3.Data.MasterDataStore.GetGachaTicketData(master_id);
         }
 
         public GachaTicketData Clone()

@@ -25,13 +25,13 @@ namespace DRAVILOR.Shop
             switch (item.item_category_id)
             {
                 case Y3.Data.ItemCategory.EnhancementItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.EnhancementItem;
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.EnhancementItem;
                     break;
                 case Y3.Data.ItemCategory.EvolutionItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.EvolutionItem;
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.EvolutionItem;
                     break;
                 case Y3.Data.ItemCategory.StaminaItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.StaminaItem;
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.StaminaItem;
                     break;
             }
 

@@ -66,11 +66,11 @@ namespace DRAVILOR.Shop
         {
             if(exist != null)
             {
-                this.txtNumber.text = Utils.TextData.Format(Utils.TextData.IDs.Have_1, new object[] { exist.quantity, });;
+                this.txtNumber.text = Y3.Utils.TextData.Format(Y3.Utils.TextData.IDs.Have_1, new object[] { exist.quantity, });;
             }
             else
             {
-                this.txtNumber.text = Utils.TextData.Format(Utils.TextData.IDs.Have_1, new object[] { "0", });;
+                this.txtNumber.text = Y3.Utils.TextData.Format(Y3.Utils.TextData.IDs.Have_1, new object[] { "0", });;
             }
         }
    }

@@ -30,8 +30,8 @@ namespace DRAVILOR.Shop
                         this.BuyOneItem();
                     }
                 );
-            this.buyButton.title.text = Utils.TextData.Get(Utils.TextData.IDs.Shop_Buy1Item).text;
-            this.txtTitleRemain.text = Utils.TextData.Get(Utils.TextData.IDs.Shop_RemainItem).text;
+            this.buyButton.title.text = Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Shop_Buy1Item).text;
+            this.txtTitleRemain.text = Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Shop_RemainItem).text;
         }
 
         /// <summary>

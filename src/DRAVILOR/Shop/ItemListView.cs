@@ -125,7 +125,7 @@ namespace DRAVILOR.Shop
 
         public void SetEndTime(int unixtime)
         {
-            timerCountdownObj.SetTimeLeftData(unixtime, Utils.TextData.Get(Utils.TextData.IDs.Shop_TitleTimeCountdownShopItem).text);
+            timerCountdownObj.SetTimeLeftData(unixtime, Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Shop_TitleTimeCountdownShopItem).text);
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace DRAVILOR.Shop
                 onOpenPopup();
             }
 
-            Utils.MotionUtil.FadeIn(popup.transform);
+            Y3.Utils.MotionUtil.FadeIn(popup.transform);
         }
 
         protected virtual void BuyItem(ShopEntity.ShopItem itemData, int quantity)

@@ -370,7 +370,7 @@ namespace Y3.Data
 		/// エピソードデータを取得する
 		/// </summary>
 		/// <returns></returns>
-		public static AbstractMasterEpisodeData GetEpisodeData(long id, bool isEvent)
+		public static AbstractMasterEpisodeData GetEpisodeData(long id, bool isEvent = false)
 		{
 			if (initialized == false)
 			{
@@ -490,7 +490,7 @@ namespace Y3.Data
 		/// <param name="id"></param>
 		/// <param name="isEvent"></param>
 		/// <returns></returns>
-		public static AbstractEpisodeReleaseMasterData GetEpisodeReleaseCondition(long id, bool isEvent)
+		public static AbstractEpisodeReleaseMasterData GetEpisodeReleaseCondition(long id, bool isEvent = false)
 		{
 			if (initialized == false)
 			{
@@ -533,7 +533,7 @@ namespace Y3.Data
 		/// <summary>
 		/// チャプターデータを取得する
 		/// </summary>
-		public static MasterChapterData GetChapterData(long id, bool isEvent)
+		public static MasterChapterData GetChapterData(long id, bool isEvent = false)
 		{
 			if (initialized == false)
 			{

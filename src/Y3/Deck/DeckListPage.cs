@@ -144,7 +144,7 @@ namespace Y3.Deck
 					// Existing PartyListView children are reused by index. New pages are
 					// instantiated only once the existing ones run out, and leftover pages are
 					// destroyed after the loop.
-					PartyListView partyListView = (PartyListView)((!flag) ? base.Instantiate(this.partyPrefab, this.pageScroll.GetContent(), false) : componentsInChildren[num]);
+					PartyListView partyListView = (PartyListView)((!flag) ? Instantiate(this.partyPrefab, this.pageScroll.GetContent(), false) : componentsInChildren[num]);
 					partyListView.gameObject.SetActive(true);
 					partyListView.SetData(item.Value, true);
 					// The page of the last deck used in battle overrides the requested page, so

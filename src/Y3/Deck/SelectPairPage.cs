@@ -381,7 +381,7 @@ namespace Y3.Deck {
 
 		private void OnSelectCard (CardThumbnail card, PartyListView view) {
 			// Tapping the selected card again clears the selection instead of reselecting it.
-			if (this.selectedCard.Value.HasValue && this.selectedCard.Value.Value.Item1 == card) {
+			if (this.selectedCard.Value != null && this.selectedCard.Value.Item1 == card) {
 				this.selectedCard.Value = null;
 			} else if (card == null) {
 				this.selectedCard.Value = null;
@@ -452,7 +452,7 @@ namespace Y3.Deck {
 				if (tap.data != null) {
 					// The character id is padded to two digits to build the voice name, so 7
 					// becomes "07".
-					Conductor.PlayVOICE(Sound.SEList.select_deck + charId.ToString("d2"));
+					Conductor.PlayVOICE(DRAVILOR.Sound.SEList.select_deck + charId.ToString("d2"));
 				}
 
 				return;
@@ -523,7 +523,7 @@ namespace Y3.Deck {
 			Debug.Log("DeckConstants.DeckMessageType.SUCCESS");
 
 			if (tap.data != null) {
-				Conductor.PlayVOICE(Sound.SEList.select_deck + charId.ToString("d2"));
+				Conductor.PlayVOICE(DRAVILOR.Sound.SEList.select_deck + charId.ToString("d2"));
 			}
 			Submit ();
 		}

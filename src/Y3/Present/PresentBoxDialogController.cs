@@ -44,7 +44,7 @@ namespace Y3.Present
             // button sound.
             if (!this.isFirstSE)
             {
-                Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_common_button, null);
+                Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button, null);
             }
             this.isFirstSE = false;
         }
@@ -132,7 +132,7 @@ namespace Y3.Present
                 this.doubleTabDialog.okButton.interactable = enableGifts.Count > 0;
                 this.doubleTabDialog.okButton.onClick.AddListener(() =>
                 {
-                    Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_common_button, null);
+                    Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button, null);
                     // The bulk-claim button stays disabled until ReloadPresent sets it again from
                     // the fresh list.
                     this.doubleTabDialog.okButton.interactable = false;

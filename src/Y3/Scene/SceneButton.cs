@@ -28,10 +28,10 @@ namespace Y3.Scene {
 				.Subscribe (_ => {
 						// An empty data string is passed on as null.
 						if(sortcuts != ScenePathList.ShortCuts.Back && !string.IsNullOrEmpty(sceneName)){
-							Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_footer_button);		
+							Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_footer_button);		
 							SceneTransfer.LoadSceneAdditive(sceneName, null, string.IsNullOrEmpty(data)? null : data); 
 						}else{
-							Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_cancel_button);
+							Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
 							SceneTransfer.Back();
 						}
 				});

@@ -103,7 +103,7 @@ namespace Y3.StoryAlbum {
                     SwitchScrollRect(chapterList);
                     CreateChaperList(list);
                     backBtn.onClick.AddListener(() => {
-                        Sound.Conductor.PlaySE(Sound.SEList.system_se_cancel_button);
+                        Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
                         GotoBackPage();
                     });
                 }
@@ -143,10 +143,10 @@ namespace Y3.StoryAlbum {
                 SwitchScrollRect(chapterList);
                 backBtn.onClick.RemoveAllListeners();
                 backBtn.onClick.AddListener(() => {
-                    Sound.Conductor.PlaySE(Sound.SEList.system_se_cancel_button);
+                    Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
                     GotoBackPage();
                 });
-                Sound.Conductor.PlaySE(Sound.SEList.system_se_cancel_button);
+                Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
             });
         }
 
@@ -161,7 +161,7 @@ namespace Y3.StoryAlbum {
                 item.SetParam(x.title, x.label, !x.watched);
                 item.button.OnClickAsObservable().Subscribe(obj => {
                     this.OnTapADV(x);
-                    Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+                    Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
                 }).AddTo(gameObject);
             });
         }
@@ -174,7 +174,7 @@ namespace Y3.StoryAlbum {
                 item.SetParam(c.title, c.label, c.HasNotYetWatched);
                 item.button.OnClickAsObservable().Subscribe(obj => {
                     this.OnTapChapter(c);
-                    Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+                    Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
                 }).AddTo(gameObject);
             });
         }

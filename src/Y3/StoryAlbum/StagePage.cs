@@ -71,7 +71,7 @@ namespace Y3.StoryAlbum {
             backTxt.text = title;
             backBtn.onClick.RemoveAllListeners();
             backBtn.onClick.AddListener(() => {
-                Sound.Conductor.PlaySE(Sound.SEList.system_se_cancel_button);
+                Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
                 backTxt.text = prevTitle;
             });
         }
@@ -102,7 +102,7 @@ namespace Y3.StoryAlbum {
                 item.SetData(obj);
                 item.button.OnClickAsObservable().Subscribe(_ => {
                     GotoNextPage(obj.chapters);
-                    Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+                    Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
                 }).AddTo(this);
             });
         }

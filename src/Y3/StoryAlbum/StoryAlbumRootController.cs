@@ -243,7 +243,7 @@ namespace Y3.StoryAlbum {
         /// </summary>
         public void ShowScenario(BookData adv) {
             var mAdv = MasterDataStore.GetAdventureData(adv.master_id);
-            var setting = new Y3.DownloadSetting();
+            var setting = new DownloadSetting();
             setting.ScenarioID = mAdv.file_id;
             setting.PrevScene = "App/Scenes/StoryAlbum/StoryAlbumScene";
             setting.NextScene = "App/Scenes/StoryAlbum/StoryAlbumScene";

@@ -114,7 +114,7 @@ namespace Y3.StoryAlbum {
         }
 
         void PlayTapSE() {
-            if(playTapSE) Sound.Conductor.PlaySE(Sound.SEList.system_se_common_button);
+            if(playTapSE) Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
         }
 
     }

@@ -67,7 +67,7 @@ namespace Y3.Tutorial {
 			button.GetComponent<FooterButton>().SetupTutorial();
 			button.GetComponent<Button>().enabled = true;
 			button.GetComponent<Button>().OnClickAsObservable().ThrottleFirst(TimeSpan.FromMilliseconds(1000)).Subscribe(_ => {
-				Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_footer_button);
+				Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_footer_button);
 				Dismiss();
 				biscuit.Utils.SingletonMonoBehaviour<TutorialRootController>.Instance.MoveTo(state);
 			});

@@ -64,7 +64,7 @@ namespace Y3.Utils {
 		/// Escapeトリガー制御で戻る処理を実行する ※当クラス外からの利用用
 		/// </summary>
 		public void DoBack() {
-			Y3.Sound.Conductor.PlaySE(Y3.Sound.SEList.system_se_back_button, null);
+			Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_back_button, null);
 			// Picked up on the next Update by the handlers and in LateUpdate by ProcessBack, which
 			// clears it.
 			triggerEscape = true;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,6 +27,14 @@ namespace Y3.Utils
         {
             if (text == null) return;
             text.text = string.IsNullOrEmpty(value) && fallback != null ? fallback : value;
+        }
+
+        /// <summary>Sets the text like SetText; a changed value gives the label a short pop.</summary>
+        public static void SetTextAnimated(this Text text, string value)
+        {
+            if (text == null || text.text == value) return;
+            text.text = value;
+            DOTween.Sequence().Append(text.transform.DOScale(1.2f, 0.1f)).Append(text.transform.DOScale(1f, 0.1f));
         }
 
         /// <summary>SetActive only when the state changes.</summary>

@@ -82,7 +82,7 @@ namespace Y3.Utils
             return r.DOSizeDelta(s, d).SetEase(e);
         }
 
-        public static Sequence FadeIn(Transform t, float duration, float delay = 0)
+        public static Sequence FadeIn(this Transform t, float duration = 0.2f, float delay = 0)
         {
             Sequence s = DOTween.Sequence();
             foreach(var i in t.GetComponentsInChildren<Image>())
@@ -119,7 +119,7 @@ namespace Y3.Utils
         /// The tweens are not returned, so callers cannot kill them or wait for them. The colour's
         /// alpha is applied too.
         /// </summary>
-        public static void ToColor(Color c, Transform t, float duration)
+        public static void ToColor(this Color c, Transform t, float duration)
         {
             foreach (var i in t.GetComponentsInChildren<Image>())
             {

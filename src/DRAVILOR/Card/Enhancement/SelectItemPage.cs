@@ -106,10 +106,10 @@ namespace DRAVILOR.Card.Enhancement {
       // A fixed grid of 2 rows and 10 columns. The cell rect is centred on its origin by
       // offsetting half the prefab size.
       scrollRect.SetLayout(
-          tapCount: 1,
-          columnCount: 10,
-          rowCount: 2,
-          cellSize: new Rect(-cellSize.x / 2, cellSize.y / 2, cellSize.x, cellSize.y),
+          offset: 1,
+          col: 10,
+          row: 2,
+          cellRect: new Rect(-cellSize.x / 2, cellSize.y / 2, cellSize.x, cellSize.y),
           spacing: scrollRect.Spacing,
           padding: scrollRect.Padding);
 

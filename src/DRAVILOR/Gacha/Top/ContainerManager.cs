@@ -116,7 +116,7 @@ namespace DRAVILOR.Gacha.Top
         {
             if (!isFirstSE)
             {
-                DRAVILOR.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
+                Y3.Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_common_button);
             }
             isFirstSE = false;
         }

@@ -83,7 +83,7 @@ namespace DRAVILOR.Gacha.Top
         //----------モーダル押下　各シーンへ遷移
         void LoadShop(string targetScene)
         {
-            DRAVILOR.Sound.Conductor.PlaySE(SEList.system_se_common_button);
+            Y3.Sound.Conductor.PlaySE(SEList.system_se_common_button);
             Y3.Scene.SceneTransfer.LoadSceneAdditive("App/Scenes/Shop/ShopScene", null, targetScene, false, true);
         }
 

@@ -21,7 +21,7 @@ namespace Y3.Card.Enhancement
         /// </summary>
         public void Reset()
         {
-            resultCashLabel.text = currentCashLabel.text = string.Format("{0:#,0}", Y3.UserManager.IData.GetDisplayGameCoinPoint());
+            resultCashLabel.text = currentCashLabel.text = string.Format("{0:#,0}", UserManager.IData.GetDisplayGameCoinPoint());
             requiredCashLabel.text = "0";
             resultCashLabel.color = currentCashLabel.color;
             moneyShortBg.gameObject.SetActive(false);
@@ -32,7 +32,7 @@ namespace Y3.Card.Enhancement
             requiredCashLabel.text = string.Format("{0:#,0}", requireValue);
             // The balance after paying is worked out from the raw coin value before it is
             // converted for display.
-            var result = Y3.UserManager.IData.GetDisplayGameCoinPoint(Y3.UserManager.IData.GameCoinPoint.Value - requireValue);
+            var result = UserManager.IData.GetDisplayGameCoinPoint(UserManager.IData.GameCoinPoint.Value - requireValue);
             resultCashLabel.text = string.Format("{0:#,0}", result);
 
             // A negative result means the player lacks coins; the text turns red and the shortage

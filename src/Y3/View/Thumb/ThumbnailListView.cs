@@ -126,7 +126,7 @@ namespace Y3.View.Thumb
 
         void TapchgOrderButton()
         {
-            Y3.Sound.Conductor.PlaySE( Y3.Sound.SEList.system_se_common_button, null);
+            Y3.Sound.Conductor.PlaySE( DRAVILOR.Sound.SEList.system_se_common_button, null);
             // Flips the order, relabels the button, then pushes the new order to subscribers.
             orderType = (orderType == OrderType.Ascending
             ? OrderType.Descending

@@ -27,7 +27,7 @@ namespace UnityEngine
     public static class Engine
     {
         // How deep the blank objects for a placeholder's serialized fields go.
-        public const int PlaceholderDepth = 2;
+        public const int PlaceholderDepth = 3;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -62,6 +62,10 @@ namespace UnityEngine
             AddScene(nameOrPath, buildIndex, rootComponents.Select(t => new SceneObject(t)).ToArray());
         public static void AddScene(string nameOrPath, int buildIndex, params SceneObject[] roots) =>
             sceneTable[nameOrPath] = (buildIndex, roots);
+
+        // Called when a placeholder object gets a component (its fields filled, before Awake): the host
+        // adds there what the missing scene or prefab would have held.
+        public static event Action<Component> PlaceholderComponentAdded;
 
         // Moves the one pointer (a finger or the mouse) that Input reports from the next frame on.
         public static void SetPointer(Vector2 position, bool pressed) => Input.SetPointer(position, pressed);
@@ -170,7 +174,7 @@ namespace UnityEngine
             comp.go = go;
             go.components.Add(comp);
             if (comp is MonoBehaviour mb) behaviours.Add(mb);
-            if (go.placeholder) FillFields(comp, go.placeholderDepth);
+            if (go.placeholder) { FillFields(comp, go.placeholderDepth); PlaceholderComponentAdded?.Invoke(comp); }
             if (comp is MonoBehaviour m && suspend == 0 && go.activeInHierarchy) Wake(m);
             return comp;
         }
@@ -526,7 +530,7 @@ namespace UnityEngine
 
         static GameObject Build(SceneObject o, Transform parent, SceneData scene)
         {
-            var go = new GameObject(o.Component.Name, true, parent == null ? scene : null, false) { placeholder = true };
+            var go = new GameObject(o.Component.Name, true, parent == null ? scene : null, false) { placeholder = true, sceneObject = true };
             if (parent != null) { go.placeholderDepth = parent.gameObject.placeholderDepth + 1; SetParent(go.transform, parent, false); }
             var c = AddComponent(go, o.Component);
             foreach (var child in o.Children) Build(child, go.transform, scene);
@@ -566,6 +570,7 @@ namespace UnityEngine
             foreach (var f in SerializedFields(comp.GetType()))
             {
                 var t = f.FieldType;
+                if (!typeof(Object).IsAssignableFrom(t) && f.GetValue(comp) == null) f.SetValue(comp, Deserialized(t, 0));
                 if (!typeof(Object).IsAssignableFrom(t) || !ReferenceEquals(f.GetValue(comp), null) || t.IsAbstract
                     || f.IsDefined(typeof(NoPlaceholderAttribute), false)) continue;
                 Object value = null;
@@ -582,6 +587,21 @@ namespace UnityEngine
                 else value = Blank(t, f.Name);
                 if (!ReferenceEquals(value, null)) f.SetValue(comp, value);
             }
+        }
+
+        // What Unity's deserializer leaves in a serialized field that holds no data: never null but
+        // for Object references (an empty string, array or list, a new serializable class).
+        static object Deserialized(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsValueType || t.IsAbstract || t.IsInterface || depth > 7) return null;
+            object o;
+            try { o = Activator.CreateInstance(t, true); } catch (MissingMethodException) { return null; }
+            if (!(o is IList))
+                foreach (var f in SerializedFields(t))
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, Deserialized(f.FieldType, depth + 1));
+            return o;
         }
 
         internal static Object Blank(Type t, string name)

@@ -14,6 +14,10 @@ namespace UnityEngine
         // Objects the stand-in made for missing scene content or prefabs: GetComponent and Find fill them in.
         internal bool placeholder;
         internal int placeholderDepth;
+        // An object of the scene table: its components are the ones the table names, so GetComponent
+        // and Find don't fill it in.
+        internal bool sceneObject;
+        internal bool FillsIn => placeholder && !sceneObject;
         // A prefab asset: it lies in no scene and gets no messages until instantiated.
         internal bool asset;
 
@@ -58,7 +62,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return placeholder ? Engine.FillIn(this, type) : null;
+            return FillsIn ? Engine.FillIn(this, type) : null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
@@ -72,7 +76,7 @@ namespace UnityEngine
         {
             foreach (var go in Engine.Tree(this, includeInactive))
                 foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return placeholder && (includeInactive || activeInHierarchy) ? Engine.FillIn(this, type) : null;
+            return FillsIn && (includeInactive || activeInHierarchy) ? Engine.FillIn(this, type) : null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>

@@ -85,7 +85,7 @@ namespace UnityEngine
                 foreach (var c in t.children) if (c.name == part && !c.destroyed) { next = c; break; }
                 if (next == null)
                 {
-                    if (!t.gameObject.placeholder) return null;
+                    if (!t.gameObject.FillsIn) return null;
                     next = Engine.PlaceholderChild(t, part);
                 }
                 t = next;

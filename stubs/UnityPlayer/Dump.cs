@@ -11,25 +11,26 @@ namespace UnityPlayer
 {
     public static class Dump
     {
-        // Active objects, scene by scene; a branch with nothing to show (no text, picture or control) is left out.
-        public static void Write(TextWriter o)
+        // Active objects, scene by scene; a branch with nothing to show (no text, picture or control) is
+        // left out. `all` shows every object, inactive ones marked.
+        public static void Write(TextWriter o, bool all = false)
         {
             foreach (var scene in Engine.Scenes)
             {
                 var lines = new List<string>();
-                foreach (var root in scene.GetRootGameObjects()) Walk(root, 1, lines);
+                foreach (var root in scene.GetRootGameObjects()) Walk(root, 1, lines, all);
                 if (lines.Count > 0) { o.WriteLine($"[{scene.name}]"); foreach (var l in lines) o.WriteLine(l); }
             }
         }
 
-        static bool Walk(GameObject go, int depth, List<string> lines)
+        static bool Walk(GameObject go, int depth, List<string> lines, bool all)
         {
-            if (!go.activeInHierarchy) return false;
+            if (!go.activeInHierarchy && !all) return false;
             int at = lines.Count;
-            var own = Describe(go);
+            var own = Describe(go) + (go.activeInHierarchy ? "" : " (inactive)");
             lines.Add(new string(' ', depth * 2) + go.name + own);
-            bool shown = own.Length > 0;
-            foreach (Transform child in go.transform) shown |= Walk(child.gameObject, depth + 1, lines);
+            bool shown = own.Length > 0 || all;
+            foreach (Transform child in go.transform) shown |= Walk(child.gameObject, depth + 1, lines, all);
             if (!shown) lines.RemoveRange(at, lines.Count - at);
             return shown;
         }
@@ -55,18 +56,18 @@ namespace UnityPlayer
         static bool Named(GameObject go, string name) =>
             go.name == name || go.GetComponentsInChildren<Text>().Any(t => t.text?.Trim() == name);
 
-        // An object name wins over a text; the first in tree order wins among equals.
+        // An object name wins over a text; among equals the last in tree order wins, as it is drawn on top.
         public static GameObject Clickable(string name)
         {
             var all = Active().Where(g => g.GetComponents<Button>().Length > 0 || g.GetComponents<Toggle>().Length > 0
                                           || g.GetComponents<IPointerClickHandler>().Length > 0).ToList();
-            return all.FirstOrDefault(g => g.name == name) ?? all.FirstOrDefault(g => Named(g, name));
+            return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => Named(g, name));
         }
 
         public static GameObject Field(string name)
         {
             var all = Active().Where(g => g.GetComponents<InputField>().Length > 0).ToList();
-            return all.FirstOrDefault(g => g.name == name) ?? all.FirstOrDefault(g => Named(g, name));
+            return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => Named(g, name));
         }
     }
 }

@@ -3,7 +3,8 @@
 // the scene table, runs the [RuntimeInitializeOnLoadMethod] methods where Unity does (after the first
 // scene's Awake, before Start), drives the frame loop at about 60 frames a second, and reads typed
 // commands from standard input, one a line:
-//   dump               the loaded scenes' active objects as an indented tree (the renderer's stand-in)
+//   dump [all]         the loaded scenes' active objects as an indented tree (the renderer's stand-in);
+//                      `all` shows every object, inactive ones too
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   wait SECONDS       lets the game run that long before the next command
@@ -63,6 +64,9 @@ namespace UnityPlayer
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null).ToList();
             foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad)) Call(m);
+            // The one event system the scenes' input goes through (each scene's root controller turns
+            // its own scene's off).
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem)));
             SceneManager.LoadScene(0);
             Engine.LoadPendingScenes();
             foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad)) Call(m);
@@ -99,7 +103,7 @@ namespace UnityPlayer
             switch (parts[0])
             {
                 case "": break;
-                case "dump": Dump.Write(output); break;
+                case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
                     var target = Finder.Clickable(arg);
                     output.WriteLine(target != null && UnityEngine.EventSystems.EventSystem.Click(target) ? $"clicked {arg}" : $"nothing to click: {arg}");
@@ -114,7 +118,7 @@ namespace UnityPlayer
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("commands: dump, click NAME, type NAME TEXT, wait SECONDS, quit"); break;
+                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, quit"); break;
             }
             output.Flush();
         }

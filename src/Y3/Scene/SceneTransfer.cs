@@ -72,7 +72,7 @@ namespace Y3.Scene
         public static void LoadSceneSingle(string scenePath, string previousScenePath, string nextScenePath, bool immediately)
         {
             if (previousScenePath != null) PushHistory(previousScenePath, LoadSceneMode.Single);
-            LoadSceneSingle(scenePath, null, nextScenePath, immediately);
+            LoadSceneSingle(scenePath, (Action<Scene>)null, nextScenePath, immediately);
         }
 
         /// <param name="overlay">the scene opens over the current ones, which stay; History is left alone</param>

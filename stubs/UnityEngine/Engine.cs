@@ -574,7 +574,12 @@ namespace UnityEngine
                 if (!typeof(Object).IsAssignableFrom(t) || !ReferenceEquals(f.GetValue(comp), null) || t.IsAbstract
                     || f.IsDefined(typeof(NoPlaceholderAttribute), false)) continue;
                 Object value = null;
-                if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+                // A field of the type of a script on the tree's root (the scene's controller, say)
+                // refers to that script, as such a field does in a scene.
+                var onRoot = typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly != typeof(Engine).Assembly
+                    ? comp.transform.root.gameObject.components.FirstOrDefault(c => t.IsInstanceOfType(c) && c != comp) : null;
+                if (onRoot != null) value = onRoot;
+                else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                 {
                     if (depth >= PlaceholderDepth) continue;
                     // Each sits in a panel of its own, as scene objects sit under the controller's

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using static DRAVILOR.Friend.FriendConstants;
 using static Y3.Utils.ConvertUtil;
 using Y3.Friend;
+using Y3.Data;
 
 namespace DRAVILOR.Friend
 {
@@ -61,7 +62,7 @@ namespace DRAVILOR.Friend
         private ModalComponent friendSortDialog = null;
 
         [SerializeField]
-        private DRAVILOR.UI.ExText cautionLabel = null;
+        private Y3.UI.ExText cautionLabel = null;
 
         private ModalObject _popup;
 

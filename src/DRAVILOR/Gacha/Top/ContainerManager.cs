@@ -8,7 +8,6 @@ using Y3.Scene;
 using DRAVILOR.Data;
 using Y3.Entities;
 using Y3.Utils;
-using Y3.Scene.Modal;
 using DRAVILOR.Sound;
 using Y3.Tutorial;
 

@@ -9,9 +9,9 @@ using DRAVILOR.Data;
 using Y3.Scene;
 using Y3.Entities;
 using Y3.Utils;
-using Y3.Scene.Modal;
 using Y3.Tutorial;
 using Y3.Gacha;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha.Top
 {

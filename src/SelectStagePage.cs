@@ -17,7 +17,6 @@ using Y3;
 using biscuit.Utils;
 using System;
 using Y3.Tutorial;
-using Y3.Battle.Scenario;
 using Battle.BattleMain;
 using Y3.Sound;
 

@@ -11,7 +11,6 @@ using biscuit;
 using DG.Tweening;
 using Y3.Data;
 using BattleConstants = Battle.BattleMain.BattleConstants;
-using Track = Y3.SplineClip.Track;
 
 namespace Battle.BattleMain
 {

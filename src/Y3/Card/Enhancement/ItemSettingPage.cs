@@ -6,10 +6,8 @@ using Y3.Data;
 using Y3.Utils;
 using System.Linq;
 using Y3.Tutorial;
-using Y3.Battle;
 using P31RestKit;
 using Y3.Scene;
-using Y3.Battle.Helper;
 using biscuit.Utils;
 using DRAVILOR.Card.Enhancement;
 

@@ -67,6 +67,9 @@ namespace UnityEngine
         // adds there what the missing scene or prefab would have held.
         public static event Action<Component> PlaceholderComponentAdded;
 
+        // A blank child like those of a missing prefab, for the host to put prefab content in.
+        public static GameObject AddPlaceholderChild(Transform parent, string name) => PlaceholderChild(parent, name).gameObject;
+
         // Moves the one pointer (a finger or the mouse) that Input reports from the next frame on.
         public static void SetPointer(Vector2 position, bool pressed) => Input.SetPointer(position, pressed);
 

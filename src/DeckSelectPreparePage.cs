@@ -18,7 +18,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// デッキ編成ページ
 /// </summary>
-public class DeckSelectPreparePage : Y3.View.BaseView, IPageViewOnAppear
+public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
 {
     /// <summary>
     /// Page to reopen on return from formation editing; -1 means none, and SetupView consumes and

@@ -9,7 +9,7 @@ public class GlobalNavSceneRootController : SceneRootController
 {
 	protected Action onLoadedHeader;
 
-	internal override void OnLoaded(System.Object data)
+	internal override void OnLoaded(System.Object data = null)
 	{
 		// Input stays off until the base OnLoaded runs, which happens on every path below.
 		SetEventSystem(false);

@@ -69,7 +69,7 @@ namespace Y3
                 {
                     obj = Instantiate(touchEffect, tap, Quaternion.identity) as GameObject;
 
-                    Scene scene = SceneManager.GetActiveScene();
+                    UnityEngine.SceneManagement.Scene scene = SceneManager.GetActiveScene();
                     if (scene.name == "App/Scenes/Battle/BattleResultWinScene" || scene.name == "App/Scenes/Battle/BattleResultLoseScene")
                     {
                         var particles = obj.GetComponentsInChildren<ParticleSystem>();

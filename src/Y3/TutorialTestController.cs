@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Y3.Utils;
+using Y3.Scene;
 
 
 namespace Y3

@@ -10,7 +10,7 @@ namespace Y3.Card
     /// <summary>
     /// カード進化時の素材用アイテムを表示する画面
     /// </summary>
-    public class ItemPage : Y3.View.BasePage
+    public class ItemPage : BasePage
     {
         [SerializeField] Button closeButton;
         UnityEngine.SceneManagement.Scene itemScene;

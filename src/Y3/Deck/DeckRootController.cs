@@ -1,5 +1,6 @@
 using UnityEngine;
 using Y3.Tutorial;
+using Y3.Utils;
 
 namespace Y3.Deck
 {

@@ -4,7 +4,6 @@ using Y3.Entities;
 using Y3.Utils;
 using biscuit.Network;
 using biscuit.Utils;
-using TextData = Y3.MasterData.TextData;
 
 namespace Y3.Utils
 {

@@ -58,7 +58,7 @@ namespace Y3.View
             public PageView target;
             public object data;
 
-            public PageOverrideCommand(string targetValue, object dataValue)
+            public PageOverrideCommand(string targetValue, object dataValue = null)
             {
                 this.target = null;
                 this.targetStr = targetValue;

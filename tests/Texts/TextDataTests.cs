@@ -14,7 +14,7 @@ namespace Tests.Texts
         [Fact]
         public void AButtonShowsTheTextOfItsIdFromTheShippedTable()
         {
-            Engine.AddScene("TextScene", 0, typeof(MenuButton));
+            Engine.AddScene("TextScene", 801, typeof(MenuButton));
             UnityEngine.SceneManagement.SceneManager.LoadScene("TextScene");
             Engine.Frame();
             var button = Object.FindObjectOfType<MenuButton>();

@@ -1,3 +1,4 @@
+using static biscuit.Network.APIClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,8 @@ using biscuit.Utils;
 using Y3.Deck;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Y3.View;
+using DRAVILOR.Sound;
 
 /// <summary>
 /// デッキ編成ページ

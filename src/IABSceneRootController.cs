@@ -7,6 +7,7 @@ using UnityEngine.UI;
 using DRAVILOR;
 using Y3.Scene;
 using Y3.Utils;
+using Y3;
 
 /// <summary>
 /// Root of the paid-currency shop scene: lists the packs, demands a birthdate before the first
@@ -24,7 +25,7 @@ public class IABSceneRootController : SceneRootController, ILoading
     [SerializeField] UILoading loading;
     [SerializeField] Button nextButton;
     [SerializeField] Button prevButton;
-    [SerializeField] DRAVILOR.UI.Pagenation pagenation;
+    [SerializeField] Y3.UI.Pagenation pagenation;
 
     private bool hasRegistered;
 

@@ -17,9 +17,9 @@ using Y3;
 using biscuit.Utils;
 using System;
 using Y3.Tutorial;
-using Y3.Battle.Scenario;
 using Battle.BattleMain;
 using Y3.Sound;
+using DRAVILOR.Sound;
 
 public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 {

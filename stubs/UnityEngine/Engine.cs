@@ -114,12 +114,12 @@ namespace UnityEngine
             foreach (var mb in behaviours.ToArray()) if (!mb.destroyed) SendIfDefined(mb, message, args);
         }
 
-        // Forgets every object, scene and queue (the scene table stays), so a test starts afresh.
+        // Forgets every object, scene, queue and the scene table, so a test starts afresh.
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear(); invokes.Clear();
-            pendingLoads.Clear(); loaded.Clear(); active = null; while (posted.TryDequeue(out _)) { }
+            pendingLoads.Clear(); loaded.Clear(); sceneTable.Clear(); active = null; while (posted.TryDequeue(out _)) { }
             dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
             time = unscaledTime = 0; timeScale = 1f; lastTick = -1; FrameCount = 0; QuitRequested = false;
             Resources.ClearCache();
@@ -572,7 +572,11 @@ namespace UnityEngine
                 if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                 {
                     if (depth >= PlaceholderDepth) continue;
-                    var child = PlaceholderChild(comp.transform, f.Name);
+                    // Each sits in a panel of its own, as scene objects sit under the controller's
+                    // canvas rather than on it, so a field's parent is never the controller itself.
+                    var panel = PlaceholderChild(comp.transform, f.Name + "Panel");
+                    panel.gameObject.placeholderDepth--;
+                    var child = PlaceholderChild(panel, f.Name);
                     value = t == typeof(GameObject) ? (Object)child.gameObject : child.gameObject.GetComponent(t);
                 }
                 else value = Blank(t, f.Name);

@@ -37,7 +37,8 @@ namespace DRAVILOR.Deck
     {
       NORMAL,
       UNUSED,
-      LOCKED
+      LOCKED,
+      EMPTY
     }
 
     protected void Awake()
@@ -125,7 +126,7 @@ namespace DRAVILOR.Deck
     /// <summary>
     /// A null accessory only hides an existing thumbnail and never creates one.
     /// </summary>
-    public void Setup(Data.AccessoryData data = null, bool animateAlways = false, bool isFriend = false)
+    public void Setup(Y3.Data.AccessoryData data = null, bool animateAlways = false, bool isFriend = false)
     {
       if (data != null)
       {
@@ -142,14 +143,14 @@ namespace DRAVILOR.Deck
           
           rect
             .OnLongPointerDownAsObservable()
-            .Where(_ => !Scene.SceneTransfer.SceneIsTransferring)
+            .Where(_ => !Y3.Scene.SceneTransfer.SceneIsTransferring)
             .Subscribe(obj =>
             {
               // isFriend and the pointer value are captured at first creation; later Setup calls
               // with other values do not change this handler.
               if (!isFriend && obj)
               {
-                Utils.ModalUtil.AccessoryOpen(Data.DataStore.GetAccessoryData(accThumb.AccessoryId), AccessoryThumbnail.DisplayMode.Gacha);
+                Y3.Utils.ModalUtil.AccessoryOpen(Y3.Data.DataStore.GetAccessoryData(accThumb.AccessoryId), AccessoryThumbnail.DisplayMode.Gacha);
               }
               else
                 onClickObserver.OnNext(obj);
@@ -179,7 +180,7 @@ namespace DRAVILOR.Deck
     }
     
     
-    public void Setup(Data.CardData data = null, bool animateAlways = false, bool isFriend = false)
+    public void Setup(Y3.Data.CardData data = null, bool animateAlways = false, bool isFriend = false)
     {
       if (data != null)
       {
@@ -193,12 +194,12 @@ namespace DRAVILOR.Deck
           
           rect
             .OnLongPointerDownAsObservable()
-            .Where(_ => !Scene.SceneTransfer.SceneIsTransferring)
+            .Where(_ => !Y3.Scene.SceneTransfer.SceneIsTransferring)
             .Subscribe(obj =>
             {
               if (!isFriend && obj)
               {
-                Utils.ModalUtil.CardOpne(Data.DataStore.GetCardData(cardThumb.CardId));
+                Y3.Utils.ModalUtil.CardOpne(Y3.Data.DataStore.GetCardData(cardThumb.CardId));
               }
               else
                 onClickObserver.OnNext(obj);

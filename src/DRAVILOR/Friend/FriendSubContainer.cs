@@ -7,6 +7,7 @@ using Y3.Entities;
 using DRAVILOR.Friend;
 using Y3.Scene;
 using Y3.Friend;
+using Y3.Data;
 
 namespace DRAVILOR.Friend
 {
@@ -84,7 +85,7 @@ namespace DRAVILOR.Friend
                 var item = (FriendCell)obj;
                 // Each cell is told the current menu, so it can show the buttons that fit that
                 // menu.
-                item.SetMenuType(SceneTransfer.GetSceneRootController<DRAVILOR.Friend.FriendRootController>(gameObject.scene).CurrentMenuType);
+                item.SetMenuType(SceneTransfer.GetSceneRootController<Y3.Friend.FriendRootController>(gameObject.scene).CurrentMenuType);
                 item.HitArea
                 .OnClickAsObservable()
                 .Select(_ => item)

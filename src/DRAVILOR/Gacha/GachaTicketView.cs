@@ -4,7 +4,9 @@ using UnityEngine.EventSystems;
 using UniRx;
 using DRAVILOR.Data;
 using Y3.Utils;
+using static DRAVILOR.UI.RecycleScrollView;
 using DRAVILOR.Sound;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha
 {

@@ -24,14 +24,14 @@ namespace DRAVILOR.Shop
             // Categories not listed keep the popup's default display maximum.
             switch (item.item_category_id)
             {
-                case Data.ItemCategory.EnhancementItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.EnhancementItem;
+                case Y3.Data.ItemCategory.EnhancementItem:
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.EnhancementItem;
                     break;
-                case Data.ItemCategory.EvolutionItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.EvolutionItem;
+                case Y3.Data.ItemCategory.EvolutionItem:
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.EvolutionItem;
                     break;
-                case Data.ItemCategory.StaminaItem:
-                    popup.displayMaxquantity = Data.DisplayMaxCount.StaminaItem;
+                case Y3.Data.ItemCategory.StaminaItem:
+                    popup.displayMaxquantity = Y3.Data.DisplayMaxCount.StaminaItem;
                     break;
             }
 

@@ -1,5 +1,6 @@
 using Y3.Shop;
 using Y3.UI;
+using Y3.Sound;
 namespace DRAVILOR.Shop
 {
     using System;
@@ -124,7 +125,7 @@ namespace DRAVILOR.Shop
 
         public void SetEndTime(int unixtime)
         {
-            timerCountdownObj.SetTimeLeftData(unixtime, Utils.TextData.Get(Utils.TextData.IDs.Shop_TitleTimeCountdownShopItem).text);
+            timerCountdownObj.SetTimeLeftData(unixtime, Y3.Utils.TextData.Get(Y3.Utils.TextData.IDs.Shop_TitleTimeCountdownShopItem).text);
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace DRAVILOR.Shop
                 onOpenPopup();
             }
 
-            Utils.MotionUtil.FadeIn(popup.transform);
+            Y3.Utils.MotionUtil.FadeIn(popup.transform);
         }
 
         protected virtual void BuyItem(ShopEntity.ShopItem itemData, int quantity)

@@ -1,11 +1,13 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using DRAVILOR.Data;
 using Y3.Data;
 using Y3.Sound;
 using Y3.UI;
 using Y3.Utils;
 using DRAVILOR.Shop;
+using DRAVILOR.Sound;
 
 namespace Y3.Shop
 {

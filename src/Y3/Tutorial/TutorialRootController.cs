@@ -1,7 +1,6 @@
 using Rukkhadevata;
 using System;
 using Y3.Utils;
-using Y3.Battle;
 using Y3.Sound;
 using biscuit;
 using Y3.Entities;
@@ -10,6 +9,7 @@ using Y3.Gacha;
 using Y3.Data;
 using DG.Tweening;
 using UnityEngine;
+using DRAVILOR.Gacha;
 
 namespace Y3.Tutorial
 {
@@ -167,7 +167,7 @@ namespace Y3.Tutorial
 				// States after Home load additively over the home scene, with fresh sample cards
 				// and home music.
 				if ((int)state > (int)TutorialState.Home) {
-					Y3.Battle.BattleMain.BattleUtil.IsSoundPlay = true;
+					Battle.BattleMain.BattleUtil.IsSoundPlay = true;
 					TutorialData.Instance.InitializeCard ();
 					SoundUtil.PlayHomeBGM ();
 				}

@@ -11,6 +11,7 @@ using Y3.Entities;
 using Y3.Utils;
 using Y3.Tutorial;
 using Y3.Gacha;
+using Y3.Data;
 
 namespace DRAVILOR.Gacha.Top
 {

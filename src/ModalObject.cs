@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Y3.Native;
 using Y3.Sound;
 using SEList = DRAVILOR.Sound.SEList;
 

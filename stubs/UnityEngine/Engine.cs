@@ -577,7 +577,7 @@ namespace UnityEngine
                     var panel = PlaceholderChild(comp.transform, f.Name + "Panel");
                     panel.gameObject.placeholderDepth--;
                     var child = PlaceholderChild(panel, f.Name);
-                    value = t == typeof(GameObject) ? (Object)child.gameObject : child.gameObject.GetComponent(t);
+                    value = t == typeof(GameObject) ? (Object)child.gameObject : FillIn(child.gameObject, t);
                 }
                 else value = Blank(t, f.Name);
                 if (!ReferenceEquals(value, null)) f.SetValue(comp, value);

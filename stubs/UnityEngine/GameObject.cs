@@ -58,9 +58,11 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return placeholder ? Engine.FillIn(this, type) : null;
+            return placeholder && Fills(type) ? Engine.FillIn(this, type) : null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        // A placeholder grows what the code asks for, but not a camera or an event system.
+        static bool Fills(Type type) => !type.IsDefined(typeof(NoPlaceholderAttribute), true);
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
@@ -72,7 +74,7 @@ namespace UnityEngine
         {
             foreach (var go in Engine.Tree(this, includeInactive))
                 foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return placeholder && (includeInactive || activeInHierarchy) ? Engine.FillIn(this, type) : null;
+            return placeholder && Fills(type) && (includeInactive || activeInHierarchy) ? Engine.FillIn(this, type) : null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>

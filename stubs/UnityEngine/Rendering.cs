@@ -166,6 +166,7 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
+    [NoPlaceholder]
     public sealed class Camera : Behaviour
     {
         [field: SerializeField] public float depth { get; set; }

@@ -99,6 +99,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
+    [NoPlaceholder]
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> enabledSystems = new List<EventSystem>();

@@ -8,8 +8,9 @@ using UnityEngine.EventSystems;
 namespace UnityEngine
 {
     // A serialized Object field that a placeholder leaves null, because a blank there would change what
-    // the code does (a toggle group, a sprite the code checks for).
-    [AttributeUsage(AttributeTargets.Field)]
+    // the code does (a toggle group, a sprite the code checks for); on a class, a component that
+    // GetComponent never adds to a placeholder (a scene's camera and event system are its own objects).
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class)]
     internal sealed class NoPlaceholderAttribute : Attribute { }
 }
 

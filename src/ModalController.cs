@@ -9,8 +9,8 @@ using Y3.Utils;
 /// <summary>
 /// The dialogs' canvas, kept across scenes. Open dialogs lie in it in the order they opened, newest on
 /// top and URGENT ones above the others, each over a full-screen background that closes it when tapped
-/// (unless it is set not to). While a dialog is open the back key is blocked, unless a scene has taken the
-/// back key over (IsCompleteBlockBackKeyNoChange).
+/// (unless it is set not to). While a dialog is open the back key is blocked (and then left as it was),
+/// unless a scene has taken the back key over (IsCompleteBlockBackKeyNoChange).
 /// </summary>
 [RequireComponent(typeof(Canvas))]
 public class ModalController : SingletonMonoBehaviour<ModalController>
@@ -25,6 +25,7 @@ public class ModalController : SingletonMonoBehaviour<ModalController>
 
     readonly List<ModalObject> open = new List<ModalObject>();
     SortingLayerModeType sortingLayerMode;
+    bool backKeyWasBlocked;
 
     public bool IsCompleteBlockBackKeyNoChange { get; set; }
 
@@ -63,7 +64,11 @@ public class ModalController : SingletonMonoBehaviour<ModalController>
     {
         int place = modal.Priority == ModalObject.ModalPriority.URGENT ? open.Count : open.FindAll(m => m.Priority != ModalObject.ModalPriority.URGENT).Count;
         open.Insert(place, modal);
-        if (open.Count == 1 && !IsCompleteBlockBackKeyNoChange) BackKeyManager.Instance.BlockBackKey = true;
+        if (open.Count == 1 && !IsCompleteBlockBackKeyNoChange)
+        {
+            backKeyWasBlocked = BackKeyManager.Instance.BlockBackKey;
+            BackKeyManager.Instance.BlockBackKey = true;
+        }
         var background = new GameObject("ModalBackground", typeof(RectTransform));
         background.transform.SetParent(transform, false);
         background.AddComponent<Background>().modal = modal;
@@ -81,7 +86,7 @@ public class ModalController : SingletonMonoBehaviour<ModalController>
 
     internal void Closed(ModalObject modal)
     {
-        if (open.Remove(modal) && open.Count == 0 && !IsCompleteBlockBackKeyNoChange) BackKeyManager.Instance.BlockBackKey = false;
+        if (open.Remove(modal) && open.Count == 0 && !IsCompleteBlockBackKeyNoChange) BackKeyManager.Instance.BlockBackKey = backKeyWasBlocked;
     }
 
     internal void Fade(GameObject target, float from, float to, bool blockInput, Action onComplete) =>

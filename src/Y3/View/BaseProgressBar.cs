@@ -37,6 +37,12 @@ namespace Y3.View
         {
             StopAnimation();
             float from = fromValue ? value : shown;
+            if (to < from)
+            {
+                shown = to;
+                DrawImmediately(to);
+                return;
+            }
             var steps = new List<float[]>();
             for (int bar = (int)from; bar <= (int)to; bar++)
             {

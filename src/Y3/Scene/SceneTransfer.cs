@@ -20,8 +20,9 @@ namespace Y3.Scene
     ///   made while an overlay is open belongs to it (the shop's tabs), until the overlay is unloaded.
     /// - A load that waits for StartSceneLoad adds a scene to the current page (a page's additional scenes).
     /// - A scene leaves through its SceneRootController's OnUnload (its transition, then the unload), after
-    ///   an ICacheable root's Cache is stored; a loaded scene's root gets OnLoaded(data) before its Start,
-    ///   after its Cache is restored when the player went Back to it. Then the load's callback runs.
+    ///   an ICacheable root's Cache is stored; a loaded scene's root (or the one that moved itself to
+    ///   DontDestroyOnLoad as it woke, as the header's does) gets OnLoaded(data) before its Start, after its
+    ///   Cache is restored when the player went Back to it. Then the load's callback runs.
     /// </summary>
     public static class SceneTransfer
     {
@@ -40,6 +41,7 @@ namespace Y3.Scene
         static readonly Dictionary<Guid, Request> waiting = new Dictionary<Guid, Request>();
         static readonly List<Request> loading = new List<Request>();
         static readonly List<Scene> pageScenes = new List<Scene>(), overlayScenes = new List<Scene>();
+        static readonly HashSet<SceneRootController> handed = new HashSet<SceneRootController>();
         static int transfers, navigations;
         static Runner runner;
 
@@ -194,11 +196,16 @@ namespace Y3.Scene
                 (r.overlay ? overlayScenes : pageScenes).Add(scene);
                 var path = ScenePath(r.path);
                 var data = r.data ?? (r.path.Contains(':') ? r.path.Substring(path.Length + 1) : null);
-                var root = GetSceneRootController(scene);
+                handed.RemoveWhere(c => c == null);
+                var root = GetSceneRootController(scene) ?? UnityEngine.Object.FindObjectsOfType<SceneRootController>()
+                    .FirstOrDefault(c => c.gameObject.scene.name == "DontDestroyOnLoad" && !handed.Contains(c));
                 if (root != null)
                 {
+                    handed.Add(root);
                     if (r.back && root is ICacheable cacheable && SceneCacheStore.HasCache(path)) SceneCacheStore.Restore(cacheable, path);
-                    root.OnLoaded(data);
+                    // A root that fails its OnLoaded still lets the load's callback and stream go on.
+                    try { root.OnLoaded(data); }
+                    catch (Exception e) { Debug.LogException(e); }
                 }
                 r.callback?.Invoke(scene);
                 r.rx?.OnNext(scene);

@@ -99,7 +99,6 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    [NoPlaceholder]
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> enabledSystems = new List<EventSystem>();

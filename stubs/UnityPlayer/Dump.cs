@@ -56,12 +56,13 @@ namespace UnityPlayer
         static bool Named(GameObject go, string name) =>
             go.name == name || go.GetComponentsInChildren<Text>().Any(t => t.text?.Trim() == name);
 
-        // An object name wins over a text; among equals the last in tree order wins, as it is drawn on top.
-        public static GameObject Clickable(string name)
+        // Candidates for a click, best first: an object name wins over a text, and among equals the
+        // last in tree order, as it is drawn on top.
+        public static IEnumerable<GameObject> Clickable(string name)
         {
             var all = Active().Where(g => g.GetComponents<Button>().Length > 0 || g.GetComponents<Toggle>().Length > 0
-                                          || g.GetComponents<IPointerClickHandler>().Length > 0).ToList();
-            return all.LastOrDefault(g => g.name == name) ?? all.LastOrDefault(g => Named(g, name));
+                                          || g.GetComponents<IPointerClickHandler>().Length > 0).Reverse().ToList();
+            return all.Where(g => g.name == name).Concat(all.Where(g => g.name != name && Named(g, name)));
         }
 
         public static GameObject Field(string name)

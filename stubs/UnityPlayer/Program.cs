@@ -64,9 +64,11 @@ namespace UnityPlayer
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null).ToList();
             foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad)) Call(m);
-            // The one event system the scenes' input goes through (each scene's root controller turns
-            // its own scene's off).
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem)));
+            // The one event system the scenes' input goes through. Each scene's root controller turns
+            // off the event systems among its scene's roots, so this one sits below a root of its own.
+            var app = new GameObject("App");
+            UnityEngine.Object.DontDestroyOnLoad(app);
+            new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem)).transform.SetParent(app.transform);
             SceneManager.LoadScene(0);
             Engine.LoadPendingScenes();
             foreach (var (m, a) in init.Where(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad)) Call(m);
@@ -105,8 +107,9 @@ namespace UnityPlayer
                 case "": break;
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
-                    var target = Finder.Clickable(arg);
-                    output.WriteLine(target != null && UnityEngine.EventSystems.EventSystem.Click(target) ? $"clicked {arg}" : $"nothing to click: {arg}");
+                    // The first candidate that takes the tap (one under a blocking layer doesn't).
+                    bool clicked = Finder.Clickable(arg).Any(UnityEngine.EventSystems.EventSystem.Click);
+                    output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);

@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace Tests.Player
+{
+    // Runs the player program as a user would: typed commands in, the dump out.
+    public static class Player
+    {
+        // From the title to Home for a user who is past the tutorial and has had the day's login bonus.
+        public const string ToHome = "wait 2\nclick TapArea\nwait 5\nclick Close\nwait 1\n";
+
+        public static string Play(string data, string commands)
+        {
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "UnityPlayer.dll")}\" --data \"{data}\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+            };
+            start.Environment.Remove("UNITY_DATA_DIR");
+            using var p = Process.Start(start);
+            var err = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(commands);
+            p.StandardInput.Close();
+            var output = p.StandardOutput.ReadToEnd();
+            Assert.True(p.WaitForExit(180_000), "the player did not quit");
+            return output + err.Result;
+        }
+
+        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+
+        static readonly Lazy<string> prepared = new Lazy<string>(() =>
+        {
+            // A new user registers, names itself and downloads; then, past the tutorial on the server,
+            // logs in once and takes the day's login bonuses.
+            var data = NewFolder();
+            Play(data, "wait 2\nclick TapArea\nwait 4\nclick ok\nwait 3\ntype input Aki\nclick ok\nwait 2\nclick ok\nwait 4\nclick ok\nwait 20\nquit\n");
+            var state = global::GameServer.State.Load(Path.Combine(data, "server"));
+            state.Users[0].Tutee = false;
+            state.Users[0].TutorialProgress = (int)Y3.Tutorial.TutorialState.StageFinished;
+            state.Save(Path.Combine(data, "server"));
+            Play(data, "wait 2\nclick TapArea\nwait 4\nclick Next\nwait 2\nclick ok\nwait 2\nclick Next\nwait 2\nclick ok\nwait 4\nquit\n");
+            return data;
+        });
+
+        // A copy of a data folder whose user reaches Home with ToHome.
+        public static string HomeReady()
+        {
+            var copy = NewFolder();
+            Copy(prepared.Value, copy);
+            return copy;
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (var f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (var d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+        }
+    }
+}

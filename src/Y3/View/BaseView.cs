@@ -34,7 +34,8 @@ namespace Y3.View
 
     /// <summary>
     /// A page of a scene: PageViewController finds the BaseViews under its scene's roots, gives each a
-    /// PageView (the page's id is its WindowId, by default its object's name) and shows the initial one.
+    /// PageView on its frame (the page's id is its WindowId, by default its object's name) and shows the
+    /// initial one.
     /// </summary>
     public class BaseView : MonoBehaviour, IPageViewInteface
     {
@@ -61,9 +62,15 @@ namespace Y3.View
         /// <summary>The object's name, numbered from 1 on when that id is taken.</summary>
         public string GetDefaultId(int number) => number == 0 ? name : name + number;
 
+        /// <summary>
+        /// The PageView is the page's frame, the object the BaseView sits in (PageViewController shows and
+        /// hides it and tells the parts under it, the BaseView among them); a BaseView on a scene's root
+        /// object is its own frame.
+        /// </summary>
         public PageView SetupPageView()
         {
-            var view = GetComponents<PageView>().Length > 0 ? GetComponents<PageView>()[0] : gameObject.AddComponent<PageView>();
+            var frame = transform.parent == null ? gameObject : transform.parent.gameObject;
+            var view = frame.GetComponents<PageView>().Length > 0 ? frame.GetComponents<PageView>()[0] : frame.AddComponent<PageView>();
             view.BaseView = this;
             view.PageId = WindowId;
             return PageView = view;

@@ -78,6 +78,7 @@ namespace UnityEngine
             else if (type == typeof(Object) || type == typeof(GameObject)) result = Engine.PlaceholderPrefab(name);
             else if (typeof(Component).IsAssignableFrom(type)) result = Engine.PlaceholderPrefab(name).GetComponent(type);
             else if (!type.IsAbstract) result = Engine.Blank(type, name);
+            if (result is ScriptableObject asset) Engine.AssetMade(asset);
             return cache[(path, type)] = result;
         }
 

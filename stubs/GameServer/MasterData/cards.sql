@@ -40,7 +40,7 @@ INSERT INTO cards (id, image_id, base_card_id, character_id, name, nickname, lea
    enum_of('CardRarity', 'SR'), 1100, 3600, 560, 1500, 25, 60, 25, 72, 60, 99, 25, 60, 35, 70, 0, 0, 3, 0, 0,
    0, 0, 0, 0.5, 0.5, 200, 100, 'c02_get', 'c02_home_1', 'c02_home_2', 'c02_home_3', 'c02_skill', 0, 0, '', 0),
   (10031, 10031, 10031, 3, 'Rin Tanaka', '', 3, 3, 3, enum_of('Range', 'Middle'), 1, 4, 1, 20, enum_of('Element', 'Green'), 5, 8,
-   enum_of('CardRarity', 'N'), 700, 1600, 250, 600, 5, 20, 5, 25, 30, 55, 5, 20, 60, 90, 0, 0, 1, 0, 0,
+   enum_of('CardRarity', 'R'), 700, 1600, 250, 600, 5, 20, 5, 25, 30, 55, 5, 20, 60, 90, 0, 0, 1, 0, 0,
    0, 0, 0, 0.4, 0.4, 60, 20, 'c03_get', 'c03_home_1', '', '', 'c03_skill', 0, 0, '', 0),
   (10041, 10041, 10041, 4, 'Sora Ito', 'Storm Blade', 1, 1, 1, enum_of('Range', 'Near'), 1, 5, 1, 50, enum_of('Element', 'Yellow'), 14, 18,
    enum_of('CardRarity', 'SSR'), 1200, 4000, 600, 1700, 30, 70, 30, 80, 60, 95, 30, 70, 50, 85, 4, 10042, 1, 3, 0,

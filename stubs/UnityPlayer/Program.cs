@@ -108,8 +108,10 @@ namespace UnityPlayer
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
                     // The first candidate that takes the tap (one under a blocking layer doesn't).
-                    bool clicked = Finder.Clickable(arg).Any(UnityEngine.EventSystems.EventSystem.Click);
-                    output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
+                    var hit = Finder.Clickable(arg).FirstOrDefault(UnityEngine.EventSystems.EventSystem.Click);
+                    output.WriteLine(hit != null ? $"clicked {arg}" : $"nothing to click: {arg}");
+                    // The finger also touches the screen there: Input reports it down the next frame, up after.
+                    if (hit != null) Press(hit.transform.position);
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);
@@ -124,6 +126,12 @@ namespace UnityPlayer
                 default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, quit"); break;
             }
             output.Flush();
+        }
+
+        static void Press(Vector2 at)
+        {
+            Engine.SetPointer(at, true);
+            Engine.Post(() => Engine.Post(() => Engine.SetPointer(at, false)));
         }
 
         public void Dispose() => Server?.Dispose();

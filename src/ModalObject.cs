@@ -197,7 +197,9 @@ public class ModalObject
         Components = Collect(new Dictionary<string, ModalComponent>());
         if (preferedSize != null) instance.GetComponent<RectTransform>().sizeDelta = preferedSize.Value;
         if (playOpenSE) Conductor.PlaySE(SEList.system_se_common_open);
-        onInit?.Invoke(Components, () => Dismiss(ModalComponent.ComponentDissmissEnum.Success, null), () => Dismiss(ModalComponent.ComponentDissmissEnum.Cancel, null));
+        // A failing OnInit is logged; the dialog's buttons still work, as a prefab's wired ones would.
+        try { onInit?.Invoke(Components, () => Dismiss(ModalComponent.ComponentDissmissEnum.Success, null), () => Dismiss(ModalComponent.ComponentDissmissEnum.Cancel, null)); }
+        catch (Exception e) { Debug.LogException(e); }
         if (closed || instance == null) return;
         foreach (var part in made)
             if (part != null && part.GetComponents<Button>().Length == 0 && part.GetComponents<Component>().Length == 2 && part.transform.childCount == 0)

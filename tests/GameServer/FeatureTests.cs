@@ -119,7 +119,7 @@ namespace Tests.GameServer
             Assert.True((int)result["card"]["exp"] >= 300);
             Assert.Equal(money - 3 * (80 + 20), (int)Header()["money"]);
             Assert.Equal((int)item["quantity"] - 3, (int)client.Ok("GET", "/my/enhancement_items")["enhancement_items"].Cast<JsonData>().First(i => (long)i["master_id"] == 1)["quantity"]);
-            Assert.Equal(HttpStatusCode.UnprocessableEntity, client.Call("PUT", "/my/cards/" + id + "/evolution", new { id, card = new { evolution_level = 1 } }).status);
+            Assert.Equal(HttpStatusCode.UnprocessableEntity, client.Call("PUT", "/my/cards/" + id + "/evolution", new { id, card = new { evolution_level = 2 } }).status);
         }
 
         [Fact]

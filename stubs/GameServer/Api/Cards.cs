@@ -188,14 +188,14 @@ namespace GameServer
         /// <summary>
         /// Evolution at the max level: the recipe's money and items for the next stage's card (level and
         /// exp start again), its brave coins and its accessory; evolution_level names the stage the client
-        /// evolves from.
+        /// evolves to (EvolutionCardResultEntitiy.Request sends the card's level plus one).
         /// </summary>
         JsonData Evolve(User user, long cardId, int evolutionLevel)
         {
             var card = FindCard(user, cardId);
             var m = CardMaster(card.MasterId);
             if (m.Long("evolution_card_id") == 0 || m.Long("evolution_recipe_id") == 0) throw new ApiError(422, "E4010", "the card does not evolve further");
-            if (evolutionLevel != m.Int("evolution_level")) throw new ApiError(409, "E4011", "the card is not at that evolution level");
+            if (evolutionLevel != CardMaster(m.Long("evolution_card_id")).Int("evolution_level")) throw new ApiError(409, "E4011", "the card does not evolve to that evolution level");
             if (card.Level < m.Int("max_level")) throw new ApiError(422, "E4012", "the card is not at its max level");
             var recipe = Master.ById("evolution_recipes", m.Long("evolution_recipe_id"));
             var needs = Enumerable.Range(1, 3).Where(i => recipe.Long("resource_" + i + "_id") != 0)

@@ -1,0 +1,247 @@
+// Prefab content of the card part of the game (the hero hub, card list, enhancement, evolution, deck,
+// accessories, items): the pages the scenes held, which of them shows first, and the buttons and page
+// links the Inspector set.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public static partial class SceneTable
+    {
+        static readonly Dictionary<string, Action<Component>> cards = new Dictionary<string, Action<Component>>
+        {
+            // The hero hub: a Top page whose buttons (buttonBase, in the order the tutorial points at
+            // them) open the card list, the deck, enhancement, evolution, accessories, and the item page.
+            ["Y3.Card.CardSceneRootController"] = c =>
+            {
+                var top = Page(c.transform, "Y3.View.BaseView", "Top", true);
+                var buttons = (RectTransform)Field(c.GetType(), "buttonBase").GetValue(c);
+                buttons.parent.SetParent(top.transform, false);
+                foreach (var s in new[] { "CardList", "Deck", "CardEnhancement", "CardEvolution", "Accessory" }) SceneButton(buttons, s);
+                var item = Page(c.transform, "Y3.Card.ItemPage", "Item", false);
+                var link = Label(Engine.AddPlaceholderChild(buttons, "Item"), "Item").AddComponent(Game("Y3.Card.PageButton"));
+                Set(link, "page", item);
+            },
+            // The card list: one page, the cards in List mode (a tap opens the card's detail).
+            ["Y3.Card.Evolution.CardListSceneRootController"] = c =>
+            {
+                var list = Page(c.transform, "Y3.Card.Enhancement.SelectCardPage", "List", true);
+                Set(list, "cardDisplayMode", Enum.Parse(Game("CardThumbnail+DisplayMode"), "List"));
+                Link(list, "nextPage", null);
+            },
+            // Enhancement: the cards (Enhancement mode) first, a tap on one leads to its items, a pick of
+            // one to how many to use; the effect is made from its own prefab.
+            ["Y3.Card.CardEnhancementSceneRootController"] = c =>
+            {
+                var cards = (Component)Field(c.GetType(), "selectCardPage").GetValue(c);
+                Set(cards, "isInitialView", true);
+                Set(cards, "cardDisplayMode", Enum.Parse(Game("CardThumbnail+DisplayMode"), "Enhancement"));
+                var items = Link(cards, "nextPage", (Component)Field(c.GetType(), "selectItemPage").GetValue(c));
+                Link(Link(items, "nextPage", (Component)Field(c.GetType(), "itemSettingPage").GetValue(c)), "nextPage", null);
+                Prefab(c, "effectPrefab");
+            },
+            // An item to pick for the card: the whole cell is its toggle.
+            ["DRAVILOR.Card.Enhancement.SelectItemPage"] = c =>
+            {
+                var cell = Prefab(c, "enhanceItmPrefab", "Layouts/Prefabs/Card/SelectItemCell");
+                if (cell.GetComponents<Toggle>().Length > 0) return;
+                Drop(cell, "toggle");
+                Set(cell, "toggle", cell.gameObject.AddComponent<Toggle>());
+            },
+            // The confirmation and the result are dialogs of their own prefabs.
+            ["Y3.Card.Enhancement.ItemSettingPage"] = c => { Prefab(c, "confirmPrefab"); Prefab(c, "resultModal", "Layouts/Prefabs/Card/EnhancementResult"); },
+            ["CardPowerUpController"] = c => Objects(c, "successEffect", 2),
+            ["Y3.Card.Enhancement.CardInfoView"] = c => { Fresh(c, "expFill"); Fresh(c, "arrows"); Fresh(c, "elementImg"); },
+            // Evolution: the cards in Evolution mode (those that can evolve stand out).
+            ["DRAVILOR.Card.Evolution.CardEvolutionSceneRootController"] = c =>
+            {
+                var cards = (Component)Field(c.GetType(), "selectCardPage").GetValue(c);
+                Set(cards, "isInitialView", true);
+                Set(cards, "cardDisplayMode", Enum.Parse(Game("CardThumbnail+DisplayMode"), "Evolution"));
+                Link(cards, "nextPage", null);
+            },
+            // The evolution's before and after (four evolution stars), its materials (three) and their counts.
+            ["Y3.Card.Evolution.CardInfoDisplay"] = EvolutionStars,
+            ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c => { EvolutionStars(c); Children(c, "evoIconFlash", 4, null); },
+            // Its submit and cancel are the dialog's success and cancel buttons.
+            ["Y3.Card.Evolution.ConfirmPage"] = c =>
+            {
+                Under(Part(c, "itemCountDisplayContainer"), Game("ItemCountDisplay"), "material", 3);
+                foreach (var (field, part) in new[] { ("submit", "success"), ("cancel", "cancel") })
+                    if (c.transform.Find(part) is Transform t) Link(c, field, t.GetComponent<Button>());
+            },
+            ["Y3.Card.Evolution.ConfirmEvolutionContent"] = c => Under(Part(c, "itemCountDisplayContainer"), Game("ItemCountDisplay"), "material", 3),
+            ["ItemCountDisplay"] = c => Art(c, "sprites", 2),
+            ["Y3.Utils.ImageSwapper"] = c => Art(c, "spriteContainer", 5),
+            // The evolution's cutscene: four rank marks (as many ranks at most); its animator plays the first clip, lights the new
+            // rank, plays the second clip and at its end lets a tap leave (MotionEnd).
+            ["EvolutionAnimationContoller"] = c =>
+            {
+                foreach (var f in new[] { "evoRankMarkFrame", "evoRankMarkEffect", "evoRankMarkImage" }) Objects(c, f, 4);
+                Set(c, "evoRankMax", 4);
+                var animator = c.gameObject.AddComponent<Animator>();
+                c.gameObject.AddComponent<Timeline>().Steps = new (float, Action)[]
+                {
+                    (0f, () => animator.Play("EvolutionAnimationScene_ani_1")),
+                    (1f, () => Call(c, "EvoRankEffectStart")),
+                    (1.5f, () => animator.Play("EvolutionAnimationScene_ani_2")),
+                    (2.5f, () => Call(c, "MotionEnd")),
+                };
+            },
+            // A card list: its view, and its thumbnails made from a prefab.
+            ["CardThumbListController"] = c => { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); },
+            // A list's view: the sort and filter dialog and its rows and buttons are prefabs; a menu button
+            // or toggle shows its label on itself, a toggle's background is its picture.
+            ["Y3.View.Thumb.ThumbnailListView"] = c => Prefab(c, "settingViewPrebfab"),
+            ["Y3.View.Thumb.SettingView"] = c => { Prefab(c, "sortComponentPrefab"); Prefab(c, "sortButtonPrefab"); },
+            ["Y3.View.Thumb.MenuButton"] = c => LabelOn(c, "button"),
+            ["Y3.View.Thumb.SortButton"] = MenuToggle,
+            ["Y3.View.Thumb.FilterButton"] = MenuToggle,
+            // A card's thumbnail: art by element (5) and rarity (4), four star backgrounds, three stars.
+            ["CardThumbnail"] = c =>
+            {
+                Art(c, "elementIcons", 5); Art(c, "frameImgs", 4);
+                Children(c, "evoltionBgs", 4, null); Children(c, "evoltionIcons", 3, null);
+            },
+            // A card's detail: element art, the support slots (a unit slot and three accessory slots, art
+            // before and after evolution), the leader, active and support skills, four evolution stars and
+            // the accessories the four evolutions give.
+            ["Y3.Card.CardDetailImage"] = c => Art(c, "elemets", 5),
+            ["Y3.Card.SupportSlotDisplay"] = c =>
+            {
+                Art(c, "UnitSlotSprite", 2); Art(c, "AccessorySlotSprite", 2);
+                Under(((Component)Field(c.GetType(), "SlotContainer").GetValue(c))?.transform, typeof(Image), "slot", 4);
+            },
+            ["Y3.Card.CardDetailView"] = c =>
+            {
+                foreach (var skill in Under(Part(c, "skillContainer"), Game("SkillInfoDisplay"), "skill", 3)) skill.gameObject.AddComponent<Button>();
+                foreach (var star in Under(Part(c, "evolutionIconDisplay"), typeof(Toggle), "star", 4)) { }
+                foreach (var reward in Under(Part(c, "getAccessoryContainer"), Game("Y3.Card.GetAccessoryDisplay"), "reward", 4)) reward.gameObject.AddComponent<Button>();
+            },
+            ["SkillInfoDisplay"] = c => { Art(c, "iconSprite", 3); Art(c, "bordSprite", 3); },
+        };
+
+        static void EvolutionStars(Component c) => Under(Part(c, "evolIconContainer"), typeof(Toggle), "star", 4);
+
+        static void Call(Component c, string method) =>
+            c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(c, null);
+
+        static Type Game(string type) => typeof(SceneBuildIndex).Assembly.GetType(type);
+
+        // A page of a scene: a BaseView by its id in a frame of its own, shown first or not.
+        static Component Page(Transform parent, string type, string id, bool initial)
+        {
+            var page = Engine.AddPlaceholderChild(Engine.AddPlaceholderChild(parent, id + "Panel").transform, id).AddComponent(Game(type));
+            Set(page, "isInitialView", initial);
+            return page;
+        }
+
+        // A button that loads a shortcut's scene, labelled with its display name.
+        static Component SceneButton(Transform parent, string shortcut)
+        {
+            var cut = Enum.Parse(Game("Y3.Scene.ScenePathList+ShortCuts"), shortcut);
+            var go = Label(Engine.AddPlaceholderChild(parent, shortcut), (string)Game("Y3.Scene.ScenePathList").GetMethod("GetDisplayName", new[] { cut.GetType() }).Invoke(null, new[] { cut }));
+            var b = go.AddComponent(Game("Y3.Scene.SceneButton"));
+            Set(b, "sortcuts", cut);
+            Set(b, "sceneName", Game("Y3.Scene.ScenePathList").GetMethod("GetScenePath").Invoke(null, new[] { cut }));
+            return b;
+        }
+
+        static Transform Part(Component c, string field) => ((Component)Field(c.GetType(), field).GetValue(c))?.transform;
+
+        // Children of a part that hold a component each (rows, slots, stars), numbered from 1.
+        static List<Component> Under(Transform parent, Type type, string name, int count)
+        {
+            var made = new List<Component>();
+            for (int i = 1; parent != null && i <= count; i++) made.Add(Engine.AddPlaceholderChild(parent, name + i).GetComponent(type));
+            return made;
+        }
+
+        // A page's link to another page (nextPage), in place of the blank page made for it.
+        static Component Link(Component page, string field, Component target)
+        {
+            Drop(page, field);
+            Set(page, field, target);
+            return target;
+        }
+
+        // Takes away the blank object made for a field, with its panel.
+        static void Drop(Component c, string field)
+        {
+            if (Field(c.GetType(), field).GetValue(c) is Component old && old && old.transform.parent != null && old.transform.parent.name == field + "Panel")
+                UnityEngine.Object.DestroyImmediate(old.transform.parent.gameObject);
+        }
+
+        // An array of objects (effects shown one or another), each a blank child.
+        static void Objects(Component c, string field, int count)
+        {
+            var a = new GameObject[count];
+            for (int i = 0; i < count; i++) a[i] = Engine.AddPlaceholderChild(c.transform, field + i);
+            Set(c, field, a);
+        }
+
+        // A field whose object the placeholders left unfilled for depth: an object made anew, whose own
+        // fields are filled.
+        static Component Fresh(Component c, string field)
+        {
+            var f = Field(c.GetType(), field);
+            Drop(c, field);
+            var holder = new GameObject(field + "Panel", typeof(RectTransform));
+            holder.transform.SetParent(c.transform, false);
+            var part = Engine.AddPlaceholderChild(holder.transform, field).GetComponent(f.FieldType);
+            f.SetValue(c, part);
+            return part;
+        }
+
+        // A field that refers to a prefab: a prefab of the field's type (one for all who name it, or the
+        // one at the path), in place of the blank scene object.
+        static Component Prefab(Component c, string field, string path = null)
+        {
+            var f = Field(c.GetType(), field);
+            Drop(c, field);
+            var prefab = (Component)Resources.Load(path ?? "Prefabs/" + f.FieldType.Name, f.FieldType);
+            f.SetValue(c, prefab);
+            return prefab;
+        }
+
+        static void MenuToggle(Component c)
+        {
+            var toggle = (Toggle)LabelOn(c, "toggle");
+            if (toggle) toggle.targetGraphic = Engine.AddPlaceholderChild(toggle.transform, "background").AddComponent<Image>();
+        }
+
+        // Puts the typeText label of a menu button or toggle on its control, where a click by its text finds it.
+        static Component LabelOn(Component c, string control)
+        {
+            var target = (Component)Field(c.GetType(), control).GetValue(c);
+            var label = (Component)Field(c.GetType(), "typeText").GetValue(c);
+            if (target && label) label.transform.SetParent(target.transform, false);
+            return target;
+        }
+
+        static GameObject Label(GameObject go, string text)
+        {
+            go.AddComponent<Button>();
+            Engine.AddPlaceholderChild(go.transform, "label").AddComponent<Text>().text = text;
+            return go;
+        }
+    }
+
+    // A scene's animation as its Animator would run it: each step (a clip started, an animation event
+    // sent) at its time, in seconds after the object starts.
+    public sealed class Timeline : MonoBehaviour
+    {
+        public (float at, Action step)[] Steps = new (float, Action)[0];
+        float start;
+        int next;
+
+        void Start() => start = Time.time;
+
+        void Update()
+        {
+            while (next < Steps.Length && Time.time - start >= Steps[next].at) Steps[next++].step();
+        }
+    }
+}

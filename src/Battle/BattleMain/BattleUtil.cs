@@ -105,7 +105,7 @@ namespace Battle.BattleMain
         /// <summary>
         /// ループするサウンドを再生するメソッド
         /// </summary>
-        public static int PlayLoopSound(string name, bool loop, Action<string> onCallBack = null)
+        public static int PlayLoopSound(string name, bool loop = true, Action<string> onCallBack = null)
         {
             // Returns -1 when muted; StopSound treats a negative index as "nothing to stop".
             if (!IsSoundPlay) return -1;

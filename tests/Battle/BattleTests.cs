@@ -45,11 +45,10 @@ namespace Tests.Battle
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
 
-        // What the battle's prefabs hold beyond their components' fields: a character is its own view,
-        // and its search areas are one set of move and attack areas for each attack range.
+        // What the battle's prefabs hold beyond their components' fields: a character's search areas are
+        // one set of move and attack areas for each attack range.
         static void Prefab(Component c)
         {
-            if (c is PlayerChara chara) chara.view = chara.GetComponent<PlayerCharaView>();
             if (c is PlayerCharaSearchAreaController areas)
                 areas.searcheAreas = Enumerable.Range(0, 3).Select(i => new PlayerCharaSearchAreaController.PlayerCharaSearcheAreaSet
                 {

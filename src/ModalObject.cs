@@ -151,11 +151,14 @@ public class ModalObject
     public ModalObject OnModalAppear(ModalControllerAnimation animation) { appear = animation; return this; }
     public ModalObject OnModalDisapppear(ModalControllerAnimation animation) { disappear = animation; return this; }
 
-    /// <summary>Opens the dialog (after the delay, in seconds) over any that are open.</summary>
+    /// <summary>Opens the dialog (after the delay, in seconds) over any that are open; one that was open and has closed opens again.</summary>
     public ModalObject ShowPopup(float delay = 0f)
     {
-        if (requested) return this;
+        if (requested && (!closed || ReferenceEquals(instance, null))) return this;
         requested = true;
+        closed = false;
+        wired.Clear();
+        made.Clear();
         if (delay > 0) ModalController.Instance.Later(delay, Open);
         else Open();
         return this;

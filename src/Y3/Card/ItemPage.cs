@@ -17,8 +17,9 @@ namespace Y3.Card
 
         public override void OnAppearWindow(object data)
         {
-            // Loads additively; itemScene is set only once loading finishes in OnLoaded.
-            SceneTransfer.LoadSceneAdditive("App/Scenes/Item/ItemListScene", OnLoaded);
+            // Loads additively over this page (an overlay: the card scene stays); itemScene is set only once
+            // loading finishes in OnLoaded.
+            SceneTransfer.LoadSceneAdditive("App/Scenes/Item/ItemListScene", OnLoaded, null, false, true);
         }
 
         public override void OnDissapearWindow()

@@ -299,7 +299,7 @@ namespace GameServer
                 })));
         }
 
-        /// <summary>The starting decks: the first holds the user's first cards, one a set.</summary>
+        /// <summary>The starting decks: each holds the user's first cards, one a set, and has a leader (the deck screen shows a deck around its leader).</summary>
         void NewDecks(User user)
         {
             for (int d = 0; d < SettingInt("deck_count"); d++)
@@ -308,10 +308,10 @@ namespace GameServer
                 for (int s = 0; s < 3; s++)
                 {
                     var set = new DeckCard { Id = State.NewId() };
-                    if (d == 0 && s < user.Cards.Count) set.UserCardId = user.Cards[s].Id;
+                    if (s < user.Cards.Count) set.UserCardId = user.Cards[s].Id;
                     deck.Cards.Add(set);
                 }
-                if (d == 0 && user.Cards.Count > 0) deck.LeaderDeckCardId = deck.Cards[0].Id;
+                if (user.Cards.Count > 0) deck.LeaderDeckCardId = deck.Cards[0].Id;
                 user.Decks.Add(deck);
             }
         }

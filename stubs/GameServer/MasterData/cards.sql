@@ -90,7 +90,7 @@ INSERT INTO card_levels SELECT level, 1, level, 50 * level * level + 100 * level
 CREATE TABLE evolution_recipes (id INTEGER PRIMARY KEY, cost INTEGER, resource_1_id INTEGER, resource_1_amount INTEGER,
   resource_2_id INTEGER, resource_2_amount INTEGER, resource_3_id INTEGER, resource_3_amount INTEGER);
 INSERT INTO evolution_recipes VALUES
-  (1, 5000, 1, 2, 2, 1, 0, 0),
-  (2, 8000, 1, 3, 3, 1, 0, 0),
-  (3, 12000, 2, 3, 3, 2, 0, 0),
-  (4, 20000, 2, 4, 3, 3, 0, 0);
+  (1, 5000, 10110, 2, 10120, 1, 0, 0),
+  (2, 8000, 10110, 3, 10130, 1, 0, 0),
+  (3, 12000, 10120, 3, 10130, 2, 0, 0),
+  (4, 20000, 10120, 4, 10130, 3, 0, 0);

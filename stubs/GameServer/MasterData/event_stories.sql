@@ -40,8 +40,8 @@ INSERT INTO special_stages VALUES
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 1, enum_of('ItemCategory', 'StaminaItem'), 1,
    0, enum_of('ItemCategory', 'GameCoinPoint'), 1000, 0, enum_of('ItemCategory', 'FriendPoint'), 20, 0, 0, 0,
    enum_of('Element', 'Yellow'), 0, 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'ev001_001_a', '', 1, 1, NULL, NULL),
-  (5002, 2, '520,220', 100, 100, 12, 'The River Spirit', '3', 2, enum_of('ItemCategory', 'EvolutionItem'), 1,
-   0, enum_of('ItemCategory', 'BillingPoint'), 5, 3, enum_of('ItemCategory', 'EvolutionItem'), 1,
+  (5002, 2, '520,220', 100, 100, 12, 'The River Spirit', '3', 2, enum_of('ItemCategory', 'EvolutionItem'), 10110,
+   0, enum_of('ItemCategory', 'BillingPoint'), 5, 3, enum_of('ItemCategory', 'EvolutionItem'), 10110,
    0, enum_of('ItemCategory', 'GameCoinPoint'), 2000, 0, enum_of('ItemCategory', 'BraveCoin'), 10, 0, 0, 0,
    enum_of('Element', 'Yellow'), enum_of('Element', 'Violet'), 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 1, 1, NULL, NULL);
 

@@ -9,9 +9,10 @@ INSERT INTO enhancement_items VALUES
 
 CREATE TABLE evolution_items (id INTEGER PRIMARY KEY, name TEXT, image_id INTEGER, type_name TEXT, category TEXT, description TEXT);
 INSERT INTO evolution_items VALUES
-  (1, 'Small Seed', 1, 'seed', 'common', 'Used to evolve cards.'),
-  (2, 'Bright Bud', 2, 'bud', 'common', 'Used to evolve stronger cards.'),
-  (3, 'Star Flower', 3, 'flower', 'rare', 'Used for the last steps of evolution.'),
+  -- The evolution materials: a type's grades, the id's tens digit its grade (the item list's columns).
+  (10110, 'Small Seed', 1, 'Flower', 'common', 'Used to evolve cards.'),
+  (10120, 'Bright Bud', 2, 'Flower', 'common', 'Used to evolve stronger cards.'),
+  (10130, 'Star Flower', 3, 'Flower', 'rare', 'Used for the last steps of evolution.'),
   -- The brave system's resources (EvolutionItemData.IDType).
   (20120, 'Brave Spark', 20120, 'brave', 'brave', 'Used to raise brave system components.'),
   (20220, 'Brave Flame', 20220, 'brave', 'brave', 'Used to raise brave system components further.'),

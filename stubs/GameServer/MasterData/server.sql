@@ -59,7 +59,7 @@ INSERT INTO new_user_grants VALUES
   (5, enum_of('ItemCategory', 'Accessory'), 1, 2),
   (6, enum_of('ItemCategory', 'EnhancementItem'), 1, 10),
   (7, enum_of('ItemCategory', 'EnhancementItem'), 2, 3),
-  (8, enum_of('ItemCategory', 'EvolutionItem'), 1, 2),
+  (8, enum_of('ItemCategory', 'EvolutionItem'), 10110, 2),
   (9, enum_of('ItemCategory', 'StaminaItem'), 1, 3),
   (10, enum_of('ItemCategory', 'GachaTicket'), 1, 2),
   (11, enum_of('ItemCategory', 'ClubActivityRequest'), 1, 2),
@@ -86,7 +86,7 @@ INSERT INTO login_bonus_items VALUES
   (7, 1, 7, enum_of('ItemCategory', 'BillingPoint'), 0, 30),
   (8, 2, 1, enum_of('ItemCategory', 'BillingPoint'), 0, 50),
   (9, 2, 2, enum_of('ItemCategory', 'GachaTicket'), 1, 1),
-  (10, 2, 3, enum_of('ItemCategory', 'EvolutionItem'), 2, 1),
+  (10, 2, 3, enum_of('ItemCategory', 'EvolutionItem'), 10120, 1),
   (11, 2, 4, enum_of('ItemCategory', 'BillingPoint'), 0, 50),
   (12, 2, 5, enum_of('ItemCategory', 'Accessory'), 2, 1),
   (13, 2, 6, enum_of('ItemCategory', 'StaminaItem'), 2, 1),
@@ -178,7 +178,7 @@ INSERT INTO mission_rewards (mission_id, item_category_id, master_id, quantity) 
   (2, enum_of('ItemCategory', 'GameCoinPoint'), 0, 2000),
   (3, enum_of('ItemCategory', 'FriendPoint'), 0, 100),
   (4, enum_of('ItemCategory', 'StaminaItem'), 1, 2),
-  (5, enum_of('ItemCategory', 'EvolutionItem'), 2, 1), (5, enum_of('ItemCategory', 'BillingPoint'), 0, 30),
+  (5, enum_of('ItemCategory', 'EvolutionItem'), 10120, 1), (5, enum_of('ItemCategory', 'BillingPoint'), 0, 30),
   (6, enum_of('ItemCategory', 'BraveCoin'), 0, 20),
   (7, enum_of('ItemCategory', 'EvolutionItem'), 20120, 2),
   (8, enum_of('ItemCategory', 'GachaTicket'), 1, 1);
@@ -204,7 +204,7 @@ INSERT INTO shop_products VALUES
   (3, 'accessories', 1, enum_of('ItemCategory', 'Accessory'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 1000, 5000, 1.5, 5),
   (4, 'accessories', 2, enum_of('ItemCategory', 'Accessory'), 2, enum_of('ConsumptionResourceId', 'BraveCoinPoint'), 10, 30, 1.0, 3),
   (5, 'items', 1, enum_of('ItemCategory', 'EnhancementItem'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 100, 400, 1.2, 20),
-  (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 200, 600, 1.0, 5),
+  (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 10110, enum_of('ConsumptionResourceId', 'FriendPoint'), 200, 600, 1.0, 5),
   (7, 'items', 3, enum_of('ItemCategory', 'StaminaItem'), 1, enum_of('ConsumptionResourceId', 'BillingPoint'), 20, 20, 1.0, 10);
 
 -- The store's products of billing points (GET /platform_products); nothing is ever paid on this server.
@@ -228,7 +228,7 @@ CREATE TABLE club_requests (id TEXT PRIMARY KEY, player_id INTEGER, sheet_id INT
 INSERT INTO club_requests VALUES
   ('r1', 1, 1, 600, 'The garden needs water before noon.', enum_of('ItemCategory', 'EnhancementItem'), 1, 2, 150, 20),
   ('r2', 2, 2, 1800, 'The cat was last seen near the bakery.', enum_of('ItemCategory', 'GameCoinPoint'), 0, 3000, 300, 30),
-  ('r3', 3, 3, 3600, 'We need two more hands at the stall.', enum_of('ItemCategory', 'EvolutionItem'), 1, 1, 500, 50);
+  ('r3', 3, 3, 3600, 'We need two more hands at the stall.', enum_of('ItemCategory', 'EvolutionItem'), 10110, 1, 500, 50);
 
 CREATE TABLE club_sheet_rewards (sheet_id INTEGER PRIMARY KEY, time INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER,
   challenger_player_id INTEGER);
@@ -306,5 +306,5 @@ INSERT INTO stage_bosses VALUES
 CREATE TABLE drop_boxes (id INTEGER PRIMARY KEY, type INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER, weight INTEGER);
 INSERT INTO drop_boxes (type, item_category_id, master_id, quantity, weight) VALUES
   (1, enum_of('ItemCategory', 'EnhancementItem'), 1, 1, 70), (1, enum_of('ItemCategory', 'GameCoinPoint'), 0, 200, 30),
-  (2, enum_of('ItemCategory', 'EnhancementItem'), 2, 1, 50), (2, enum_of('ItemCategory', 'EvolutionItem'), 1, 1, 30), (2, enum_of('ItemCategory', 'EvolutionItem'), 20120, 1, 20),
-  (3, enum_of('ItemCategory', 'EvolutionItem'), 2, 1, 40), (3, enum_of('ItemCategory', 'GachaTicket'), 1, 1, 10), (3, enum_of('ItemCategory', 'FriendPoint'), 0, 50, 50);
+  (2, enum_of('ItemCategory', 'EnhancementItem'), 2, 1, 50), (2, enum_of('ItemCategory', 'EvolutionItem'), 10110, 1, 30), (2, enum_of('ItemCategory', 'EvolutionItem'), 20120, 1, 20),
+  (3, enum_of('ItemCategory', 'EvolutionItem'), 10120, 1, 40), (3, enum_of('ItemCategory', 'GachaTicket'), 1, 1, 10), (3, enum_of('ItemCategory', 'FriendPoint'), 0, 50, 50);

@@ -29,7 +29,6 @@ namespace UnityPlayer
             {
                 var list = Page(c.transform, "Y3.Card.Enhancement.SelectCardPage", "List", true);
                 Set(list, "cardDisplayMode", Enum.Parse(Game("CardThumbnail+DisplayMode"), "List"));
-                Link(list, "nextPage", null);
             },
             // Enhancement: the cards (Enhancement mode) first, a tap on one leads to its items, a pick of
             // one to how many to use; the effect is made from its own prefab.
@@ -90,8 +89,70 @@ namespace UnityPlayer
                     (2.5f, () => Call(c, "MotionEnd")),
                 };
             },
-            // A card list: its view, and its thumbnails made from a prefab.
-            ["CardThumbListController"] = c => { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); },
+            // Decks: the deck list (a page of pairs for each deck) first, a pair's edit next; the list's
+            // auto formation button and the edit's back button were wired in the scene.
+            ["Y3.Deck.DeckRootController"] = c =>
+            {
+                var list = Page(c.transform, "Y3.Deck.DeckListPage", "DeckList", true);
+                Link(list, "nextPage", Page(c.transform, "Y3.Deck.SelectPairPage", "SelectPair", false));
+            },
+            ["Y3.Deck.DeckListPage"] = c =>
+            {
+                Prefab(c, "partyPrefab");
+                var auto = (Button)Field(c.GetType(), "autoButton").GetValue(c);
+                if (auto) auto.onClick.AddListener(() => Call(c, "AutoFormation"));
+            },
+            // The edit's back button; its supporter panel's OK saves and its cancel goes back.
+            ["Y3.Deck.SelectPairPage"] = c =>
+            {
+                Button(c, "Back", "Back");
+                var supporter = (Component)Field(c.GetType(), "supporterChangeScript").GetValue(c);
+                if (!supporter) return;
+                ((Button)Field(supporter.GetType(), "okBtn").GetValue(supporter)).onClick.AddListener(() => Call(c, "Submit"));
+                ((Button)Field(supporter.GetType(), "cancelBtn").GetValue(supporter)).onClick.AddListener(() => Call(c, "Back"));
+            },
+            // The supporter panel's rows: the supporter and the two accessories.
+            ["DRAVILOR.Deck.DeckChangeSupporter"] = c =>
+            {
+                var types = new[] { "SUPPORTER", "ACC_1", "ACC_2" };
+                var keys = Array.CreateInstance(Game("Y3.Deck.DeckConstants+SlotType"), types.Length);
+                var rows = Array.CreateInstance(Game("DRAVILOR.Deck.DeckSupportComponent"), types.Length);
+                for (int i = 0; i < types.Length; i++)
+                {
+                    keys.SetValue(Enum.Parse(keys.GetType().GetElementType(), types[i]), i);
+                    rows.SetValue(Made(c.transform, rows.GetType().GetElementType(), types[i]), i);
+                }
+                var slots = Field(c.GetType(), "slots").GetValue(c);
+                Set(slots, "_keys", keys);
+                Set(slots, "_values", rows);
+                ((ISerializationCallbackReceiver)slots).OnAfterDeserialize();
+                Link(c, "selectedSlot", null);
+            },
+            ["EditMainUnit"] = c => Fresh(c, "mainSlot"),
+            ["Y3.Deck.PartyListView"] = c => Set(c, "slots", Typed(Under(c.transform, Game("Y3.Deck.DeckPairView"), "pair", 3))),
+            ["DRAVILOR.Deck.DeckSlot"] = c => Prefab(c, "prefab", "Layouts/Prefabs/Deck/SlotThumbnail"),
+            ["PageScroll"] = c => Fresh(c, "scrollRect"),
+            // The item list: a page holding the list, its tabs (materials, enhancement items, the rest)
+            // and rows made from prefabs, each row's whole cell its button.
+            ["Y3.Itemlist.ItemListSceneRootController"] = c =>
+                Made(Page(c.transform, "Y3.View.BaseView", "ItemList", true).transform, Game("Y3.Itemlist.ItemListView"), "itemList"),
+            ["Y3.Itemlist.ItemListView"] = c =>
+            {
+                foreach (var (field, path) in new[] { ("enhanceItmPrefab", "EnhancementItemCell"), ("miscItemPrefab", "MiscItemCell") })
+                {
+                    var cell = Prefab(c, field, "Layouts/Prefabs/Item/" + path);
+                    if (cell.GetComponents<Button>().Length > 0) continue;
+                    Drop(cell, "button");
+                    Set(cell, "button", cell.gameObject.AddComponent<Button>());
+                }
+                Prefab(c, "evoItmPrefab", "Layouts/Prefabs/Item/EvolutionItemCell");
+            },
+            // A card or accessory list: its view, and its thumbnails made from a prefab.
+            ["CardThumbListController"] = ThumbList,
+            ["AccessoryThumbnailListController"] = ThumbList,
+            ["Y3.Deck.DeckAccessoryThumbnailListController"] = ThumbList,
+            // An accessory's thumbnail: art by element (5) and rarity (4).
+            ["AccessoryThumbnail"] = c => { Art(c, "elementIcons", 5); Art(c, "frameImgs", 4); Art(c, "bgImgs", 4); },
             // A list's view: the sort and filter dialog and its rows and buttons are prefabs; a menu button
             // or toggle shows its label on itself, a toggle's background is its picture.
             ["Y3.View.Thumb.ThumbnailListView"] = c => Prefab(c, "settingViewPrebfab"),
@@ -123,6 +184,8 @@ namespace UnityPlayer
             ["SkillInfoDisplay"] = c => { Art(c, "iconSprite", 3); Art(c, "bordSprite", 3); },
         };
 
+        static void ThumbList(Component c) { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); }
+
         static void EvolutionStars(Component c) => Under(Part(c, "evolIconContainer"), typeof(Toggle), "star", 4);
 
         static void Call(Component c, string method) =>
@@ -130,11 +193,15 @@ namespace UnityPlayer
 
         static Type Game(string type) => typeof(SceneBuildIndex).Assembly.GetType(type);
 
-        // A page of a scene: a BaseView by its id in a frame of its own, shown first or not.
+        // A page of a scene: a BaseView by its id in a frame of its own, shown first or not, leading to
+        // no next page until linked.
         static Component Page(Transform parent, string type, string id, bool initial)
         {
-            var page = Engine.AddPlaceholderChild(Engine.AddPlaceholderChild(parent, id + "Panel").transform, id).AddComponent(Game(type));
+            var frame = new GameObject(id + "Panel", typeof(RectTransform));
+            frame.transform.SetParent(parent, false);
+            var page = Engine.AddPlaceholderChild(frame.transform, id).AddComponent(Game(type));
             Set(page, "isInitialView", initial);
+            if (Field(page.GetType(), "nextPage") != null) Link(page, "nextPage", null);
             return page;
         }
 
@@ -151,11 +218,25 @@ namespace UnityPlayer
 
         static Transform Part(Component c, string field) => ((Component)Field(c.GetType(), field).GetValue(c))?.transform;
 
-        // Children of a part that hold a component each (rows, slots, stars), numbered from 1.
+        // A list of components as an array of their type, for an array field.
+        static Array Typed(List<Component> parts)
+        {
+            var a = Array.CreateInstance(parts.Count > 0 ? parts[0].GetType() : typeof(Component), parts.Count);
+            for (int i = 0; i < parts.Count; i++) a.SetValue(parts[i], i);
+            return a;
+        }
+
+        // Children of a part that hold a component each (rows, slots, stars), numbered from 1; those
+        // there already are kept.
         static List<Component> Under(Transform parent, Type type, string name, int count)
         {
             var made = new List<Component>();
-            for (int i = 1; parent != null && i <= count; i++) made.Add(Engine.AddPlaceholderChild(parent, name + i).GetComponent(type));
+            for (int i = 1; parent != null && i <= count; i++)
+            {
+                Transform child = null;
+                foreach (Transform t in parent) if (t.name == name + i) child = t;
+                made.Add((child ? child.gameObject : Engine.AddPlaceholderChild(parent, name + i)).GetComponent(type));
+            }
             return made;
         }
 
@@ -170,8 +251,8 @@ namespace UnityPlayer
         // Takes away the blank object made for a field, with its panel.
         static void Drop(Component c, string field)
         {
-            if (Field(c.GetType(), field).GetValue(c) is Component old && old && old.transform.parent != null && old.transform.parent.name == field + "Panel")
-                UnityEngine.Object.DestroyImmediate(old.transform.parent.gameObject);
+            var old = Field(c.GetType(), field).GetValue(c) switch { Component part => part ? part.gameObject : null, GameObject go => go, _ => null };
+            if (old && old.transform.parent != null && old.transform.parent.name == field + "Panel") UnityEngine.Object.DestroyImmediate(old.transform.parent.gameObject);
         }
 
         // An array of objects (effects shown one or another), each a blank child.
@@ -182,15 +263,21 @@ namespace UnityPlayer
             Set(c, field, a);
         }
 
+        // A part made with its own fields filled (in a plain holder, so the placeholders' depth starts again).
+        static Component Made(Transform parent, Type type, string name)
+        {
+            var holder = new GameObject(name + "Panel", typeof(RectTransform));
+            holder.transform.SetParent(parent, false);
+            return Engine.AddPlaceholderChild(holder.transform, name).GetComponent(type);
+        }
+
         // A field whose object the placeholders left unfilled for depth: an object made anew, whose own
         // fields are filled.
         static Component Fresh(Component c, string field)
         {
             var f = Field(c.GetType(), field);
             Drop(c, field);
-            var holder = new GameObject(field + "Panel", typeof(RectTransform));
-            holder.transform.SetParent(c.transform, false);
-            var part = Engine.AddPlaceholderChild(holder.transform, field).GetComponent(f.FieldType);
+            var part = Made(c.transform, f.FieldType, field);
             f.SetValue(c, part);
             return part;
         }
@@ -201,9 +288,9 @@ namespace UnityPlayer
         {
             var f = Field(c.GetType(), field);
             Drop(c, field);
-            var prefab = (Component)Resources.Load(path ?? "Prefabs/" + f.FieldType.Name, f.FieldType);
+            var prefab = Resources.Load(path ?? "Prefabs/" + f.FieldType.Name, f.FieldType);
             f.SetValue(c, prefab);
-            return prefab;
+            return prefab as Component;
         }
 
         static void MenuToggle(Component c)

@@ -67,10 +67,10 @@ namespace UnityEngine
         // adds there what the missing scene or prefab would have held.
         public static event Action<Component> PlaceholderComponentAdded;
 
-        // Called when Resources makes a blank ScriptableObject for an asset the project doesn't ship: the
-        // host adds what the asset held.
-        public static event Action<ScriptableObject> PlaceholderAssetMade;
-        internal static void AssetMade(ScriptableObject asset) => PlaceholderAssetMade?.Invoke(asset);
+        // Called with its path when Resources makes a blank prefab or ScriptableObject for an asset the
+        // project doesn't ship: the host adds what the asset held.
+        public static event Action<string, Object> PlaceholderAssetMade;
+        internal static void AssetMade(string path, Object asset) => PlaceholderAssetMade?.Invoke(path, asset);
 
         // A blank child like those of a missing prefab, for the host to put prefab content in.
         public static GameObject AddPlaceholderChild(Transform parent, string name) => PlaceholderChild(parent, name).gameObject;

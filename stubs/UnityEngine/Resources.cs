@@ -75,11 +75,18 @@ namespace UnityEngine
             if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
                 result = new TextAsset(File.ReadAllBytes(file)) { name = name };
             else if (type == typeof(TextAsset)) return null;
-            else if (type == typeof(Object) || type == typeof(GameObject)) result = Engine.PlaceholderPrefab(name);
-            else if (typeof(Component).IsAssignableFrom(type)) result = Engine.PlaceholderPrefab(name).GetComponent(type);
+            else if (type == typeof(Object) || type == typeof(GameObject)) result = Prefab(path, name);
+            else if (typeof(Component).IsAssignableFrom(type)) result = Prefab(path, name).GetComponent(type);
             else if (!type.IsAbstract) result = Engine.Blank(type, name);
-            if (result is ScriptableObject asset) Engine.AssetMade(asset);
+            if (result is ScriptableObject asset) Engine.AssetMade(path, asset);
             return cache[(path, type)] = result;
+        }
+
+        static GameObject Prefab(string path, string name)
+        {
+            var prefab = Engine.PlaceholderPrefab(name);
+            Engine.AssetMade(path, prefab);
+            return prefab;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();

@@ -191,6 +191,22 @@ namespace UnityPlayer
         static void Call(Component c, string method) =>
             c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(c, null);
 
+        // The card part's prefabs by path.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> cardAssets = new Dictionary<string, Action<UnityEngine.Object>>
+        {
+            // Auto formation asks what to put first: the parameters (0) or an element (1-5), each a button
+            // that closes the dialog with success.
+            ["Layouts/Prefabs/Modal/Card/ConfirmAutoFormation"] = o =>
+            {
+                var labels = new[] { "Parameter", "Red", "Blue", "Green", "Yellow", "Violet" };
+                for (int i = 0; i < labels.Length; i++)
+                {
+                    var choice = Label(Engine.AddPlaceholderChild(((GameObject)o).transform, i.ToString()), labels[i]).AddComponent<ModalComponent>();
+                    choice.ComponentDismiss = ModalComponent.ComponentDissmissEnum.Success;
+                }
+            },
+        };
+
         static Type Game(string type) => typeof(SceneBuildIndex).Assembly.GetType(type);
 
         // A page of a scene: a BaseView by its id in a frame of its own, shown first or not, leading to

@@ -89,16 +89,20 @@ namespace Tests.Player
         }
 
         [Fact]
-        public void TheDeckTakesANewCardIntoAPairAndAnEvolvedCardASupporter()
+        public void TheDeckIsFormedAutomaticallyAndTakesANewCardIntoAPairAndASupporter()
         {
-            // The last deck's third pair: its card gives way to an evolved one, which then takes the freed card as its supporter.
+            // Cards 2-5: Aki (R, red), Mira (SR, blue), Rin (R), Yui (R, evolved once: her pair has a supporter slot).
             var (output, user) = Play(u =>
             {
                 var card = u.Cards.Single(c => c.MasterId == 10051);
                 card.MasterId = 10052;
                 card.EvolutionLevel = 2;
-            }, "click Deck\nwait 3\nclick bottomButton\nwait 1\nclick CardThumbnail(Clone):#4\nwait 2\ndump\n"
+            }, "click Deck\nwait 3\nclick autoButton\nwait 1\nclick Blue\nwait 1\nclick ok\nwait 2\n"
+                + "click bottomButton\nwait 1\nclick CardThumbnail(Clone):#4\nwait 2\ndump\n"
                 + "click supporterButton\nwait 1\nclick CardThumbnail(Clone):#3\nwait 1\nclick okBtn\nwait 2\ndump\n");
+            // Blue first, then by strength (an evolution doubles it), one character a pair; a supporter where the slot is open.
+            Assert.Equal(new (long?, long?)[] { (3, null), (5, 4), (2, null) }, user.Decks[0].Cards.Select(s => (s.UserCardId, s.SupportUserCardId)));
+            // The last deck's third pair: its card gives way to Yui, who then takes the freed card as her supporter.
             Assert.Contains("[App/Scenes/Card/CardScene_Deck]", After(output, "CardThumbnail(Clone):#4"));
             var set = user.Decks.Last().Cards[2];
             Assert.Equal((5L, 4L), (set.UserCardId, set.SupportUserCardId));

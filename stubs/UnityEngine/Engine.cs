@@ -620,7 +620,12 @@ namespace UnityEngine
                 o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (Object)Activator.CreateInstance(t, true);
             }
             catch (MissingMethodException) { }
-            if (!ReferenceEquals(o, null)) o.name = name;
+            if (ReferenceEquals(o, null)) return o;
+            o.name = name;
+            // A blank asset's own data fields hold what the deserializer leaves (as a scene object's do).
+            if (o is ScriptableObject)
+                foreach (var f in SerializedFields(t))
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, Deserialized(f.FieldType, 0));
             return o;
         }
 
@@ -708,9 +713,12 @@ namespace UnityEngine
             return t.IsValueType && t.Namespace == "UnityEngine" || t.IsSerializable;
         }
 
+        // Unity's Instantiate serializes the original and deserializes the copy, so both hear of it.
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
+            (src as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             foreach (var f in SerializedFields(src.GetType())) f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
+            (dst as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)

@@ -107,8 +107,11 @@ namespace UnityPlayer
                 case "": break;
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
-                    // The first candidate that takes the tap (one under a blocking layer doesn't).
-                    bool clicked = Finder.Clickable(arg).Any(UnityEngine.EventSystems.EventSystem.Click);
+                    // The first candidate that takes the tap (one under a blocking layer doesn't). The
+                    // finger goes down and up on it, so what reads Input sees the tap on the next frame.
+                    var tapped = Finder.Clickable(arg).FirstOrDefault(UnityEngine.EventSystems.EventSystem.Click);
+                    bool clicked = tapped != null;
+                    if (clicked) { Engine.SetPointer(tapped.transform.position, true); Engine.SetPointer(tapped.transform.position, false); }
                     output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
                     break;
                 case "type":

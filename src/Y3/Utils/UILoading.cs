@@ -71,7 +71,7 @@ public class UILoading : MonoBehaviour
 		}
 		loadingItem.gameObject.SetActiveExt (show);
 		//画面側でハンドルしたいイベント
-		OnActiveChanged.Invoke (show);
+		OnActiveChanged?.Invoke (show);
 		// The controlled items are hidden while loading and shown again afterwards.
 		if (controllingItem != null && controllingItem.Length > 0) {	
 			foreach (GameObject item in controllingItem) {

@@ -1,6 +1,7 @@
 // Stand-in of the game server: gachas (the server's gacha_products, lineups and prizes), the user's
 // tickets and draws. A draw is made by a POST (the price is checked) and settled by a PUT (the price is
 // taken and the prizes drawn by weight); a lineup marked once or daily is drawn once ever or once a game day.
+// A lineup is consumable while it is open to the user and the user has its price.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace GameServer
                 "banner_id", g.Long("banner_id"), "kind", g.Int("kind"),
                 "detail_url", BaseUrl + "/web/gachas/" + g.Long("id"), "caution_url", BaseUrl + "/web/articles/terms",
                 "lineups", Arr(Master.Rows("SELECT * FROM gacha_lineups WHERE product_id = $1 ORDER BY id", g.Long("id")).Select(l => Obj(
-                    "id", l.Long("id"), "consumable", LineupOpen(c.User, l), "consumption_resource_id", l.Int("consumption_resource_id"),
+                    "id", l.Long("id"), "consumable", LineupOpen(c.User, l) && Pay(c.User, l, false), "consumption_resource_id", l.Int("consumption_resource_id"),
                     "consumption_amount", l.Int("consumption_amount"), "lot_count", l.Int("lot_count"))).ToList()),
                 "pickup_content", Obj("item_category_id", g.Int("pickup_item_category_id"), "master_id", g.Long("pickup_master_id")))).ToList())));
 
@@ -36,7 +37,7 @@ namespace GameServer
                 var lineup = Lineup(c.User, c.Id(1), c.Id(2));
                 int lots = Int(Member(c.Body, "transaction"), "lot_count");
                 if (lots != lineup.Int("lot_count")) throw new ApiError(422, "E7001", "the lineup draws " + lineup.Int("lot_count"));
-                Pay(c.User, lineup, false);
+                if (!Pay(c.User, lineup, false)) throw NotEnough(lineup);
                 return Obj("transaction", Obj("id", NewTransaction(c.User, "gacha", c.Id(2), c.Id(1)).Id, "gacha_id", c.Id(1)));
             });
 
@@ -44,7 +45,7 @@ namespace GameServer
             {
                 var lineup = Lineup(c.User, c.Id(1), c.Id(2));
                 Settle(c.User, c.Id(3), "gacha", c.Id(2));
-                Pay(c.User, lineup, true);
+                if (!Pay(c.User, lineup, true)) throw NotEnough(lineup);
                 if (lineup.Str("once_per") != string.Empty) c.User.AddCount(LineupCounter(lineup));
                 var prizes = Master.Rows("SELECT * FROM gacha_prizes WHERE product_id = $1", c.Id(1));
                 var items = new List<JsonData>();
@@ -98,8 +99,10 @@ namespace GameServer
 
         bool LineupOpen(User user, Row lineup) => lineup.Str("once_per") == string.Empty || user.Count(LineupCounter(lineup)) == 0;
 
-        /// <summary>Checks (take false) or takes the lineup's price in its consumption resource.</summary>
-        void Pay(User user, Row lineup, bool take)
+        ApiError NotEnough(Row lineup) => new ApiError(422, "E7005", "not enough " + (ConsumptionResourceId)lineup.Int("consumption_resource_id"));
+
+        /// <summary>Tells whether the user has the lineup's price in its consumption resource, and takes it if asked.</summary>
+        bool Pay(User user, Row lineup, bool take)
         {
             int amount = lineup.Int("consumption_amount");
             var resource = (ConsumptionResourceId)lineup.Int("consumption_resource_id");
@@ -141,7 +144,7 @@ namespace GameServer
                     }
                     break;
             }
-            if (!enough) throw new ApiError(422, "E7005", "not enough " + resource);
+            return enough;
         }
 
         Row Pick(List<Row> prizes)

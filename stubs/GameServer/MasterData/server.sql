@@ -118,9 +118,9 @@ INSERT INTO sound_cues (sheet, cue, seconds) VALUES
 CREATE TABLE gacha_products (id INTEGER PRIMARY KEY, gacha_id INTEGER, name TEXT, description TEXT, start_at INTEGER,
   end_at INTEGER, banner_id INTEGER, kind INTEGER, pickup_item_category_id INTEGER, pickup_master_id INTEGER);
 INSERT INTO gacha_products VALUES
-  (1, 1, 'Friend Gacha', 'Draw with friend points or a friend ticket.', 0, 0, 301, enum_of('Kind', 'Friend'), enum_of('ItemCategory', 'Card'), 10031),
-  (2, 2, 'Moon Arrow Gacha', 'Mira Kato appears more often.', 0, 0, 302, enum_of('Kind', 'Billing'), enum_of('ItemCategory', 'Card'), 10021),
-  (3, 3, 'Beginner Gacha', 'One draw for newcomers, once only.', 0, 0, 303, enum_of('Kind', 'First'), enum_of('ItemCategory', 'Card'), 10041);
+  (1, 1, 'Friend Gacha', 'Draw with friend points or a friend ticket.', 0, 2145916799, 301, enum_of('Kind', 'Friend'), enum_of('ItemCategory', 'Card'), 10031),
+  (2, 2, 'Moon Arrow Gacha', 'Mira Kato appears more often.', 0, 2145916799, 302, enum_of('Kind', 'Billing'), enum_of('ItemCategory', 'Card'), 10021),
+  (3, 3, 'Beginner Gacha', 'One draw for newcomers, once only.', 0, 2145916799, 303, enum_of('Kind', 'First'), enum_of('ItemCategory', 'Card'), 10041);
 
 -- once_per: '' for a lineup drawn at will, 'day' for one drawn once a game day, 'ever' for one drawn once.
 CREATE TABLE gacha_lineups (id INTEGER PRIMARY KEY, product_id INTEGER, once_per TEXT, consumption_resource_id INTEGER,
@@ -191,8 +191,9 @@ INSERT INTO achievement_rewards (achievement_count, item_category_id, master_id,
   (6, enum_of('ItemCategory', 'Accessory'), 3, 1, 'Six missions done', 2, 3, 'c02_word'),
   (8, enum_of('ItemCategory', 'GachaTicket'), 2, 1, 'Every mission done', 3, 1, 'c03_word');
 
--- The point shop (ShopEntity): the list index is the shop's kind (0 cards, 1 accessories, 2 items). A product's
--- unit price grows from first_price to last_price over its purchase limit (LogicUtil.CalcPriceByQuantity).
+-- The point shop (ShopEntity): the list index is the shop's kind (0 cards, 1 accessories, 2 items: enhancement and
+-- evolution items, the kinds its buy buttons show). A product's unit price grows from first_price to last_price
+-- over its purchase limit (LogicUtil.CalcPriceByQuantity).
 CREATE TABLE shops (id TEXT PRIMARY KEY, kind INTEGER, end_at INTEGER);
 INSERT INTO shops VALUES ('cards', 0, 0), ('accessories', 1, 0), ('items', 2, 0);
 
@@ -205,7 +206,7 @@ INSERT INTO shop_products VALUES
   (4, 'accessories', 2, enum_of('ItemCategory', 'Accessory'), 2, enum_of('ConsumptionResourceId', 'BraveCoinPoint'), 10, 30, 1.0, 3),
   (5, 'items', 1, enum_of('ItemCategory', 'EnhancementItem'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 100, 400, 1.2, 20),
   (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 200, 600, 1.0, 5),
-  (7, 'items', 3, enum_of('ItemCategory', 'StaminaItem'), 1, enum_of('ConsumptionResourceId', 'BillingPoint'), 20, 20, 1.0, 10);
+  (7, 'items', 3, enum_of('ItemCategory', 'EnhancementItem'), 2, enum_of('ConsumptionResourceId', 'BillingPoint'), 20, 20, 1.0, 10);
 
 -- The store's products of billing points (GET /platform_products); nothing is ever paid on this server.
 CREATE TABLE platform_products (product_id TEXT PRIMARY KEY, price INTEGER, point INTEGER);

@@ -61,7 +61,7 @@ namespace DRAVILOR.Gacha.Top
 
             SetData(data, Kind.Billing, null);
             SetEndDay(endDay);
-            var button = GetComponentInChildren<Button>();
+            var button = GetComponentInChildren<Button>(true);
             // Clears the listeners SetData added so a tap does not also fire the lineup callback.
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() =>
@@ -98,7 +98,8 @@ namespace DRAVILOR.Gacha.Top
                 countView.gameObject.SetActive(false);
             }
 
-            var button = GetComponentInChildren<Button>();
+            // The buttons of a hidden tab are set up too, so inactive objects are searched as well.
+            var button = GetComponentInChildren<Button>(true);
             // RemoveAllListeners does not clear earlier UniRx subscriptions, so calling this
             // repeatedly can stack shop prompt handlers.
             button.onClick.RemoveAllListeners();

@@ -29,6 +29,10 @@ namespace UnityPlayer
                     Dict(c, "containers", Enum.Parse(assembly.GetType("DRAVILOR.Gacha.Kind"), kind), container);
                 }
             },
+            // A container's draw button and ticket row are prefabs; a ticket's name is on its button.
+            ["DRAVILOR.Gacha.Top.BillingContainer"] = DrawPrefabs,
+            ["DRAVILOR.Gacha.Top.FriendContainer"] = DrawPrefabs,
+            ["DRAVILOR.Gacha.GachaTicketView"] = c => OnButton(c, "titleTxt", "button"),
             // A draw button: its label for each kind of draw and its price or days left for each display.
             ["DRAVILOR.Gacha.Top.GachaPlayButtonView"] = c =>
             {
@@ -93,38 +97,63 @@ namespace UnityPlayer
             ["Y3.Shop.BuyAccessoryListView"] = ProductList,
             ["Y3.Shop.BuyCardItemListView"] = ProductList,
             // A product: a tap on it (its name is on its button) opens the confirm popup.
-            ["DRAVILOR.Shop.BuyItemButton"] = NameOnButton,
-            ["DRAVILOR.Shop.BuyRoomItemButton"] = NameOnButton,
-            ["Y3.Shop.BuyAccessoryButton"] = NameOnButton,
-            ["Y3.Shop.BuyCardButton"] = NameOnButton,
+            ["DRAVILOR.Shop.BuyItemButton"] = c => OnButton(c, "txtName"),
+            ["DRAVILOR.Shop.BuyRoomItemButton"] = c => OnButton(c, "txtName"),
+            ["Y3.Shop.BuyAccessoryButton"] = c => OnButton(c, "txtName"),
+            ["Y3.Shop.BuyCardButton"] = c => OnButton(c, "txtName"),
             // A confirm popup's buy-all button labels itself with the count (its title's text id).
             ["DRAVILOR.Shop.ConfirmBuyItemPopupView"] = BuyAllLabel,
             ["Y3.Shop.ConfirmBuyAccessoryPopupView"] = BuyAllLabel,
             ["Y3.Shop.ConfirmBuyCardPopupView"] = BuyAllLabel,
+            // The billing point services: their popups are prefabs; each button shows its label.
+            ["Y3.Shop.AccountingItemRootController"] = c =>
+            {
+                foreach (var popup in new[] { "confirmRecoverStaminaPopupObj", "confirmIncreaseBoxPopupObj", "popupStatsObj" }) PrefabAsset(c, popup);
+                foreach (var (button, label) in new[] { ("btnRecoverStamina", Y3.Utils.TextData.IDs.Shop_BuyRecoverStamina),
+                    ("btnBoxUpperLimit", Y3.Utils.TextData.IDs.Shop_BuyBoxUpperLimit), ("btnPossessionAccountingItem", Y3.Utils.TextData.IDs.BillingItem) })
+                    Label((Component)Field(c.GetType(), button).GetValue(c), "label", label);
+            },
+            // The in-app purchase: a pack's button and the birthdate popup are prefabs; a pack's points are on its button.
+            ["IABSceneRootController"] = c => { PrefabAsset(c, "IABItemBuyButtonPrefab"); PrefabAsset(c, "confirmUserAgePopupPrefab"); },
+            ["BuyIABItemButton"] = c => OnButton(c, "txtNumber"),
             // A buy button's title is on its button.
             ["DRAVILOR.Shop.SubmitButton"] = c => { var b = (DRAVILOR.Shop.SubmitButton)c; if (b.title && b.button) b.title.transform.SetParent(b.button.transform, false); },
             // A badge's count (one made below the placeholders' depth has none yet).
             ["CounterBadge"] = c => { if (Field(c.GetType(), "text").GetValue(c) == null) Set(c, "text", Child<Text>(c, "text")); },
         };
 
+        static void DrawPrefabs(Component c)
+        {
+            PrefabAsset(c, "buttonsPrefabs");
+            PrefabAsset(c, "ticketPrefab");
+        }
+
         static void ProductList(Component c)
         {
             foreach (var prefab in new[] { "confirmPopupObj", "buyButtonObj", "pagenationPrefab" }) PrefabAsset(c, prefab);
         }
 
-        static void NameOnButton(Component c)
+        // A product's text (in its panel) sits on its buy button.
+        static void OnButton(Component c, string text, string buttonField = "btnBuy")
         {
-            var name = (Component)Field(c.GetType(), "txtName").GetValue(c);
-            name.transform.parent.SetParent(((Component)Field(c.GetType(), "btnBuy").GetValue(c)).transform, false);
+            var label = (Component)Field(c.GetType(), text).GetValue(c);
+            var button = (Component)Field(c.GetType(), buttonField).GetValue(c);
+            if (label && button) label.transform.parent.SetParent(button.transform, false);
         }
 
         static void BuyAllLabel(Component c)
         {
             var submit = (DRAVILOR.Shop.SubmitButton)Field(c.GetType(), "buyMaxButton").GetValue(c);
             if (!submit || !submit.button) return;
-            var title = Child<Y3.UI.ExText>(submit.button, "title");
-            Set(title, "textDataId", Y3.Utils.TextData.IDs.Shop_Num);
-            submit.title = title;
+            submit.title = Label(submit.button, "title", Y3.Utils.TextData.IDs.Shop_Num);
+        }
+
+        // A label in the Inspector: a text of the game's text table.
+        static Y3.UI.ExText Label(Component c, string name, Y3.Utils.TextData.IDs id)
+        {
+            var label = Child<Y3.UI.ExText>(c, name);
+            Set(label, "textDataId", id);
+            return label;
         }
 
         // A field that names a prefab: the prefab (one for all who name it) in place of the blank scene object.

@@ -98,6 +98,8 @@ namespace Tests.GameServer
             var results = client.Ok("PUT", "/gachas/1/lineups/1/transactions/" + (long)tx["id"], new { })["gacha_results"];
             Assert.Single(results["items"]);
             Assert.Equal(points - 100, (int)Header()["friend_point"]);
+            // A lineup is offered as consumable only while its price is held.
+            Assert.Equal(points - 100 >= 100, (bool)client.Ok("GET", "/gachas")["gachas"][0]["lineups"][0]["consumable"]);
 
             tx = client.Ok("POST", "/gachas/3/lineups/7/transactions", new { transaction = new { lot_count = 1 } })["transaction"];
             var first = client.Ok("PUT", "/gachas/3/lineups/7/transactions/" + (long)tx["id"], new { })["gacha_results"];

@@ -63,7 +63,7 @@ namespace GameServer
                 "enhancement_item_capacity", Obj("point_amount", SettingInt("item_capacity_price"), "added_capacity", SettingInt("item_capacity_step"),
                     "max_capacity", SettingInt("max_item_capacity")))));
 
-            // Stamina (to its maximum), weekday stamina and room in the item box, for billing points.
+            // Stamina (its maximum more, as the confirm popup shows), weekday stamina and room in the item box, for billing points.
             foreach (var (path, kind) in new[] { ("stamina_recovery", "stamina_recovery"), ("weekday_stamina_recovery", "weekday_stamina_recovery"), ("enhancement_item_capacity", "item_capacity") })
             {
                 Route("POST", "/billing_point_shop/" + path + "/transactions", c =>
@@ -79,7 +79,7 @@ namespace GameServer
                     switch (kind)
                     {
                         case "stamina_recovery":
-                            SetStamina(c.User, Math.Max(Stamina(c.User), UserLevel(c.User).Int("max_stamina")));
+                            SetStamina(c.User, Stamina(c.User) + UserLevel(c.User).Int("max_stamina"));
                             return Obj("stamina", StaminaJson(c.User));
                         case "weekday_stamina_recovery":
                             SetWeekdayStamina(c.User, Math.Max(WeekdayStamina(c.User), SettingInt("max_weekday_stamina")));

@@ -114,7 +114,8 @@ INSERT INTO sound_cues (sheet, cue, seconds) VALUES
   ('system_voice', 'title_call', 2), ('system_voice', 'voice_01', 2), ('system_voice', 'voice_02', 2);
 
 -- Gachas (GachaProductData): each open between start_at and end_at (unix seconds; 0 for no limit), drawn through
--- its lineups (a price in a consumption resource for lot_count draws) from its prizes by weight.
+-- its lineups (a price in a consumption resource for lot_count draws) from its prizes by weight: cards and
+-- accessories, the prizes the draw's show and result present.
 CREATE TABLE gacha_products (id INTEGER PRIMARY KEY, gacha_id INTEGER, name TEXT, description TEXT, start_at INTEGER,
   end_at INTEGER, banner_id INTEGER, kind INTEGER, pickup_item_category_id INTEGER, pickup_master_id INTEGER);
 INSERT INTO gacha_products VALUES
@@ -140,7 +141,7 @@ INSERT INTO gacha_prizes VALUES
   (1, 1, enum_of('ItemCategory', 'Card'), 10031, 1, 40),
   (2, 1, enum_of('ItemCategory', 'Card'), 10051, 1, 30),
   (3, 1, enum_of('ItemCategory', 'Accessory'), 1, 1, 20),
-  (4, 1, enum_of('ItemCategory', 'EnhancementItem'), 1, 3, 10),
+  (4, 1, enum_of('ItemCategory', 'Accessory'), 2, 1, 10),
   (5, 2, enum_of('ItemCategory', 'Card'), 10021, 1, 20),
   (6, 2, enum_of('ItemCategory', 'Card'), 10011, 1, 30),
   (7, 2, enum_of('ItemCategory', 'Card'), 10041, 1, 5),

@@ -109,9 +109,9 @@ namespace UnityPlayer
                 case "click":
                     // The first candidate that takes the tap (one under a blocking layer doesn't). The
                     // finger goes down and up on it, so what reads Input sees the tap on the next frame.
-                    var tapped = Finder.Clickable(arg).FirstOrDefault(UnityEngine.EventSystems.EventSystem.Click);
-                    bool clicked = tapped != null;
-                    if (clicked) { Engine.SetPointer(tapped.transform.position, true); Engine.SetPointer(tapped.transform.position, false); }
+                    Vector2 at = default;
+                    bool clicked = Finder.Clickable(arg).Any(g => { at = g.transform.position; return UnityEngine.EventSystems.EventSystem.Click(g); });
+                    if (clicked) { Engine.SetPointer(at, true); Engine.SetPointer(at, false); }
                     output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
                     break;
                 case "type":

@@ -5,9 +5,9 @@ INSERT INTO gacha_tickets VALUES
   (1, 'Friend Ticket', 1, enum_of('Kind', 'Friend'), enum_of('ConsumptionResourceId', 'TicketSingle')),
   (2, 'Star Ticket', 2, enum_of('Kind', 'Billing'), enum_of('ConsumptionResourceId', 'TicketSingle'));
 
--- The cards or accessories a gacha picks up (shown on its page), by type.
+-- The cards or accessories a gacha picks up (shown on its page), by type (Card or Accessory).
 CREATE TABLE gachas (id INTEGER PRIMARY KEY, pickup_type TEXT, pickup_id TEXT);
 INSERT INTO gachas VALUES
-  (1, 'card', '10031'),
-  (2, 'card', '10021'),
-  (3, 'card', '10041');
+  (1, 'Card', '10031'),
+  (2, 'Card', '10021'),
+  (3, 'Card', '10041');

@@ -22,7 +22,8 @@ namespace Y3.Scene
     /// - A scene leaves through its SceneRootController's OnUnload (its transition, then the unload), after
     ///   an ICacheable root's Cache is stored; a loaded scene's root (or the one that moved itself to
     ///   DontDestroyOnLoad as it woke, as the header's does) gets OnLoaded(data) before its Start, after its
-    ///   Cache is restored when the player went Back to it. Then the load's callback runs.
+    ///   Cache is restored when the player went Back to it; then a scene's own root sets up its pages
+    ///   (SetupPageViews). Then the load's callback runs.
     /// </summary>
     public static class SceneTransfer
     {
@@ -206,6 +207,8 @@ namespace Y3.Scene
                     // A root that fails its OnLoaded still lets the load's callback and stream go on.
                     try { root.OnLoaded(data); }
                     catch (Exception e) { Debug.LogException(e); }
+                    // Then its pages: the BaseViews of the scene, the initial one shown (after OnLoaded's page overrides).
+                    if (root.gameObject.scene == scene) root.SetupPageViews();
                 }
                 r.callback?.Invoke(scene);
                 r.rx?.OnNext(scene);

@@ -35,6 +35,8 @@ namespace Y3.View
     /// <summary>
     /// A page of a scene: PageViewController finds the BaseViews under its scene's roots, gives each a
     /// PageView (the page's id is its WindowId, by default its object's name) and shows the initial one.
+    /// The PageView is an object of its own that holds the page (it draws the page through its mask and
+    /// render texture), so the page is among the parts it tells when it appears.
     /// </summary>
     public class BaseView : MonoBehaviour, IPageViewInteface
     {
@@ -63,7 +65,13 @@ namespace Y3.View
 
         public PageView SetupPageView()
         {
-            var view = GetComponents<PageView>().Length > 0 ? GetComponents<PageView>()[0] : gameObject.AddComponent<PageView>();
+            var holder = new GameObject("PageView", typeof(RectTransform));
+            // Through the page first, so that it lands in the page's scene when the page is a root.
+            holder.transform.SetParent(transform, false);
+            holder.transform.SetParent(transform.parent, false);
+            holder.transform.SetSiblingIndex(transform.GetSiblingIndex());
+            transform.SetParent(holder.transform, false);
+            var view = holder.AddComponent<PageView>();
             view.BaseView = this;
             view.PageId = WindowId;
             return PageView = view;

@@ -36,11 +36,12 @@ namespace UnityEngine.UI
 
         RectTransform View => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 
-        // A placeholder's scroll view always has content to move, however deep it lies.
+        // A placeholder's scroll view always has content to move, however deep it lies, and is its own viewport.
         protected override void Awake()
         {
             base.Awake();
             if (m_Content == null && gameObject.placeholder) m_Content = (RectTransform)Engine.PlaceholderChild(transform, "Content");
+            if (m_Viewport == null && gameObject.placeholder) m_Viewport = (RectTransform)transform;
         }
 
         // The content's corners in the viewport's space.

@@ -6,6 +6,7 @@
 //   dump [all]         the loaded scenes' active objects as an indented tree (the renderer's stand-in);
 //                      `all` shows every object, inactive ones too
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
+//                      (NAME#N: the Nth object of that name in the dump's order)
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   wait SECONDS       lets the game run that long before the next command
 //   quit               (end of input quits too)

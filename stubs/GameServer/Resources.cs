@@ -79,6 +79,8 @@ namespace GameServer
                 var func = MasterData.ResourceNames("Content/scenario_common/func/")
                     .ToDictionary(n => Path.GetFileName(n), n => Encoding.UTF8.GetBytes(MasterData.Resource(n)));
                 set.Bundles.Add(Bundle(type, "scenario_common/func", func, "GK"));
+                // The fonts the scenario view names (ScenarioViewSceneController: its name and message fonts).
+                set.Bundles.Add(Bundle(type, "scenario_common/font", new[] { "FOT-HummingStd-M", "FOT-SeuratPro-M" }.ToDictionary(f => f + ".otf", f => Array.Empty<byte>()), "GK"));
                 // Each background a script shows is a bundle of its own (ScenarioCommonResourceManager.GetBG).
                 foreach (var bg in ScriptCues(scripts, "bg", 0).Keys)
                 {
@@ -206,6 +208,11 @@ namespace GameServer
             foreach (var e in Master.Rows("SELECT DISTINCT background_id AS id FROM episodes UNION SELECT background_id FROM special_episodes"))
             {
                 Add(string.Format("ui/story_bg_{0:0000}", e.Long("id")), string.Format("story_bg_{0:0000}.png", e.Long("id")));
+            }
+            // The navigators' pictures (Y3.Utils.NavigatorTextureContainer: bundle ui/navi_005 holds navi_005).
+            foreach (int id in Enum.GetValues(typeof(Y3.Utils.NavigatorTextureContainer.NAVI_ID)))
+            {
+                if (id != 0) Add(string.Format("ui/navi_{0:000}", id), string.Format("navi_{0:000}.png", id));
             }
             foreach (var g in Master.Rows("SELECT DISTINCT banner_id AS id FROM gacha_products"))
             {

@@ -1,16 +1,17 @@
 -- Stand-in seed of the game server: event_stories.db (the special_* tables of Y3/Data: MasterEventChapterData,
 -- MasterEventEpisodeData, MasterEventStageData and their conditions, difficulties and battles). The event
 -- classes read their shared names (chapter_id, episode_id...) from the special_* columns; the shared columns
--- are there for the properties and stay empty.
+-- are there for the properties and stay empty. Chapter ids are shared with quests.db's: the client keeps both in
+-- one table by id.
 CREATE TABLE special_chapters (id INTEGER PRIMARY KEY, image_id INTEGER, name TEXT, is_event INTEGER, event_type INTEGER,
   event_url TEXT, banner_id INTEGER, episode_navi_id TEXT, episode_dialog_id TEXT);
-INSERT INTO special_chapters VALUES (1, 11, 'Lantern Festival', 1, 0, '', 101, '', '');
+INSERT INTO special_chapters VALUES (9001, 11, 'Lantern Festival', 1, 0, '', 101, '', '');
 
 CREATE TABLE special_episodes (id INTEGER PRIMARY KEY, name TEXT, background_id INTEGER, number INTEGER,
   episode_navi_id INTEGER, navi_message TEXT, element INTEGER, googleplay_achievement_id TEXT,
   special_chapter_id INTEGER, chapter_id INTEGER, start_special_stage_id INTEGER, start_stage_id INTEGER);
 INSERT INTO special_episodes VALUES
-  (1, 'Lights on the River', 4, 1, 1, 'The lanterns drift the wrong way.', enum_of('Element', 'Yellow'), '', 1, NULL, 5001, NULL);
+  (1, 'Lights on the River', 4, 1, 1, 'The lanterns drift the wrong way.', enum_of('Element', 'Yellow'), '', 9001, NULL, 5001, NULL);
 
 CREATE TABLE special_episode_conditions (id INTEGER PRIMARY KEY, special_episode_id INTEGER, episode_id INTEGER,
   finish_special_episode_id INTEGER, finish_episode_id INTEGER);
@@ -22,7 +23,7 @@ CREATE TABLE special_episode_difficulties (id INTEGER PRIMARY KEY, difficulty IN
   score_completed_reward_3_quantity INTEGER, score_completed_reward_3_content_id INTEGER, score_completed_reward_3_item_category_id INTEGER,
   special_episode_id INTEGER, episode_id INTEGER);
 INSERT INTO special_episode_difficulties VALUES
-  (1, 100, 30, 0, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'GachaTicket'), 1, 2, enum_of('ItemCategory', 'StaminaItem'), 1, NULL);
+  (1, 0, 30, 0, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'GachaTicket'), 1, 2, enum_of('ItemCategory', 'StaminaItem'), 1, NULL);
 
 CREATE TABLE special_stages (id INTEGER PRIMARY KEY, number INTEGER, position TEXT, kind INTEGER, difficulty INTEGER,
   stamina_usage INTEGER, title TEXT, difficulty_rating TEXT,
@@ -36,18 +37,18 @@ CREATE TABLE special_stages (id INTEGER PRIMARY KEY, number INTEGER, position TE
   battle_bgm_chance TEXT, battle_bgm_pinch TEXT, battle_bgm_boss TEXT, scenario_id_a TEXT, scenario_id_b TEXT,
   special_episode_id INTEGER, special_chapter_id INTEGER, episode_id INTEGER, chapter_id INTEGER);
 INSERT INTO special_stages VALUES
-  (5001, 1, '200,260', 100, 100, 10, 'Drifting Lights', '2', 1, enum_of('ItemCategory', 'GachaTicket'), 1,
+  (5001, 1, '200,260', 100, 0, 10, 'Drifting Lights', '2', 1, enum_of('ItemCategory', 'GachaTicket'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 1, enum_of('ItemCategory', 'StaminaItem'), 1,
    0, enum_of('ItemCategory', 'GameCoinPoint'), 1000, 0, enum_of('ItemCategory', 'FriendPoint'), 20, 0, 0, 0,
-   enum_of('Element', 'Yellow'), 0, 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'ev001_001_a', '', 1, 1, NULL, NULL),
-  (5002, 2, '520,220', 100, 100, 12, 'The River Spirit', '3', 2, enum_of('ItemCategory', 'EvolutionItem'), 1,
+   enum_of('Element', 'Yellow'), 0, 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'ev001_001_a', '', 1, 9001, NULL, NULL),
+  (5002, 2, '520,220', 100, 0, 12, 'The River Spirit', '3', 2, enum_of('ItemCategory', 'EvolutionItem'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 3, enum_of('ItemCategory', 'EvolutionItem'), 1,
    0, enum_of('ItemCategory', 'GameCoinPoint'), 2000, 0, enum_of('ItemCategory', 'BraveCoin'), 10, 0, 0, 0,
-   enum_of('Element', 'Yellow'), enum_of('Element', 'Violet'), 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 1, 1, NULL, NULL);
+   enum_of('Element', 'Yellow'), enum_of('Element', 'Violet'), 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 1, 9001, NULL, NULL);
 
 CREATE TABLE special_stage_conditions (id INTEGER PRIMARY KEY, stage_id INTEGER, finish_stage_id INTEGER,
   special_stage_id INTEGER, finish_special_stage_id INTEGER);
-INSERT INTO special_stage_conditions VALUES (1, NULL, NULL, 5001, 0), (2, NULL, NULL, 5002, 5001);
+INSERT INTO special_stage_conditions VALUES (5001, NULL, NULL, 5001, 0), (5002, NULL, NULL, 5002, 5001);
 
 CREATE TABLE special_stage_battles (id INTEGER PRIMARY KEY, special_stage_id INTEGER, score_speed_expedition_second INTEGER);
 INSERT INTO special_stage_battles VALUES (1, 5001, 150), (2, 5002, 180);

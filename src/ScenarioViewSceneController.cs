@@ -317,11 +317,12 @@ public class ScenarioViewSceneController : Y3.Scene.SceneRootController
 		biscuit.Utils.SingletonMonoBehaviour<APIClient>.Instance.UseEndPoint( true);
 		biscuit.Utils.SingletonMonoBehaviour<APIClient>.Instance.EnableBasicAuth = true;
 		biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.CryptType = crypt_buffer;
-		// Playback starts only once the scenario bundle has finished loading.
+		// Playback starts only once the scenario bundle has finished loading, and the list of the
+		// shared scenario bundles (read in the background) is there for the script's includes.
 		privateDownloader.LoadAssetBundleAsync(
 			"scenario/" + downloadSetting.ScenarioID,
 			( string obj) => {
-			ShowScenario();
+			Observable.EveryUpdate().Where( _ => biscuit.Utils.SingletonMonoBehaviour<ScenarioCommonResourceManager>.Instance.IsLoadLocalManifest()).Take( 1).Subscribe( _ => ShowScenario()).AddTo( gameObject);
 			});
 	}
 

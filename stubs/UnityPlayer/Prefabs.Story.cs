@@ -1,0 +1,119 @@
+// Prefab and scene content of the story part of the game (chapter select, stage select, supporter and
+// deck pick, the scenario view, battle prepare): the pages the story scenes held, which shows first, the
+// tabs, buttons and art arrays the Inspector set, as the controllers show them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public static partial class SceneTable
+    {
+        static readonly Dictionary<string, Action<Component>> story = new Dictionary<string, Action<Component>>
+        {
+            // The chapter pictures, named as GetSprite looks them up (Scenario + the chapter's image_id).
+            ["StorySceneController"] = c => Set(c, "story_chapter", Enumerable.Range(1, 9).Select(i => StoryArt("Scenario" + i)).ToArray()),
+            // The story scenes' pages (the chapter list, the stage map, the supporter list, the deck), each its scene's first.
+            // The stage map's difficulty buttons (normal, hard, extreme; each an ImageSwapper of its state).
+            ["SelectStagePage"] = c =>
+            {
+                Set(c, "isInitialView", true);
+                Children(c, "difficultyButton", 3, (b, i) =>
+                {
+                    b.gameObject.AddComponent(c.GetType().Assembly.GetType("Y3.Utils.ImageSwapper"));
+                    Engine.AddPlaceholderChild(b.transform, "label").AddComponent<Text>().text = new[] { "Normal", "Hard", "Extreme" }[i];
+                });
+                // What sits in what: the difficulty buttons and the star count on their base, the point text on
+                // its, the weekday stamina bar on its button, the alert's text in the alert.
+                StoryInto(c, "difficultyBase", "starCount");
+                foreach (var b in (Button[])StoryGet(c, "difficultyButton")) b.transform.SetParent(((GameObject)StoryGet(c, "difficultyBase")).transform, false);
+                StoryInto(c, "pointBase", "pointText");
+                StoryInto(c, "staminaDisplayButton", "staminaBar");
+                StoryInto(c, "clearAlert", "clearAlertText");
+            },
+            // A stage on the map: its kind's icon (a scenario, a battle, a boss, a weekday stage, as SetupWithData
+            // picks them) and its stars.
+            ["Y3.Entities.QuestComponent"] = c =>
+            {
+                var kind = (Component)StoryGet(c, "scenarioItem");
+                Set(kind, "spriteContainer", new[] { "quest_scenario", "quest_battle", "quest_boss", "quest_daily" }.Select(StoryArt).ToArray());
+                kind.GetComponent<Image>().sprite = ((Sprite[])StoryGet(kind, "spriteContainer"))[0];
+                Set(Field(c.GetType(), "starItem").GetValue(c), "spriteContainer", new[] { "star1", "star2", "star3" }.Select(StoryArt).ToArray());
+            },
+            ["SelectFriendPage"] = c => Set(c, "isInitialView", true),
+            ["DeckSelectPreparePage"] = c => Set(c, "isInitialView", true),
+            // A chapter's two lines telling what opens it: the chapter and the episode to finish.
+            ["StageComponent"] = c => Children(c, "requirementLabel", 2, null),
+            // The scenario view: no default pane of its own (InitializeScenario makes it from the original pane);
+            // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log
+            // and close; the auto mode's button ends it.
+            ["biscuit.Scenario.ScenarioController"] = c =>
+            {
+                UnityEngine.Object.DestroyImmediate(((Component)StoryGet(c, "defaultPane")).transform.parent.gameObject);
+                Set(c, "defaultPane", null);
+                StoryButton((GameObject)StoryGet(c, "uiView"), "Next", c, "OnNextAction");
+                StoryButton((GameObject)StoryGet(c, "openMenuButton"), null, c, "OnOpenMenu");
+                foreach (var (label, method) in new[] { ("Skip", "OnSkip"), ("Auto", "OnAutoModeStart"), ("Log", "OnShowLogWindow"), ("Close", "OnHideMenu") })
+                    StoryButton((GameObject)StoryGet(c, "menuButtons"), label, c, method);
+                StoryButton((GameObject)StoryGet(c, "autoModeFinishButton"), null, c, "OnAutoModeFinish");
+                // Shown when asked for: the menu, the auto mode's end button, the message log.
+                foreach (var f in new[] { "menuButtons", "autoModeFinishButton" }) ((GameObject)StoryGet(c, f)).SetActive(false);
+                ((Component)StoryGet(c, "messageLogView")).gameObject.SetActive(false);
+            },
+            // The chapter list's two tabs, scenario and event, each wired to its handler.
+            ["SelectChapterPage"] = c =>
+            {
+                Set(c, "isInitialView", true);
+                var tab = (Component)Field(c.GetType(), "tabby").GetValue(c);
+                for (int i = tab.transform.childCount - 1; i >= 0; i--) UnityEngine.Object.DestroyImmediate(tab.transform.GetChild(i).gameObject);
+                Set(tab, "togglePrefabObject", null);
+                Set(tab, "firstActiveToggle", null);
+                var tabs = new[] { ("Story", "OnChangeToScenario"), ("Event", "OnChangeToEvent") };
+                Set(c, "buttons", tabs.Select((t, i) => StoryTab(tab.transform, t.Item1, i, c, t.Item2)).ToArray());
+            },
+        };
+
+        static object StoryGet(object o, string field) => Field(o.GetType(), field).GetValue(o);
+
+        // Moves the object of a field under the object of another, as the scene had it.
+        static void StoryInto(Component c, string parent, string child)
+        {
+            var p = StoryGet(c, parent);
+            ((Component)StoryGet(c, child)).transform.SetParent(p is GameObject g ? g.transform : ((Component)p).transform, false);
+        }
+
+        // A button wired to a method of the component: the object itself, or a labelled child of it.
+        static void StoryButton(GameObject at, string label, Component target, string method)
+        {
+            var go = label == null ? at : Engine.AddPlaceholderChild(at.transform, label);
+            if (label != null) Engine.AddPlaceholderChild(go.transform, "label").AddComponent<Text>().text = label;
+            var m = target.GetType().GetMethod(method, Type.EmptyTypes);
+            (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(() => m.Invoke(target, null));
+        }
+
+        static Sprite StoryArt(string name)
+        {
+            var s = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
+            s.name = name;
+            return s;
+        }
+
+        // A tab of a ToggleTab: a labelled toggle with its page number, its Y3Toggle's callback wired to the page's method.
+        static Toggle StoryTab(Transform tab, string label, int page, Component target, string method)
+        {
+            var go = Engine.AddPlaceholderChild(tab, label);
+            var y3 = go.AddComponent(target.GetType().Assembly.GetType("Y3Toggle"));
+            Set(y3, "PageNo", page);
+            UnityEngine.Object.DestroyImmediate(((Component)Field(y3.GetType(), "Toggle").GetValue(y3)).transform.parent.gameObject);
+            Set(y3, "Toggle", go.GetComponent<Toggle>());
+            var text = Engine.AddPlaceholderChild(go.transform, "label").AddComponent<Text>();
+            text.text = label;
+            Set(y3, "title", text);
+            var m = target.GetType().GetMethod(method, new[] { typeof(bool) });
+            ((Toggle.ToggleEvent)Field(y3.GetType(), "Callback").GetValue(y3)).AddListener(on => m.Invoke(target, new object[] { on }));
+            return go.GetComponent<Toggle>();
+        }
+    }
+}

@@ -34,9 +34,8 @@ namespace Y3.View
 
     /// <summary>
     /// A page of a scene: PageViewController finds the BaseViews under its scene's roots, gives each a
-    /// PageView (the page's id is its WindowId, by default its object's name) and shows the initial one.
-    /// The PageView is an object of its own that holds the page (it draws the page through its mask and
-    /// render texture), so the page is among the parts it tells when it appears.
+    /// PageView on its frame (the page's id is its WindowId, by default its object's name) and shows the
+    /// initial one.
     /// </summary>
     public class BaseView : MonoBehaviour, IPageViewInteface
     {
@@ -63,15 +62,15 @@ namespace Y3.View
         /// <summary>The object's name, numbered from 1 on when that id is taken.</summary>
         public string GetDefaultId(int number) => number == 0 ? name : name + number;
 
+        /// <summary>
+        /// The PageView is the page's frame, the object the BaseView sits in (PageViewController shows and
+        /// hides it and tells the parts under it, the BaseView among them); a BaseView on a scene's root
+        /// object is its own frame.
+        /// </summary>
         public PageView SetupPageView()
         {
-            var holder = new GameObject("PageView", typeof(RectTransform));
-            // Through the page first, so that it lands in the page's scene when the page is a root.
-            holder.transform.SetParent(transform, false);
-            holder.transform.SetParent(transform.parent, false);
-            holder.transform.SetSiblingIndex(transform.GetSiblingIndex());
-            transform.SetParent(holder.transform, false);
-            var view = holder.AddComponent<PageView>();
+            var frame = transform.parent == null ? gameObject : transform.parent.gameObject;
+            var view = frame.GetComponents<PageView>().Length > 0 ? frame.GetComponents<PageView>()[0] : frame.AddComponent<PageView>();
             view.BaseView = this;
             view.PageId = WindowId;
             return PageView = view;

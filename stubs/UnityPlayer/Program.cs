@@ -6,6 +6,7 @@
 //   dump [all]         the loaded scenes' active objects as an indented tree (the renderer's stand-in);
 //                      `all` shows every object, inactive ones too
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
+//                      (NAME#N: the Nth object of that name in the dump's order)
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   wait SECONDS       lets the game run that long before the next command
 //   quit               (end of input quits too)
@@ -107,12 +108,13 @@ namespace UnityPlayer
                 case "": break;
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
-                    // The first candidate that takes the tap (one under a blocking layer doesn't). The
-                    // finger goes down and up on it, so what reads Input sees the tap on the next frame.
+                    // The first candidate that takes the tap (one under a blocking layer doesn't); one that
+                    // destroys itself as it is clicked took it too.
                     Vector2 at = default;
                     bool clicked = Finder.Clickable(arg).Any(g => { at = g.transform.position; return UnityEngine.EventSystems.EventSystem.Click(g); });
-                    if (clicked) { Engine.SetPointer(at, true); Engine.SetPointer(at, false); }
                     output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
+                    // The finger also touches the screen there: Input reports it down the next frame, up after.
+                    if (clicked) Press(at);
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);
@@ -127,6 +129,12 @@ namespace UnityPlayer
                 default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, quit"); break;
             }
             output.Flush();
+        }
+
+        static void Press(Vector2 at)
+        {
+            Engine.SetPointer(at, true);
+            Engine.Post(() => Engine.Post(() => Engine.SetPointer(at, false)));
         }
 
         public void Dispose() => Server?.Dispose();

@@ -243,7 +243,8 @@ public class CardAutoCombineController : CutsceneControllrtBase
 			c.CardImageID = master.image_id;
 			// Each reward item gets the awakening gain as its quantity.
 			c.ElementData = GetAccessoryData(data.after,awakePlus);
-			c.RareRank = master.IndexRarity();
+			// The rank counts from 1 (N), as the arrays and art it picks do.
+			c.RareRank = master.IndexRarity() + 1;
 			Debug.Log(c.ToString());
 			combineList.Add(c);
 		}

@@ -64,6 +64,17 @@ namespace UnityPlayer
                     Set(c, field, Enumerable.Range(1, count).Select(i => Engine.AddPlaceholderChild(c.transform, field + i)).ToArray());
                 Set(c, "charaBodyMaterial", Enumerable.Range(1, 4).Select(i => new Material(Shader.Find("")) { name = "charaBodyMaterial" + i }).ToArray());
             },
+            // The draw's result: a prize's thumbnail is a prefab.
+            ["GachaResultController"] = c => { PrefabAsset(c, "cardThumbnail"); PrefabAsset(c, "accessoryThumbnail"); },
+            // The card auto-combine shown over a draw's result: its own camera, a flower and a burst for each
+            // rarity, slots for the accessories it gives, and a tap that goes on to the next card.
+            ["CardAutoCombineController"] = c =>
+            {
+                Child<Camera>(c, "camera");
+                foreach (var (field, count) in new[] { ("charaBackFlower", 4), ("kakuseiBurst", 4), ("getElementIconRoot", 4) })
+                    Set(c, field, Enumerable.Range(1, count).Select(i => Engine.AddPlaceholderChild(c.transform, field + i)).ToArray());
+                Button(c, "Next", "NextPage");
+            },
             // The gyuki's one mesh has two materials, its eyes and its mouth.
             ["GyukiController"] = c => ((Renderer)Field(c.GetType(), "gyukiSmr").GetValue(c)).materials =
                 new[] { new Material(Shader.Find("")) { name = "eye" }, new Material(Shader.Find("")) { name = "mouth" } },
@@ -101,10 +112,10 @@ namespace UnityPlayer
             ["DRAVILOR.Shop.BuyRoomItemButton"] = c => OnButton(c, "txtName"),
             ["Y3.Shop.BuyAccessoryButton"] = c => OnButton(c, "txtName"),
             ["Y3.Shop.BuyCardButton"] = c => OnButton(c, "txtName"),
-            // A confirm popup's buy-all button labels itself with the count (its title's text id).
-            ["DRAVILOR.Shop.ConfirmBuyItemPopupView"] = BuyAllLabel,
-            ["Y3.Shop.ConfirmBuyAccessoryPopupView"] = BuyAllLabel,
-            ["Y3.Shop.ConfirmBuyCardPopupView"] = BuyAllLabel,
+            // A confirm popup's buy buttons are labelled by text id (the buy-all one formats it with the count).
+            ["DRAVILOR.Shop.ConfirmBuyItemPopupView"] = BuyLabels,
+            ["Y3.Shop.ConfirmBuyAccessoryPopupView"] = BuyLabels,
+            ["Y3.Shop.ConfirmBuyCardPopupView"] = BuyLabels,
             // The billing point services: their popups are prefabs; each button shows its label.
             ["Y3.Shop.AccountingItemRootController"] = c =>
             {
@@ -116,8 +127,6 @@ namespace UnityPlayer
             // The in-app purchase: a pack's button and the birthdate popup are prefabs; a pack's points are on its button.
             ["IABSceneRootController"] = c => { PrefabAsset(c, "IABItemBuyButtonPrefab"); PrefabAsset(c, "confirmUserAgePopupPrefab"); },
             ["BuyIABItemButton"] = c => OnButton(c, "txtNumber"),
-            // A buy button's title is on its button.
-            ["DRAVILOR.Shop.SubmitButton"] = c => { var b = (DRAVILOR.Shop.SubmitButton)c; if (b.title && b.button) b.title.transform.SetParent(b.button.transform, false); },
             // A badge's count (one made below the placeholders' depth has none yet).
             ["CounterBadge"] = c => { if (Field(c.GetType(), "text").GetValue(c) == null) Set(c, "text", Child<Text>(c, "text")); },
         };
@@ -141,11 +150,13 @@ namespace UnityPlayer
             if (label && button) label.transform.parent.SetParent(button.transform, false);
         }
 
-        static void BuyAllLabel(Component c)
+        static void BuyLabels(Component c)
         {
-            var submit = (DRAVILOR.Shop.SubmitButton)Field(c.GetType(), "buyMaxButton").GetValue(c);
-            if (!submit || !submit.button) return;
-            submit.title = Label(submit.button, "title", Y3.Utils.TextData.IDs.Shop_Num);
+            foreach (var (field, id) in new[] { ("buyButton", Y3.Utils.TextData.IDs.Shop_Buy1Item), ("buyMaxButton", Y3.Utils.TextData.IDs.Shop_Num) })
+            {
+                var submit = (DRAVILOR.Shop.SubmitButton)Field(c.GetType(), field).GetValue(c);
+                if (submit && submit.button) submit.title = Label(submit.button, "title", id);
+            }
         }
 
         // A label in the Inspector: a text of the game's text table.

@@ -194,19 +194,20 @@ INSERT INTO achievement_rewards (achievement_count, item_category_id, master_id,
 
 -- The point shop (ShopEntity): the list index is the shop's kind (0 cards, 1 accessories, 2 items: enhancement and
 -- evolution items, the kinds its buy buttons show). A product's unit price grows from first_price to last_price
--- over its purchase limit (LogicUtil.CalcPriceByQuantity).
+-- over its purchase limit (LogicUtil.CalcPriceByQuantity), in the currencies the shop's screens take (billing points,
+-- game coins, brave coins).
 CREATE TABLE shops (id TEXT PRIMARY KEY, kind INTEGER, end_at INTEGER);
 INSERT INTO shops VALUES ('cards', 0, 0), ('accessories', 1, 0), ('items', 2, 0);
 
 CREATE TABLE shop_products (id INTEGER PRIMARY KEY, shop_id TEXT, sort_order INTEGER, item_category_id INTEGER, item_master_id INTEGER,
   consumption_resource_id INTEGER, first_price INTEGER, last_price INTEGER, growth REAL, purchase_limit_quantity INTEGER);
 INSERT INTO shop_products VALUES
-  (1, 'cards', 1, enum_of('ItemCategory', 'Card'), 10051, enum_of('ConsumptionResourceId', 'FriendPoint'), 500, 500, 1.0, 1),
+  (1, 'cards', 1, enum_of('ItemCategory', 'Card'), 10051, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 3000, 3000, 1.0, 1),
   (2, 'cards', 2, enum_of('ItemCategory', 'Card'), 10011, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 20000, 60000, 1.0, 3),
   (3, 'accessories', 1, enum_of('ItemCategory', 'Accessory'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 1000, 5000, 1.5, 5),
   (4, 'accessories', 2, enum_of('ItemCategory', 'Accessory'), 2, enum_of('ConsumptionResourceId', 'BraveCoinPoint'), 10, 30, 1.0, 3),
   (5, 'items', 1, enum_of('ItemCategory', 'EnhancementItem'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 100, 400, 1.2, 20),
-  (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 1, enum_of('ConsumptionResourceId', 'FriendPoint'), 200, 600, 1.0, 5),
+  (6, 'items', 2, enum_of('ItemCategory', 'EvolutionItem'), 1, enum_of('ConsumptionResourceId', 'GameCoinPoint'), 200, 600, 1.0, 5),
   (7, 'items', 3, enum_of('ItemCategory', 'EnhancementItem'), 2, enum_of('ConsumptionResourceId', 'BillingPoint'), 20, 20, 1.0, 10);
 
 -- The store's products of billing points (GET /platform_products); nothing is ever paid on this server.

@@ -163,7 +163,7 @@ namespace UnityPlayer
         static Y3.UI.ExText Label(Component c, string name, Y3.Utils.TextData.IDs id)
         {
             var label = Child<Y3.UI.ExText>(c, name);
-            Set(label, "textDataId", id);
+            label.TextDataId = id;
             return label;
         }
 

@@ -58,13 +58,14 @@ namespace UnityPlayer
 
         // Candidates for a click, best first: an object name wins over a text, and among equals the
         // last in tree order, as it is drawn on top. NAME#N is the Nth object so named in the dump's
-        // order (one of a list of like items).
+        // order (one of a list of like items), unless an object has that whole name (a list's cells are
+        // named "...:#N").
         public static IEnumerable<GameObject> Clickable(string name)
         {
             var all = Active().Where(g => g.GetComponents<Button>().Length > 0 || g.GetComponents<Toggle>().Length > 0
                                           || g.GetComponents<IPointerClickHandler>().Length > 0).Reverse().ToList();
             int hash = name.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n) && n > 0)
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n) && n > 0 && all.All(g => g.name != name))
                 return all.Where(g => g.name == name.Substring(0, hash)).Reverse().Skip(n - 1).Take(1);
             return all.Where(g => g.name == name).Concat(all.Where(g => g.name != name && Named(g, name)));
         }

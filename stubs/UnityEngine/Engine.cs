@@ -205,6 +205,8 @@ namespace UnityEngine
         internal static void SetParent(Transform t, Transform p, bool stays)
         {
             if (ReferenceEquals(t.parentValue, p)) return;
+            // As Unity: a transform is not put under itself or one of its own children.
+            if (p != null && p.IsChildOf(t)) return;
             var go = t.gameObject;
             bool was = go.activeInHierarchy;
             var scene = t.root.gameObject.sceneData;

@@ -98,7 +98,7 @@ namespace GameServer
         public List<Gift> Gifts = new List<Gift>();
         public List<StageProgress> Stages = new List<StageProgress>();
         public List<Transaction> Transactions = new List<Transaction>();
-        /// <summary>Mission id → 1 reported complete, 2 claimed.</summary>
+        /// <summary>Mission id → 2 once claimed.</summary>
         public Dictionary<long, int> Missions = new Dictionary<long, int>();
         /// <summary>Familiarity by character pair "a-b" (a &lt; b).</summary>
         public Dictionary<string, long> Familiarities = new Dictionary<string, long>();

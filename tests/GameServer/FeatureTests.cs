@@ -125,7 +125,7 @@ namespace Tests.GameServer
         }
 
         [Fact]
-        public void PresentsAreReceivedIntoTheInventoryAndMissionsClaimedOnceIntoTheBox()
+        public void PresentsAreReceivedIntoTheInventoryAndMissionsClaimedOnceIntoIt()
         {
             client.Ok("POST", "/my/checkin");
             var gifts = client.Ok("GET", "/my/gifts")["gifts"];
@@ -142,9 +142,10 @@ namespace Tests.GameServer
             var (scene, _) = Start(1001, 0, 0);
             client.Ok("PUT", "/stages/1001/transactions/" + scene + "/result", new { battle_result = new { finished_score_scenario = true } });
             Assert.True((bool)Header()["has_complete_mission"]);
+            int points = (int)Header()["billing_point"];
             var claim = client.Ok("PUT", "/my/missions/1", new { });
             Assert.Equal(2, claim["mission_rewards"].Count);
-            Assert.Equal(2, client.Ok("GET", "/my/gifts")["gifts"].Count);
+            Assert.Equal(points + 20, (int)Header()["billing_point"]);
             Assert.Equal(HttpStatusCode.Conflict, client.Call("PUT", "/my/missions/1", new { }).status);
         }
 

@@ -114,7 +114,8 @@ namespace GameServer
 
         /// <summary>
         /// The first checkin of a game day counts the day, grants that day's item of each running login
-        /// bonus into the present box and answers the calendars; later checkins of the day answer none.
+        /// bonus into the present box (the user's first checkin the welcome gifts too) and answers the
+        /// calendars; later checkins of the day answer none.
         /// </summary>
         JsonData Checkin(User user)
         {
@@ -124,6 +125,11 @@ namespace GameServer
             user.LastCheckinDay = today;
             user.CheckinDays++;
             user.AddCount("checkin_days");
+            if (user.CheckinDays == 1)
+            {
+                foreach (var g in Master.Rows("SELECT * FROM welcome_gifts ORDER BY id"))
+                    AddGift(user, g.Int("item_category_id"), g.Long("master_id"), g.Int("quantity"), g.Str("message"));
+            }
             foreach (var bonus in Master.Rows("SELECT * FROM login_bonuses ORDER BY id"))
             {
                 var items = Master.Rows("SELECT * FROM login_bonus_items WHERE login_bonus_id = $1 ORDER BY day", bonus.Long("id"));

@@ -1,6 +1,6 @@
 // Stand-in of the game server: missions. A mission counts one of the user's counters (checkin days, stage
 // clears, battle wins, gacha draws, enhancements...) up to its target; a complete mission is claimed once,
-// its rewards going to the present box; claims count towards the achievement rewards.
+// its rewards paid to the user; claims count towards the achievement rewards, which go to the present box.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,25 +10,20 @@ namespace GameServer
 {
     public partial class Server
     {
-        const int Reported = 1, Claimed = 2;
+        const int Claimed = 2;
 
         void RouteMissions()
         {
             Route("GET", "/my/missions", c =>
             {
                 var user = c.User;
-                var open = Master.Rows("SELECT * FROM missions ORDER BY rank, id").Where(m => MissionState(user, m) != Claimed).ToList();
-                var missions = Dict(open, m => m.Long("id"), m =>
-                {
-                    var json = Obj("id", m.Long("id"), "title", m.Str("title"), "reward", m.Str("reward_message"), "rank", m.Int("rank"),
+                var missions = Dict(Master.Rows("SELECT * FROM missions ORDER BY rank, id"), m => m.Long("id"), m =>
+                    Obj("id", m.Long("id"), "title", m.Str("title"), "reward", m.Str("reward_message"), "rank", m.Int("rank"),
                         "transition_screen_kind", m.Str("transition_screen_kind"), "progress", Progress(user, m), "max_progress", m.Int("target"),
-                        "reported", MissionState(user, m) == Reported,
+                        // A claimed mission is reported: it stays on the list, done.
+                        "reported", MissionState(user, m) == Claimed,
                         "rewards", Arr(Master.Rows("SELECT * FROM mission_rewards WHERE mission_id = $1 ORDER BY id", m.Long("id")).Select(r =>
-                            Obj("item_category", r.Int("item_category_id"), "item_master_id", r.Long("master_id"), "quantity", r.Int("quantity")))));
-                    // A complete mission is reported with this list; the next list says so.
-                    if (Progress(user, m) == m.Int("target")) user.Missions[m.Long("id")] = Reported;
-                    return json;
-                });
+                            Obj("item_category", r.Int("item_category_id"), "item_master_id", r.Long("master_id"), "quantity", r.Int("quantity"))))));
                 var thresholds = Master.Rows("SELECT DISTINCT achievement_count FROM achievement_rewards ORDER BY achievement_count").Select(r => r.Int("achievement_count")).ToList();
                 int claimed = user.Missions.Count(m => m.Value == Claimed);
                 return Obj(
@@ -49,7 +44,7 @@ namespace GameServer
                 int before = user.Missions.Count(x => x.Value == Claimed);
                 user.Missions[m.Long("id")] = Claimed;
                 var rewards = Master.Rows("SELECT * FROM mission_rewards WHERE mission_id = $1 ORDER BY id", m.Long("id"));
-                foreach (var r in rewards) AddGift(user, r.Int("item_category_id"), r.Long("master_id"), r.Int("quantity"), m.Str("reward_message"));
+                foreach (var r in rewards) Grant(user, r.Int("item_category_id"), r.Long("master_id"), r.Int("quantity"));
                 // The achievement rewards whose count this claim reaches.
                 var reached = Master.Rows("SELECT * FROM achievement_rewards WHERE achievement_count = $1 ORDER BY id", before + 1);
                 foreach (var r in reached) AddGift(user, r.Int("item_category_id"), r.Long("master_id"), r.Int("quantity"), r.Str("message"));

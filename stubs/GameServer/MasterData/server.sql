@@ -65,6 +65,12 @@ INSERT INTO new_user_grants VALUES
   (11, enum_of('ItemCategory', 'ClubActivityRequest'), 1, 2),
   (12, enum_of('ItemCategory', 'ClubActivityRequest'), 2, 1);
 
+-- What a user's first checkin (past the tutorial) puts into the present box besides the login bonuses.
+CREATE TABLE welcome_gifts (id INTEGER PRIMARY KEY, item_category_id INTEGER, master_id INTEGER, quantity INTEGER, message TEXT);
+INSERT INTO welcome_gifts VALUES
+  (1, enum_of('ItemCategory', 'EnhancementItem'), 2, 2, 'Welcome gift'),
+  (2, enum_of('ItemCategory', 'Accessory'), 2, 1, 'Welcome gift');
+
 -- Login bonuses (LoginBonusData): a daily calendar that repeats, a start dash for the first days, and a
 -- continue bonus every seventh day. The item of the day goes to the present box.
 CREATE TABLE login_bonuses (id INTEGER PRIMARY KEY, bonus_category_id INTEGER, name TEXT, character_id INTEGER,
@@ -159,7 +165,7 @@ INSERT INTO enhancement_lines (character_id, kind, message, voice_id) VALUES
   (5, 'cook', 'Fresh herbs from the garden.', 'c05_word'), (5, 'eat', 'It tastes like spring.', 'c05_self');
 
 -- Missions (MissionListEntity): a mission counts a counter of the user up to its target; a claim sends the
--- rewards to the present box. Counters: checkin_days, stage_clears, battle_wins, gacha_draws,
+-- rewards to the user. Counters: checkin_days, stage_clears, battle_wins, gacha_draws,
 -- card_enhancements, card_evolutions, accessory_enhancements, friends.
 CREATE TABLE missions (id INTEGER PRIMARY KEY, title TEXT, reward_message TEXT, rank INTEGER, transition_screen_kind TEXT,
   counter TEXT, target INTEGER, beginner INTEGER);
@@ -171,7 +177,8 @@ INSERT INTO missions VALUES
   (5, 'Win five battles', 'For five victories', 2, 'story', 'battle_wins', 5, 0),
   (6, 'Evolve a card', 'For an evolution', 2, 'card/evolution', 'card_evolutions', 1, 0),
   (7, 'Enhance an accessory', 'For a brighter accessory', 2, 'accessory', 'accessory_enhancements', 1, 0),
-  (8, 'Make a friend', 'For a new friend', 3, 'friend', 'friends', 1, 0);
+  (8, 'Make a friend', 'For a new friend', 3, 'friend', 'friends', 1, 0),
+  (9, 'Check in', 'For checking in', 1, '', 'checkin_days', 1, 1);
 
 CREATE TABLE mission_rewards (id INTEGER PRIMARY KEY, mission_id INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER);
 INSERT INTO mission_rewards (mission_id, item_category_id, master_id, quantity) VALUES
@@ -182,7 +189,8 @@ INSERT INTO mission_rewards (mission_id, item_category_id, master_id, quantity) 
   (5, enum_of('ItemCategory', 'EvolutionItem'), 10120, 1), (5, enum_of('ItemCategory', 'BillingPoint'), 0, 30),
   (6, enum_of('ItemCategory', 'BraveCoin'), 0, 20),
   (7, enum_of('ItemCategory', 'EvolutionItem'), 20120, 2),
-  (8, enum_of('ItemCategory', 'GachaTicket'), 1, 1);
+  (8, enum_of('ItemCategory', 'GachaTicket'), 1, 1),
+  (9, enum_of('ItemCategory', 'GameCoinPoint'), 0, 500);
 
 -- Rewards for the number of missions claimed, with who shows them.
 CREATE TABLE achievement_rewards (id INTEGER PRIMARY KEY, achievement_count INTEGER, item_category_id INTEGER, master_id INTEGER,
@@ -190,7 +198,7 @@ CREATE TABLE achievement_rewards (id INTEGER PRIMARY KEY, achievement_count INTE
 INSERT INTO achievement_rewards (achievement_count, item_category_id, master_id, quantity, message, character_id, making_character_id, voice_id) VALUES
   (3, enum_of('ItemCategory', 'BillingPoint'), 0, 50, 'Three missions done', 1, 2, 'c01_word'),
   (6, enum_of('ItemCategory', 'Accessory'), 3, 1, 'Six missions done', 2, 3, 'c02_word'),
-  (8, enum_of('ItemCategory', 'GachaTicket'), 2, 1, 'Every mission done', 3, 1, 'c03_word');
+  (9, enum_of('ItemCategory', 'GachaTicket'), 2, 1, 'Every mission done', 3, 1, 'c03_word');
 
 -- The point shop (ShopEntity): the list index is the shop's kind (0 cards, 1 accessories, 2 items: enhancement and
 -- evolution items, the kinds its buy buttons show). A product's unit price grows from first_price to last_price

@@ -53,18 +53,21 @@ namespace Tests.Player
         }
 
         [Fact]
-        public void EnhancementCooksTheChosenNoodlesIntoTheCardsExp()
+        public void EnhancementCooksTheChosenNoodlesIntoTheCardsExpOverSeveralLevels()
         {
-            var (output, user) = Play(null, "click CardEnhancement\nwait 3\nclick CardThumbnail(Clone):#1\nwait 1\nclick Plain Noodles\nwait 1\n"
-                + "click plusButton\nclick submit\nwait 1\nclick ok\nwait 3\nclick FullScreenTap(Clone)\nwait 2\ndump\n");
-            // Two bowls give 200 exp, more when the cook has a big hit.
-            var card = user.Cards.Single(c => c.MasterId == 10011);
-            Assert.True(card.Exp >= 200 && card.Level >= 2);
+            // Mira (SR): two bowls of Fox Noodles, a third one taken back.
+            var (output, user) = Play(null, "click CardEnhancement\nwait 3\nclick CardThumbnail(Clone):#0\nwait 1\nclick Fox Noodles\nwait 1\n"
+                + "click plusButton\nclick plusButton\nclick minusButton\nclick submit\nwait 1\nclick ok\nwait 3\nclick FullScreenTap(Clone)\nwait 3\ndump\n");
+            // Two bowls give 800 exp, more when the cook has a big hit: three levels or more.
+            var card = user.Cards.Single(c => c.MasterId == 10021);
+            Assert.True(card.Exp >= 800 && card.Level >= 4);
             var result = After(output, "FullScreenTap(Clone)");
-            Assert.Contains("beforeLv \"1/30\"", result);
+            Assert.Contains("beforeLv \"1/40\"", result);
             Assert.Contains($"afterLv \"{card.Level}\"", result);
-            Assert.Equal(8, user.EnhancementItems.Single(i => i.MasterId == 1).Quantity);
-            Assert.Equal(10000 - 200, user.Money);
+            Assert.Contains($"expUp \"+{card.Exp}\"", result);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1, user.EnhancementItems.Single(i => i.MasterId == 2).Quantity);
+            Assert.Equal(10000 - 300, user.Money);
         }
 
         [Fact]

@@ -188,8 +188,10 @@ namespace UnityEngine.EventSystems
             bool clicked = false;
             if (up != null && e.pointerPress == up && e.eligibleForClick)
             {
+                // A control takes the click if it was interactable when pressed (the click may switch it off).
                 var s = UIState.Own<Selectable>(up);
-                clicked = ExecuteEvents.Execute(up, e, ExecuteEvents.pointerClickHandler) && (s == null || s.IsInteractable());
+                bool takes = s == null || s.IsInteractable();
+                clicked = ExecuteEvents.Execute(up, e, ExecuteEvents.pointerClickHandler) && takes;
             }
             if (e.dragging) ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.endDragHandler);
             return clicked;

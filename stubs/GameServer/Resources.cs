@@ -52,7 +52,7 @@ namespace GameServer
                 var type = c.Segment();
                 var set = Resources(type) ?? throw new ApiError(404, "E3001", "no resources of type " + type);
                 JsonData Info(List<ResourceFile> files, string list) =>
-                    Obj("version", ResourceSet.Version(files), "url", files.Count == 0 ? string.Empty : BaseUrl + "/resources/" + type + "/" + list);
+                    Obj("version", files.Count == 0 ? string.Empty : ResourceSet.Version(files) + "." + Setting("resource_version"), "url", files.Count == 0 ? string.Empty : BaseUrl + "/resources/" + type + "/" + list);
                 return Obj("version", Obj(
                     "asset_bundle", Info(set.Bundles, "asset_bundle.json"),
                     "master_data", Info(set.MasterData, "master_data.json"),

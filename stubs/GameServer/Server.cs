@@ -102,6 +102,8 @@ namespace GameServer
                 GK key = null;
                 try
                 {
+                    var maintenance = Setting("maintenance");
+                    if (maintenance.Length > 0) throw new ApiError(503, "S2000", maintenance);
                     foreach (var (method, path, handler, preLogin) in routes)
                     {
                         var match = path.Match(request.Path);

@@ -9,8 +9,18 @@ namespace GameServer
 {
     public partial class Server
     {
-        public string Setting(string key) => Master.Row("SELECT value FROM settings WHERE key = $1", key)?.Str("value")
+        /// <summary>A setting of the seed, or the value that settings.json of the state folder gives it (its resource
+        /// version, a required app version, a maintenance message), read at each call.</summary>
+        public string Setting(string key) => FolderSetting(key) ?? Master.Row("SELECT value FROM settings WHERE key = $1", key)?.Str("value")
             ?? throw new InvalidOperationException("seed setting missing: " + key);
+
+        string FolderSetting(string key)
+        {
+            var path = System.IO.Path.Combine(StateFolder, "settings.json");
+            if (!System.IO.File.Exists(path)) return null;
+            var settings = JsonMapper.ToObject(System.IO.File.ReadAllText(path));
+            return settings.Keys.Contains(key) ? Text(settings, key) : null;
+        }
 
         public int SettingInt(string key) => int.Parse(Setting(key));
 

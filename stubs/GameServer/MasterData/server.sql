@@ -39,7 +39,10 @@ INSERT INTO settings VALUES
   ('battle_tree_hp', '1000'),
   ('user_exp_per_stamina', '10'),
   ('card_exp_per_stamina', '20'),
-  ('battle_familiarity', '5');
+  ('battle_familiarity', '5'),
+  -- Part of every resource version (a new one makes the client download again); maintenance: its message, none when empty.
+  ('resource_version', '1'),
+  ('maintenance', '');
 
 -- The pages GET /articles links to (served at /web/articles/<label>).
 CREATE TABLE articles (kind INTEGER PRIMARY KEY, label TEXT, title TEXT, body TEXT);

@@ -125,8 +125,14 @@ namespace UnityPlayer
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                     break;
+                case "scene":
+                    // A scene of the build list by name, as the editor's play button starts one: the game's own
+                    // loader loads it alone and hands its root controller nothing.
+                    if (SceneBuildIndex.SceneIndex.ContainsKey(arg)) Y3.Scene.SceneTransfer.LoadSceneSingle(arg);
+                    output.WriteLine(SceneBuildIndex.SceneIndex.ContainsKey(arg) ? $"loading {arg}" : $"no scene in the build list: {arg}");
+                    break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, quit"); break;
+                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, scene NAME, quit"); break;
             }
             output.Flush();
         }

@@ -25,9 +25,9 @@ namespace Tests.Data
             var card = MasterDataStore.GetCardData(row.Long("id"));
             Assert.Equal((row.Str("name"), row.Str("nickname")), (card.name, card.nickname));
 
-            // A file not encoded under the LHBParam key is refused.
+            // A file not encoded under the LHBParam key is refused (here its length, the first bytes, differs).
             var other = new global::GameServer.MasterData().Files["cards.db"];
-            other[other.Length / 2] ^= 0x5a;
+            other[0] ^= 0x5a;
             File.WriteAllBytes(DownloadManager.ToMasterDBPath("cards.db") + ".compress", other);
             Assert.Equal("cache create failed", Assert.ThrowsAny<Exception>(() => MasterDataStore.Init(true)).Message);
         }

@@ -188,7 +188,7 @@ namespace UnityEngine.EventSystems
             bool clicked = false;
             if (up != null && e.pointerPress == up && e.eligibleForClick)
             {
-                // Whether the control takes the click is decided as it comes (its handler may switch it off).
+                // A control takes the click if it was interactable when pressed (the click may switch it off).
                 var s = UIState.Own<Selectable>(up);
                 bool takes = s == null || s.IsInteractable();
                 clicked = ExecuteEvents.Execute(up, e, ExecuteEvents.pointerClickHandler) && takes;

@@ -183,10 +183,13 @@ namespace Tests.GameServer
             var challenge = client.Ok("POST", "/my/club/activity_challenges", new { challenge = new { activity_request_id = "r1",
                 activity_slot = new { id = (long)slot["id"], primary_user_card_id = cards[0], secondary_user_card_id = cards[1] } } })["challenge"];
             Assert.DoesNotContain(ServerClient.Values(client.Ok("GET", "/my/club/activity_requests")["activity_requests"]), r => (string)r["id"] == "r1");
+            // The busy slot takes no second challenge.
+            Assert.Equal(HttpStatusCode.Conflict, client.Call("POST", "/my/club/activity_challenges", new { challenge = new { activity_request_id = "r2",
+                activity_slot = new { id = (long)slot["id"], primary_user_card_id = cards[2], secondary_user_card_id = cards[3] } } }).status);
             Assert.Equal(HttpStatusCode.Conflict, client.Call("POST", "/my/club/activity_challenges/" + (long)challenge["id"] + "/result", new { }).status);
             now = now.AddSeconds(600);
             var result = client.Ok("POST", "/my/club/activity_challenges/" + (long)challenge["id"] + "/result", new { })["result"];
-            Assert.True((bool)result["giftbox"]);
+            Assert.False((bool)result["giftbox"]);
             Assert.Equal(150, (int)result["unit_exp"]);
         }
     }

@@ -21,7 +21,8 @@ namespace Y3.Scene
     /// - A load that waits for StartSceneLoad adds a scene to the current page (a page's additional scenes).
     /// - A scene leaves through its SceneRootController's OnUnload (its transition, then the unload), after
     ///   an ICacheable root's Cache is stored; a loaded scene's root (or the one that moved itself to
-    ///   DontDestroyOnLoad as it woke, as the header's does) gets OnLoaded(data) before its Start, after its
+    ///   DontDestroyOnLoad as it woke, as the header's does; each root of a scene that holds several, as the
+    ///   Home scene holds club activity's) gets OnLoaded(data) before its Start, after its
     ///   Cache is restored when the player went Back to it; then a scene's own root sets up its pages
     ///   (SetupPageViews). Then the load's callback runs.
     /// </summary>
@@ -198,18 +199,20 @@ namespace Y3.Scene
                 var path = ScenePath(r.path);
                 var data = r.data ?? (r.path.Contains(':') ? r.path.Substring(path.Length + 1) : null);
                 handed.RemoveWhere(c => c == null);
-                var root = GetSceneRootController(scene) ?? UnityEngine.Object.FindObjectsOfType<SceneRootController>()
-                    .FirstOrDefault(c => c.gameObject.scene.name == "DontDestroyOnLoad" && !handed.Contains(c));
-                if (root != null)
+                var roots = scene.GetRootGameObjects().Select(g => g.GetComponents<SceneRootController>().FirstOrDefault()).Where(c => c != null).ToList();
+                if (roots.Count == 0) roots.Add(UnityEngine.Object.FindObjectsOfType<SceneRootController>()
+                    .FirstOrDefault(c => c.gameObject.scene.name == "DontDestroyOnLoad" && !handed.Contains(c)));
+                roots.RemoveAll(c => c == null);
+                foreach (var root in roots)
                 {
                     handed.Add(root);
                     if (r.back && root is ICacheable cacheable && SceneCacheStore.HasCache(path)) SceneCacheStore.Restore(cacheable, path);
                     // A root that fails its OnLoaded still lets the load's callback and stream go on.
                     try { root.OnLoaded(data); }
                     catch (Exception e) { Debug.LogException(e); }
-                    // Then its pages: the BaseViews of the scene, the initial one shown (after OnLoaded's page overrides).
-                    if (root.gameObject.scene == scene) root.SetupPageViews();
                 }
+                // Then its pages: the BaseViews of the scene, the initial one shown (after OnLoaded's page overrides).
+                foreach (var root in roots.Where(c => c.gameObject.scene == scene)) root.SetupPageViews();
                 r.callback?.Invoke(scene);
                 r.rx?.OnNext(scene);
             }

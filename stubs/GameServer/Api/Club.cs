@@ -109,13 +109,13 @@ namespace GameServer
                 var r = Master.Row("SELECT * FROM club_requests WHERE id = $1", slot.RequestId);
                 bool bigHit = random.NextDouble() < SettingInt("club_big_hit_percent") / 100.0;
                 int quantity = r.Int("quantity") * (bigHit ? 2 : 1);
-                AddGift(c.User, r.Int("item_category_id"), r.Long("master_id"), quantity, SheetTitle(r.Long("sheet_id")));
+                Grant(c.User, r.Int("item_category_id"), r.Long("master_id"), quantity);
                 foreach (var id in new[] { slot.Primary, slot.Secondary }) AddCardExp(FindCard(c.User, id), r.Int("unit_exp"));
                 var familiarity = AddFamiliarity(c.User, CardMaster(FindCard(c.User, slot.Primary).MasterId).Long("character_id"),
                     CardMaster(FindCard(c.User, slot.Secondary).MasterId).Long("character_id"), r.Int("familiarity"));
                 c.User.AddCount("club:" + slot.RequestId + ":" + GameDay());
                 var result = Obj("challenge_id", slot.ChallengeId, "big_hit", bigHit, "item_name", ItemName(r.Int("item_category_id"), r.Long("master_id")),
-                    "quantity", quantity, "item_category_id", r.Int("item_category_id"), "giftbox", true, "master_id", r.Long("master_id"), "unit_exp", r.Int("unit_exp"),
+                    "quantity", quantity, "item_category_id", r.Int("item_category_id"), "giftbox", false, "master_id", r.Long("master_id"), "unit_exp", r.Int("unit_exp"),
                     "familiarity", Obj("exp", r.Int("familiarity"), "before", (int)familiarity["before_rank"], "after", (int)familiarity["rank"]));
                 slot.RequestId = null;
                 slot.Primary = slot.Secondary = slot.ChallengeId = slot.Termination = 0;

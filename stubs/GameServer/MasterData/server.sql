@@ -32,7 +32,7 @@ INSERT INTO settings VALUES
   ('friend_point_guest', '5'),
   ('supporter_count', '10'),
   ('club_slot_count', '3'),
-  ('club_quick_finish_price', '10'),
+  ('club_quick_finish_price', '1'),
   ('club_big_hit_percent', '15'),
   ('battle_loop_start_time', '60'),
   ('battle_enemy_limit', '12'),
@@ -100,7 +100,8 @@ INSERT INTO banners VALUES
   (1, 1, 201, 'gacha', '', 2),
   (2, 2, 202, 'story', '', 2),
   (3, 3, 203, 'card/enhancement', '', NULL),
-  (4, 4, 204, '', 'http://app.gameserver.example/web/articles/topics', NULL);
+  (4, 4, 204, '', 'http://app.gameserver.example/web/articles/topics', NULL),
+  (5, 5, 205, 'club/0', '', NULL);
 
 -- The common cue sheets (the cue sheet stand-in's text form: a cue and its length in seconds). The system sound
 -- effects come from DRAVILOR.Sound.SEList, card and character voices from their master rows.

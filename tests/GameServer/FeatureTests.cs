@@ -166,6 +166,18 @@ namespace Tests.GameServer
         }
 
         [Fact]
+        public void ABraveRaiseTheCoinsDoNotCoverIsRefusedAndTakesNothing()
+        {
+            var user = server.State.Users[0];
+            user.BraveCoin = 5;
+            user.EvolutionItems.Add(new global::GameServer.Item { Id = 999, MasterId = 20120, Quantity = 1 });
+            Assert.Equal((HttpStatusCode)422, client.Call("PUT", "/my/brave_system/components/101", new { id = 101, component = new { current_level = 0 } }).status);
+            Assert.Equal(0, (int)client.Ok("GET", "/my/brave_system/components")["components"][0]["level"]);
+            Assert.Equal(5, user.BraveCoin);
+            Assert.Equal(1, user.EvolutionItems.Single(i => i.MasterId == 20120).Quantity);
+        }
+
+        [Fact]
         public void SeedPlayersAnswerFriendRequestsAndClubRequestsPayAfterTheirTime()
         {
             Assert.Equal("Kaito", (string)client.Ok("GET", "/users/900000001")["user"]["nickname"]);

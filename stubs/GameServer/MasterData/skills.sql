@@ -53,3 +53,12 @@ INSERT INTO zoon_skill VALUES
 CREATE TABLE active_skill_levels (id INTEGER PRIMARY KEY, level_categoy INTEGER, level INTEGER, level_up_param INTEGER);
 WITH RECURSIVE n(level) AS (SELECT 1 UNION ALL SELECT level + 1 FROM n WHERE level < 20)
 INSERT INTO active_skill_levels SELECT level, 1, level, 10 * level FROM n;
+
+-- The brave system's components as the battle reads them (a quest's brave_systems[]: the component's id as a
+-- passive skill, at the component's level); 301's pace part makes skills come round sooner.
+INSERT INTO skill_part VALUES
+  (8, 'attack pace up', 4, 0, 0, 0, 0, 0, 1, 2, 6, 0, 1.0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO passive_skill VALUES
+  (101, 'Vanguard Drill', 'Raises the attack of the front pair.', 0, 0, 0, '', 0, 5, 0.05, 0.95, 0, 0, 0, 0, 0, 0, 0, 0, 0),
+  (201, 'Field Kitchen', 'Raises the hit points of every pair.', 0, 0, 0, '', 0, 7, 0.05, 0.95, 0, 0, 0, 0, 0, 0, 0, 0, 0),
+  (301, 'Quick Reload', 'Shortens the wait between skills.', 0, 0, 0, '', 0, 8, 0.1, 1.9, 0, 0, 0, 0, 0, 0, 0, 0, 0);

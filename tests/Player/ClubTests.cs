@@ -26,6 +26,8 @@ namespace Tests.Player
                 // The sent sheet: its seed player has taken it on.
                 Assert.Contains("label \"Post (1/3)\"", dumps[1]);
                 Assert.Contains("friendNameText \"Kaito\"", dumps[1]);
+                // Home's two roots share one header.
+                Assert.Single(dumps[1].Split('\n'), l => l == "  HeaderManager");
                 // Each request went to a free slot of its own.
                 Assert.Contains("label \"Take on (2/3)\"", dumps[2]);
                 var after = global::GameServer.State.Load(server).Users[0];

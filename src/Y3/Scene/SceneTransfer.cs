@@ -44,6 +44,7 @@ namespace Y3.Scene
         static readonly List<Request> loading = new List<Request>();
         static readonly List<Scene> pageScenes = new List<Scene>(), overlayScenes = new List<Scene>();
         static readonly HashSet<SceneRootController> handed = new HashSet<SceneRootController>();
+        static readonly HashSet<string> streamed = new HashSet<string>();
         static int transfers, navigations;
         static Runner runner;
 
@@ -99,11 +100,11 @@ namespace Y3.Scene
 
         /// <summary>
         /// Loads the scene additively unless the object that its scene brings (the header's manager) is there
-        /// already; sends the scene, or null when nothing was loaded.
+        /// already, or such a load of the scene is under way; sends the scene, or null when nothing was loaded.
         /// </summary>
         public static IObservable<Scene?> LoadSceneAdditiveRx(UnityEngine.Object instance, string scenePath, object data = null, bool immediately = false, bool overlay = false)
         {
-            if (instance != null) return Observable.Return<Scene?>(null);
+            if (instance != null || !streamed.Add(scenePath)) return Observable.Return<Scene?>(null);
             var request = new Request { path = scenePath, mode = LoadSceneMode.Additive, data = data, immediately = immediately, overlay = overlay, addHistory = true, rx = new Subject<Scene?>() };
             Start(request);
             return request.rx;
@@ -135,7 +136,7 @@ namespace Y3.Scene
         {
             if (runner != null) runner.StopAllCoroutines();
             foreach (var r in loading) r.rx?.OnCompleted();
-            waiting.Clear(); loading.Clear(); pageScenes.Clear(); overlayScenes.Clear();
+            waiting.Clear(); loading.Clear(); pageScenes.Clear(); overlayScenes.Clear(); streamed.Clear();
             transfers = navigations = 0;
         }
 
@@ -222,6 +223,7 @@ namespace Y3.Scene
         static void Finish(Request r, bool loaded)
         {
             r.rx?.OnCompleted();
+            if (r.rx != null) streamed.Remove(r.path);
             transfers = Math.Max(0, transfers - 1);
             if (Navigation(r)) navigations = Math.Max(0, navigations - 1);
             if (loaded) OnLoadComplete?.Invoke();

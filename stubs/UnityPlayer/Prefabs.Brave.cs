@@ -25,10 +25,13 @@ namespace UnityPlayer
 
         static readonly Dictionary<string, Action<UnityEngine.Object>> braveAssets = new Dictionary<string, Action<UnityEngine.Object>>
         {
-            // The confirmation dialog: its ConfirmDialog on the base, the result's close button closes it.
+            // The confirmation dialog: its ConfirmDialog on the base, the levels, costs and submit button in its
+            // confirm view; the result's close button closes it.
             ["Layouts/Prefabs/BraveSystem/ConfirmDialog"] = o =>
             {
                 var dialog = ((GameObject)o).AddComponent(Game("Y3.BraveSystem.ConfirmDialog"));
+                foreach (var part in new[] { "datailTxt", "levelTxt", "nextDatailTxt", "nextlevelTxt", "maxBraveCoinTxt", "maxResourceTxt", "submitButton", "braveCoinView", "itemView" })
+                    Part(dialog, part).parent.SetParent(Part(dialog, "confirmView"), false);
                 var result = (Component)Field(dialog.GetType(), "resultView").GetValue(dialog);
                 var close = (Component)Field(result.GetType(), "closeButton").GetValue(result);
                 close.gameObject.AddComponent<ModalComponent>().ComponentDismiss = ModalComponent.ComponentDissmissEnum.Success;

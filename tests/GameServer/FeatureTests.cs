@@ -167,6 +167,18 @@ namespace Tests.GameServer
         }
 
         [Fact]
+        public void ABraveRaiseTheCoinsDoNotCoverIsRefusedAndTakesNothing()
+        {
+            var user = server.State.Users[0];
+            user.BraveCoin = 5;
+            user.EvolutionItems.Add(new global::GameServer.Item { Id = 999, MasterId = 20120, Quantity = 1 });
+            Assert.Equal((HttpStatusCode)422, client.Call("PUT", "/my/brave_system/components/101", new { id = 101, component = new { current_level = 0 } }).status);
+            Assert.Equal(0, (int)client.Ok("GET", "/my/brave_system/components")["components"][0]["level"]);
+            Assert.Equal(5, user.BraveCoin);
+            Assert.Equal(1, user.EvolutionItems.Single(i => i.MasterId == 20120).Quantity);
+        }
+
+        [Fact]
         public void SeedPlayersAnswerFriendRequestsAndClubRequestsPayAfterTheirTime()
         {
             Assert.Equal("Kaito", (string)client.Ok("GET", "/users/900000001")["user"]["nickname"]);
@@ -184,10 +196,13 @@ namespace Tests.GameServer
             var challenge = client.Ok("POST", "/my/club/activity_challenges", new { challenge = new { activity_request_id = "r1",
                 activity_slot = new { id = (long)slot["id"], primary_user_card_id = cards[0], secondary_user_card_id = cards[1] } } })["challenge"];
             Assert.DoesNotContain(ServerClient.Values(client.Ok("GET", "/my/club/activity_requests")["activity_requests"]), r => (string)r["id"] == "r1");
+            // The busy slot takes no second challenge.
+            Assert.Equal(HttpStatusCode.Conflict, client.Call("POST", "/my/club/activity_challenges", new { challenge = new { activity_request_id = "r2",
+                activity_slot = new { id = (long)slot["id"], primary_user_card_id = cards[2], secondary_user_card_id = cards[3] } } }).status);
             Assert.Equal(HttpStatusCode.Conflict, client.Call("POST", "/my/club/activity_challenges/" + (long)challenge["id"] + "/result", new { }).status);
             now = now.AddSeconds(600);
             var result = client.Ok("POST", "/my/club/activity_challenges/" + (long)challenge["id"] + "/result", new { })["result"];
-            Assert.True((bool)result["giftbox"]);
+            Assert.False((bool)result["giftbox"]);
             Assert.Equal(150, (int)result["unit_exp"]);
         }
     }

@@ -21,7 +21,8 @@ namespace Y3.Scene
     /// - A load that waits for StartSceneLoad adds a scene to the current page (a page's additional scenes).
     /// - A scene leaves through its SceneRootController's OnUnload (its transition, then the unload), after
     ///   an ICacheable root's Cache is stored; a loaded scene's root (or the one that moved itself to
-    ///   DontDestroyOnLoad as it woke, as the header's does) gets OnLoaded(data) before its Start, after its
+    ///   DontDestroyOnLoad as it woke, as the header's does; each root of a scene that holds several, as the
+    ///   Home scene holds club activity's) gets OnLoaded(data) before its Start, after its
     ///   Cache is restored when the player went Back to it; then a scene's own root sets up its pages
     ///   (SetupPageViews). Then the load's callback runs.
     /// </summary>
@@ -43,6 +44,7 @@ namespace Y3.Scene
         static readonly List<Request> loading = new List<Request>();
         static readonly List<Scene> pageScenes = new List<Scene>(), overlayScenes = new List<Scene>();
         static readonly HashSet<SceneRootController> handed = new HashSet<SceneRootController>();
+        static readonly HashSet<string> streamed = new HashSet<string>();
         static int transfers, navigations;
         static Runner runner;
 
@@ -98,11 +100,11 @@ namespace Y3.Scene
 
         /// <summary>
         /// Loads the scene additively unless the object that its scene brings (the header's manager) is there
-        /// already; sends the scene, or null when nothing was loaded.
+        /// already, or such a load of the scene is under way; sends the scene, or null when nothing was loaded.
         /// </summary>
         public static IObservable<Scene?> LoadSceneAdditiveRx(UnityEngine.Object instance, string scenePath, object data = null, bool immediately = false, bool overlay = false)
         {
-            if (instance != null) return Observable.Return<Scene?>(null);
+            if (instance != null || !streamed.Add(scenePath)) return Observable.Return<Scene?>(null);
             var request = new Request { path = scenePath, mode = LoadSceneMode.Additive, data = data, immediately = immediately, overlay = overlay, addHistory = true, rx = new Subject<Scene?>() };
             Start(request);
             return request.rx;
@@ -134,7 +136,7 @@ namespace Y3.Scene
         {
             if (runner != null) runner.StopAllCoroutines();
             foreach (var r in loading) r.rx?.OnCompleted();
-            waiting.Clear(); loading.Clear(); pageScenes.Clear(); overlayScenes.Clear();
+            waiting.Clear(); loading.Clear(); pageScenes.Clear(); overlayScenes.Clear(); streamed.Clear();
             transfers = navigations = 0;
         }
 
@@ -198,18 +200,20 @@ namespace Y3.Scene
                 var path = ScenePath(r.path);
                 var data = r.data ?? (r.path.Contains(':') ? r.path.Substring(path.Length + 1) : null);
                 handed.RemoveWhere(c => c == null);
-                var root = GetSceneRootController(scene) ?? UnityEngine.Object.FindObjectsOfType<SceneRootController>()
-                    .FirstOrDefault(c => c.gameObject.scene.name == "DontDestroyOnLoad" && !handed.Contains(c));
-                if (root != null)
+                var roots = scene.GetRootGameObjects().Select(g => g.GetComponents<SceneRootController>().FirstOrDefault()).Where(c => c != null).ToList();
+                if (roots.Count == 0) roots.Add(UnityEngine.Object.FindObjectsOfType<SceneRootController>()
+                    .FirstOrDefault(c => c.gameObject.scene.name == "DontDestroyOnLoad" && !handed.Contains(c)));
+                roots.RemoveAll(c => c == null);
+                foreach (var root in roots)
                 {
                     handed.Add(root);
                     if (r.back && root is ICacheable cacheable && SceneCacheStore.HasCache(path)) SceneCacheStore.Restore(cacheable, path);
                     // A root that fails its OnLoaded still lets the load's callback and stream go on.
                     try { root.OnLoaded(data); }
                     catch (Exception e) { Debug.LogException(e); }
-                    // Then its pages: the BaseViews of the scene, the initial one shown (after OnLoaded's page overrides).
-                    if (root.gameObject.scene == scene) root.SetupPageViews();
                 }
+                // Then its pages: the BaseViews of the scene, the initial one shown (after OnLoaded's page overrides).
+                foreach (var root in roots.Where(c => c.gameObject.scene == scene)) root.SetupPageViews();
                 r.callback?.Invoke(scene);
                 r.rx?.OnNext(scene);
             }
@@ -219,6 +223,7 @@ namespace Y3.Scene
         static void Finish(Request r, bool loaded)
         {
             r.rx?.OnCompleted();
+            if (r.rx != null) streamed.Remove(r.path);
             transfers = Math.Max(0, transfers - 1);
             if (Navigation(r)) navigations = Math.Max(0, navigations - 1);
             if (loaded) OnLoadComplete?.Invoke();

@@ -364,7 +364,7 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 		if(data.MasterData().is_event)
 		{
 			openSubScenarioButton.gameObject.SetActive(false);
-			eventDetailButton.GetComponentInChildren<Text>().text = "イベント詳細";
+			eventDetailButton.GetComponentInChildren<Text>(true).text = "イベント詳細";
 			switch((StoryEventType)data.MasterData().event_type)
 			{
 				case StoryEventType.DailyDungeon:

@@ -19,7 +19,7 @@ namespace UnityPlayer
             // The stage map's difficulty buttons (normal, hard, extreme; each an ImageSwapper of its state).
             ["SelectStagePage"] = c =>
             {
-                Set(c, "isInitialView", true);
+                StoryPage(c);
                 Children(c, "difficultyButton", 3, (b, i) =>
                 {
                     b.gameObject.AddComponent(c.GetType().Assembly.GetType("Y3.Utils.ImageSwapper"));
@@ -32,6 +32,8 @@ namespace UnityPlayer
                 StoryInto(c, "pointBase", "pointText");
                 StoryInto(c, "staminaDisplayButton", "staminaBar");
                 StoryInto(c, "clearAlert", "clearAlertText");
+                // The detail button's label (the event's detail or the episode's news, as SetupPanels names it).
+                Engine.AddPlaceholderChild(((Component)StoryGet(c, "eventDetailButton")).transform, "label").AddComponent<Text>();
             },
             // A stage on the map: its kind's icon (a scenario, a battle, a boss, a weekday stage, as SetupWithData
             // picks them) and its stars.
@@ -42,10 +44,48 @@ namespace UnityPlayer
                 kind.GetComponent<Image>().sprite = ((Sprite[])StoryGet(kind, "spriteContainer"))[0];
                 Set(Field(c.GetType(), "starItem").GetValue(c), "spriteContainer", new[] { "star1", "star2", "star3" }.Select(StoryArt).ToArray());
             },
-            ["SelectFriendPage"] = c => Set(c, "isInitialView", true),
-            ["DeckSelectPreparePage"] = c => Set(c, "isInitialView", true),
-            // A chapter's two lines telling what opens it: the chapter and the episode to finish.
-            ["StageComponent"] = c => Children(c, "requirementLabel", 2, null),
+            // The stage detail: its three score rewards, the enemies' elements (by Element, 0 none) and the stars.
+            ["StageDetailDialog"] = c =>
+            {
+                StoryParts(c, "rewardItems", 3, null);
+                StoryElements(c, "enemyElements");
+                Children(c, "starsOverall", 3, (e, i) => Set(e, "spriteContainer", new[] { StoryArt("star_off"), StoryArt("star_on") }));
+            },
+            // The supporter list and its stage's enemy elements.
+            ["SelectFriendPage"] = c =>
+            {
+                StoryPage(c);
+                StoryElements(c, "enemyElements");
+                // The cell the list copies, hidden in the scene.
+                ((Component)StoryGet(c, "friendCellPrefab")).gameObject.SetActive(false);
+            },
+            // A supporter: its friend and guest parts, its element (Element less 1), its accessories' slots.
+            ["FriendCell"] = c =>
+            {
+                StoryParts(c, "FriendGuestItem", 2, null);
+                Set(StoryGet(c, "elementIcon"), "spriteContainer", Enumerable.Range(1, 5).Select(n => StoryArt("element" + n)).ToArray());
+                StoryParts(c, "accessorySlot", 2, null);
+            },
+            // The deck pick: the stage's enemy elements, the party the pages copy (hidden in the scene), the
+            // sortie button, the way to the deck edit, the scenario toggle and the leaders' skill buttons.
+            ["DeckSelectPreparePage"] = c =>
+            {
+                StoryPage(c);
+                StoryElements(c, "enemyElements");
+                ((Component)StoryGet(c, "prefab")).gameObject.SetActive(false);
+                StoryButton(((Component)StoryGet(c, "attackButton")).gameObject, null, c, "OnReadyToAttack");
+                StoryButton(c.gameObject, "Formation", c, "OnPressChangeFormation");
+                StoryButton(c.gameObject, "LeaderSkill", c, "OnPressSkillLeft");
+                StoryButton(c.gameObject, "FriendSkill", c, "OnPressSkillRight");
+                var m = c.GetType().GetMethod("OnScenarioToggleChange");
+                ((Toggle)StoryGet(c, "scenarioToggle")).onValueChanged.AddListener(_ => m.Invoke(c, null));
+            },
+            // A chapter's two lines telling what opens it (the chapter and the episode to finish), and its lock.
+            ["StageComponent"] = c =>
+            {
+                Children(c, "requirementLabel", 2, null);
+                ((Image)StoryGet(c, "requirementItem")).sprite = StoryArt("chapter_lock");
+            },
             // The scenario view: no default pane of its own (InitializeScenario makes it from the original pane);
             // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log
             // and close; the auto mode's button ends it.
@@ -65,7 +105,7 @@ namespace UnityPlayer
             // The chapter list's two tabs, scenario and event, each wired to its handler.
             ["SelectChapterPage"] = c =>
             {
-                Set(c, "isInitialView", true);
+                StoryPage(c);
                 var tab = (Component)Field(c.GetType(), "tabby").GetValue(c);
                 for (int i = tab.transform.childCount - 1; i >= 0; i--) UnityEngine.Object.DestroyImmediate(tab.transform.GetChild(i).gameObject);
                 Set(tab, "togglePrefabObject", null);
@@ -74,6 +114,39 @@ namespace UnityPlayer
                 Set(c, "buttons", tabs.Select((t, i) => StoryTab(tab.transform, t.Item1, i, c, t.Item2)).ToArray());
             },
         };
+
+        // A story scene's page, the first it shows, in a frame of its own (the object its PageView goes on, the
+        // scene's canvas).
+        static void StoryPage(Component c)
+        {
+            Set(c, "isInitialView", true);
+            if (c.transform.parent != null) return;
+            var frame = new GameObject(c.name + "Panel", typeof(RectTransform), typeof(GraphicRaycaster));
+            // Through the page first, so that the frame lands in the page's scene.
+            frame.transform.SetParent(c.transform, false);
+            frame.transform.SetParent(null, false);
+            c.transform.SetParent(frame.transform, false);
+        }
+
+        // An array field of parts, each a blank object of the scene (its own fields filled in).
+        static void StoryParts(Component c, string field, int count, Action<Component, int> setup)
+        {
+            var f = Field(c.GetType(), field);
+            var e = f.FieldType.GetElementType();
+            var a = Array.CreateInstance(e, count);
+            for (int i = 0; i < count; i++)
+            {
+                var go = Engine.AddPlaceholderChild(c.transform, field + (i + 1));
+                var part = e == typeof(GameObject) ? null : go.GetComponent(e) ?? go.AddComponent(e);
+                setup?.Invoke(part, i);
+                a.SetValue(e == typeof(GameObject) ? go : (object)part, i);
+            }
+            f.SetValue(c, a);
+        }
+
+        // Three enemy elements, each an ImageSwapper by Element (0 none).
+        static void StoryElements(Component c, string field) =>
+            Children(c, field, 3, (e, i) => Set(e, "spriteContainer", Enumerable.Range(0, 6).Select(n => StoryArt("element" + n)).ToArray()));
 
         static object StoryGet(object o, string field) => Field(o.GetType(), field).GetValue(o);
 
@@ -100,10 +173,10 @@ namespace UnityPlayer
             return s;
         }
 
-        // A tab of a ToggleTab: a labelled toggle with its page number, its Y3Toggle's callback wired to the page's method.
+        // A tab of a ToggleTab: a labelled toggle (named by its label and "Tab") with its page number, its Y3Toggle's callback wired to the page's method.
         static Toggle StoryTab(Transform tab, string label, int page, Component target, string method)
         {
-            var go = Engine.AddPlaceholderChild(tab, label);
+            var go = Engine.AddPlaceholderChild(tab, label + "Tab");
             var y3 = go.AddComponent(target.GetType().Assembly.GetType("Y3Toggle"));
             Set(y3, "PageNo", page);
             UnityEngine.Object.DestroyImmediate(((Component)Field(y3.GetType(), "Toggle").GetValue(y3)).transform.parent.gameObject);

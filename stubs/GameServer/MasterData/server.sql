@@ -242,7 +242,7 @@ INSERT INTO club_sheet_rewards VALUES
 
 -- Event chapters run between start_at and end_at (unix seconds).
 CREATE TABLE event_periods (special_chapter_id INTEGER PRIMARY KEY, start_at INTEGER, end_at INTEGER);
-INSERT INTO event_periods VALUES (9001, 1577836800, 4102444800);
+INSERT INTO event_periods VALUES (9001, 1577836800, 2114380800);
 
 -- Battles (QuestTransactionUpdateEntity). A character's battle values (character 0 for any other); a card's
 -- attack radius is attack_radius times its AttackType (1 short, 2 middle, 3 long).

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.Player
+{
+    // The story, from the footer as a user reaches it.
+    public class StoryTests
+    {
+        static global::GameServer.User User(string data) => global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
+
+        [Fact]
+        public void AStageIsPickedFromTheChapterListWithItsSupporterAndDeckAndStartsForItsStamina()
+        {
+            var data = Player.HomeReady();
+            try
+            {
+                var before = User(data);
+                var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#2\nwait 1\ndump\nclick EventTab\nwait 1\ndump\n"
+                                               + "click StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\ndump\nclick ok\nwait 4\ndump\n"
+                                               + "click selectButton\nwait 4\ndump\nclick scenarioToggle\nclick attackButton\nwait 1\nclick ok\nwait 6\nquit\n");
+                var dumps = output.Split("clicked ");
+                // The story tab: the open chapter and the locked one, which tells what opens it and stays shut.
+                var chapters = dumps.Single(d => d.StartsWith("StagePrefab(Clone)#2"));
+                Assert.Contains("background image=Scenario1", chapters);
+                Assert.Contains("requirementItem image=chapter_lock", chapters);
+                Assert.Contains("Text2 \"Clear The Old Shrine to unlock.\"", chapters);
+                Assert.DoesNotContain("StoryScene_Sub", chapters);
+                // The event tab: the running event with its time left.
+                Assert.Contains("leftTimeText \"あと<color=#F08300FF>", dumps.Single(d => d.StartsWith("EventTab")));
+                // Its stage map and the first stage's detail, then the supporters and the decks.
+                var detail = dumps.Single(d => d.StartsWith("BaseQuest(Clone)#1"));
+                Assert.Contains("episodeTitle \"Lantern Festival Lights on the River\"", detail);
+                Assert.Contains("staminaUse \"10\"", detail);
+                Assert.Contains("titleText \"Friend Ticket\"", detail);
+                Assert.Contains("[App/Scenes/Story/StoryScene_Friend]", dumps.Single(d => d.StartsWith("ok\n[")));
+                var deck = dumps.Single(d => d.StartsWith("selectButton"));
+                Assert.Contains("[App/Scenes/Story/StoryScene_Deck]", deck);
+                Assert.Contains("staminaReduceLabel \"10\"", deck);
+                // The sortie: the battle prepare scene started the stage on the server, which took its stamina.
+                var after = User(data);
+                var quest = Assert.Single(after.Transactions, t => t.Kind == "event_quest");
+                Assert.Equal(5001, quest.TargetId);
+                Assert.Equal(1, quest.Count);
+                Assert.Equal(before.Stamina - 10, after.Stamina);
+            }
+            finally { Directory.Delete(data, true); }
+        }
+    }
+}

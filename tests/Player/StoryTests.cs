@@ -47,5 +47,39 @@ namespace Tests.Player
             }
             finally { Directory.Delete(data, true); }
         }
+
+        [Fact]
+        public void TheAlbumFromTheStageMapReadsANewBookOnTheServerReplaysItAndComesBack()
+        {
+            var data = Player.HomeReady();
+            try
+            {
+                // The books the first two stages' scenarios gave, none read yet.
+                var state = global::GameServer.State.Load(Path.Combine(data, "server"));
+                state.Users[0].AdventureBooks.AddRange(new long[] { 1, 2 });
+                state.Save(Path.Combine(data, "server"));
+                const string books = "click storyBtn\nwait 2\nclick button#1\nwait 1\nclick button#1\nwait 1\ndump\n";
+                var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick openSubScenarioButton\nwait 4\ndump\n"
+                                               + "click closeBtn\nwait 1\n" + books + "click button#1\nwait 1\nclick ok\nwait 3\nclick ok\nwait 6\ndump\n"
+                                               + "click openMenuButton\nwait 1\nclick Skip\nwait 6\n" + books + "quit\n");
+                var dumps = output.Split("clicked ");
+                // The stage map's button opens the album on its days.
+                Assert.Contains("titleTxt \"Days\"", dumps.Single(d => d.StartsWith("openSubScenarioButton")));
+                // The story's books, both new; the first is read and replayed, then the album is back and only the other is new.
+                var before = dumps.First(d => d.StartsWith("button#1\n["));
+                var after = dumps.Last(d => d.StartsWith("button#1\n["));
+                Assert.Contains("backTxt \"The Quiet Town\"", before);
+                static string Book(string dump, string title) => dump.Substring(dump.IndexOf("titleTxt \"" + title)).Split("BasicItemView")[0];
+                Assert.Contains("album_new", Book(before, "A Letter"));
+                Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", dumps.Single(d => d.StartsWith("ok\n[")));
+                Assert.Contains("uiText \"A letter waits on Aki's desk.\"", output);
+                Assert.Contains("[App/Scenes/StoryAlbum/StoryAlbumScene]", after);
+                Assert.DoesNotContain("album_new", Book(after, "A Letter"));
+                Assert.Contains("album_new", Book(after, "Shadows at the Station"));
+                var user = global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
+                Assert.Equal(new long[] { 1 }, user.AdventureBooksRead);
+            }
+            finally { Directory.Delete(data, true); }
+        }
     }
 }

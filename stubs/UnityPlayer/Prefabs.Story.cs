@@ -31,6 +31,8 @@ namespace UnityPlayer
                 foreach (var b in (Button[])StoryGet(c, "difficultyButton")) b.transform.SetParent(((GameObject)StoryGet(c, "difficultyBase")).transform, false);
                 StoryInto(c, "pointBase", "pointText");
                 StoryInto(c, "staminaDisplayButton", "staminaBar");
+                // The weekday stamina's button offers its recovery for gems.
+                StoryButton(((Component)StoryGet(c, "staminaDisplayButton")).gameObject, null, c, "ShowRefillStaminaDialog");
                 StoryInto(c, "clearAlert", "clearAlertText");
                 // The detail button's label (the event's detail or the episode's news, as SetupPanels names it).
                 Engine.AddPlaceholderChild(((Component)StoryGet(c, "eventDetailButton")).transform, "label").AddComponent<Text>();
@@ -66,13 +68,13 @@ namespace UnityPlayer
                 Set(StoryGet(c, "elementIcon"), "spriteContainer", Enumerable.Range(1, 5).Select(n => StoryArt("element" + n)).ToArray());
                 StoryParts(c, "accessorySlot", 2, null);
             },
-            // The deck pick: the stage's enemy elements, the party the pages copy (hidden in the scene), the
+            // The deck pick: the stage's enemy elements, the party the pages copy (a prefab), the
             // sortie button, the way to the deck edit, the scenario toggle and the leaders' skill buttons.
             ["DeckSelectPreparePage"] = c =>
             {
                 StoryPage(c);
                 StoryElements(c, "enemyElements");
-                ((Component)StoryGet(c, "prefab")).gameObject.SetActive(false);
+                Prefab(c, "prefab");
                 StoryButton(((Component)StoryGet(c, "attackButton")).gameObject, null, c, "OnReadyToAttack");
                 StoryButton(c.gameObject, "Formation", c, "OnPressChangeFormation");
                 StoryButton(c.gameObject, "LeaderSkill", c, "OnPressSkillLeft");
@@ -112,6 +114,8 @@ namespace UnityPlayer
                 Set(tab, "firstActiveToggle", null);
                 var tabs = new[] { ("Story", "OnChangeToScenario"), ("Event", "OnChangeToEvent") };
                 Set(c, "buttons", tabs.Select((t, i) => StoryTab(tab.transform, t.Item1, i, c, t.Item2)).ToArray());
+                // The event banner the scroll copies, hidden in the scene.
+                ((Component)StoryGet(c, "bannerPrefab")).gameObject.SetActive(false);
             },
         };
 

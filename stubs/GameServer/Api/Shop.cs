@@ -63,7 +63,7 @@ namespace GameServer
                 "enhancement_item_capacity", Obj("point_amount", SettingInt("item_capacity_price"), "added_capacity", SettingInt("item_capacity_step"),
                     "max_capacity", SettingInt("max_item_capacity")))));
 
-            // Stamina (its maximum more, as the confirm popup shows), weekday stamina and room in the item box, for billing points.
+            // Stamina and weekday stamina (each its maximum more, as the confirm popups show) and room in the item box, for billing points.
             foreach (var (path, kind) in new[] { ("stamina_recovery", "stamina_recovery"), ("weekday_stamina_recovery", "weekday_stamina_recovery"), ("enhancement_item_capacity", "item_capacity") })
             {
                 Route("POST", "/billing_point_shop/" + path + "/transactions", c =>
@@ -82,7 +82,7 @@ namespace GameServer
                             SetStamina(c.User, Stamina(c.User) + UserLevel(c.User).Int("max_stamina"));
                             return Obj("stamina", StaminaJson(c.User));
                         case "weekday_stamina_recovery":
-                            SetWeekdayStamina(c.User, Math.Max(WeekdayStamina(c.User), SettingInt("max_weekday_stamina")));
+                            SetWeekdayStamina(c.User, WeekdayStamina(c.User) + SettingInt("max_weekday_stamina"));
                             return Obj("weekday_stamina", WithStamina(c.User, kind, Obj("id", c.Id())));
                         default:
                             c.User.ExtraItemCapacity += SettingInt("item_capacity_step");

@@ -242,7 +242,7 @@ INSERT INTO club_sheet_rewards VALUES
 
 -- Event chapters run between start_at and end_at (unix seconds).
 CREATE TABLE event_periods (special_chapter_id INTEGER PRIMARY KEY, start_at INTEGER, end_at INTEGER);
-INSERT INTO event_periods VALUES (9001, 1577836800, 2114380800);
+INSERT INTO event_periods VALUES (9001, 1577836800, 2114380800), (9002, 1577836800, 2114380800);
 
 -- Battles (QuestTransactionUpdateEntity). A character's battle values (character 0 for any other); a card's
 -- attack radius is attack_radius times its AttackType (1 short, 2 middle, 3 long).
@@ -292,7 +292,8 @@ INSERT INTO stage_waves VALUES
   ('w1006a', 1006, 0, 2, 3, 1, 'shade', 1.3, 1.3, 3, 1),
   ('w1006b', 1006, 0, 6, 3, 2, 'golem', 1.3, 1.4, 3, 2),
   ('w5001a', 5001, 1, 2, 2, 1, 'wisp', 1.2, 1.2, 4, 3),
-  ('w5002a', 5002, 1, 2, 3, 2, 'golem', 1.3, 1.4, 5, 3);
+  ('w5002a', 5002, 1, 2, 3, 2, 'golem', 1.3, 1.4, 5, 3),
+  ('w5101a', 5101, 1, 2, 2, 1, 'shade', 1.0, 1.0, 5, 1);
 
 CREATE TABLE stage_bosses (id TEXT PRIMARY KEY, stage_id INTEGER, event INTEGER, enemy_id TEXT, line_num INTEGER, pop_value REAL,
   pop_type INTEGER, drop_box_type INTEGER, element INTEGER, battle_level INTEGER, atk_level REAL, hp_level REAL);
@@ -303,7 +304,8 @@ INSERT INTO stage_bosses VALUES
   ('b1005', 1005, 0, 'keeper', 2, 20, 1, 2, 4, 4, 1.2, 1.2),
   ('b1006', 1006, 0, 'golem', 2, 20, 1, 2, 3, 4, 1.3, 1.3),
   ('b5001', 5001, 1, 'spirit', 2, 20, 1, 3, 4, 3, 1.0, 1.0),
-  ('b5002', 5002, 1, 'spirit', 2, 25, 1, 3, 5, 4, 1.2, 1.2);
+  ('b5002', 5002, 1, 'spirit', 2, 25, 1, 3, 5, 4, 1.2, 1.2),
+  ('b5101', 5101, 1, 'golem', 2, 15, 1, 2, 5, 2, 1.0, 1.0);
 
 -- What a drop box holds, one item drawn by weight.
 CREATE TABLE drop_boxes (id INTEGER PRIMARY KEY, type INTEGER, item_category_id INTEGER, master_id INTEGER, quantity INTEGER, weight INTEGER);

@@ -11,7 +11,7 @@ namespace UnityPlayer
 {
     public static class Dump
     {
-        // Active objects, scene by scene; a branch with nothing to show (no text, picture or control) is
+        // Active objects, scene by scene; a branch with nothing to show (no text, picture, control or web view) is
         // left out. `all` shows every object, inactive ones marked.
         public static void Write(TextWriter o, bool all = false)
         {
@@ -43,6 +43,7 @@ namespace UnityPlayer
             foreach (var b in go.GetComponents<Button>()) parts.Add(b.IsInteractable() ? "[button]" : "[button, not interactable]");
             foreach (var t in go.GetComponents<Toggle>()) parts.Add(t.isOn ? "[toggle on]" : "[toggle off]");
             foreach (var f in go.GetComponents<InputField>()) parts.Add($"[input \"{f.text}\"]");
+            foreach (var w in go.GetComponents<UniWebView>()) parts.Add($"[web {w.url}]");
             if (parts.Count == 0 && go.GetComponents<IPointerClickHandler>().Length > 0) parts.Add("[tap]");
             return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
         }

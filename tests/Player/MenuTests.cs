@@ -1,0 +1,47 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests.Player
+{
+    // The menu and the title's account transfer, as a user reaches them.
+    public class MenuTests
+    {
+        [Fact]
+        public void ATransferPasswordFromTheMenuMovesTheUserToANewDevice()
+        {
+            var data = Player.HomeReady();
+            var device = Player.NewFolder();
+            try
+            {
+                var before = Assert.Single(global::GameServer.State.Load(Path.Combine(data, "server")).Users);
+                var menu = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Transfer\nwait 2\nclick Publish\nwait 2\ndump\nquit\n");
+                Assert.Contains($"userId \"{before.Code}\"", menu);
+                var password = Regex.Match(menu, "passField \\[input \"(\\w+)\"\\]").Groups[1].Value;
+                Assert.NotEmpty(password);
+
+                // A new device of the same server: a wrong password is refused, the right one moves the
+                // user, and after the splash the title shows its code and the user logs in to its own profile.
+                Directory.CreateDirectory(Path.Combine(device, "server"));
+                File.Copy(Path.Combine(data, "server", "state.json"), Path.Combine(device, "server", "state.json"));
+                var transfer = Player.Play(device, $"wait 2\nclick InheritedButton\nwait 1\ntype idInput {before.Code}\ntype passInput x{password}\n"
+                                                   + "click InheritedExecute\nwait 1\nclick ok\nwait 2\ndump\nclick ok\nwait 1\n"
+                                                   + $"type passInput {password}\nclick InheritedExecute\nwait 1\nclick ok\nwait 2\ndump\nclick ok\nwait 1\ndump\n"
+                                                   + "wait 6\ndump\nclick TapArea\nwait 4\nclick ok\nwait 20\nclick Menu\nwait 3\nclick Profile\nwait 3\ndump\nquit\n");
+                Assert.Contains("title \"Data transfer failed\"", transfer);
+                Assert.Contains("label \"the ID or the password does not match\"", transfer);
+                Assert.Contains("title \"Data transfer succeeded\"", transfer);
+                Assert.Contains("[App/Scenes/SplashScene]", transfer);
+                Assert.Contains($"userIdArea \"{before.Code}\"", transfer);
+                Assert.Contains($"userName \"{before.Nickname}\"", transfer);
+                var after = Assert.Single(global::GameServer.State.Load(Path.Combine(device, "server")).Users);
+                Assert.NotEqual(before.Uuid, after.Uuid);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+                if (Directory.Exists(device)) Directory.Delete(device, true);
+            }
+        }
+    }
+}

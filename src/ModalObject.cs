@@ -114,17 +114,17 @@ public class ModalObject
             TextData = choice,
             PrefabType = PrefabTypeEnum.GenericButton,
         }).ToArray();
-        return Popup(prefabPath, title, text, null, cancelText, null, () =>
+        var modal = Popup(prefabPath, title, text, null, cancelText, null, () =>
         {
             onCancel?.Invoke();
             onSelect?.Invoke(-1);
-        }, dismissOnTap, buttons)
-            .OnInit((component, success, failure) => { if (component.TryGetValue("ok", out var ok)) ok.gameObject.SetActive(false); })
-            .OnSuccess(component =>
-            {
-                component.TryGetValue(PressedKey, out var pressed);
-                if (pressed != null && int.TryParse(pressed.ComponentName, out var index)) onSelect?.Invoke(index);
-            });
+        }, dismissOnTap, buttons);
+        modal.onInit += (component, success, failure) => { if (component.TryGetValue("ok", out var ok)) ok.gameObject.SetActive(false); };
+        return modal.OnSuccess(component =>
+        {
+            component.TryGetValue(PressedKey, out var pressed);
+            if (pressed != null && int.TryParse(pressed.ComponentName, out var index)) onSelect?.Invoke(index);
+        });
     }
 
     /// <summary>A dialog made of the creator parts: texts and inputs in its first view, buttons in its button row.</summary>
@@ -138,10 +138,11 @@ public class ModalObject
             foreach (var selectable in part.GetComponentsInChildren<Selectable>(true)) selectable.interactable = enable;
     }
 
-    public ModalObject OnInit(OnInitDelegate callback) { onInit += callback; return this; }
-    public ModalObject OnSuccess(OnSuccessDelegate callback) { onSuccess += callback; return this; }
-    public ModalObject OnCancel(OnCancelDelegate callback) { onCancel += callback; return this; }
-    public ModalObject OnClose(OnCloseDelegate callback) { onClose += callback; return this; }
+    // Each sets its callback anew: a dialog shown again (a list's shared confirmation) gets that showing's.
+    public ModalObject OnInit(OnInitDelegate callback) { onInit = callback; return this; }
+    public ModalObject OnSuccess(OnSuccessDelegate callback) { onSuccess = callback; return this; }
+    public ModalObject OnCancel(OnCancelDelegate callback) { onCancel = callback; return this; }
+    public ModalObject OnClose(OnCloseDelegate callback) { onClose = callback; return this; }
     public ModalObject SetPriority(ModalPriority priority) { Priority = priority; return this; }
     public ModalObject OnSetModalMode(ModalMode mode) { this.mode = mode; return this; }
     public ModalObject SetDontDissmissOnTap(bool dontDismiss) { dismissOnTap = !dontDismiss; return this; }

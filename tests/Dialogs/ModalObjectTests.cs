@@ -65,5 +65,23 @@ namespace Tests.Dialogs
             Assert.True(EventSystem.Click(Part("cancel")));
             Assert.Equal(-1, picked);
         }
+
+        [Fact]
+        public void ADialogShownAgainRunsOnlyTheCallbacksOfItsNewShowing()
+        {
+            // One confirmation shared by a list's rows: each showing sets its own text and action.
+            var dialog = new ModalObject("Layouts/Prefabs/Modal/GenericMsgBoxOk");
+            var done = new System.Collections.Generic.List<string>();
+            foreach (var row in new[] { "Kaito", "Hiro" })
+            {
+                dialog.OnInit((component, _, __) => component["label"].FetchComponent<Text>().text = row)
+                    .OnSuccess(_ => done.Add(row))
+                    .ShowPopup();
+                Assert.Equal(row, Text("label"));
+                Assert.True(EventSystem.Click(Part("ok")));
+                Engine.Frame();
+            }
+            Assert.Equal(new[] { "Kaito", "Hiro" }, done);
+        }
     }
 }

@@ -170,7 +170,7 @@ namespace Tests.GameServer
         {
             Assert.Equal("Kaito", (string)client.Ok("GET", "/users/900000001")["user"]["nickname"]);
             var requests = client.Ok("GET", "/my/fellow_requests")["fellow_requests"];
-            Assert.Single(requests.Keys);
+            Assert.Equal(2, requests.Keys.Count);
             client.Ok("PUT", "/my/fellow_requests/" + requests.Keys.First(), new { fellow_request = new { status = 1 } });
             Assert.Equal(1, (int)client.Ok("POST", "/users/900000002/fellow_requests", new { })["fellow_request"]["status"]);
             Assert.Equal(2, (int)client.Ok("POST", "/users/900000003/fellow_requests", new { })["fellow_request"]["status"]);

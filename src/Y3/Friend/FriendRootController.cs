@@ -107,10 +107,10 @@ namespace Y3.Friend
 			var req = new UpdateFellowRequestEntity.Request(id, FellowRequestStatus.ACCEPTED);
 			UpdateFellowRequestEntity.Put(req, res =>
 			{
-				// Both caches must be loaded. The key is from_user.ToString(), and Dictionary.Add
-				// throws if that user is already present.
+				// Both caches must be loaded. Friends are keyed by user id (Dictionary.Add throws if
+				// that user is already present), requests by request id.
 				friendCache.Add(res.fellow_request.from_user.ToString(), res.fellow_request.from_user);
-				requestCahce.Remove(res.fellow_request.from_user.ToString());
+				requestCahce.Remove(res.fellow_request.id.ToString());
 				onSuccess(res.fellow_request);
 			}, ApiErrorCallback, ApiTimeoutCallback);
 		}
@@ -120,8 +120,7 @@ namespace Y3.Friend
 			var req = new UpdateFellowRequestEntity.Request(id, FellowRequestStatus.REJECTED);
 			UpdateFellowRequestEntity.Put(req, res =>
 			{
-				// Reject and delete leave both caches unchanged, so they still hold the user until
-				// a reload with useCache false.
+				// The caller takes the request out of the cached requests (RemoveFellowRequest).
 				onSuccess(res.fellow_request);
 			}, ApiErrorCallback, ApiTimeoutCallback);
 		}
@@ -131,6 +130,7 @@ namespace Y3.Friend
 			var req = new DeleteFriendEntity.Request(userId);
 			DeleteFriendEntity.Delete(req, obj =>
 			{
+				friendCache.Remove(userId);
 				onSuccess();
 			}, ApiErrorCallback, ApiTimeoutCallback);
 		}

@@ -46,7 +46,7 @@ namespace GameServer
             }
         }
 
-        Player FindPlayer(User self, string code) => Players(self).FirstOrDefault(p => p.Code == code) ?? throw new ApiError(404, "E8001", "no user " + code);
+        Player FindPlayer(User self, string code) => Players(self).FirstOrDefault(p => p.Code == code) ?? throw new ApiError(404, "A0201", "no user " + code);
 
         /// <summary>A player's leader: a seed player's leader and support cards, or a user's first deck's leader set.</summary>
         JsonData LeaderCard(Player p)
@@ -123,8 +123,7 @@ namespace GameServer
         void RouteFriends()
         {
             Route("GET", "/users/([-_a-zA-Z0-9]+)", c => Obj("user", UserInfo(c.Segment() == c.User.Code ? SelfPlayer(c.User) : FindPlayer(c.User, c.Segment()))));
-            Route("GET", "/my/fellowships", c => Obj("fellowships", Dict(Players(c.User).Where(p => c.User.Friends.Contains(p.Code)).Select((p, i) => (p, i)),
-                x => x.i + 1, x => UserInfo(x.p))));
+            Route("GET", "/my/fellowships", c => Obj("fellowships", Dict(Players(c.User).Where(p => c.User.Friends.Contains(p.Code)), p => long.Parse(p.Code), UserInfo)));
             Route("DELETE", "/my/fellowships/([-_a-zA-Z0-9]+)", c =>
             {
                 var code = c.Segment();

@@ -222,7 +222,7 @@ CREATE TABLE players (id INTEGER PRIMARY KEY, code TEXT, nickname TEXT, comment 
 INSERT INTO players VALUES
   (1, '900000001', 'Kaito', 'Tea after every battle.', 12, 10022, 30, 1, 10031, 15, 30, 8, 1, 1),
   (2, '900000002', 'Nanami', 'Looking for friends!', 20, 10042, 45, 2, 10012, 30, 5, 15, 0, 1),
-  (3, '900000003', 'Hiro', 'Busy with exams.', 7, 10011, 12, 0, 0, 0, 1440, 3, 0, 0);
+  (3, '900000003', 'Hiro', 'Busy with exams.', 7, 10011, 12, 0, 0, 0, 1440, 3, 1, 0);
 
 -- Club activity: the requests other players post (a sheet, how long it takes, what it pays the one who does it),
 -- and what a sheet the user posts pays back when someone has done it.

@@ -8,17 +8,27 @@ namespace Tests.Player
     public class MenuTests
     {
         [Fact]
-        public void ATransferPasswordFromTheMenuMovesTheUserToANewDevice()
+        public void ANameAndAVolumeSetInTheMenuStayAndATransferPasswordMovesTheUserToANewDevice()
         {
             var data = Player.HomeReady();
             var device = Player.NewFolder();
             try
             {
+                // A new name (on the profile and the server), the BGM muted and saved, a transfer password.
                 var before = Assert.Single(global::GameServer.State.Load(Path.Combine(data, "server")).Users);
-                var menu = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Transfer\nwait 2\nclick Publish\nwait 2\ndump\nquit\n");
+                var menu = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Profile\nwait 3\nclick changeName\nwait 1\ntype input Mika\nclick ok\nwait 2\n"
+                                               + "dump\nclick ok\nwait 1\nclick close\nwait 2\nclick Settings\nwait 2\nclick volumeButton#1\nclick volumeButton#1\nclick Save\nwait 2\n"
+                                               + "click Transfer\nwait 2\nclick Publish\nwait 2\ndump\nquit\n");
+                Assert.Contains("userName \"Mika\"", menu);
+                Assert.Equal("Mika", global::GameServer.State.Load(Path.Combine(data, "server")).Users[0].Nickname);
                 Assert.Contains($"userId \"{before.Code}\"", menu);
                 var password = Regex.Match(menu, "passField \\[input \"(\\w+)\"\\]").Groups[1].Value;
                 Assert.NotEmpty(password);
+
+                // After a restart the BGM is still muted (the SE as it was).
+                var settings = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Settings\nwait 2\ndump\nquit\n");
+                Assert.Matches("bgmSlider\\s+volumeLabelPanel\\s+volumeLabel \"0\"", settings);
+                Assert.Matches("seSlidder\\s+volumeLabelPanel\\s+volumeLabel \"50\"", settings);
 
                 // A new device of the same server: a wrong password is refused, the right one moves the
                 // user, and after the splash the title shows its code and the user logs in to its own profile.
@@ -33,7 +43,7 @@ namespace Tests.Player
                 Assert.Contains("title \"Data transfer succeeded\"", transfer);
                 Assert.Contains("[App/Scenes/SplashScene]", transfer);
                 Assert.Contains($"userIdArea \"{before.Code}\"", transfer);
-                Assert.Contains($"userName \"{before.Nickname}\"", transfer);
+                Assert.Contains("userName \"Mika\"", transfer);
                 var after = Assert.Single(global::GameServer.State.Load(Path.Combine(device, "server")).Users);
                 Assert.NotEqual(before.Uuid, after.Uuid);
             }

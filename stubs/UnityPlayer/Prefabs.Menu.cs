@@ -46,8 +46,6 @@ namespace UnityPlayer
             },
             ["SoundSettingItem"] = c => Children(c, "volumeImage", 3, null),
             ["TransferPage"] = c => { Button(c, "Publish", "OnPublish"); Button(c, "Close", "OnClose"); },
-            // The splash's logo (the transfer restarts through it), unless another part gave the splash its panels.
-            ["SplashSceneController"] = c => { if (((Array)Field(c.GetType(), "panels").GetValue(c)).Length == 0) Children(c, "panels", 1, (p, i) => Set(p, "pagingEnable", false)); },
             // The support dialog's close button is the dialog's cancel part.
             ["DRAVILOR.UI.SupportWebViewDialog"] = c => ((Button)Field(c.GetType(), "closeButton").GetValue(c)).onClick.AddListener(() =>
             {

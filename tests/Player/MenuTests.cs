@@ -37,7 +37,7 @@ namespace Tests.Player
                 var transfer = Player.Play(device, $"wait 2\nclick InheritedButton\nwait 1\ntype idInput {before.Code}\ntype passInput x{password}\n"
                                                    + "click InheritedExecute\nwait 1\nclick ok\nwait 2\ndump\nclick ok\nwait 1\n"
                                                    + $"type passInput {password}\nclick InheritedExecute\nwait 1\nclick ok\nwait 2\ndump\nclick ok\nwait 1\ndump\n"
-                                                   + "wait 6\ndump\nclick TapArea\nwait 4\nclick ok\nwait 20\nclick Menu\nwait 3\nclick Profile\nwait 3\ndump\nquit\n");
+                                                   + "wait 14\ndump\nclick TapArea\nwait 4\nclick ok\nwait 20\nclick Menu\nwait 3\nclick Profile\nwait 3\ndump\nquit\n");
                 Assert.Contains("title \"Data transfer failed\"", transfer);
                 Assert.Contains("label \"the ID or the password does not match\"", transfer);
                 Assert.Contains("title \"Data transfer succeeded\"", transfer);

@@ -86,6 +86,15 @@ namespace GameServer
                 {
                     set.Bundles.Add(Bundle(type, "scenario_common/" + bg, new Dictionary<string, byte[]> { [bg + ".png"] = Array.Empty<byte>() }, "GK"));
                 }
+                // So is each actor's Live2D model (Live2DModelData.Load: its model.json, the moc and texture that names).
+                foreach (var actor in ScriptCues(scripts, "actor", 0).Keys.Select(a => a.Split(':')[0]).Distinct())
+                {
+                    var model = Obj("model", actor + ".moc", "textures", new[] { "model_tex/" + actor + ".png" }, "motions", Obj());
+                    set.Bundles.Add(Bundle(type, "scenario_common/" + actor, new Dictionary<string, byte[]>
+                    {
+                        ["model.json"] = Encoding.UTF8.GetBytes(model.ToJson()), [actor + ".moc"] = Array.Empty<byte>(), [actor + ".png"] = Array.Empty<byte>(),
+                    }, "GK"));
+                }
             }
             else if (type.StartsWith("scenario/"))
             {

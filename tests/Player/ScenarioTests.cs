@@ -33,7 +33,7 @@ namespace Tests.Player
             try
             {
                 var output = Player.Play(data, Player.ToHome + "click Story\nwait 3\nclick StagePrefab(Clone)#1\nwait 3\n"
-                    + "click BaseQuest(Clone)#1\nwait 3\ndump\nclick OK\nwait 5\ndump\nclick Next\nwait 3\ndump\nclick Next\nwait 3\ndump\n"
+                    + "click BaseQuest(Clone)#1\nwait 3\ndump\nclick OK\nwait 6\ndump\nclick Next\nwait 4\ndump\nclick Next\nwait 4\ndump\n"
                     + "click openMenuButton\nwait 1\nclick Log\nwait 1\ndump\nclick Close\nwait 1\nclick Skip\nwait 8\ndump\nquit\n");
                 Assert.Contains("シナリオデータダウンロード", After(output, "BaseQuest(Clone)#1"));
                 var shown = new[] { After(output, "OK"), After(output, "Next"), After(output, "Next", 2) };

@@ -36,26 +36,6 @@ namespace UnityPlayer
                 Panel("SplashMentePanel", "Mente");
                 Set(c, "panels", Typed(shown));
             },
-            // A dialog of two tabs (the news: the updates and the known faults): its left and right toggles
-            // are the two pages of its tab bar, the left one on first; each one's labels take its title.
-            ["Y3.UI.DoubleTabDialog"] = c =>
-            {
-                var tab = Part(c, "toggleTab");
-                if (!tab) return;
-                foreach (Transform old in tab) UnityEngine.Object.DestroyImmediate(old.gameObject);
-                foreach (var (field, page) in new[] { ("leftButton", 0), ("rightButton", 1) })
-                {
-                    var toggle = (Toggle)Field(c.GetType(), field).GetValue(c);
-                    var panel = toggle.transform.parent;
-                    toggle.transform.SetParent(tab, false);
-                    UnityEngine.Object.DestroyImmediate(panel.gameObject);
-                    var y3 = toggle.gameObject.AddComponent(Game("Y3Toggle"));
-                    // Its toggle is the one it sits on (as its Awake takes it), not a blank one.
-                    UnityEngine.Object.DestroyImmediate(toggle.transform.Find("TogglePanel").gameObject);
-                    Set(y3, "PageNo", page);
-                }
-                Set(tab.GetComponent(Game("ToggleTab")), "firstActiveToggle", Field(c.GetType(), "leftButton").GetValue(c));
-            },
         };
     }
 }

@@ -200,6 +200,7 @@ namespace GameServer
             Add("battle/character_common", "BattleCharacterAnimatorBase.controller");
             Add("battle/enemy_common");
             Add("character/sd");
+            Add("battle/model_common");
             foreach (var e in Master.Rows("SELECT DISTINCT enemy_type FROM enemies"))
             {
                 long type = e.Long("enemy_type");

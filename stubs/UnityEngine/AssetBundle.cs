@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.AssetBundle and Caching. The stand-in's bundle format is a zip of named files:
 // an asset is found by its entry name, its file name, or its file name without the extension (case
 // ignored, as Unity matches names). A TextAsset is the file's bytes; any other type is a blank
-// placeholder (an empty prefab for GameObject and components).
+// placeholder (an empty prefab for GameObject and components; another asset is handed to the host with its
+// entry name, as Resources does, so the host can fill in what it held).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +65,7 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset(files[key]) { name = short_ };
             else if (type == typeof(GameObject)) o = Engine.PlaceholderPrefab(short_);
             else if (typeof(Component).IsAssignableFrom(type)) o = Engine.PlaceholderPrefab(short_).GetComponent(type);
-            else o = type.IsAbstract ? null : Engine.Blank(type, short_);
+            else if ((o = type.IsAbstract ? null : Engine.Blank(type, short_)) != null) Engine.AssetMade(key, o);
             return loaded[(key, type)] = o;
         }
 

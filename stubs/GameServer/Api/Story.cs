@@ -199,7 +199,7 @@ namespace GameServer
                         "hp_level", boss.Double("hp_level"), "enemy", EnemyJson(boss.Str("enemy_id"))) })),
                 "enemies", Arr(enemyIds.Select(EnemyJson).ToList()),
                 "wave_timelines", Arr(waves.Select(w => Obj("id", w.Str("id"), "pop_time", w.Double("pop_time"), "battle_level", w.Int("battle_level"),
-                    "line_num", w.Int("line_num"), "drop_box_type", w.LongOrNull("drop_box_type"), "enemy_id", w.Str("enemy_id"), "atk_level", w.Double("atk_level"),
+                    "line_num", w.Int("line_num"), "drop_box_type", w.LongOrNull("drop_box_type") ?? 0L, "enemy_id", w.Str("enemy_id"), "atk_level", w.Double("atk_level"),
                     "hp_level", w.Double("hp_level"), "element", w.Int("element"))).ToList()),
                 "tree_hp", SettingInt("battle_tree_hp"));
         }

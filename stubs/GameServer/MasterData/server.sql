@@ -275,19 +275,19 @@ INSERT INTO enemy_skills (enemy_id, kind, skill_id, level, weight, interval) VAL
   ('keeper', 'active', 1, 3, 1.0, 12), ('keeper', 'passive', 1, 2, 0, 0),
   ('spirit', 'active', 2, 3, 1.0, 10), ('golem', 'passive', 3, 1, 0, 0);
 
--- The waves of each stage (event 1 for the special stages): when an enemy appears, on which lane, how strong,
--- and the drop box it leaves when destroyed. element is Battle.BattleMain.AttributeType (RED 1, BLUE 2, GREEN 3,
+-- The waves of each stage (event 1 for the special stages): when an enemy appears,
+-- on which lane (0-2), how strong, and the drop box it leaves when destroyed. element is Battle.BattleMain.AttributeType (RED 1, BLUE 2, GREEN 3,
 -- YELLOW 4, PURPLE 5; the battle's enums are not in the build yet, so their numbers stand here).
 CREATE TABLE stage_waves (id TEXT PRIMARY KEY, stage_id INTEGER, event INTEGER, pop_time REAL, battle_level INTEGER, line_num INTEGER,
   enemy_id TEXT, atk_level REAL, hp_level REAL, element INTEGER, drop_box_type INTEGER);
 INSERT INTO stage_waves VALUES
   ('w1002a', 1002, 0, 2, 1, 1, 'shade', 1.0, 1.0, 1, 1),
   ('w1002b', 1002, 0, 6, 1, 2, 'wisp', 1.0, 1.0, 1, NULL),
-  ('w1002c', 1002, 0, 10, 2, 3, 'shade', 1.1, 1.2, 1, 1),
+  ('w1002c', 1002, 0, 10, 2, 0, 'shade', 1.1, 1.2, 1, 1),
   ('w1003a', 1003, 0, 2, 2, 2, 'golem', 1.0, 1.0, 2, 2),
   ('w1003b', 1003, 0, 8, 2, 1, 'wisp', 1.1, 1.1, 1, NULL),
   ('w1004a', 1004, 0, 2, 2, 1, 'wisp', 1.1, 1.1, 2, 1),
-  ('w1004b', 1004, 0, 5, 2, 3, 'shade', 1.2, 1.2, 2, 1),
+  ('w1004b', 1004, 0, 5, 2, 0, 'shade', 1.2, 1.2, 2, 1),
   ('w1005a', 1005, 0, 3, 3, 2, 'golem', 1.2, 1.3, 4, 2),
   ('w1006a', 1006, 0, 2, 3, 1, 'shade', 1.3, 1.3, 3, 1),
   ('w1006b', 1006, 0, 6, 3, 2, 'golem', 1.3, 1.4, 3, 2),

@@ -1,0 +1,123 @@
+// Prefab and scene content of the battle part of the game (prepare, the battle scene, its results): the
+// background's sprite that the stage's replaces, the ability areas under their controller, a character's
+// search areas, the buttons the Inspector wired, as the battle's controllers use them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public static partial class SceneTable
+    {
+        static readonly Dictionary<string, Action<Component>> battle = new Dictionary<string, Action<Component>>
+        {
+            // The background's sprite, which the stage's replaces, and the three ability areas as children of their controller.
+            ["Battle.BattleMain.BattleMainSceneController"] = c =>
+            {
+                var field = (Component)BattleGet(c, "fieldManager");
+                ((Component)BattleGet(field, "BGAnimator")).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
+                var areas = (Component)BattleGet(c, "battleAbilityAreaCtr");
+                foreach (var area in areas.GetComponentsInChildren(c.GetType().Assembly.GetType("Battle.BattleMain.BattleAbilityArea"), true)) area.transform.SetParent(areas.transform);
+                // The announcements (the battle's start, a boss) are off until shown; each one's animation turns it off at its end.
+                foreach (var cutIn in new[] { "AnnounceCutInBattleStart", "AnnounceCutInBossBattle", "AnnounceCutInBossVertexBattle" })
+                {
+                    var go = (GameObject)BattleGet(c, cutIn);
+                    go.SetActive(false);
+                    go.AddComponent<BattleAnimationEnd>();
+                }
+            },
+            // The skill gauge's ten pieces and the skill buttons' four places (a pair's order).
+            ["SAGaugeManager"] = c => Set(c, "piecePositions", BattleSlots(c, "piece", 10).Select(g => g.transform).ToArray()),
+            ["SAButtonContainer"] = c =>
+            {
+                Set(c, "saButtonPos", BattleSlots(c, "saButtonPos", 4));
+                Prefab(c, "buttonPrefab", "Prefabs/Battle/SAButton");
+            },
+            // A skill button: a frame for each of the five attributes, a piece for each cost of one to five.
+            ["SAButtonManager"] = c =>
+            {
+                Art(c, "frameSprites", 5);
+                Set(c, "SAConsumedPieces", BattleSlots(c, "SAConsumedPiece", 5).ToArray());
+            },
+            // The skill experience drop: a root for each of its four sizes.
+            ["SkillExpDropController"] = c => Set(c, "roots", BattleSlots(c, "root", 4).ToArray()),
+            // A character's view is the one on its own object (it finds its character beside it).
+            ["Battle.BattleMain.PlayerChara"] = c => BattleBeside(c, "view"),
+            // A character's and an enemy's search areas: one set of move and attack areas for each attack type (none, short, middle, long).
+            ["PlayerCharaSearchAreaController"] = c => BattleAreas(c, "PlayerCharaSearchArea", "PlayerCharaSearchAttackArea"),
+            ["EnemySearchAreaController"] = c => BattleAreas(c, "EnemySearchArea", "EnemySearchAttackArea"),
+            // An enemy's view sits right under it (it finds its enemy as its parent); it has attacked no one yet.
+            ["Battle.BattleMain.Enemy"] = c =>
+            {
+                var view = (Component)BattleGet(c, "view");
+                var panel = view.transform.parent;
+                view.transform.SetParent(c.transform, false);
+                UnityEngine.Object.DestroyImmediate(panel.gameObject);
+                BattleNone(c, "LastAttackChara");
+            },
+        };
+
+        // What the battle's bundles held: the characters' base animator controller has nine motions (idle,
+        // run, attack and damage both ways, and dying), which each character's own override.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleAssets = new Dictionary<string, Action<UnityEngine.Object>>
+        {
+            ["BattleCharacterAnimatorBase.controller"] = a => Art(a, "m_Clips", 9),
+        };
+
+        // An animation that turns its object off when it ends (two seconds after the object is shown).
+        sealed class BattleAnimationEnd : MonoBehaviour
+        {
+            float shown;
+            void OnEnable() => shown = Time.time;
+            void Update() { if (Time.time - shown >= 2f) gameObject.SetActive(false); }
+        }
+
+        static object BattleGet(object o, string field) => Field(o.GetType(), field).GetValue(o);
+
+        // A field that the prefab pointed at a component on the object itself, not at a child of its own.
+        static void BattleBeside(Component c, string field)
+        {
+            var child = (Component)BattleGet(c, field);
+            UnityEngine.Object.DestroyImmediate(child.transform.parent.gameObject);
+            Set(c, field, c.GetComponent(Field(c.GetType(), field).FieldType));
+        }
+
+        // Places that a prefab laid out as its children.
+        static List<GameObject> BattleSlots(Component c, string name, int count) => Enumerable.Range(0, count).Select(i =>
+        {
+            var go = new GameObject(name + i, typeof(RectTransform));
+            go.transform.SetParent(c.transform, false);
+            return go;
+        }).ToList();
+
+        static void BattleAreas(Component c, string move, string attack)
+        {
+            var set = Field(c.GetType(), "searcheAreas").FieldType.GetGenericArguments()[0];
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(set));
+            for (int i = 0; i < 4; i++)
+            {
+                var s = Activator.CreateInstance(set);
+                Set(s, "Move", BattleArea(c, "move" + i, move));
+                Set(s, "Attack", BattleArea(c, "attack" + i, attack));
+                list.Add(s);
+            }
+            Set(c, "searcheAreas", list);
+        }
+
+        // A reference the prefab left empty.
+        static void BattleNone(Component c, string field)
+        {
+            UnityEngine.Object.DestroyImmediate(((Component)BattleGet(c, field)).transform.parent.gameObject);
+            Set(c, field, null);
+        }
+
+        static Component BattleArea(Component parent, string name, string type)
+        {
+            var go = new GameObject(name, typeof(SpriteRenderer));
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent(parent.GetType().Assembly.GetType(type));
+        }
+    }
+}

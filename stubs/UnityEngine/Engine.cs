@@ -93,6 +93,7 @@ namespace UnityEngine
             while (posted.TryDequeue(out var a)) Guard(a, null);
             LoadPendingScenes();
             RunStarts();
+            TriggerStep.Step(objects);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && mb.isActiveAndEnabled) SendIfDefined(mb, "Update");
             StepRoutines(false);
@@ -132,6 +133,7 @@ namespace UnityEngine
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear(); invokes.Clear();
             pendingLoads.Clear(); loaded.Clear(); sceneTable.Clear(); active = null; while (posted.TryDequeue(out _)) { }
+            TriggerStep.Reset();
             dontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
             time = unscaledTime = 0; timeScale = 1f; lastTick = -1; FrameCount = 0; QuitRequested = false;
             Resources.ClearCache();

@@ -43,11 +43,18 @@ namespace UnityPlayer
             },
             // The skill experience drop: a root for each of its four sizes.
             ["SkillExpDropController"] = c => Set(c, "roots", BattleSlots(c, "root", 4).ToArray()),
+            // A damage number: a text for each digit, each in a holder of its own.
+            ["Battle.BattleMain.DamageCounter"] = c => Set(c, "texts", BattleSlots(c, "digit", 5).Select(d =>
+            {
+                var text = new GameObject("text", typeof(RectTransform)).AddComponent<Text>();
+                text.transform.SetParent(d.transform, false);
+                return text;
+            }).ToList()),
             // A character's view is the one on its own object (it finds its character beside it).
             ["Battle.BattleMain.PlayerChara"] = c => BattleBeside(c, "view"),
             // A character's and an enemy's search areas: one set of move and attack areas for each attack type (none, short, middle, long).
-            ["PlayerCharaSearchAreaController"] = c => BattleAreas(c, "PlayerCharaSearchArea", "PlayerCharaSearchAttackArea"),
-            ["EnemySearchAreaController"] = c => BattleAreas(c, "EnemySearchArea", "EnemySearchAttackArea"),
+            ["PlayerCharaSearchAreaController"] = c => BattleAreas(c, "PlayerCharaSearchArea", "PlayerCharaSearchAttackArea", -1),
+            ["EnemySearchAreaController"] = c => BattleAreas(c, "EnemySearchArea", "EnemySearchAttackArea", 1),
             // An enemy's view sits right under it (it finds its enemy as its parent); it has attacked no one yet.
             ["Battle.BattleMain.Enemy"] = c =>
             {
@@ -64,6 +71,13 @@ namespace UnityPlayer
         static readonly Dictionary<string, Action<UnityEngine.Object>> battleAssets = new Dictionary<string, Action<UnityEngine.Object>>
         {
             ["BattleCharacterAnimatorBase.controller"] = a => Art(a, "m_Clips", 9),
+            // A cell of the battle's grid is a trigger as big as the cell (2.4 wide, a lane 1.44 high).
+            ["Prefabs/Battle/BattleMain/GridPos"] = a =>
+            {
+                var cell = ((GameObject)a).AddComponent<BoxCollider2D>();
+                cell.isTrigger = true;
+                cell.size = new Vector2(2.4f, 1.44f);
+            },
         };
 
         // An animation that turns its object off when it ends (two seconds after the object is shown).
@@ -92,15 +106,31 @@ namespace UnityPlayer
             return go;
         }).ToList();
 
-        static void BattleAreas(Component c, string move, string attack)
+        // Each set's areas are triggers: the move area a circle, the attack area a lane-high band reaching
+        // one, two or three cells ahead (a character faces the enemies' side, an enemy the tree's); type 0
+        // (none) reaches around it.
+        static void BattleAreas(Component c, string move, string attack, float ahead)
         {
             var set = Field(c.GetType(), "searcheAreas").FieldType.GetGenericArguments()[0];
             var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(set));
             for (int i = 0; i < 4; i++)
             {
                 var s = Activator.CreateInstance(set);
-                Set(s, "Move", BattleArea(c, "move" + i, move));
-                Set(s, "Attack", BattleArea(c, "attack" + i, attack));
+                var m = BattleArea(c, "move" + i, move);
+                var circle = m.gameObject.AddComponent<CircleCollider2D>();
+                circle.isTrigger = true;
+                circle.radius = 2.4f;
+                Set(s, "Move", m);
+                var a = BattleArea(c, "attack" + i, attack);
+                if (i == 0) a.gameObject.AddComponent<CircleCollider2D>().radius = 2.4f;
+                else
+                {
+                    var band = a.gameObject.AddComponent<BoxCollider2D>();
+                    band.size = new Vector2(1.2f + 2.4f * i, 1f);
+                    band.offset = new Vector2(ahead * band.size.x / 2, 0);
+                }
+                a.GetComponent<Collider2D>().isTrigger = true;
+                Set(s, "Attack", a);
                 list.Add(s);
             }
             Set(c, "searcheAreas", list);

@@ -189,5 +189,13 @@ namespace UnityEngine
             var local = new Vector3((p.x / pixelWidth * 2 - 1) * halfH * aspect, (p.y / pixelHeight * 2 - 1) * halfH, p.z);
             return transform.position + transform.rotation * local;
         }
+
+        // A world point into screen pixels (z = distance from the camera), the inverse of ScreenToWorldPoint.
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float halfH = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+            return new Vector3((local.x / (halfH * aspect) + 1) / 2 * pixelWidth, (local.y / halfH + 1) / 2 * pixelHeight, local.z);
+        }
     }
 }

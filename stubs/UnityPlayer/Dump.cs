@@ -70,6 +70,15 @@ namespace UnityPlayer
             return all.Where(g => g.name == name).Concat(all.Where(g => g.name != name && Named(g, name)));
         }
 
+        // Any active object by its name (NAME#N: the Nth so named, in the dump's order), for a drag's ends.
+        public static GameObject Object(string name)
+        {
+            int hash = name.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0 && Active().All(g => g.name != name))
+                return Active().Where(g => g.name == name.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
+            return Active().FirstOrDefault(g => g.name == name);
+        }
+
         public static GameObject Field(string name)
         {
             var all = Active().Where(g => g.GetComponents<InputField>().Length > 0).ToList();

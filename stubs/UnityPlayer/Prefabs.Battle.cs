@@ -20,6 +20,13 @@ namespace UnityPlayer
                 ((Component)BattleGet(field, "BGAnimator")).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
                 var areas = (Component)BattleGet(c, "battleAbilityAreaCtr");
                 foreach (var area in areas.GetComponentsInChildren(c.GetType().Assembly.GetType("Battle.BattleMain.BattleAbilityArea"), true)) area.transform.SetParent(areas.transform);
+                // The scene's camera is orthographic and sized by the battle's camera scaler.
+                Engine.Post(() =>
+                {
+                    var camera = c.gameObject.scene.GetRootGameObjects().SelectMany(g => g.GetComponents<Camera>()).First();
+                    camera.orthographic = true;
+                    camera.gameObject.AddComponent(c.GetType().Assembly.GetType("BattleCameraScaller"));
+                });
                 // The announcements (the battle's start, a boss) are off until shown; each one's animation turns it off at its end.
                 foreach (var cutIn in new[] { "AnnounceCutInBattleStart", "AnnounceCutInBossBattle", "AnnounceCutInBossVertexBattle" })
                 {

@@ -8,6 +8,8 @@
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
 //                      (NAME#N: the Nth object of that name in the dump's order)
 //   type NAME TEXT     sets an InputField's text and ends the edit
+//   drag FROM TO       drags the object FROM onto the object TO (names as in `dump all`, NAME#N as for click):
+//                      the event system's drag, and the finger goes down on FROM, moves to TO and lets go there
 //   wait SECONDS       lets the game run that long before the next command
 //   quit               (end of input quits too)
 using System;
@@ -43,6 +45,8 @@ namespace UnityPlayer
         readonly string dataDir;
         public GameServer.Server Server { get; private set; }
         float waitUntil;
+        // What the finger does before a coming frame: (the frame count it waits for, the move).
+        readonly System.Collections.Generic.List<(int frame, Action act)> later = new System.Collections.Generic.List<(int, Action)>();
         bool quit;
 
         public Player(string dataDir, TextWriter output)
@@ -92,6 +96,7 @@ namespace UnityPlayer
                     if (commands.TryTake(out var line)) { Execute(line); continue; }
                     if (commands.IsCompleted) break;
                 }
+                foreach (var due in later.Where(l => Engine.FrameCount >= l.frame).ToList()) { later.Remove(due); due.act(); }
                 Engine.Frame();
                 int rest = (int)((1f / 60f - (Time.realtimeSinceStartup - start)) * 1000);
                 if (rest > 0) Thread.Sleep(rest);
@@ -122,14 +127,30 @@ namespace UnityPlayer
                     output.WriteLine(field != null && UnityEngine.EventSystems.EventSystem.Type(field, words.Length > 1 ? words[1] : "")
                         ? $"typed into {words[0]}" : $"no input field: {words[0]}");
                     break;
+                case "drag":
+                    var ends = arg.Split(' ', 2);
+                    var (from, to) = (Finder.Object(ends[0]), ends.Length > 1 ? Finder.Object(ends[1]) : null);
+                    if (from == null || to == null) { output.WriteLine($"nothing to drag: {arg}"); break; }
+                    Vector2 a = OnScreen(from), b = OnScreen(to);
+                    UnityEngine.EventSystems.EventSystem.Drag(from, b - a);
+                    output.WriteLine($"dragged {ends[0]} to {ends[1]}");
+                    // Down on FROM the next frame, moved to TO the frame after, let go there the one after that.
+                    Engine.SetPointer(a, true);
+                    int now = Engine.FrameCount;
+                    later.Add((now + 1, () => Engine.SetPointer(b, true)));
+                    later.Add((now + 2, () => Engine.SetPointer(b, false)));
+                    break;
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, wait SECONDS, quit"); break;
+                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, drag FROM TO, wait SECONDS, quit"); break;
             }
             output.Flush();
         }
+
+        // Where the main camera shows an object on the screen.
+        static Vector2 OnScreen(GameObject go) => Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
 
         static void Press(Vector2 at)
         {

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         internal static void Step(List<GameObject> objects)
         {
-            var all = objects.Where(g => !g.destroyed && g.activeInHierarchy)
+            var all = objects.Where(g => !g.destroyed && !g.asset && g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (var a in all)

@@ -35,6 +35,22 @@ namespace UnityPlayer
                     go.AddComponent<BattleAnimationEnd>();
                 }
             },
+            // The warnings of an enemy coming, one a lane.
+            ["Battle.BattleMain.BattleUI"] = c => Set(c, "enemyEmergenceAnime", BattleSlots(c, "enemyEmergence", 3).Select(g => g.AddComponent<Animator>()).ToList()),
+            // An HP bar's colours, one set for each attribute (red, blue, green, yellow, purple).
+            ["Battle.BattleMain.HpBarController"] = c =>
+            {
+                var set = Field(c.GetType(), "colors").FieldType.GetGenericArguments()[0];
+                var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(set));
+                foreach (var color in new[] { Color.red, Color.blue, Color.green, Color.yellow, Color.magenta })
+                {
+                    var one = Activator.CreateInstance(set);
+                    Set(one, "Border", color);
+                    Set(one, "Gauge", color);
+                    list.Add(one);
+                }
+                Set(c, "colors", list);
+            },
             // The skill gauge's ten pieces and the skill buttons' four places (a pair's order).
             ["SAGaugeManager"] = c => Set(c, "piecePositions", BattleSlots(c, "piece", 10).Select(g => g.transform).ToArray()),
             ["SAButtonContainer"] = c =>
@@ -138,6 +154,9 @@ namespace UnityPlayer
                 }
                 a.GetComponent<Collider2D>().isTrigger = true;
                 Set(s, "Attack", a);
+                // Off until the owner picks its set.
+                m.gameObject.SetActive(false);
+                a.gameObject.SetActive(false);
                 list.Add(s);
             }
             Set(c, "searcheAreas", list);

@@ -297,7 +297,7 @@ INSERT INTO stage_waves VALUES
 CREATE TABLE stage_bosses (id TEXT PRIMARY KEY, stage_id INTEGER, event INTEGER, enemy_id TEXT, line_num INTEGER, pop_value REAL,
   pop_type INTEGER, drop_box_type INTEGER, element INTEGER, battle_level INTEGER, atk_level REAL, hp_level REAL);
 INSERT INTO stage_bosses VALUES
-  ('b1002', 1002, 0, 'golem', 2, 20, 1, 2, 1, 2, 1.0, 1.0),
+  ('b1002', 1002, 0, 'golem', 2, 4, 1, 2, 1, 2, 1.0, 1.0),
   ('b1003', 1003, 0, 'keeper', 2, 20, 1, 2, 1, 3, 1.0, 1.0),
   ('b1004', 1004, 0, 'golem', 2, 15, 1, 2, 2, 3, 1.1, 1.1),
   ('b1005', 1005, 0, 'keeper', 2, 20, 1, 2, 4, 4, 1.2, 1.2),

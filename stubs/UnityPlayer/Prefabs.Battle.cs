@@ -51,6 +51,19 @@ namespace UnityPlayer
                 }
                 Set(c, "colors", list);
             },
+            // The win result: its three pairs' panels, the five places of the winners' models, a tap that ends the battle.
+            ["Battle.BattleResult.BattleResultWinController"] = c => Button(c, "Next", "OnBattleEnd"),
+            ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c =>
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(Field(c.GetType(), "pairs").FieldType);
+                var pair = (Component)Resources.Load("Prefabs/Battle/BattleResult/PairPanel", Field(c.GetType(), "pairs").FieldType.GetGenericArguments()[0]);
+                for (int i = 0; i < 3; i++) list.Add(((GameObject)UnityEngine.Object.Instantiate(pair.gameObject, c.transform)).GetComponent(pair.GetType()));
+                Set(c, "pairs", list);
+            },
+            ["BattleWinAnimationController"] = c => Set(c, "charaModelRoot", BattleSlots(c, "charaModelRoot", 5).ToArray()),
+            // A result's figure shows its number as it is; a dropped item has its three rarity stars.
+            ["Battle.BattleResult.UI.FormatText"] = c => Set(c, "formatStr", "{0}"),
+            ["Battle.BattleResult.UI.BattleResultTreasureItemInfo"] = c => Set(c, "stars", BattleSlots(c, "star", 3)),
             // The skill gauge's ten pieces and the skill buttons' four places (a pair's order).
             ["SAGaugeManager"] = c => Set(c, "piecePositions", BattleSlots(c, "piece", 10).Select(g => g.transform).ToArray()),
             ["SAButtonContainer"] = c =>

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests.Player
+{
+    // A quest battle from the story's stage start, as a user plays it.
+    public class BattleTests
+    {
+        static global::GameServer.User User(string data) => global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
+
+        [Fact]
+        public void AStoryStageIsWonByTheUsersMovesAndItsResultIsTheServersAndTheStageIsCleared()
+        {
+            var data = Player.HomeReady();
+            try
+            {
+                // The user has read the first stage's scenario, which opens the battle of the second.
+                var state = global::GameServer.State.Load(Path.Combine(data, "server"));
+                state.Users[0].Stages.Add(new global::GameServer.StageProgress { StageId = 1001, Finished = true, ClearCount = 1 });
+                state.Save(Path.Combine(data, "server"));
+                var before = User(data);
+                var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#2\nwait 2\nclick ok\nwait 4\n"
+                                               + "click selectButton\nwait 4\nclick scenarioToggle\nclick attackButton\nwait 1\nclick ok\nwait 10\ndump\n"
+                                               + "drag PlayerPair(Clone)#1 pos_1_6\nwait 20\ndump\nwait 70\ndump\nclick Next\nwait 5\ndump\nquit\n");
+                var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
+                Assert.Equal(2, dumps.Length);
+                var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");
+                // The battle runs: its timer, the boss coming after the enemies the pairs beat, their damage.
+                Assert.Contains("timeText \"1:", battle[0]);
+                Assert.Contains("badgeText \"4\"", battle[0]);
+                Assert.DoesNotContain("badgeText \"4\"", battle[1]);
+                Assert.Contains("DamageCount(Clone)\n              digit0\n                text \"", battle[1]);
+                // The win result: the experience and money the server gave for the stage.
+                var after = User(data);
+                var win = dumps[1].Split("clicked Next");
+                Assert.Contains($"addExpText \"{after.Exp - before.Exp}\"", win[0]);
+                Assert.Contains($"addMoneyText \"{after.Money - before.Money}\"", win[0]);
+                // Back on the story's stage map, the stage cleared and its rewards held.
+                Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", win[1]);
+                Assert.Contains(after.Stages, s => s.StageId == 1002 && s.Finished);
+                Assert.True(after.Exp > before.Exp);
+                Assert.True(after.EnhancementItems.Sum(i => i.Quantity) > before.EnhancementItems.Sum(i => i.Quantity));
+                Assert.DoesNotContain(after.Transactions, t => t.TargetId == 1002 && !t.Settled);
+            }
+            finally { Directory.Delete(data, true); }
+        }
+    }
+}

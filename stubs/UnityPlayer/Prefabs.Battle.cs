@@ -36,7 +36,14 @@ namespace UnityPlayer
                 }
             },
             // The warnings of an enemy coming, one a lane.
-            ["Battle.BattleMain.BattleUI"] = c => Set(c, "enemyEmergenceAnime", BattleSlots(c, "enemyEmergence", 3).Select(g => g.AddComponent<Animator>()).ToList()),
+            // The pause and speed buttons call the battle's controller.
+            ["Battle.BattleMain.BattleUI"] = c =>
+            {
+                Set(c, "enemyEmergenceAnime", BattleSlots(c, "enemyEmergence", 3).Select(g => g.AddComponent<Animator>()).ToList());
+                var game = c.GetType().Assembly.GetType("Battle.BattleMain.BattleMainSceneController");
+                foreach (var (button, method) in new[] { ("pauseBtn", "ButtonPause"), ("speedUpBtn", "ToggleGameSpeed") })
+                    ((Button)BattleGet(c, button)).onClick.AddListener(() => game.GetMethod(method).Invoke(game.GetProperty("GameController").GetValue(null), null));
+            },
             // An HP bar's colours, one set for each attribute (red, blue, green, yellow, purple).
             ["Battle.BattleMain.HpBarController"] = c =>
             {

@@ -149,8 +149,8 @@ namespace Y3.Tutorial
 
 		public void MoveTo ()
 		{
-			// States before Battle1_2 resume at Battle1_2.
-			var state = (int)currentState < (int)TutorialState.Battle1_2 ? TutorialState.Battle1_2 : (TutorialState)currentState;
+			// States before ADV (a new user past the terms and the name) start at the opening scenario.
+			var state = (int)currentState < (int)TutorialState.ADV ? TutorialState.ADV : (TutorialState)currentState;
 			MoveTo (state);
 		}
 

@@ -172,13 +172,11 @@ namespace Y3.Scene
                 var leaving = r.mode == LoadSceneMode.Single ? Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).ToList() : pageScenes.ToList();
                 pageScenes.Clear();
                 foreach (var scene in leaving) Leave(scene, type);
-                if (r.mode == LoadSceneMode.Single)
-                {
-                    // The scenes' transitions end before the new scene replaces them all.
-                    var end = Time.realtimeSinceStartup + (r.immediately ? 0f : SceneTransitionRoot.FadeSeconds + 0.1f);
-                    while (leaving.Any(s => s.isLoaded) && Time.realtimeSinceStartup < end) yield return null;
-                    overlayScenes.Clear();
-                }
+                // The scenes' transitions end before the new scene replaces them (so what the new scene makes
+                // doesn't go into a leaving scene that is still the active one).
+                var end = Time.realtimeSinceStartup + (r.immediately ? 0f : SceneTransitionRoot.FadeSeconds + 0.1f);
+                while (leaving.Any(s => s.isLoaded) && Time.realtimeSinceStartup < end) yield return null;
+                if (r.mode == LoadSceneMode.Single) overlayScenes.Clear();
             }
             var op = SceneManager.LoadSceneAsync(ScenePath(r.path), r.mode);
             loading.Add(r);

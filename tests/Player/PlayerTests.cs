@@ -13,11 +13,11 @@ namespace Tests.Player
             var data = Player.NewFolder();
             try
             {
-                // A new user: the title, a tap, the terms, a name, the download; then the tutorial's first scene.
+                // A new user: the title, a tap, the terms, a name, the download; then the tutorial's first scene (the opening scenario).
                 var first = Player.Play(data, "wait 2\ndump\nclick TapArea\nwait 4\nclick ok\nwait 3\ntype input Aki\nclick ok\nwait 2\nclick ok\n"
                                        + "wait 4\nclick ok\nwait 20\ndump all\nquit\n");
                 Assert.Contains("applicationVersion \"ver. 1.0.0\"", first);
-                Assert.Contains("[App/Scenes/Battle/BattlePrepareScene]", first);
+                Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", first);
                 var state = global::GameServer.State.Load(Path.Combine(data, "server"));
                 var user = Assert.Single(state.Users);
                 Assert.Equal("Aki", user.Nickname);

@@ -58,8 +58,10 @@ namespace Y3.UI {
 	        // The old root is destroyed before a new one is built, so repeated ON calls never
 	        // stack overlays.
 	        Instance.Kill();
-	        Instance.Create();
+	        // Active first: Create finds the new root's canvas and button among active objects (OFF leaves
+	        // the holder inactive).
 	        Instance.gameObject.SetActive(true);
+	        Instance.Create();
 	        IsModal = isModal;
 	    }
 

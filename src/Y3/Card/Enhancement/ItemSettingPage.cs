@@ -365,6 +365,8 @@ namespace Y3.Card.Enhancement
 
         public void SetTutorial()
         {
+            // The item's tap calls this before the page has appeared (and set its controller).
+            this.controller = GetSceneRootController<CardEnhancementSceneRootController>();
             controller.NextUI(maxButton.gameObject, () =>
             {	
                 controller.NextUI(submit.gameObject, null);

@@ -20,8 +20,10 @@ namespace Tests.Player
                 Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", scenario);
                 Assert.Contains("uiText \"Spring in Kirameki. The last train has just left.\"", scenario);
                 // The scenario's end is the tutorial's battle step, kept by the server; the battle made of the
-                // tutorial's own data (its cards and stage) loads.
-                Assert.Contains("[BattleMainScene]", output.Substring(output.LastIndexOf("clicked Next")));
+                // tutorial's own data (its cards and stage) loads and opens with its first hint.
+                var battle = output.Substring(output.LastIndexOf("clicked Next"));
+                Assert.Contains("[BattleMainScene]", battle);
+                Assert.Contains("description \"Your pairs walk up the lanes and fight the enemies they meet.\"", battle);
                 var user = global::GameServer.State.Load(Path.Combine(data, "server")).Users.Single();
                 Assert.Equal((int)Y3.Tutorial.TutorialState.Battle, user.TutorialProgress);
                 Assert.True(user.Tutee);

@@ -86,7 +86,8 @@ namespace Y3.Card
 
 		internal override void StartTutorial(TutorialSendData data)
 		{
-			// Picks which nav button the tutorial highlights from the tutorial state. State 610
+			// Picks which nav button the tutorial highlights from the tutorial state: enhancement (2),
+			// evolution (3) up to the gacha, the deck (1) from the gacha's result on. State 610
 			// depends on whether there is scene history. For states above 910, index stays -1, and
 			// indexing the button array then throws.
 			int num = (int)TutorialRootController.CurrentState;
@@ -99,7 +100,7 @@ namespace Y3.Card
 			{
 				index = ((SceneTransfer.History.Count != 0) ? 3 : 2);
 			}
-			else if (num <= 710)
+			else if (num < 710)
 			{
 				index = 3;
 			}

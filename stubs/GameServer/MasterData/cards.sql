@@ -82,22 +82,22 @@ INSERT INTO cards (id, image_id, base_card_id, character_id, name, nickname, lea
    0, 0, 0, 0.5, 0.5, 200, 80, 'c05_get', 'c05_home_1', '', '', 'c05_skill', 0, 0, '', 0),
   -- The tutorial's own cards (Y3/Tutorial/TutorialData.cs names their ids): 100010 is enhanced and evolves to
   -- 100011 at its max level 15, 100020 is the friend gacha's draw, 100040 and 100050 fill the deck.
-  (100010, 10011, 100010, 1, 'Aki Hoshino', 'Morning Star', 1, 1, 1, enum_of('Range', 'Near'), 1, 3, 1, 15, enum_of('Element', 'Red'), 8, 10,
+  (100010, 10011, 100010, 1, 'Aki Hoshino', 'Morning Star', 1, 1, 1, enum_of('Range', 'Near'), enum_of('CardRarity', 'R'), 3, 1, 15, enum_of('Element', 'Red'), 8, 10,
    enum_of('CardRarity', 'R'), 900, 2400, 300, 800, 10, 30, 10, 40, 40, 70, 10, 30, 50, 80, 1, 100011, 1, 1, 2,
    0, 0, 50, 0.5, 0.5, 100, 40, 'c01_get', 'c01_home_1', 'c01_home_2', '', 'c01_skill', 0, 0, '', 0),
-  (100011, 10012, 100010, 1, 'Aki Hoshino', 'Bright Star', 1, 1, 1, enum_of('Range', 'Near'), 1, 3, 1, 40, enum_of('Element', 'Red'), 9, 12,
+  (100011, 10012, 100010, 1, 'Aki Hoshino', 'Bright Star', 1, 1, 1, enum_of('Range', 'Near'), enum_of('CardRarity', 'R'), 3, 1, 40, enum_of('Element', 'Red'), 9, 12,
    enum_of('CardRarity', 'R'), 1100, 3000, 380, 1000, 12, 36, 12, 48, 45, 78, 12, 36, 55, 88, 2, 100012, 2, 1, 2,
    0, 0, 80, 0.5, 0.5, 150, 60, 'c01_get', 'c01_home_1', 'c01_home_2', 'c01_home_3', 'c01_skill', 0, 0, '', 0),
-  (100012, 10013, 100010, 1, 'Aki Hoshino', 'Shining Star', 1, 1, 1, enum_of('Range', 'Near'), 1, 3, 1, 50, enum_of('Element', 'Red'), 10, 14,
+  (100012, 10013, 100010, 1, 'Aki Hoshino', 'Shining Star', 1, 1, 1, enum_of('Range', 'Near'), enum_of('CardRarity', 'R'), 3, 1, 50, enum_of('Element', 'Red'), 10, 14,
    enum_of('CardRarity', 'R'), 1300, 3600, 450, 1200, 14, 42, 14, 56, 50, 86, 14, 42, 60, 96, 0, 0, 3, 1, 2,
    0, 0, 0, 0.5, 0.5, 200, 80, 'c01_get', 'c01_home_1', 'c01_home_2', 'c01_home_3', 'c01_skill', 0, 0, '', 0),
-  (100020, 10021, 100020, 2, 'Mira Kato', 'Quiet Bow', 2, 2, 2, enum_of('Range', 'Far'), 1, 2, 1, 40, enum_of('Element', 'Blue'), 10, 12,
+  (100020, 10021, 100020, 2, 'Mira Kato', 'Quiet Bow', 2, 2, 2, enum_of('Range', 'Far'), enum_of('CardRarity', 'N'), 2, 1, 40, enum_of('Element', 'Blue'), 10, 12,
    enum_of('CardRarity', 'N'), 800, 2600, 400, 1100, 20, 50, 20, 60, 50, 85, 20, 50, 30, 60, 0, 0, 1, 2, 3,
    4, 0, 0, 0.5, 0.5, 120, 60, 'c02_get', 'c02_home_1', 'c02_home_2', '', 'c02_skill', 0, 0, '', 0),
-  (100040, 10041, 100040, 4, 'Sora Ito', 'Storm Blade', 1, 1, 1, enum_of('Range', 'Near'), 1, 5, 1, 50, enum_of('Element', 'Yellow'), 14, 18,
+  (100040, 10041, 100040, 4, 'Sora Ito', 'Storm Blade', 1, 1, 1, enum_of('Range', 'Near'), enum_of('CardRarity', 'N'), 5, 1, 50, enum_of('Element', 'Yellow'), 14, 18,
    enum_of('CardRarity', 'N'), 1200, 4000, 600, 1700, 30, 70, 30, 80, 60, 95, 30, 70, 50, 85, 0, 0, 1, 3, 4,
    4, 4, 0, 0.6, 0.6, 250, 120, 'c04_get', 'c04_home_1', 'c04_home_2', 'c04_home_3', 'c04_skill', 0, 0, '', 0),
-  (100050, 10051, 100050, 5, 'Yui Mori', 'Green Leaf', 2, 3, 3, enum_of('Range', 'Middle'), 1, 1, 1, 30, enum_of('Element', 'Violet'), 7, 10,
+  (100050, 10051, 100050, 5, 'Yui Mori', 'Green Leaf', 2, 3, 3, enum_of('Range', 'Middle'), enum_of('CardRarity', 'N'), 1, 1, 30, enum_of('Element', 'Violet'), 7, 10,
    enum_of('CardRarity', 'N'), 850, 2300, 320, 820, 15, 40, 15, 45, 45, 75, 15, 40, 45, 75, 0, 0, 1, 2, 1,
    0, 0, 0, 0.5, 0.5, 100, 40, 'c05_get', 'c05_home_1', '', '', 'c05_skill', 0, 0, '', 0);
 

@@ -146,8 +146,9 @@ namespace UnityPlayer
                     break;
                 case "scene":
                     // A scene of the build list by name, as the editor's play button starts one: the game's own
-                    // loader loads it alone and hands its root controller nothing.
-                    if (SceneBuildIndex.SceneIndex.ContainsKey(arg)) Y3.Scene.SceneTransfer.LoadSceneSingle(arg);
+                    // loader loads it alone (by its path where it has one, as the code names the scenes it loads)
+                    // and hands its root controller nothing.
+                    if (SceneBuildIndex.SceneIndex.ContainsKey(arg)) Y3.Scene.SceneTransfer.LoadSceneSingle(SceneTable.PathOf(arg) ?? arg);
                     output.WriteLine(SceneBuildIndex.SceneIndex.ContainsKey(arg) ? $"loading {arg}" : $"no scene in the build list: {arg}");
                     break;
                 case "quit": quit = true; break;

@@ -24,7 +24,7 @@ namespace Tests.Player
                                         + "click nextButton\nwait 1\nclick closeButton\n" + Repeat("wait 5\nclick closeButton\n", 8)
                                         // A pair sent to the middle lane; the boss's hint; the pairs gathered in the boss's lane.
                                         + "drag PlayerPair(Clone)#1 pos_1_6\n" + Repeat("wait 4\nclick black\n", 8) + ToBossLane
-                                        + Repeat("wait 4\nclick black\n", 5) + ToBossLane + Repeat("wait 5\nclick black\n", 6) + "dump\nquit\n");
+                                        + Repeat("wait 4\nclick black\n", 5) + ToBossLane + Repeat("wait 5\nclick black\n", 12) + "dump\nquit\n");
                 var scenario = output.Split("clicked Next")[0];
                 Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", scenario);
                 Assert.Contains("uiText \"Spring in Kirameki. The last train has just left.\"", scenario);

@@ -16,9 +16,9 @@ namespace UnityPlayer
             // The background's sprite, which the stage's replaces, and the three ability areas as children of their controller.
             ["Battle.BattleMain.BattleMainSceneController"] = c =>
             {
-                var field = (Component)BattleGet(c, "fieldManager");
-                ((Component)BattleGet(field, "BGAnimator")).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
-                var areas = (Component)BattleGet(c, "battleAbilityAreaCtr");
+                var field = (Component)StoryGet(c, "fieldManager");
+                ((Component)StoryGet(field, "BGAnimator")).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
+                var areas = (Component)StoryGet(c, "battleAbilityAreaCtr");
                 foreach (var area in areas.GetComponentsInChildren(c.GetType().Assembly.GetType("Battle.BattleMain.BattleAbilityArea"), true)) area.transform.SetParent(areas.transform);
                 // The scene's camera is orthographic and sized by the battle's camera scaler.
                 Engine.Post(() =>
@@ -30,7 +30,7 @@ namespace UnityPlayer
                 // The announcements (the battle's start, a boss) are off until shown; each one's animation turns it off at its end.
                 foreach (var cutIn in new[] { "AnnounceCutInBattleStart", "AnnounceCutInBossBattle", "AnnounceCutInBossVertexBattle" })
                 {
-                    var go = (GameObject)BattleGet(c, cutIn);
+                    var go = (GameObject)StoryGet(c, cutIn);
                     go.SetActive(false);
                     go.AddComponent<BattleAnimationEnd>();
                 }
@@ -42,7 +42,7 @@ namespace UnityPlayer
                 Set(c, "enemyEmergenceAnime", BattleSlots(c, "enemyEmergence", 3).Select(g => g.AddComponent<Animator>()).ToList());
                 var game = c.GetType().Assembly.GetType("Battle.BattleMain.BattleMainSceneController");
                 foreach (var (button, method) in new[] { ("pauseBtn", "ButtonPause"), ("speedUpBtn", "ToggleGameSpeed") })
-                    ((Button)BattleGet(c, button)).onClick.AddListener(() => game.GetMethod(method).Invoke(game.GetProperty("GameController").GetValue(null), null));
+                    ((Button)StoryGet(c, button)).onClick.AddListener(() => game.GetMethod(method).Invoke(game.GetProperty("GameController").GetValue(null), null));
             },
             // An HP bar's colours, one set for each attribute (red, blue, green, yellow, purple).
             ["Battle.BattleMain.HpBarController"] = c =>
@@ -101,7 +101,7 @@ namespace UnityPlayer
             // An enemy's view sits right under it (it finds its enemy as its parent); it has attacked no one yet.
             ["Battle.BattleMain.Enemy"] = c =>
             {
-                var view = (Component)BattleGet(c, "view");
+                var view = (Component)StoryGet(c, "view");
                 var panel = view.transform.parent;
                 view.transform.SetParent(c.transform, false);
                 UnityEngine.Object.DestroyImmediate(panel.gameObject);
@@ -131,12 +131,10 @@ namespace UnityPlayer
             void Update() { if (Time.time - shown >= 2f) gameObject.SetActive(false); }
         }
 
-        static object BattleGet(object o, string field) => Field(o.GetType(), field).GetValue(o);
-
         // A field that the prefab pointed at a component on the object itself, not at a child of its own.
         static void BattleBeside(Component c, string field)
         {
-            var child = (Component)BattleGet(c, field);
+            var child = (Component)StoryGet(c, field);
             UnityEngine.Object.DestroyImmediate(child.transform.parent.gameObject);
             Set(c, field, c.GetComponent(Field(c.GetType(), field).FieldType));
         }
@@ -185,7 +183,7 @@ namespace UnityPlayer
         // A reference the prefab left empty.
         static void BattleNone(Component c, string field)
         {
-            UnityEngine.Object.DestroyImmediate(((Component)BattleGet(c, field)).transform.parent.gameObject);
+            UnityEngine.Object.DestroyImmediate(((Component)StoryGet(c, field)).transform.parent.gameObject);
             Set(c, field, null);
         }
 

@@ -15,7 +15,7 @@ namespace UnityPlayer
             // Home's present and mission badges are pictures.
             ["Y3.Home.HomeSceneRootController"] = c =>
             {
-                foreach (var badge in new[] { "presentBadge", "missionBadge" }) ((Image)Field(c.GetType(), badge).GetValue(c)).sprite = HomeArt(badge);
+                foreach (var badge in new[] { "presentBadge", "missionBadge" }) ((Image)Field(c.GetType(), badge).GetValue(c)).sprite = StoryArt(badge);
             },
             // The two-tab dialog: its left and right buttons are the tabs of its ToggleTab (pages 0 and 1,
             // each with its label), the left one on first.
@@ -51,12 +51,5 @@ namespace UnityPlayer
                 if (Field(gauge.GetType(), "text").GetValue(gauge) == null) Set(gauge, "text", Engine.AddPlaceholderChild(gauge.transform, "text").AddComponent<Text>());
             },
         };
-
-        static Sprite HomeArt(string name)
-        {
-            var s = (Sprite)Activator.CreateInstance(typeof(Sprite), true);
-            s.name = name;
-            return s;
-        }
     }
 }

@@ -46,6 +46,7 @@ namespace UnityPlayer
         readonly string dataDir;
         public GameServer.Server Server { get; private set; }
         float waitUntil;
+        string waitFor;
         // What the finger does before a coming frame: (the frame count it waits for, the move).
         readonly System.Collections.Generic.List<(int frame, Action act)> later = new System.Collections.Generic.List<(int, Action)>();
         bool quit;
@@ -92,8 +93,15 @@ namespace UnityPlayer
             while (!quit && !Engine.QuitRequested)
             {
                 var start = Time.realtimeSinceStartup;
+                if (waitFor != null && (Finder.Clickable(waitFor).Any() || Finder.Object(waitFor) != null))
+                {
+                    output.WriteLine($"found {waitFor}");
+                    (waitFor, waitUntil) = (null, start);
+                }
                 if (start >= waitUntil)
                 {
+                    if (waitFor != null) output.WriteLine($"not found: {waitFor}");
+                    waitFor = null;
                     if (commands.TryTake(out var line)) { Execute(line); continue; }
                     if (commands.IsCompleted) break;
                 }
@@ -144,6 +152,12 @@ namespace UnityPlayer
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
                     break;
+                case "waitfor":
+                    // Until an active object (or a control so labelled) of that name is there, for at most SECONDS.
+                    var (name, most) = (arg.Substring(0, arg.LastIndexOf(' ')), arg.Substring(arg.LastIndexOf(' ') + 1));
+                    waitFor = name;
+                    waitUntil = Time.realtimeSinceStartup + float.Parse(most, System.Globalization.CultureInfo.InvariantCulture);
+                    break;
                 case "scene":
                     // A scene of the build list by name, as the editor's play button starts one: the game's own
                     // loader loads it alone (by its path where it has one, as the code names the scenes it loads)
@@ -152,7 +166,7 @@ namespace UnityPlayer
                     output.WriteLine(SceneBuildIndex.SceneIndex.ContainsKey(arg) ? $"loading {arg}" : $"no scene in the build list: {arg}");
                     break;
                 case "quit": quit = true; break;
-                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, drag FROM TO, wait SECONDS, scene NAME, quit"); break;
+                default: output.WriteLine("commands: dump [all], click NAME, type NAME TEXT, drag FROM TO, wait SECONDS, waitfor NAME SECONDS, scene NAME, quit"); break;
             }
             output.Flush();
         }

@@ -17,7 +17,10 @@ namespace UnityPlayer
             ["Battle.BattleMain.BattleMainSceneController"] = c =>
             {
                 var field = (Component)StoryGet(c, "fieldManager");
-                ((Component)StoryGet(field, "BGAnimator")).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
+                var bg = (Component)StoryGet(field, "BGAnimator");
+                bg.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Textures/BattleTemp/bg/btl_bg_00");
+                // The background shakes when an enemy reaches the tree.
+                bg.gameObject.AddComponent(c.GetType().Assembly.GetType("BGSoundWaveToggle"));
                 var areas = (Component)StoryGet(c, "battleAbilityAreaCtr");
                 foreach (var area in areas.GetComponentsInChildren(c.GetType().Assembly.GetType("Battle.BattleMain.BattleAbilityArea"), true)) area.transform.SetParent(areas.transform);
                 // The scene's camera is orthographic and sized by the battle's camera scaler.
@@ -60,6 +63,12 @@ namespace UnityPlayer
             },
             // The win result: its three pairs' panels, the five places of the winners' models, a tap that ends the battle.
             ["Battle.BattleResult.BattleResultWinController"] = c => Button(c, "Next", "OnBattleEnd"),
+            // The lose result's choices: fight again, back to the story, or to the club (the cards).
+            ["Battle.BattleResult.BattleResultLoseController"] = c =>
+            {
+                foreach (var (button, method) in new[] { ("Retry", "OnRetryBattle"), ("Return", "OnGotoStory"), ("Club", "OnGotoClub") })
+                    StoryButton((GameObject)StoryGet(c, "buttons"), button, c, method);
+            },
             ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c =>
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(Field(c.GetType(), "pairs").FieldType);

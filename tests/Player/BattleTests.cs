@@ -10,19 +10,28 @@ namespace Tests.Player
     {
         static global::GameServer.User User(string data) => global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
 
+        // From Home to the battle of the story's second stage, the user's own deck and the first supporter.
+        const string ToBattle = "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#2\nwait 2\nclick ok\nwait 4\n"
+                              + "click selectButton\nwait 4\nclick scenarioToggle\nclick attackButton\nwait 1\nclick ok\nwait 10\n";
+
+        // A user on Home who has read the first stage's scenario, which opens the battle of the second.
+        static string SecondStageOpen()
+        {
+            var data = Player.HomeReady();
+            var state = global::GameServer.State.Load(Path.Combine(data, "server"));
+            state.Users[0].Stages.Add(new global::GameServer.StageProgress { StageId = 1001, Finished = true, ClearCount = 1 });
+            state.Save(Path.Combine(data, "server"));
+            return data;
+        }
+
         [Fact]
         public void AStoryStageIsWonByTheUsersMovesAndItsResultIsTheServersAndTheStageIsCleared()
         {
-            var data = Player.HomeReady();
+            var data = SecondStageOpen();
             try
             {
-                // The user has read the first stage's scenario, which opens the battle of the second.
-                var state = global::GameServer.State.Load(Path.Combine(data, "server"));
-                state.Users[0].Stages.Add(new global::GameServer.StageProgress { StageId = 1001, Finished = true, ClearCount = 1 });
-                state.Save(Path.Combine(data, "server"));
                 var before = User(data);
-                var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#2\nwait 2\nclick ok\nwait 4\n"
-                                               + "click selectButton\nwait 4\nclick scenarioToggle\nclick attackButton\nwait 1\nclick ok\nwait 10\ndump\n"
+                var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
                                                + "drag PlayerPair(Clone)#1 pos_1_6\nwait 20\ndump\nwait 70\ndump\nclick Next\nwait 5\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
@@ -43,6 +52,32 @@ namespace Tests.Player
                 Assert.True(after.Exp > before.Exp);
                 Assert.True(after.EnhancementItems.Sum(i => i.Quantity) > before.EnhancementItems.Sum(i => i.Quantity));
                 Assert.DoesNotContain(after.Transactions, t => t.TargetId == 1002 && !t.Settled);
+            }
+            finally { Directory.Delete(data, true); }
+        }
+
+        [Fact]
+        public void AStoryStageIsLostWhenTheBossReachesTheTreeAndItsResultLeavesTheStageUncleared()
+        {
+            var data = SecondStageOpen();
+            try
+            {
+                var before = User(data);
+                // The pairs go to the top lane, one a cell, away from the boss's lane (2): it walks through to the tree.
+                var output = Player.Play(data, Player.ToHome + ToBattle + "drag PlayerPair(Clone)#1 pos_0_5\nwait 1\ndrag PlayerPair(Clone)#2 pos_0_6\nwait 1\n"
+                                               + "drag PlayerPair(Clone)#3 pos_0_7\nwait 1\ndrag PlayerPair(Clone)#4 pos_0_9\nwaitfor Return 180\ndump\nclick Return\nwaitfor SelectStagePage 20\ndump\nquit\n");
+                var dumps = output.Split("\n[App/Scenes/Battle/BattleResultLoseScene]");
+                Assert.Equal(2, dumps.Length);
+                var lose = dumps[1].Split("clicked Return");
+                // The lose result's hint, then back on the story's stage map.
+                Assert.Contains("hintText \"", lose[0]);
+                Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", lose[1]);
+                // The server settled the quest as a defeat: nothing cleared, nothing given.
+                var after = User(data);
+                Assert.DoesNotContain(after.Stages, s => s.StageId == 1002);
+                Assert.Contains(after.Transactions, t => t.TargetId == 1002 && t.Settled);
+                Assert.Equal(1, after.Count("battle_defeats"));
+                Assert.Equal((before.Exp, before.Money), (after.Exp, after.Money));
             }
             finally { Directory.Delete(data, true); }
         }

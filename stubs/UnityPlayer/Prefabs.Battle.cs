@@ -61,14 +61,21 @@ namespace UnityPlayer
                 }
                 Set(c, "colors", list);
             },
-            // The win result: its three pairs' panels, the five places of the winners' models, a tap that ends the battle.
-            ["Battle.BattleResult.BattleResultWinController"] = c => Button(c, "Next", "OnBattleEnd"),
+            // The win result: its three pairs' panels, the five places of the winners' models, a tap that ends the battle,
+            // the supporter panel's button that asks the supporter to be friends.
+            ["Battle.BattleResult.BattleResultWinController"] = c =>
+            {
+                Button(c, "Next", "OnBattleEnd");
+                StoryButton(((Component)StoryGet(StoryGet(c, "friendResultCtr"), "requestButton")).gameObject, null, c, "OnFriendRequestSend");
+            },
             // The lose result's choices: fight again, back to the story, or to the club (the cards).
             ["Battle.BattleResult.BattleResultLoseController"] = c =>
             {
                 foreach (var (button, method) in new[] { ("Retry", "OnRetryBattle"), ("Return", "OnGotoStory"), ("Club", "OnGotoClub") })
                     StoryButton((GameObject)StoryGet(c, "buttons"), button, c, method);
             },
+            // The supporter panel's card is a card thumbnail made from the thumbnails' prefab.
+            ["Battle.BattleResult.UI.BattleResultFriendCharacterInfo"] = c => Prefab(c, "cardThumbnailPrefab", CardThumbnail.prefabPath),
             ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c =>
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(Field(c.GetType(), "pairs").FieldType);

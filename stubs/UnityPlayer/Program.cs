@@ -47,6 +47,7 @@ namespace UnityPlayer
         public GameServer.Server Server { get; private set; }
         float waitUntil;
         string waitFor;
+        int dragEnds;
         // What the finger does before a coming frame: (the frame count it waits for, the move).
         readonly System.Collections.Generic.List<(int frame, Action act)> later = new System.Collections.Generic.List<(int, Action)>();
         bool quit;
@@ -98,7 +99,7 @@ namespace UnityPlayer
                     output.WriteLine($"found {waitFor}");
                     (waitFor, waitUntil) = (null, start);
                 }
-                if (start >= waitUntil)
+                if (start >= waitUntil && Engine.FrameCount >= dragEnds)
                 {
                     if (waitFor != null) output.WriteLine($"not found: {waitFor}");
                     waitFor = null;
@@ -148,6 +149,8 @@ namespace UnityPlayer
                     int now = Engine.FrameCount;
                     later.Add((now + 1, () => Engine.SetPointer(b, true)));
                     later.Add((now + 2, () => Engine.SetPointer(b, false)));
+                    // The next command waits for the finger to lift, so that drags in a row are each one of their own.
+                    dragEnds = now + 3;
                     break;
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);

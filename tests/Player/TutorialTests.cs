@@ -11,20 +11,30 @@ namespace Tests.Player
 
         static string Repeat(string commands, int times) => string.Concat(Enumerable.Repeat(commands, times));
 
+        // A step: its button (or what shows it ready) is there, it settles, it is clicked.
+        static string Tap(string name, string ready = null) => $"waitfor {ready ?? name} 30\nwait 0.5\nclick {name}\n";
+
+        static string Taps(params string[] names) => string.Concat(names.Select(n => Tap(n)));
+
+        // The title takes a tap once its version check is back.
+        const string Title = "waitfor TapArea 30\nwait 2\nclick TapArea\n";
+
         [Fact]
-        public void ANewUserPlaysTheOpeningScenarioAndWinsTheTutorialBattleToHome()
+        public void ANewUserPlaysTheTutorialFromTheOpeningScenarioThroughTheBattleAndTheCardStepsToTheDeck()
         {
             var data = Player.NewFolder();
             try
             {
-                // The title, the terms, a name, the download; the opening scenario's four lines and its end.
-                var output = Player.Play(data, "wait 2\nclick TapArea\nwait 4\nclick ok\nwait 3\ntype input Aki\nclick ok\nwait 2\nclick ok\n"
-                                        + "wait 4\nclick ok\nwait 15\ndump\n" + string.Concat(Enumerable.Repeat("click Next\nwait 1.5\n", 7)) + "wait 8\ndump\n"
+                // The title, the terms, a name, the download; the opening scenario (its first line typed out), its four lines and its end.
+                var output = Player.Play(data, Title + Tap("ok", "RegulationAgreePopup(Clone)") + "waitfor InputNamePopup(Clone) 30\ntype input Aki\nclick ok\n"
+                                        + Tap("ok", "GenericMsgBoxOkCancel(Clone)") + Tap("ok", "GenericMsgBoxOk(Clone)")
+                                        + "waitfor Next 60\nwait 3\ndump\n" + Repeat("click Next\nwaitfor BattleMainSceneController 1.5\n", 12)
                                         // The first hint's two pages; the boss count's hint comes with the first enemy down.
-                                        + "click nextButton\nwait 1\nclick closeButton\n" + Repeat("wait 5\nclick closeButton\n", 8)
-                                        // A pair sent to the middle lane; the boss's hint; the pairs gathered in the boss's lane.
-                                        + "drag PlayerPair(Clone)#1 pos_1_6\n" + Repeat("wait 4\nclick black\n", 8) + ToBossLane
-                                        + Repeat("wait 4\nclick black\n", 5) + ToBossLane + Repeat("wait 5\nclick black\n", 12) + "dump\nquit\n");
+                                        + "waitfor _baseDialog(Clone) 60\ndump\nclick nextButton\nwait 0.5\nclick closeButton\nwait 1\n"
+                                        + "waitfor _baseDialog(Clone) 90\nwait 0.5\nclick closeButton\nwait 1\n"
+                                        // A pair sent to the middle lane; the boss's hint; the pairs gathered in the boss's lane until it falls.
+                                        + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor _baseDialog(Clone) 90\nwait 0.5\nclick closeButton\n"
+                                        + Repeat(ToBossLane + "waitfor HomeSceneRootController 15\n", 6) + "waitfor TutorialBaseDialog(Clone) 30\ndump\nquit\n");
                 var scenario = output.Split("clicked Next")[0];
                 Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", scenario);
                 Assert.Contains("uiText \"Spring in Kirameki. The last train has just left.\"", scenario);
@@ -39,6 +49,22 @@ namespace Tests.Player
                 Assert.Contains("description \"This is your home. From here you can go anywhere.\"", home);
                 var user = global::GameServer.State.Load(Path.Combine(data, "server")).Users.Single();
                 Assert.Equal((int)Y3.Tutorial.TutorialState.Home, user.TutorialProgress);
+                Assert.True(user.Tutee);
+
+                // Started again on Home: the card hub, the enhancement of the tutorial's card with its noodles and its result,
+                // its evolution, its cutscene (a tap counts once it has played) and result.
+                output = Player.Play(data, Title + Taps("Next", "Close", "Card(Clone)", "CardEnhancement", "CardThumbnail(Clone):#0", "Next", "Close",
+                                                        "SelectItemCell(Clone):#0", "maxButton", "submit", "ok(Clone)", "Close", "Card(Clone)", "CardEvolution",
+                                                        "CardThumbnail(Clone):#0", "Next", "Close", "success(Clone)", "ok(Clone)")
+                                        + "waitfor FullScreenTap(Clone) 30\n" + Repeat("click FullScreenTap(Clone)\nwaitfor ok 1\n", 10)
+                                        // The friend gacha, its draw and result; the card hub's deck list and its pointer.
+                                        + Taps("ok", "Close", "Gacha(Clone)", "Draw 1", "ok(Clone)", "FullScreenTap(Clone)", "Close", "Card(Clone)", "Deck")
+                                        + "waitfor PartyListView(Clone) 30\nwaitfor TutorialCommonUI(Clone) 30\ndump\nquit\n");
+                var deck = output.Substring(output.LastIndexOf("clicked Deck"));
+                Assert.Contains("[App/Scenes/Card/CardScene_Deck]", deck);
+                Assert.Contains("TutorialCommonUI(Clone)\n    activeButtonAreaPanel\n      activeButtonArea\n        bottomButton [button]", deck);
+                user = global::GameServer.State.Load(Path.Combine(data, "server")).Users.Single();
+                Assert.Equal((int)Y3.Tutorial.TutorialState.Deck, user.TutorialProgress);
                 Assert.True(user.Tutee);
             }
             finally { Directory.Delete(data, true); }

@@ -42,7 +42,11 @@ namespace Y3.Deck
 		public DeckSlot MainSlot { get { return mainSlot; } }
 		public DeckSlot SupporterSlot { get { return supporterSlot; } }
 		public DeckSlot[] AccessorySlot { get { return accessorySlots ?? (accessorySlots = new[] { accessorySlot1, accessorySlot2 }); } }
-		public Button BottomButton { get { return bottomButton; } }
+		/// <summary>
+		/// The button under the pair that the deck list's tutorial points at: the supporter's, as
+		/// the tutorial's next page sets a supporter.
+		/// </summary>
+		public Button BottomButton { get { return supporterButton; } }
 
 		public IObservable<Unit> AsDeckButtonObservable()
 		{

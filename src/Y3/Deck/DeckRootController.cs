@@ -1,3 +1,4 @@
+using UniRx;
 using UnityEngine;
 using Y3.Tutorial;
 using Y3.Utils;
@@ -10,8 +11,14 @@ namespace Y3.Deck
         /// <summary>The deck list is up: the tutorial's deck step.</summary>
         internal void UpdateStateLoaded() => TutorialRootController.Instance.ProcessUpdateState(TutorialState.Deck);
 
-        /// <summary>The deck list was opened to set a supporter: the tutorial's support step.</summary>
-        internal void UpdateStateSupportSetting() => TutorialRootController.Instance.ProcessUpdateState(TutorialState.SupportSetting);
+        /// <summary>The deck list is back with the supporter set: the tutorial's support step, whose dialog points on at the story.</summary>
+        internal void UpdateStateSupportSetting()
+        {
+            TutorialRootController.Instance.ProcessUpdateState(TutorialState.SupportSetting);
+            var dialog = transform.GetOrAddComponent<TutorialDialogObject>();
+            dialog.AsDismissPopup().Subscribe(_ => transform.GetOrAddComponent<TutorialCommonUIObject>().FooterShow(TutorialState.Story)).AddTo(gameObject);
+            dialog.ShowPopup(TutorialState.SupportSetting, 500);
+        }
 
         /// <summary>Points the tutorial at the object the player is to tap next.</summary>
         internal void ShowUI(GameObject obj) => transform.GetOrAddComponent<TutorialCommonUIObject>().Show(obj);

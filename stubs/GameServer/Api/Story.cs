@@ -81,7 +81,7 @@ namespace GameServer
         }
 
         IEnumerable<Row> Chapters(User user, bool isEvent) =>
-            Master.Rows("SELECT * FROM " + Prefix(isEvent) + "chapters ORDER BY id").Where(r => !user.Tutee && ChapterReleased(user, r.Long("id"), isEvent));
+            Master.Rows("SELECT * FROM " + Prefix(isEvent) + "chapters ORDER BY id").Where(r => ChapterReleased(user, r.Long("id"), isEvent));
 
         Row OpenChapter(User user, long id, bool isEvent) => Chapters(user, isEvent).FirstOrDefault(r => r.Long("id") == id) ?? throw new ApiError(404, "E3102", "no open chapter " + id);
 

@@ -16,11 +16,14 @@ namespace Tests.Player
 
         static string Taps(params string[] names) => string.Concat(names.Select(n => Tap(n)));
 
+        // A step on a button that the tutorial's pointer holds: the last pointer gone, the next one there.
+        static string Pointed(string name) => $"wait 0.2\nwaitfor TutorialCommonUI(Clone) 30\nclick {name}\n";
+
         // The title takes a tap once its version check is back.
         const string Title = "waitfor TapArea 30\nwait 2\nclick TapArea\n";
 
         [Fact]
-        public void ANewUserPlaysTheTutorialFromTheOpeningScenarioThroughTheBattleAndTheCardStepsToTheDeck()
+        public void ANewUserPlaysTheWholeTutorialToHomeAndASecondStartOpensOnHome()
         {
             var data = Player.NewFolder();
             try
@@ -53,19 +56,40 @@ namespace Tests.Player
 
                 // Started again on Home: the card hub, the enhancement of the tutorial's card with its noodles and its result,
                 // its evolution, its cutscene (a tap counts once it has played) and result.
-                output = Player.Play(data, Title + Taps("Next", "Close", "Card(Clone)", "CardEnhancement", "CardThumbnail(Clone):#0", "Next", "Close",
-                                                        "SelectItemCell(Clone):#0", "maxButton", "submit", "ok(Clone)", "Close", "Card(Clone)", "CardEvolution",
-                                                        "CardThumbnail(Clone):#0", "Next", "Close", "success(Clone)", "ok(Clone)")
-                                        + "waitfor FullScreenTap(Clone) 30\n" + Repeat("click FullScreenTap(Clone)\nwaitfor ok 1\n", 10)
-                                        // The friend gacha, its draw and result; the card hub's deck list and its pointer.
-                                        + Taps("ok", "Close", "Gacha(Clone)", "Draw 1", "ok(Clone)", "FullScreenTap(Clone)", "Close", "Card(Clone)", "Deck")
-                                        + "waitfor PartyListView(Clone) 30\nwaitfor TutorialCommonUI(Clone) 30\ndump\nquit\n");
-                var deck = output.Substring(output.LastIndexOf("clicked Deck"));
-                Assert.Contains("[App/Scenes/Card/CardScene_Deck]", deck);
-                Assert.Contains("TutorialCommonUI(Clone)\n    activeButtonAreaPanel\n      activeButtonArea\n        bottomButton [button]", deck);
+                output = Player.Play(data, Title + Taps("Next", "Close", "Card(Clone)") + Pointed("CardEnhancement") + Pointed("CardThumbnail(Clone):#0")
+                                        + Taps("Next", "Close") + Pointed("SelectItemCell(Clone):#0") + Pointed("maxButton") + Pointed("submit")
+                                        + Taps("ok(Clone)", "Close", "Card(Clone)") + Pointed("CardEvolution") + Pointed("CardThumbnail(Clone):#0")
+                                        + Taps("Next", "Close", "success(Clone)", "ok(Clone)")
+                                        + "waitfor FullScreenTap(Clone) 30\nwait 1\n" + Repeat("click FullScreenTap(Clone)\nwaitfor ok 1\n", 10)
+                                        // The friend gacha, its draw and result; the card hub's deck list and its pointer on pair 2's supporter.
+                                        + Taps("ok", "Close", "Gacha(Clone)") + Pointed("Draw 1") + Taps("ok(Clone)", "FullScreenTap(Clone)", "Close", "Card(Clone)")
+                                        + Pointed("Deck") + "waitfor PartyListView(Clone) 30\n" + Pointed("supporterButton")
+                                        // The drawn card as the supporter, its dialog; the story's first chapter, the stage map's dialog.
+                                        + Pointed("CardThumbnail(Clone):#1") + Pointed("okBtn") + "waitfor closeButton 30\nwait 0.5\ndump\nclick closeButton\n"
+                                        + Tap("Story(Clone)") + Pointed("StagePrefab(Clone)") + "waitfor closeButton 30\nwait 0.5\ndump\nclick closeButton\n"
+                                        // The tutorial over, the footer's Home: the day's login bonuses, then Home.
+                                        + "wait 2\nclick Home\nwaitfor LoginBonusRootController 30\nwait 1\ndump\n" + Taps("Next", "ok", "Next", "ok")
+                                        + "waitfor HomeSceneRootController 30\nwait 2\ndump\nquit\n");
+                var dialogs = output.Split("clicked closeButton");
+                Assert.Contains("description \"Your new card now supports your leader. Next, the story. Tap Story.\"", dialogs[0]);
+                Assert.Contains("description \"Choose a stage and start your story!\"", dialogs[1]);
+                var bonus = output.Substring(output.IndexOf("clicked Home"));
+                Assert.Contains("[App/Scenes/LoginBonus/LoginBonusScene]", bonus);
+                Assert.Contains("daily(Clone)", bonus);
+                home = output.Substring(output.LastIndexOf("[App/Scenes/HomeScene]"));
+                Assert.DoesNotContain("Tutorial", home);
                 user = global::GameServer.State.Load(Path.Combine(data, "server")).Users.Single();
-                Assert.Equal((int)Y3.Tutorial.TutorialState.Deck, user.TutorialProgress);
-                Assert.True(user.Tutee);
+                Assert.Equal((int)Y3.Tutorial.TutorialState.StageFinished, user.TutorialProgress);
+                Assert.False(user.Tutee);
+                Assert.Equal(1, user.CheckinDays);
+
+                // A second start the same day opens on Home, the tutorial not started again.
+                output = Player.Play(data, Title + "waitfor HomeSceneRootController 30\nwait 2\ndump\nquit\n");
+                Assert.Contains("[App/Scenes/HomeScene]", output);
+                Assert.DoesNotContain("Tutorial", output);
+                Assert.DoesNotContain("LoginBonusScene", output);
+                user = global::GameServer.State.Load(Path.Combine(data, "server")).Users.Single();
+                Assert.Equal((int)Y3.Tutorial.TutorialState.StageFinished, user.TutorialProgress);
             }
             finally { Directory.Delete(data, true); }
         }

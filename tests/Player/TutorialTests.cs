@@ -19,8 +19,9 @@ namespace Tests.Player
         // A step on a button that the tutorial's pointer holds: the last pointer gone, the next one there.
         static string Pointed(string name) => $"wait 0.2\nwaitfor TutorialCommonUI(Clone) 30\nclick {name}\n";
 
-        // The title takes a tap once its version check is back.
-        const string Title = "waitfor TapArea 30\nwait 2\nclick TapArea\n";
+        // The title takes a tap once its notices are in and its "touch to start" shows again (the title's Start,
+        // a frame after it is there, hides it while they load).
+        const string Title = "waitfor TapArea 30\nwait 0.5\nwaitfor touchStartTxt 30\nclick TapArea\n";
 
         [Fact]
         public void ANewUserPlaysTheWholeTutorialToHomeAndASecondStartOpensOnHome()

@@ -36,9 +36,10 @@ namespace Tests.Player
                                         // The first hint's two pages; the boss count's hint comes with the first enemy down.
                                         + "waitfor _baseDialog(Clone) 60\ndump\nclick nextButton\nwait 0.5\nclick closeButton\nwait 1\n"
                                         + "waitfor _baseDialog(Clone) 90\nwait 0.5\nclick closeButton\nwait 1\n"
-                                        // A pair sent to the middle lane; the boss's hint; the pairs gathered in the boss's lane until it falls.
+                                        // A pair sent to the middle lane; the boss's hint; the pairs gathered in the boss's lane (once more if it
+                                        // still stands after 45 s: a drag sends the pairs back to that cell, so not more often).
                                         + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor _baseDialog(Clone) 90\nwait 0.5\nclick closeButton\n"
-                                        + Repeat(ToBossLane + "waitfor HomeSceneRootController 15\n", 6) + "waitfor TutorialBaseDialog(Clone) 30\ndump\nquit\n");
+                                        + ToBossLane + "waitfor HomeSceneRootController 45\n" + ToBossLane + "waitfor HomeSceneRootController 60\n" + "waitfor TutorialBaseDialog(Clone) 30\ndump\nquit\n");
                 var scenario = output.Split("clicked Next")[0];
                 Assert.Contains("[App/Scenes/Scenario/ScenarioViewScene]", scenario);
                 Assert.Contains("uiText \"Spring in Kirameki. The last train has just left.\"", scenario);

@@ -15,7 +15,7 @@ namespace UnityPlayer
             // Home's present and mission badges are pictures.
             ["Y3.Home.HomeSceneRootController"] = c =>
             {
-                foreach (var badge in new[] { "presentBadge", "missionBadge" }) ((Image)Field(c.GetType(), badge).GetValue(c)).sprite = StoryArt(badge);
+                foreach (var badge in new[] { "presentBadge", "missionBadge" }) ((Image)StoryGet(c, badge)).sprite = StoryArt(badge);
             },
             // The two-tab dialog: its left and right buttons are the tabs of its ToggleTab (pages 0 and 1,
             // each with its label), the left one on first.

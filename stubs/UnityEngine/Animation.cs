@@ -1,8 +1,11 @@
 // Stand-in for Unity's animation types: Animator and its controllers and clips, and ParticleSystem with its
 // renderer. Nothing moves: an Animator keeps its parameters and the state it was told to play, and a
 // state's time runs with the game clock over the length of its clip, so what the code waits on ends
-// (a blank clip is 0 long: its state is at its end at once). A particle system keeps its settings and
-// playing state and emits no particles.
+// (a blank clip is 0 long: its state is at its end at once). A state is its controller's clip of that name:
+// an enabled animator enters the first clip (the default state), a trigger enters the clip of its name where
+// there is one (the transition it fires), and a clip's events call their functions on the animator's object
+// as the state's time passes them. A particle system keeps its settings and playing state and emits no
+// particles.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +16,33 @@ namespace UnityEngine
     {
         public AnimationClip() { }
         [field: SerializeField] public float length { get; set; }
+        [SerializeField] AnimationEvent[] m_Events = new AnimationEvent[0];
+        public AnimationEvent[] events { get => m_Events.ToArray(); set => m_Events = value ?? new AnimationEvent[0]; }
+        public void AddEvent(AnimationEvent evt) => m_Events = m_Events.Append(evt).ToArray();
+    }
+
+    // A clip's call of a function, by name, on the components of the animator's object at a time in the clip.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
+        public Object objectReferenceParameter;
+
+        internal void Send(GameObject target)
+        {
+            foreach (var mb in target.GetComponents<MonoBehaviour>())
+            {
+                var m = Engine.FindMethod(mb.GetType(), functionName);
+                if (m == null) continue;
+                var p = m.GetParameters().Select(x => x.ParameterType).FirstOrDefault();
+                object arg = p == null ? null : p == typeof(string) ? stringParameter : p == typeof(float) ? floatParameter
+                    : p == typeof(int) ? intParameter : p == typeof(AnimationEvent) ? this : (object)objectReferenceParameter;
+                Engine.Send(mb, functionName, p == null ? null : new[] { arg });
+            }
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -64,13 +94,18 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly HashSet<string> triggers = new HashSet<string>();
         string state = "";
-        float enteredAt;
+        float enteredAt, eventsDoneTo;
+        bool entered;
 
         [SerializeField] RuntimeAnimatorController m_Controller;
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public float speed { get; set; } = 1f;
 
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            if (m_Controller != null && m_Controller.animationClips.Any(c => c != null && c.name == name)) Play(name);
+        }
         public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
@@ -80,6 +115,29 @@ namespace UnityEngine
         {
             state = stateName ?? "";
             enteredAt = Time.time - normalizedTime * Length;
+            eventsDoneTo = normalizedTime * Length - 1e-4f;
+            if (isActiveAndEnabled) entered = true;
+        }
+
+        // Once a frame: enters the default state when the animator comes on, and sends the events of the current
+        // state's clip that its time has passed since the last frame.
+        internal void Step()
+        {
+            if (!isActiveAndEnabled) { entered = false; return; }
+            if (!entered)
+            {
+                entered = true;
+                var first = m_Controller?.animationClips.FirstOrDefault(c => c != null);
+                if (first != null) Play(first.name);
+            }
+            var clip = Clip;
+            float from = eventsDoneTo, to = (Time.time - enteredAt) * speed;
+            eventsDoneTo = to;
+            foreach (var e in clip.events.Where(e => e.time > from && e.time <= to).OrderBy(e => e.time))
+            {
+                if (state != clip.name || !isActiveAndEnabled) break;
+                e.Send(gameObject);
+            }
         }
 
         // Puts the current state at the given time (seconds into its clip).

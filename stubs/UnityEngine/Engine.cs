@@ -96,6 +96,8 @@ namespace UnityEngine
             TriggerStep.Step(objects);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && mb.isActiveAndEnabled) SendIfDefined(mb, "Update");
+            foreach (var animator in objects.Where(g => !g.destroyed && !g.asset).SelectMany(g => g.components.OfType<Animator>()).ToArray())
+                animator.Step();
             StepRoutines(false);
             RunInvokes();
             foreach (var mb in behaviours.ToArray())
@@ -260,7 +262,7 @@ namespace UnityEngine
 
         // ---- lifecycle messages ----
 
-        static MethodInfo FindMethod(Type type, string name)
+        internal static MethodInfo FindMethod(Type type, string name)
         {
             lock (methodCache)
             {

@@ -2,11 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
 using UnityEngine;
 
 namespace Y3.Utils {
 	[Serializable]
-	public class SerializableDictionaryBase<TKey, TValue> : DrawableDictionary, IDictionary<TKey, TValue>, ISerializationCallbackReceiver {
+	public class SerializableDictionaryBase<TKey, TValue> : DrawableDictionary, IDictionary<TKey, TValue>, ISerializationCallbackReceiver, IXmlSerializable {
 		[NonSerialized]
 		private Dictionary<TKey, TValue> _dict;
 		[SerializeField]
@@ -101,6 +103,35 @@ namespace Y3.Utils {
 				_values[index] = pair.Value;
 				index++;
 			}
+		}
+
+		System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema() {
+			return null;
+		}
+
+		// XmlSerializer writes the same key and value arrays that Unity serializes.
+		void IXmlSerializable.WriteXml(XmlWriter writer) {
+			((ISerializationCallbackReceiver)this).OnBeforeSerialize();
+			new XmlSerializer(typeof(TKey[])).Serialize(writer, _keys ?? new TKey[0]);
+			new XmlSerializer(typeof(TValue[])).Serialize(writer, _values ?? new TValue[0]);
+		}
+
+		void IXmlSerializable.ReadXml(XmlReader reader) {
+			var keys = new XmlSerializer(typeof(TKey[]));
+			bool empty = reader.IsEmptyElement;
+			reader.ReadStartElement();
+			if(!empty) {
+				if(keys.CanDeserialize(reader)) {
+					_keys = (TKey[])keys.Deserialize(reader);
+					_values = (TValue[])new XmlSerializer(typeof(TValue[])).Deserialize(reader);
+				}
+				// Files written before hold only empty pairs, which carry nothing to read.
+				while(reader.NodeType != XmlNodeType.EndElement) {
+					reader.Skip();
+				}
+				reader.ReadEndElement();
+			}
+			((ISerializationCallbackReceiver)this).OnAfterDeserialize();
 		}
 
 		public int Count {

@@ -92,6 +92,12 @@ public class SystemPage : BaseView, IPageViewOnAppear {
 		Conductor.SetVoiceVolume (setting.VoiceVolume);
 
 		setting.SavePref ();
+		// UserManager's cache is saved again by later screens, so it takes the new values too.
+		var cache = UserManager.Instance.Cache;
+		cache.BgmVolume = setting.BgmVolume;
+		cache.SeVolume = setting.SeVolume;
+		cache.VoiceVolume = setting.VoiceVolume;
+		cache.NotificationChkbox = setting.NotificationChkbox;
 		
 		var controller = SceneTransfer.GetSceneRootController (this.gameObject.scene);
 		controller.PopWindow ();

@@ -18,14 +18,18 @@ namespace Tests.Player
                 var before = Assert.Single(global::GameServer.State.Load(Path.Combine(data, "server")).Users);
                 var menu = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Profile\nwait 3\nclick changeName\nwait 1\ntype input Mika\nclick ok\nwait 2\n"
                                                + "dump\nclick ok\nwait 1\nclick close\nwait 2\nclick Settings\nwait 2\nclick volumeButton#1\nclick volumeButton#1\nclick Save\nwait 2\n"
-                                               + "click Transfer\nwait 2\nclick Publish\nwait 2\ndump\nquit\n");
+                                               + "click Transfer\nwait 2\nclick Publish\nwait 2\ndump\n"
+                                               // Then a stage of the story's first chapter and one of the event's chapter keep their positions.
+                                               + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick Skip\nwait 4\nclick Story\nwait 4\n"
+                                               + "click EventTab\nwait 1\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick ok\nwait 4\n"
+                                               + "click selectButton\nwait 4\nclick attackButton\nwait 1\nclick ok\nwait 2\nquit\n");
                 Assert.Contains("userName \"Mika\"", menu);
                 Assert.Equal("Mika", global::GameServer.State.Load(Path.Combine(data, "server")).Users[0].Nickname);
                 Assert.Contains($"userId \"{before.Code}\"", menu);
                 var password = Regex.Match(menu, "passField \\[input \"(\\w+)\"\\]").Groups[1].Value;
                 Assert.NotEmpty(password);
 
-                // After a restart the BGM is still muted (the SE as it was).
+                // After a restart the title reaches Home and the BGM is still muted (the SE as it was).
                 var settings = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Settings\nwait 2\ndump\nquit\n");
                 Assert.Matches("bgmSlider\\s+volumeLabelPanel\\s+volumeLabel \"0\"", settings);
                 Assert.Matches("seSlidder\\s+volumeLabelPanel\\s+volumeLabel \"50\"", settings);

@@ -18,27 +18,38 @@ namespace Tests.Player
         }
 
         [Fact]
-        public void AFriendDrawTakesItsPointsShowsItsPrizeAndGoesBackToTheGacha()
+        public void AFriendDrawTakesItsPointsShowsItsPrizesTheAwakeningOfCardsHeldAndGoesBackToTheGacha()
         {
             var data = Player.HomeReady();
             try
             {
+                Change(data, u => u.FriendPoint = 1000);
                 var before = User(data);
-                var output = Player.Play(data, Player.ToHome + "click Gacha\nwait 3\nclick FriendTab\nwait 1\ndump\nclick Draw 1\nwait 1\nclick ok\nwait 3\ndump\n"
-                                               + "click FullScreenTap(Clone)\nwait 3\ndump\nclick decideButton\nwait 3\ndump\nquit\n");
+                var taps = string.Concat(Enumerable.Repeat("click FullScreenTap(Clone)\nwait 1\n", 10));
+                // The user holds both cards of the friend gacha: each drawn one is awakened, one Next a card (and ok to a reward).
+                var next = "click Next\nwait 2\ndump\nclick ok\nwait 2\n";
+                var output = Player.Play(data, Player.ToHome + "click Gacha\nwait 3\nclick FriendTab\nwait 1\ndump\nclick Draw 10\nwait 1\nclick ok\nwait 3\n" + taps
+                                               + "dump\n" + next + next + "dump\nclick decideButton\nwait 3\ndump\nquit\n");
                 var dumps = output.Split("[App/Scenes/Gacha/GachaScene]");
                 Assert.Contains("description \"Draw with friend points or a friend ticket.\"", dumps[1]);
-                Assert.Contains("FriendPtTxt \"100\"", dumps[1]);
+                Assert.Contains("FriendPtTxt \"1,000\"", dumps[1]);
                 // The show waits for a tap on its overlay.
                 Assert.Contains("clicked FullScreenTap(Clone)", output);
-                Assert.Contains("[App/Scenes/Gacha/GachaResult]", output);
+                var results = output.Split("[App/Scenes/Gacha/GachaResult]");
+                Assert.Contains("Edit_Home_CardAutoCombine_001(Clone)", results[1]);
+                // Next ends the awakening: the result is left, and its button goes back.
+                Assert.DoesNotContain("Edit_Home_CardAutoCombine_001(Clone)", results.Last());
                 // Back on the friend tab, its points spent.
                 Assert.Contains("FriendPtTxt \"0\"", dumps.Last());
                 var after = User(data);
-                Assert.Equal(before.FriendPoint - 100, after.FriendPoint);
-                // One prize more: a new card or accessory, or a copy of one held.
+                Assert.Equal(before.FriendPoint - 1000, after.FriendPoint);
+                // Ten prizes more: new cards or accessories, or copies of those held.
                 static int Held(global::GameServer.User u) => u.Cards.Count + u.Cards.Sum(c => c.Potential) + u.Accessories.Count + u.Accessories.Sum(a => a.Quantity);
-                Assert.Equal(Held(before) + 1, Held(after));
+                Assert.Equal(Held(before) + 10, Held(after));
+                // Rin Tanaka's first copy brings her potential gift: shown, and put into the present box.
+                bool rin = after.Cards.Single(c => c.MasterId == 10031).Potential > 0;
+                Assert.Equal(rin, output.Contains("nameLabel \"Leaf Brooch\""));
+                Assert.Equal(rin, after.Gifts.Any(g => g.MasterId == 3 && g.ItemCategory == (int)Y3.Data.ItemCategory.Accessory && g.ReceivedAt == null));
             }
             finally { Directory.Delete(data, true); }
         }

@@ -3,6 +3,8 @@
 -- rarity's chain has IndexEvolution + 1 stages (R 3, SR 4, SSR 5: the last one, past IndexEvolution, evolves
 -- no more), and each stage names the chain's evolution reward accessories; rarity is CardRarity, element
 -- Element, attack_type Range: enum_of gives the client enums' numbers.
+-- A card's potential gift (gifts of items.sql) comes with the duplicate that brings its potential to the border;
+-- a negative extra_image_potential makes it the gift's accessory (PotentialRewardDialog).
 CREATE TABLE cards (id INTEGER PRIMARY KEY, image_id INTEGER, base_card_id INTEGER, character_id INTEGER, name TEXT,
   nickname TEXT, leader_skill_id INTEGER, active_skill_id INTEGER, support_skill_id INTEGER, attack_type INTEGER,
   level_category INTEGER, growth_kind INTEGER, min_level INTEGER, max_level INTEGER, element INTEGER, cost INTEGER,
@@ -49,13 +51,13 @@ INSERT INTO cards (id, image_id, base_card_id, character_id, name, nickname, lea
    4, 0, 0, 0.5, 0.5, 250, 120, 'c02_get', 'c02_home_1', 'c02_home_2', 'c02_home_3', 'c02_skill', 0, 0, '', 0),
   (10031, 10031, 10031, 3, 'Rin Tanaka', '', 3, 3, 3, enum_of('Range', 'Middle'), enum_of('CardRarity', 'R'), 4, 1, 20, enum_of('Element', 'Green'), 5, 8,
    enum_of('CardRarity', 'R'), 700, 1600, 250, 600, 5, 20, 5, 25, 30, 55, 5, 20, 60, 90, 1, 10032, 1, 1, 2,
-   0, 0, 40, 0.4, 0.4, 60, 20, 'c03_get', 'c03_home_1', '', '', 'c03_skill', 0, 0, '', 0),
+   0, 0, 40, 0.4, 0.4, 60, 20, 'c03_get', 'c03_home_1', '', '', 'c03_skill', -1, 3, 'Leaf Brooch', 1),
   (10032, 10032, 10031, 3, 'Rin Tanaka', 'Green Step', 3, 3, 3, enum_of('Range', 'Middle'), enum_of('CardRarity', 'R'), 4, 1, 30, enum_of('Element', 'Green'), 6, 9,
    enum_of('CardRarity', 'R'), 850, 2000, 300, 750, 6, 24, 6, 30, 34, 60, 6, 24, 65, 95, 2, 10033, 2, 1, 2,
-   0, 0, 60, 0.4, 0.4, 80, 30, 'c03_get', 'c03_home_1', '', '', 'c03_skill', 0, 0, '', 0),
+   0, 0, 60, 0.4, 0.4, 80, 30, 'c03_get', 'c03_home_1', '', '', 'c03_skill', -1, 3, 'Leaf Brooch', 1),
   (10033, 10033, 10031, 3, 'Rin Tanaka', 'Green Stride', 3, 3, 3, enum_of('Range', 'Middle'), enum_of('CardRarity', 'R'), 4, 1, 40, enum_of('Element', 'Green'), 7, 10,
    enum_of('CardRarity', 'R'), 1000, 2400, 350, 900, 7, 28, 7, 35, 38, 65, 7, 28, 70, 99, 0, 0, 3, 1, 2,
-   0, 0, 0, 0.4, 0.4, 100, 40, 'c03_get', 'c03_home_1', '', '', 'c03_skill', 0, 0, '', 0),
+   0, 0, 0, 0.4, 0.4, 100, 40, 'c03_get', 'c03_home_1', '', '', 'c03_skill', -1, 3, 'Leaf Brooch', 1),
   (10041, 10041, 10041, 4, 'Sora Ito', 'Storm Blade', 1, 1, 1, enum_of('Range', 'Near'), enum_of('CardRarity', 'SSR'), 5, 1, 50, enum_of('Element', 'Yellow'), 14, 18,
    enum_of('CardRarity', 'SSR'), 1200, 4000, 600, 1700, 30, 70, 30, 80, 60, 95, 30, 70, 50, 85, 4, 10042, 1, 3, 4,
    4, 4, 150, 0.6, 0.6, 250, 120, 'c04_get', 'c04_home_1', 'c04_home_2', 'c04_home_3', 'c04_skill', 0, 0, '', 0),

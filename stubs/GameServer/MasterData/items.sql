@@ -35,4 +35,5 @@ INSERT INTO activity_request_sheets VALUES
 CREATE TABLE gifts (id INTEGER PRIMARY KEY, content_id INTEGER, content_type TEXT, quantity INTEGER, title TEXT, message TEXT);
 INSERT INTO gifts VALUES
   (1, 1, 'EnhancementItem', 5, 'Welcome', 'A gift to start with.'),
-  (2, 1, 'StaminaItem', 2, 'Thank you', 'For playing with us.');
+  (2, 1, 'StaminaItem', 2, 'Thank you', 'For playing with us.'),
+  (3, 3, 'Accessory', 1, 'Awakening reward', 'Rin Tanaka''s awakening reward.');

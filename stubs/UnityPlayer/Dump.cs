@@ -12,7 +12,7 @@ namespace UnityPlayer
     public static class Dump
     {
         // Active objects, scene by scene; a branch with nothing to show (no text, picture, control or web view) is
-        // left out. `all` shows every object, inactive ones marked.
+        // left out. `all` shows every object, inactive ones marked; one scaled to nothing (not drawn) is marked.
         public static void Write(TextWriter o, bool all = false)
         {
             foreach (var scene in Engine.Scenes)
@@ -27,7 +27,7 @@ namespace UnityPlayer
         {
             if (!go.activeInHierarchy && !all) return false;
             int at = lines.Count;
-            var own = Describe(go) + (go.activeInHierarchy ? "" : " (inactive)");
+            var own = Describe(go) + (go.activeInHierarchy ? "" : " (inactive)") + (go.transform.localScale == Vector3.zero ? " (scale 0)" : "");
             lines.Add(new string(' ', depth * 2) + go.name + own);
             bool shown = own.Length > 0 || all;
             foreach (Transform child in go.transform) shown |= Walk(child.gameObject, depth + 1, lines, all);

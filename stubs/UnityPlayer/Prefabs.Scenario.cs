@@ -1,5 +1,5 @@
 // Prefab content of the scenario view's parts (biscuit/Prefab/ScenarioView) beyond what Prefabs.Story.cs
-// gives it: the message log's close button and its cell template, as the Inspector held them.
+// gives it: the message log's close button and its cell template, the message window's parts, as the Inspector held them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,12 @@ namespace UnityPlayer
             {
                 ((Component)StoryGet(c, "cellOriginal")).gameObject.SetActive(false);
                 StoryButton(c.gameObject, "Close", c, "OnClose");
+            },
+            // A pane's message window holds its text and the speaker's name (it hides and shows them).
+            ["biscuit.Scenario.Common.ScenarioPane"] = c =>
+            {
+                StoryInto(c, "messageCanvas", "messageViewText");
+                StoryInto(c, "messageCanvas", "actorNameView");
             },
         };
     }

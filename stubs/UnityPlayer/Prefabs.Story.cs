@@ -89,19 +89,20 @@ namespace UnityPlayer
                 ((Image)StoryGet(c, "requirementItem")).sprite = StoryArt("chapter_lock");
             },
             // The scenario view: no default pane of its own (InitializeScenario makes it from the original pane);
-            // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log
-            // and close; the auto mode's button ends it.
+            // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log,
+            // the message window's toggle, the hands-free mode and close; each mode's finish button ends it.
             ["biscuit.Scenario.ScenarioController"] = c =>
             {
                 UnityEngine.Object.DestroyImmediate(((Component)StoryGet(c, "defaultPane")).transform.parent.gameObject);
                 Set(c, "defaultPane", null);
                 StoryButton((GameObject)StoryGet(c, "uiView"), "Next", c, "OnNextAction");
                 StoryButton((GameObject)StoryGet(c, "openMenuButton"), null, c, "OnOpenMenu");
-                foreach (var (label, method) in new[] { ("Skip", "OnSkip"), ("Auto", "OnAutoModeStart"), ("Log", "OnShowLogWindow"), ("Close", "OnHideMenu") })
+                foreach (var (label, method) in new[] { ("Skip", "OnSkip"), ("Auto", "OnAutoModeStart"), ("Log", "OnShowLogWindow"), ("Window", "OnToggleMessageWindow"), ("Drama", "OnDoramaModeStart"), ("Close", "OnHideMenu") })
                     StoryButton((GameObject)StoryGet(c, "menuButtons"), label, c, method);
                 StoryButton((GameObject)StoryGet(c, "autoModeFinishButton"), null, c, "OnAutoModeFinish");
-                // Shown when asked for: the menu, the auto mode's end button, the message log.
-                foreach (var f in new[] { "menuButtons", "autoModeFinishButton" }) ((GameObject)StoryGet(c, f)).SetActive(false);
+                StoryButton((GameObject)StoryGet(c, "doramaModeFinishButton"), null, c, "OnDoramaModeFinish");
+                // Shown when asked for: the menu, the modes' end buttons, the message log.
+                foreach (var f in new[] { "menuButtons", "autoModeFinishButton", "doramaModeFinishButton" }) ((GameObject)StoryGet(c, f)).SetActive(false);
                 ((Component)StoryGet(c, "messageLogView")).gameObject.SetActive(false);
             },
             // The chapter list's two tabs, scenario and event, each wired to its handler.

@@ -27,16 +27,20 @@ namespace Tests.Player
         };
 
         [Fact]
-        public void AScenarioStageDownloadsPlaysByTapsShowsItsLogSkipsAndIsClearedBackOnTheStageMap()
+        public void AScenarioStageDownloadsPlaysByItselfInAutoModeUntilItsFinishThenByTapsShowsItsLogSkipsAndIsClearedBackOnTheStageMap()
         {
             var data = Player.HomeReady();
             try
             {
                 var output = Player.Play(data, Player.ToHome + "click Story\nwait 3\nclick StagePrefab(Clone)#1\nwait 3\n"
-                    + "click BaseQuest(Clone)#1\nwait 3\ndump\nclick OK\nwait 6\ndump\nclick Next\nwait 4\ndump\nclick Next\nwait 4\ndump\n"
+                    + "click BaseQuest(Clone)#1\nwait 3\ndump\nclick OK\nwait 6\ndump\nclick openMenuButton\nwait 1\nclick Auto\nwait 2\n"
+                    + "click autoModeFinishButton\nwait 4\ndump\nclick Next\nwait 4\ndump\n"
                     + "click openMenuButton\nwait 1\nclick Log\nwait 1\ndump\nclick Close\nwait 1\nclick Skip\nwait 8\ndump\nquit\n");
                 Assert.Contains("シナリオデータダウンロード", After(output, "BaseQuest(Clone)#1"));
-                var shown = new[] { After(output, "OK"), After(output, "Next"), After(output, "Next", 2) };
+                // The second line comes by itself in auto mode and stays once it is finished.
+                var shown = new[] { After(output, "OK"), After(output, "autoModeFinishButton"), After(output, "Next") };
+                Assert.DoesNotContain("autoModeFinishButton", shown[1]);
+                Assert.DoesNotContain($"uiText \"{Lines[2].name}\"", shown[1]);
                 for (int i = 0; i < Lines.Length; i++)
                 {
                     Assert.Contains($"uiText \"{Lines[i].name}\"", shown[i]);

@@ -60,6 +60,13 @@ namespace UnityPlayer
                 StoryElements(c, "enemyElements");
                 // The cell the list copies, hidden in the scene.
                 ((Component)StoryGet(c, "friendCellPrefab")).gameObject.SetActive(false);
+                // The sort dialog (a prefab) and its button, the order's button (labelled with the order) and the reload.
+                Prefab(c, "settingViewPrebfab");
+                StoryButton(c.gameObject, "Sort", c, "OpenSort");
+                var order = Engine.AddPlaceholderChild(c.transform, "Order").AddComponent<Button>();
+                Engine.AddPlaceholderChild(order.transform, "label").AddComponent<Y3.UI.ExText>().TextDataId = Y3.Utils.TextData.IDs.Stage_SelecteFriend_Sort_SortAscending;
+                order.onClick.AddListener(() => c.GetType().GetMethod("OnChangeSort").Invoke(c, new object[] { order }));
+                StoryButton(c.gameObject, "Reload", c, "OnReloadFriend");
             },
             // A supporter: its friend and guest parts, its element (Element less 1), its accessories' slots.
             ["FriendCell"] = c =>

@@ -11,7 +11,7 @@ namespace Tests.Player
         static global::GameServer.User User(string data) => global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
 
         [Fact]
-        public void AStageIsPickedFromTheChapterListWithItsSupporterAndDeckAndStartsForItsStamina()
+        public void AStageIsPickedFromTheChapterListWithItsSupporterSortedAndReloadedAndDeckAndStartsForItsStamina()
         {
             var data = Player.HomeReady();
             try
@@ -19,6 +19,7 @@ namespace Tests.Player
                 var before = User(data);
                 var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#2\nwait 1\ndump\nclick EventTab\nwait 1\ndump\n"
                                                + "click StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\ndump\nclick ok\nwait 4\ndump\n"
+                                               + "click Sort\nwait 1\nclick Name\nclick ok\nwait 1\ndump\nclick Order\nwait 1\ndump\nclick Reload\nwait 3\ndump\n"
                                                + "click selectButton\nwait 4\ndump\nclick scenarioToggle\nclick attackButton\nwait 1\nclick ok\nwait 6\nquit\n");
                 var dumps = output.Split("clicked ");
                 // The story tab: the open chapter and the locked one, which tells what opens it and stays shut.
@@ -34,7 +35,13 @@ namespace Tests.Player
                 Assert.Contains("episodeTitle \"Lantern Festival Lights on the River\"", detail);
                 Assert.Contains("staminaUse \"10\"", detail);
                 Assert.Contains("titleText \"Friend Ticket\"", detail);
-                Assert.Contains("[App/Scenes/Story/StoryScene_Friend]", dumps.Single(d => d.StartsWith("ok\n[")));
+                var lists = dumps.Where(d => d.StartsWith("ok\n[")).ToList();
+                Assert.Contains("[App/Scenes/Story/StoryScene_Friend]", lists[0]);
+                // The supporters by name, then the other way round, then reloaded in the server's order.
+                static string[] Names(string dump) => dump.Split('\n').Where(l => l.Contains("guestNameText \"")).Select(l => l.Trim().Split('"')[1]).ToArray();
+                Assert.Equal(new[] { "Hiro", "Kaito", "Nanami" }, Names(lists[1]));
+                Assert.Equal(new[] { "Nanami", "Kaito", "Hiro" }, Names(dumps.Single(d => d.StartsWith("Order"))));
+                Assert.Equal(new[] { "Kaito", "Nanami", "Hiro" }, Names(dumps.Single(d => d.StartsWith("Reload"))));
                 var deck = dumps.Single(d => d.StartsWith("selectButton"));
                 Assert.Contains("[App/Scenes/Story/StoryScene_Deck]", deck);
                 Assert.Contains("staminaReduceLabel \"10\"", deck);

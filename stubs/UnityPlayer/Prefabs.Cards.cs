@@ -90,7 +90,7 @@ namespace UnityPlayer
                 };
             },
             // Decks: the deck list (a page of pairs for each deck) first, a pair's edit next; the list's
-            // auto formation button and the edit's back button were wired in the scene.
+            // auto formation and edit buttons and the edit's back button were wired in the scene.
             ["Y3.Deck.DeckRootController"] = c =>
             {
                 var list = Page(c.transform, "Y3.Deck.DeckListPage", "DeckList", true);
@@ -101,6 +101,7 @@ namespace UnityPlayer
                 Prefab(c, "partyPrefab");
                 var auto = (Button)Field(c.GetType(), "autoButton").GetValue(c);
                 if (auto) auto.onClick.AddListener(() => Call(c, "AutoFormation"));
+                Button(c, "Edit", "EditFormation");
             },
             // The edit's back button; its supporter panel's OK saves and its cancel goes back.
             ["Y3.Deck.SelectPairPage"] = c =>

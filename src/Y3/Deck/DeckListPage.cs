@@ -295,7 +295,7 @@ namespace Y3.Deck
 				this.GotoNextPage(new object[]
 				{
 					0,
-					this.pageScroll.CurrentPage.Value,
+					component.GetSlots()[0],
 					component.DeckId,
 					firstSetId
 				});

@@ -347,9 +347,10 @@ namespace GameServer
                 var page = "<html><body><table>" + rows + "</table></body></html>";
                 return new HttpResponse { ContentType = "text/html; charset=UTF-8", Body = Encoding.UTF8.GetBytes(page) };
             }
-            if (request.Path.StartsWith("/web/articles/"))
+            if (request.Path.StartsWith("/web/articles/") || request.Path.StartsWith("/web/episodes/"))
             {
-                var article = Master.Row("SELECT * FROM articles WHERE label = $1", request.Path.Substring("/web/articles/".Length));
+                var article = request.Path.StartsWith("/web/articles/") ? Master.Row("SELECT * FROM articles WHERE label = $1", request.Path.Substring("/web/articles/".Length))
+                    : Master.Row("SELECT * FROM event_episode_pages WHERE special_episode_id = $1", request.Path.Substring("/web/episodes/".Length));
                 if (article == null) return NotFound();
                 var html = "<html><head><title>" + Html(article.Str("title")) + "</title></head><body><h1>" + Html(article.Str("title")) +
                     "</h1><p>" + Html(article.Str("body")) + "</p></body></html>";

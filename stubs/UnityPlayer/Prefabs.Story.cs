@@ -34,8 +34,9 @@ namespace UnityPlayer
                 // The weekday stamina's button offers its recovery for gems.
                 StoryButton(((Component)StoryGet(c, "staminaDisplayButton")).gameObject, null, c, "ShowRefillStaminaDialog");
                 StoryInto(c, "clearAlert", "clearAlertText");
-                // The detail button's label (the event's detail or the episode's news, as SetupPanels names it).
+                // The detail button's label (the event's detail or the episode's news, as SetupPanels names it); it opens the episode's details.
                 Engine.AddPlaceholderChild(((Component)StoryGet(c, "eventDetailButton")).transform, "label").AddComponent<Text>();
+                StoryButton(((Component)StoryGet(c, "eventDetailButton")).gameObject, null, c, "OpenNews");
             },
             // A stage on the map: its kind's icon (a scenario, a battle, a boss, a weekday stage, as SetupWithData
             // picks them) and its stars.

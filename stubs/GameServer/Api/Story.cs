@@ -119,8 +119,11 @@ namespace GameServer
                 "stack_point", (long)user.Count("stack_point:" + chapter.Long("id")));
         }
 
+        // An event episode with a page of its own links to it (served at /web/episodes/<id>).
         JsonData EpisodeJson(User user, Row episode, bool isEvent) =>
-            Obj("id", episode.Long("id"), "master_id", episode.Long("id"), "finish", EpisodeFinished(user, episode.Long("id"), isEvent), "detail_url", string.Empty);
+            Obj("id", episode.Long("id"), "master_id", episode.Long("id"), "finish", EpisodeFinished(user, episode.Long("id"), isEvent), "detail_url",
+                isEvent && Master.Row("SELECT * FROM event_episode_pages WHERE special_episode_id = $1", episode.Long("id")) != null
+                    ? BaseUrl + "/web/episodes/" + episode.Long("id") : string.Empty);
 
         JsonData StageJson(User user, long stageId, bool isEvent)
         {

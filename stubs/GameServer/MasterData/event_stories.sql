@@ -5,9 +5,10 @@
 -- one table by id.
 CREATE TABLE special_chapters (id INTEGER PRIMARY KEY, image_id INTEGER, name TEXT, is_event INTEGER, event_type INTEGER,
   event_url TEXT, banner_id INTEGER, episode_navi_id TEXT, episode_dialog_id TEXT);
+-- 9001 is a drop event (event_type 2, StoryEventType.DropEvent: its stage map offers its episode's details).
 -- 9002 is a weekday dungeon (event_type 1, StoryEventType.DailyDungeon): its stages are weekday (daily) stages
 -- that take the weekday stamina.
-INSERT INTO special_chapters VALUES (9001, 11, 'Lantern Festival', 1, 0, '', 101, '', ''),
+INSERT INTO special_chapters VALUES (9001, 11, 'Lantern Festival', 1, 2, '', 101, '', ''),
   (9002, 12, 'Weekday Ruins', 1, 1, '', 102, '', '');
 
 CREATE TABLE special_episodes (id INTEGER PRIMARY KEY, name TEXT, background_id INTEGER, number INTEGER,

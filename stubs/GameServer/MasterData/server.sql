@@ -52,6 +52,11 @@ INSERT INTO articles VALUES
   (3, 'inquiry', 'Contact', 'Write to the support desk of this test server.'),
   (4, 'terms', 'Terms of Use', 'Play fair, be kind, and enjoy the game.');
 
+-- The event episodes' detail pages (an episode's detail_url; served at /web/episodes/<special_episode_id>).
+CREATE TABLE event_episode_pages (special_episode_id INTEGER PRIMARY KEY, title TEXT, body TEXT);
+INSERT INTO event_episode_pages VALUES
+  (1, 'Lights on the River', 'Clear the festival stages to win lanterns; the lanterns drop from every stage until the festival ends.');
+
 -- What a new user starts with.
 CREATE TABLE new_user_grants (id INTEGER PRIMARY KEY, item_category_id INTEGER, content_id INTEGER, quantity INTEGER);
 INSERT INTO new_user_grants VALUES

@@ -13,7 +13,7 @@ namespace UnityPlayer
         static readonly Dictionary<string, Action<Component>> menu = new Dictionary<string, Action<Component>>
         {
             // The menu's pages: the top page first; its links open the profile, the settings, the support
-            // page (whose links open the web page on an article) and the transfer page, and friends (a scene).
+            // page (whose links open the web page on an article) and the transfer page, friends (a scene) and the title.
             ["MenuSceneController"] = c =>
             {
                 var top = Page(c.transform, "MenuTopPage", "Top", true);
@@ -26,6 +26,7 @@ namespace UnityPlayer
                 PageLink(top, support, "Support");
                 var friends = Label(Engine.AddPlaceholderChild(top.transform, "Friends"), "Friends").AddComponent(Game("Y3.Scene.SceneButton"));
                 Set(friends, "sceneName", Game("Y3.Scene.ScenePathList").GetField("Friend").GetValue(null));
+                Label(Engine.AddPlaceholderChild(top.transform, "Title"), "Title").GetComponent<Button>().onClick.AddListener(() => Call(c, "ReturnToTitle"));
             },
             ["MenuTopPage"] = c => ((Button)Field(c.GetType(), "achivementButton").GetValue(c)).onClick.AddListener(() => Call(c, "OnClickAchievement")),
             // A profile shows the leader and supporter (pictures, rarities, names and levels) and two accessories.

@@ -13,7 +13,8 @@ namespace UnityPlayer
         static readonly Dictionary<string, Action<Component>> album = new Dictionary<string, Action<Component>>
         {
             // The top page ("Top", as GotoTopPage names it) leads to the stages of a category, they to the list;
-            // the character stories go from the top to the list at once. Each page's close button goes to the top.
+            // the character stories go from the top to the list at once. Each page's close button goes to the top
+            // and asks the root for its sound.
             ["Y3.StoryAlbum.StoryAlbumRootController"] = c =>
             {
                 // The top comes last: it may go on to another page as soon as it appears.
@@ -27,6 +28,7 @@ namespace UnityPlayer
                     var close = StoryGet(page, "closeBtn");
                     Set(close, "selfPage", page);
                     Set(close, "targetPage", top);
+                    ((Button)close).onClick.AddListener(() => Call(c, "PlayCancelSE"));
                 }
             },
             // The items the lists copy are prefabs; a new book's or chapter's mark.

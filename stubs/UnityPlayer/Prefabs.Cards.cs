@@ -3,6 +3,7 @@
 // links the Inspector set.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -63,7 +64,21 @@ namespace UnityPlayer
             },
             // The evolution's before and after (four evolution stars), its materials (three) and their counts.
             ["Y3.Card.Evolution.CardInfoDisplay"] = EvolutionStars,
-            ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c => { EvolutionStars(c); Children(c, "evoIconFlash", 4, null); },
+            // The result's timeline calls back a second in (the new slot's unlock starts); each support slot has its
+            // unlock effect, hidden until then, whose clip opens the slot and then goes on.
+            ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c =>
+            {
+                EvolutionStars(c); Children(c, "evoIconFlash", 4, null);
+                CardClips(((Component)StoryGet(c, "timelineCallback")).gameObject, ("EvolutionResult", 1.5f, new[] { (1f, "TimeLineCallbacker") }));
+                foreach (Transform slot in Part((Component)StoryGet(c, "supportSlotDisplay"), "SlotContainer"))
+                {
+                    var unlock = new GameObject("unlock", typeof(RectTransform));
+                    unlock.transform.SetParent(slot, false);
+                    unlock.AddComponent<UnlockEffect>();
+                    CardClips(unlock, ("SlotUnlock", 1f, new[] { (0.5f, "UnlockEvent"), (1f, "NextEvent") }));
+                    unlock.SetActive(false);
+                }
+            },
             // Its submit and cancel are the dialog's success and cancel buttons.
             ["Y3.Card.Evolution.ConfirmPage"] = c =>
             {
@@ -186,6 +201,25 @@ namespace UnityPlayer
         };
 
         static void ThumbList(Component c) { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); }
+
+        // The object's animator, its states the clips (each a name, a length and the functions its events call at
+        // their times), the first its default state.
+        static Animator CardClips(GameObject go, params (string name, float length, (float at, string function)[] events)[] clips)
+        {
+            var animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new CardClipController(clips.Select(c =>
+            {
+                var clip = new AnimationClip { name = c.name, length = c.length };
+                foreach (var (at, function) in c.events) clip.AddEvent(new AnimationEvent { time = at, functionName = function });
+                return clip;
+            }).ToArray());
+            return animator;
+        }
+
+        sealed class CardClipController : RuntimeAnimatorController
+        {
+            public CardClipController(AnimationClip[] clips) => m_Clips = clips;
+        }
 
         static void EvolutionStars(Component c) => Under(Part(c, "evolIconContainer"), typeof(Toggle), "star", 4);
 

@@ -52,7 +52,14 @@ namespace UnityPlayer
             },
             // The confirmation and the result are dialogs of their own prefabs.
             ["Y3.Card.Enhancement.ItemSettingPage"] = c => { Prefab(c, "confirmPrefab"); Prefab(c, "resultModal", "Layouts/Prefabs/Card/EnhancementResult"); },
-            ["CardPowerUpController"] = c => Objects(c, "successEffect", 2),
+            // The enhancement's cutscene: its clip has the eater speak two seconds in.
+            ["CardPowerUpController"] = c => { Objects(c, "successEffect", 2); CardClips(c.gameObject, ("CardPowerUp", 3f, new[] { (2f, "Voice2On") })); },
+            // The accessory enhancement's effect: its clip has the character speak a second in.
+            ["AccesoryEffectController"] = c => CardClips(c.gameObject, ("ElementPowerUp", 3.5f, new[] { (1f, "VoiceOn") })),
+            // The card auto-combine over a draw's result: its clip (and each replay's, for the next card) goes on to the
+            // skip state at its end.
+            ["CardAutoCombineController"] = c => CardClips(c.gameObject, ("CardAutoCombine", 2f, new[] { (2f, "AimationTriggerSkip") }),
+                ("skip", 0f, new (float, string)[0]), ("replay", 2f, new[] { (2f, "AimationTriggerSkip") })),
             ["Y3.Card.Enhancement.CardInfoView"] = c => { Fresh(c, "expFill"); Fresh(c, "arrows"); Fresh(c, "elementImg"); },
             // Evolution: the cards in Evolution mode (those that can evolve stand out).
             ["DRAVILOR.Card.Evolution.CardEvolutionSceneRootController"] = c =>

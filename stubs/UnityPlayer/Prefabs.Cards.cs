@@ -3,6 +3,7 @@
 // links the Inspector set.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -51,7 +52,14 @@ namespace UnityPlayer
             },
             // The confirmation and the result are dialogs of their own prefabs.
             ["Y3.Card.Enhancement.ItemSettingPage"] = c => { Prefab(c, "confirmPrefab"); Prefab(c, "resultModal", "Layouts/Prefabs/Card/EnhancementResult"); },
-            ["CardPowerUpController"] = c => Objects(c, "successEffect", 2),
+            // The enhancement's cutscene: its clip has the eater speak two seconds in.
+            ["CardPowerUpController"] = c => { Objects(c, "successEffect", 2); CardClips(c.gameObject, ("CardPowerUp", 3f, new[] { (2f, "Voice2On") })); },
+            // The accessory enhancement's effect: its clip has the character speak a second in.
+            ["AccesoryEffectController"] = c => CardClips(c.gameObject, ("ElementPowerUp", 3.5f, new[] { (1f, "VoiceOn") })),
+            // The card auto-combine over a draw's result: its clip (and each replay's, for the next card) goes on to the
+            // skip state at its end.
+            ["CardAutoCombineController"] = c => CardClips(c.gameObject, ("CardAutoCombine", 2f, new[] { (2f, "AimationTriggerSkip") }),
+                ("skip", 0f, new (float, string)[0]), ("replay", 2f, new[] { (2f, "AimationTriggerSkip") })),
             ["Y3.Card.Enhancement.CardInfoView"] = c => { Fresh(c, "expFill"); Fresh(c, "arrows"); Fresh(c, "elementImg"); },
             // Evolution: the cards in Evolution mode (those that can evolve stand out).
             ["DRAVILOR.Card.Evolution.CardEvolutionSceneRootController"] = c =>
@@ -63,7 +71,21 @@ namespace UnityPlayer
             },
             // The evolution's before and after (four evolution stars), its materials (three) and their counts.
             ["Y3.Card.Evolution.CardInfoDisplay"] = EvolutionStars,
-            ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c => { EvolutionStars(c); Children(c, "evoIconFlash", 4, null); },
+            // The result's timeline calls back a second in (the new slot's unlock starts); each support slot has its
+            // unlock effect, hidden until then, whose clip opens the slot and then goes on.
+            ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c =>
+            {
+                EvolutionStars(c); Children(c, "evoIconFlash", 4, null);
+                CardClips(((Component)StoryGet(c, "timelineCallback")).gameObject, ("EvolutionResult", 1.5f, new[] { (1f, "TimeLineCallbacker") }));
+                foreach (Transform slot in Part((Component)StoryGet(c, "supportSlotDisplay"), "SlotContainer"))
+                {
+                    var unlock = new GameObject("unlock", typeof(RectTransform));
+                    unlock.transform.SetParent(slot, false);
+                    unlock.AddComponent<UnlockEffect>();
+                    CardClips(unlock, ("SlotUnlock", 1f, new[] { (0.5f, "UnlockEvent"), (1f, "NextEvent") }));
+                    unlock.SetActive(false);
+                }
+            },
             // Its submit and cancel are the dialog's success and cancel buttons.
             ["Y3.Card.Evolution.ConfirmPage"] = c =>
             {
@@ -90,7 +112,7 @@ namespace UnityPlayer
                 };
             },
             // Decks: the deck list (a page of pairs for each deck) first, a pair's edit next; the list's
-            // auto formation button and the edit's back button were wired in the scene.
+            // auto formation and edit buttons and the edit's back button were wired in the scene.
             ["Y3.Deck.DeckRootController"] = c =>
             {
                 var list = Page(c.transform, "Y3.Deck.DeckListPage", "DeckList", true);
@@ -101,6 +123,7 @@ namespace UnityPlayer
                 Prefab(c, "partyPrefab");
                 var auto = (Button)Field(c.GetType(), "autoButton").GetValue(c);
                 if (auto) auto.onClick.AddListener(() => Call(c, "AutoFormation"));
+                Button(c, "Edit", "EditFormation");
             },
             // The edit's back button; its supporter panel's OK saves and its cancel goes back.
             ["Y3.Deck.SelectPairPage"] = c =>
@@ -185,6 +208,25 @@ namespace UnityPlayer
         };
 
         static void ThumbList(Component c) { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); }
+
+        // The object's animator, its states the clips (each a name, a length and the functions its events call at
+        // their times), the first its default state.
+        static Animator CardClips(GameObject go, params (string name, float length, (float at, string function)[] events)[] clips)
+        {
+            var animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new CardClipController(clips.Select(c =>
+            {
+                var clip = new AnimationClip { name = c.name, length = c.length };
+                foreach (var (at, function) in c.events) clip.AddEvent(new AnimationEvent { time = at, functionName = function });
+                return clip;
+            }).ToArray());
+            return animator;
+        }
+
+        sealed class CardClipController : RuntimeAnimatorController
+        {
+            public CardClipController(AnimationClip[] clips) => m_Clips = clips;
+        }
 
         static void EvolutionStars(Component c) => Under(Part(c, "evolIconContainer"), typeof(Toggle), "star", 4);
 

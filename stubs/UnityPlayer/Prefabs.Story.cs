@@ -34,8 +34,9 @@ namespace UnityPlayer
                 // The weekday stamina's button offers its recovery for gems.
                 StoryButton(((Component)StoryGet(c, "staminaDisplayButton")).gameObject, null, c, "ShowRefillStaminaDialog");
                 StoryInto(c, "clearAlert", "clearAlertText");
-                // The detail button's label (the event's detail or the episode's news, as SetupPanels names it).
+                // The detail button's label (the event's detail or the episode's news, as SetupPanels names it); it opens the episode's details.
                 Engine.AddPlaceholderChild(((Component)StoryGet(c, "eventDetailButton")).transform, "label").AddComponent<Text>();
+                StoryButton(((Component)StoryGet(c, "eventDetailButton")).gameObject, null, c, "OpenNews");
             },
             // A stage on the map: its kind's icon (a scenario, a battle, a boss, a weekday stage, as SetupWithData
             // picks them) and its stars.
@@ -60,6 +61,13 @@ namespace UnityPlayer
                 StoryElements(c, "enemyElements");
                 // The cell the list copies, hidden in the scene.
                 ((Component)StoryGet(c, "friendCellPrefab")).gameObject.SetActive(false);
+                // The sort dialog (a prefab) and its button, the order's button (labelled with the order) and the reload.
+                Prefab(c, "settingViewPrebfab");
+                StoryButton(c.gameObject, "Sort", c, "OpenSort");
+                var order = Engine.AddPlaceholderChild(c.transform, "Order").AddComponent<Button>();
+                Engine.AddPlaceholderChild(order.transform, "label").AddComponent<Y3.UI.ExText>().TextDataId = Y3.Utils.TextData.IDs.Stage_SelecteFriend_Sort_SortAscending;
+                order.onClick.AddListener(() => c.GetType().GetMethod("OnChangeSort").Invoke(c, new object[] { order }));
+                StoryButton(c.gameObject, "Reload", c, "OnReloadFriend");
             },
             // A supporter: its friend and guest parts, its element (Element less 1), its accessories' slots.
             ["FriendCell"] = c =>
@@ -89,19 +97,20 @@ namespace UnityPlayer
                 ((Image)StoryGet(c, "requirementItem")).sprite = StoryArt("chapter_lock");
             },
             // The scenario view: no default pane of its own (InitializeScenario makes it from the original pane);
-            // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log
-            // and close; the auto mode's button ends it.
+            // a tap on the view goes to the next message; the menu button opens the menu of skip, auto, log,
+            // the message window's toggle, the hands-free mode and close; each mode's finish button ends it.
             ["biscuit.Scenario.ScenarioController"] = c =>
             {
                 UnityEngine.Object.DestroyImmediate(((Component)StoryGet(c, "defaultPane")).transform.parent.gameObject);
                 Set(c, "defaultPane", null);
                 StoryButton((GameObject)StoryGet(c, "uiView"), "Next", c, "OnNextAction");
                 StoryButton((GameObject)StoryGet(c, "openMenuButton"), null, c, "OnOpenMenu");
-                foreach (var (label, method) in new[] { ("Skip", "OnSkip"), ("Auto", "OnAutoModeStart"), ("Log", "OnShowLogWindow"), ("Close", "OnHideMenu") })
+                foreach (var (label, method) in new[] { ("Skip", "OnSkip"), ("Auto", "OnAutoModeStart"), ("Log", "OnShowLogWindow"), ("Window", "OnToggleMessageWindow"), ("Drama", "OnDoramaModeStart"), ("Close", "OnHideMenu") })
                     StoryButton((GameObject)StoryGet(c, "menuButtons"), label, c, method);
                 StoryButton((GameObject)StoryGet(c, "autoModeFinishButton"), null, c, "OnAutoModeFinish");
-                // Shown when asked for: the menu, the auto mode's end button, the message log.
-                foreach (var f in new[] { "menuButtons", "autoModeFinishButton" }) ((GameObject)StoryGet(c, f)).SetActive(false);
+                StoryButton((GameObject)StoryGet(c, "doramaModeFinishButton"), null, c, "OnDoramaModeFinish");
+                // Shown when asked for: the menu, the modes' end buttons, the message log.
+                foreach (var f in new[] { "menuButtons", "autoModeFinishButton", "doramaModeFinishButton" }) ((GameObject)StoryGet(c, f)).SetActive(false);
                 ((Component)StoryGet(c, "messageLogView")).gameObject.SetActive(false);
             },
             // The chapter list's two tabs, scenario and event, each wired to its handler.

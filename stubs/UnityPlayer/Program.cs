@@ -9,7 +9,7 @@
 //                      (NAME#N: the Nth object of that name in the dump's order)
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   drag FROM TO       drags the object FROM onto the object TO (names as in `dump all`, NAME#N as for click):
-//                      the event system's drag, and the finger goes down on FROM, moves to TO and lets go there
+//                      the finger goes down on FROM, moves to TO and lets go there, the event system's drag with it
 //   wait SECONDS       lets the game run that long before the next command
 //   scene NAME         loads a scene of the build list by name, as the editor's play button does
 //   quit               (end of input quits too)
@@ -142,13 +142,15 @@ namespace UnityPlayer
                     var (from, to) = (Finder.Object(ends[0]), ends.Length > 1 ? Finder.Object(ends[1]) : null);
                     if (from == null || to == null) { output.WriteLine($"nothing to drag: {arg}"); break; }
                     Vector2 a = OnScreen(from), b = OnScreen(to);
-                    UnityEngine.EventSystems.EventSystem.Drag(from, b - a);
+                    var steps = UnityEngine.EventSystems.EventSystem.Drag(from, b - a);
                     output.WriteLine($"dragged {ends[0]} to {ends[1]}");
-                    // Down on FROM the next frame, moved to TO the frame after, let go there the one after that.
+                    // Down on FROM the next frame, moved to TO the frame after, let go there the one after that;
+                    // the event system's steps go with the finger.
                     Engine.SetPointer(a, true);
+                    steps.MoveNext();
                     int now = Engine.FrameCount;
-                    later.Add((now + 1, () => Engine.SetPointer(b, true)));
-                    later.Add((now + 2, () => Engine.SetPointer(b, false)));
+                    later.Add((now + 1, () => { Engine.SetPointer(b, true); steps.MoveNext(); }));
+                    later.Add((now + 2, () => { Engine.SetPointer(b, false); steps.MoveNext(); }));
                     // The next command waits for the finger to lift, so that drags in a row are each one of their own.
                     dragEnds = now + 3;
                     break;

@@ -124,11 +124,12 @@ namespace UnityEngine.EventSystems
 
         // A tap on the target: pointer down, up and click. Tells whether a click handler took it (an
         // interactable one, if it is a Selectable).
-        public static bool Click(GameObject target) => Press(target, Vector2.zero);
+        public static bool Click(GameObject target) => Press(target, Vector2.zero).Last();
 
-        // A press on the target that moves by `move` before it is released: down, begin drag, drag, up,
-        // click (if the pressed handler still takes it) and end drag. Tells whether a click went out.
-        public static bool Drag(GameObject target, Vector2 move) => Press(target, move);
+        // A press on the target that moves by `move` before it is released, a step for each frame of the
+        // finger's: down; begin drag and drag; up, click (if the pressed handler still takes it) and end
+        // drag. Each MoveNext is the next step; the last one's Current tells whether a click went out.
+        public static IEnumerator<bool> Drag(GameObject target, Vector2 move) => Press(target, move).GetEnumerator();
 
         // Typing into an InputField: the text is set (onValueChanged) and the edit ends (onEndEdit).
         public static bool Type(GameObject target, string text)
@@ -157,9 +158,9 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        static bool Press(GameObject target, Vector2 move)
+        static IEnumerable<bool> Press(GameObject target, Vector2 move)
         {
-            if (!Reachable(target)) return false;
+            if (!Reachable(target)) { yield return false; yield break; }
             var es = current;
             Vector2 at = target.transform.position;
             var e = new PointerEventData(es) { position = at, pressPosition = at, eligibleForClick = true, clickCount = 1 };
@@ -169,6 +170,8 @@ namespace UnityEngine.EventSystems
                              ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
             e.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
             float threshold = es == null ? 5 : es.pixelDragThreshold;
+            bool moves = move != Vector2.zero;
+            if (moves) yield return false;
             if (e.pointerDrag != null && move.sqrMagnitude >= threshold * threshold)
             {
                 ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.beginDragHandler);
@@ -183,6 +186,7 @@ namespace UnityEngine.EventSystems
                 e.delta = move;
                 ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.dragHandler);
             }
+            if (moves) yield return false;
             ExecuteEvents.Execute(e.pointerPress, e, ExecuteEvents.pointerUpHandler);
             var up = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
             bool clicked = false;
@@ -194,7 +198,7 @@ namespace UnityEngine.EventSystems
                 clicked = ExecuteEvents.Execute(up, e, ExecuteEvents.pointerClickHandler) && takes;
             }
             if (e.dragging) ExecuteEvents.Execute(e.pointerDrag, e, ExecuteEvents.endDragHandler);
-            return clicked;
+            yield return clicked;
         }
     }
 }

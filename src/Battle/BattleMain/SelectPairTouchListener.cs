@@ -3,10 +3,10 @@ using UnityEngine;
 namespace Battle.BattleMain
 {
 	/// <summary>
-	/// Moves a pair by touch: press on one of the player's characters, drag to a grid cell and
-	/// let go. While the finger is down the pair shows its attack area and, through isTouching
-	/// and touchTargetGameX/Y, the cell under the finger; on release the pair gets a move command
-	/// to that cell, and chases the enemy standing there, if any.
+	/// Moves a pair by touch: press on one of the player's characters (which readies its pair's
+	/// special attack), drag to a grid cell and let go. While the finger is down the pair shows its
+	/// attack area and, through isTouching and touchTargetGameX/Y, the cell under the finger; on
+	/// release the pair gets a move command to that cell, and chases the enemy standing there, if any.
 	/// </summary>
 	public class SelectPairTouchListener : TouchListener
 	{
@@ -34,7 +34,10 @@ namespace Battle.BattleMain
 
 		public void OnTouchDown(TouchInfo info)
 		{
-			pair = PlayerManager.Instance.GetCharaForTap(info.WorldPosition).Pair;
+			var chara = PlayerManager.Instance.GetCharaForTap(info.WorldPosition);
+			// The touched pair's special attack is the one the skill buttons use.
+			MessageDispatcher.SendMessage(chara, BattleMainSceneController.GameController, TelegramType.GameControllerSkillReady);
+			pair = chara.Pair;
 			pair.isTouching = true;
 			pair.touchTargetGameX = -1;
 			pair.touchTargetGameY = -1;

@@ -1,7 +1,7 @@
 -- Stand-in seed of the game server: skills.db (Y3/Data/MasterActiveSkillData.cs, MasterPassiveSkillData.cs,
 -- MasterSkillPartData.cs, MstAreaSkillData.cs, MasterActiveSkillLevelData.cs, and the zone skills).
 -- part_type is Battle.BattleMain.SkillPartType, value_type SkillAttackType, buff_type BuffType,
--- buff_status BuffStatus, target_side TargetSide, area_type AreaSkillInfo.AreaType.
+-- buff_status BuffStatus, target_side TargetSide, area_type SkillAreaType (the skill_part rows; the area_skill rows AreaSkillInfo.AreaType).
 CREATE TABLE active_skill (id INTEGER PRIMARY KEY, name TEXT, detail TEXT, cost REAL, icon_name TEXT, prefab_name TEXT,
   prefab_scall REAL, cutin_type INTEGER, prefab_move_x REAL, skill_type INTEGER, cool_time REAL,
   part_1 INTEGER, part_1_min REAL, part_1_max REAL, part_2 INTEGER, part_2_min REAL, part_2_max REAL,
@@ -9,12 +9,15 @@ CREATE TABLE active_skill (id INTEGER PRIMARY KEY, name TEXT, detail TEXT, cost 
   part_5 INTEGER, part_5_min REAL, part_5_max REAL, level_category INTEGER, se_1_name TEXT, se_2_name TEXT,
   se_3_name TEXT, se_1_delay REAL, se_2_delay REAL, se_3_delay REAL);
 INSERT INTO active_skill VALUES
-  (1, 'Rising Strike', 'Strikes the enemies ahead.', 30, 'skill_icon_01', 'skill_01', 1.0, 1, 0, 0, 8,
+  (1, 'Rising Strike', 'Strikes the enemies ahead.', 10, 'skill_icon_01', 'skill_01', 1.0, 1, 0, 1, 8,
    1, 1.5, 2.5, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 'system_se_001', '', '', 0, 0, 0),
-  (2, 'Moon Volley', 'Shoots arrows over a wide area.', 40, 'skill_icon_02', 'skill_02', 1.0, 1, 0, 0, 10,
+  (2, 'Moon Volley', 'Shoots arrows over a wide area.', 40, 'skill_icon_02', 'skill_02', 1.0, 1, 0, 1, 10,
    2, 1.2, 2.0, 3, 0.5, 1.0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 'system_se_002', '', '', 0, 0, 0),
-  (3, 'Green Breeze', 'Heals the party.', 35, 'skill_icon_03', 'skill_03', 1.0, 2, 0, 0, 12,
-   4, 0.2, 0.4, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 'system_se_003', '', '', 0, 0, 0);
+  (3, 'Green Breeze', 'Heals the party.', 35, 'skill_icon_03', 'skill_03', 1.0, 2, 0, 2, 12,
+   4, 0.2, 0.4, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 'system_se_003', '', '', 0, 0, 0),
+  -- An enemy's: its cut-in (type 3) stops the battle while it plays.
+  (4, 'Stone Crush', 'Crushes the pairs nearby.', 0, 'skill_icon_01', 'skill_01', 1.0, 3, 0, 1, 0,
+   1, 1.0, 1.5, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 'system_se_001', '', '', 0, 0, 0);
 
 CREATE TABLE passive_skill (id INTEGER PRIMARY KEY, name TEXT, detail TEXT, triger_type INTEGER, triger_par REAL,
   triger_value REAL, prefab_name TEXT, cutin_type INTEGER, part_1 INTEGER, part_1_min REAL, part_1_max REAL,
@@ -30,10 +33,10 @@ CREATE TABLE skill_part (id INTEGER PRIMARY KEY, name TEXT, part_type INTEGER, a
   buff_status INTEGER, value_type INTEGER, value REAL, hit_min INTEGER, hit_max INTEGER, width REAL, height REAL,
   angle REAL, move_x REAL, bg_effect INTEGER, effect_time REAL, zoon_id INTEGER, area_id INTEGER);
 INSERT INTO skill_part VALUES
-  (1, 'strike', 1, 0, 0, 0, 1, 0, 2, 0, 0, 1, 1.0, 1, 1, 3.0, 2.0, 0, 0, 0, 0.5, 0, 0),
-  (2, 'volley', 1, 0, 0, 0, 1, 0, 2, 0, 0, 1, 1.0, 1, 3, 6.0, 3.0, 0, 0, 0, 1.0, 0, 0),
-  (3, 'push', 3, 0, 0, 0, 1, 0, 2, 0, 0, 1, 1.0, 1, 1, 6.0, 3.0, 0, 1.0, 0, 0.5, 0, 0),
-  (4, 'heal', 2, 0, 0, 0, 0, 0, 1, 0, 0, 3, 1.0, 1, 1, 10.0, 10.0, 0, 0, 0, 1.0, 0, 0),
+  (1, 'strike', 1, 0, 0, 0, 1, 2, 2, 0, 0, 1, 1.0, 1, 1, 20.0, 1.0, 0, 0, 0, 0.5, 0, 0),
+  (2, 'volley', 1, 0, 0, 0, 1, 2, 2, 0, 0, 1, 1.0, 1, 3, 6.0, 3.0, 0, 0, 0, 1.0, 0, 0),
+  (3, 'push', 3, 0, 0, 0, 1, 13, 2, 0, 0, 1, 1.0, 1, 1, 6.0, 3.0, 0, 1.0, 0, 0.5, 0, 0),
+  (4, 'heal', 2, 0, 0, 0, 0, 7, 1, 0, 0, 3, 1.0, 1, 1, 10.0, 10.0, 0, 0, 0, 1.0, 0, 0),
   (5, 'attack up', 4, 0, 0, 0, 0, 0, 1, 2, 1, 0, 1.0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0),
   (6, 'critical up', 4, 0, 0, 0, 0, 0, 1, 2, 4, 0, 1.0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0),
   (7, 'hit point up', 4, 0, 0, 0, 0, 0, 1, 2, 7, 0, 1.0, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0);

@@ -209,5 +209,80 @@ namespace UnityPlayer
             go.transform.SetParent(parent.transform, false);
             return go.AddComponent(parent.GetType().Assembly.GetType(type));
         }
+
+        // A pair's special attack: its button's flick, the skill gauge and info, the skill's areas, its cut-in and
+        // cutscene, an enemy's skill cut-in; the background's shakes end as their clips do.
+        static readonly Dictionary<string, Action<Component>> battleSkills = new Dictionary<string, Action<Component>>
+        {
+            // Each shake, sound wave and quake of the background goes back to idling at its end.
+            ["Battle.BattleMain.BattleMainSceneController"] = c => BattleAnimator((Component)StoryGet(StoryGet(c, "fieldManager"), "BGAnimator"),
+                new[] { "Idling", "IsShakeL", "IsShakeM", "IsShakeS", "IsSoundWave", "IsQuake" }
+                    .Select(n => n == "Idling" ? BattleClipOf(n, 0f) : BattleClipOf(n, 0.5f, (0.5f, "OnIdle", null))).ToArray()),
+            // The skill info sits above the skill buttons (a flick up from a button ends on it).
+            ["Battle.BattleMain.BattleUI"] = c => ((Component)StoryGet(c, "saInfo")).transform.parent.localPosition = new Vector3(0, 5, 0),
+            // A skill button's event trigger: the press starts the flick, the drag moves it, letting go ends it.
+            ["SAButtonManager"] = c => c.gameObject.AddComponent<SAButtonTrigger>(),
+            // A gauge piece's image that its charge fills.
+            ["SAGaugePieceManager"] = c => Set(c, "chargingFill", BattleSlots(c, "chargingFill", 1)[0].AddComponent<Image>()),
+            // The skill info's comment scrolls in its scroller.
+            ["SAInfoManager"] = c => Set(StoryGet(c, "commentScroller"), "content", ((Component)StoryGet(c, "SAComment")).gameObject),
+            // A skill's rectangle area: its object is the one its size scales, a trigger of that size; the template is off.
+            ["Battle.BattleMain.SkillSearchAreaLine"] = c =>
+            {
+                if (StoryGet(c, "lineObj") is GameObject line) UnityEngine.Object.DestroyImmediate(line.transform.parent.gameObject);
+                Set(c, "lineObj", c.gameObject);
+                c.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+                c.gameObject.SetActive(false);
+            },
+        };
+
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleSkillAssets = new Dictionary<string, Action<UnityEngine.Object>>
+        {
+            // A skill's cut-in: its clip starts the skill's cutscene at 1 s and ends the cut-in at 1.5 s.
+            ["Effects/Prefabs/Battle_Screen_Common_001"] = a => BattleClip(((GameObject)a).AddComponent<BattleCutinController>(), 1.5f,
+                (1f, "OnCutscene", null), (1.5f, "OnDestroy", null)),
+            // An enemy's skill cut-in ends itself at 1.5 s.
+            ["Effects/Prefabs/Battle_Screen_Common_003"] = a => BattleClip(((GameObject)a).AddComponent<BattleEnemyCutinController>(), 1.5f,
+                (1.5f, "OnDestroyAnimation", null)),
+        };
+
+        // A skill cutscene of each character (its number): the character's model plays its skill motion and the
+        // cutscene's sound at 0.5 s, and the cutscene ends at 2 s.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleCutscenes = Enumerable.Range(1, 5).ToDictionary(
+            i => $"Effects/Prefabs/Battle_Screen_Cutscene_{i:000}", i => (Action<UnityEngine.Object>)(a =>
+            {
+                var cutscene = ((GameObject)a).AddComponent<SkillCutsceneController>();
+                cutscene.CharacterID = i;
+                cutscene.gameObject.AddComponent<Battle.BattleMain.BattleAnimePlaySound>();
+                BattleClip(cutscene, 2f, (0.5f, "CharacterModelAnimatorTrigger", "skill"), (0.5f, "PlayDirect", "battle_se_068"), (2f, "SelfDestroyer", null));
+            }));
+
+        // An animator on the component's object whose one state is a clip of that length with these events.
+        static void BattleClip(Component c, float length, params (float time, string function, string arg)[] events) =>
+            BattleAnimator(c, BattleClipOf(c.GetType().Name, length, events));
+
+        // An animator on the component's object whose states are these clips (the first its default).
+        static void BattleAnimator(Component c, params AnimationClip[] clips)
+        {
+            var controller = (RuntimeAnimatorController)Activator.CreateInstance(typeof(RuntimeAnimatorController), true);
+            Set(controller, "m_Clips", clips);
+            (c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>()).runtimeAnimatorController = controller;
+        }
+
+        static AnimationClip BattleClipOf(string name, float length, params (float time, string function, string arg)[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            foreach (var (time, function, arg) in events) clip.AddEvent(new AnimationEvent { time = time, functionName = function, stringParameter = arg });
+            return clip;
+        }
+
+        // The skill button's event trigger (pointer down, drag, pointer up to its manager's OnDragStart, OnDrag, OnDragEnd).
+        sealed class SAButtonTrigger : MonoBehaviour, UnityEngine.EventSystems.IPointerDownHandler, UnityEngine.EventSystems.IDragHandler,
+            UnityEngine.EventSystems.IPointerUpHandler
+        {
+            public void OnPointerDown(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDragStart(e);
+            public void OnDrag(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDrag(e);
+            public void OnPointerUp(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDragEnd(e);
+        }
     }
 }

@@ -31,8 +31,11 @@ namespace Tests.Player
             try
             {
                 var before = User(data);
+                // The pair touched readies its special attack; once the gauge holds a piece (a second one charging), its
+                // button is flicked up.
                 var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
-                                               + "drag PlayerPair(Clone)#1 pos_1_6\nwait 20\ndump\nwait 70\ndump\nclick Next\nwait 5\ndump\nquit\n");
+                                               + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor piece(Clone)#2 40\ndrag SAButton(Clone)#1 saInfo\nwait 1\ndump\nwait 6\ndump\n"
+                                               + "waitfor Next 100\nwait 5\ndump\nclick Next\nwait 5\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
                 var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");
@@ -41,6 +44,13 @@ namespace Tests.Player
                 Assert.Contains("badgeText \"4\"", battle[0]);
                 Assert.DoesNotContain("badgeText \"4\"", battle[1]);
                 Assert.Contains("DamageCount(Clone)\n              digit0\n                text \"", battle[1]);
+                // The special attack's cut-in plays, then ends and the battle goes on; nothing in it throws (the result's
+                // accessory thumbnails are another part's).
+                var flick = battle[1].Split("dragged SAButton(Clone)#1 to saInfo")[1].Split("[BattleMainScene]");
+                Assert.Contains("CutIn2DCanvas\n              Battle_Screen_Common_001(Clone)", flick[1]);
+                Assert.Contains("skillNameText \"Rising Strike<size=80>Lv.</size>1\"", flick[1]);
+                Assert.DoesNotContain("Battle_Screen_Common_001(Clone)", flick[2]);
+                Assert.DoesNotContain(output.Split('\n'), l => l.StartsWith("Exception in") && !l.Contains("(AccessoryThumbnail)"));
                 // The win result: the experience and money the server gave for the stage.
                 var after = User(data);
                 var win = dumps[1].Split("clicked Next");

@@ -285,7 +285,7 @@ INSERT INTO enemies VALUES
 CREATE TABLE enemy_skills (id INTEGER PRIMARY KEY, enemy_id TEXT, kind TEXT, skill_id INTEGER, level INTEGER, weight REAL, interval REAL);
 INSERT INTO enemy_skills (enemy_id, kind, skill_id, level, weight, interval) VALUES
   ('keeper', 'active', 1, 3, 1.0, 12), ('keeper', 'passive', 1, 2, 0, 0),
-  ('spirit', 'active', 2, 3, 1.0, 10), ('golem', 'passive', 3, 1, 0, 0), ('golem', 'active', 4, 1, 1.0, 15);
+  ('spirit', 'active', 2, 3, 1.0, 10), ('golem', 'passive', 3, 1, 0, 0), ('golem', 'active', 4, 1, 1.0, 8);
 
 -- The waves of each stage (event 1 for the special stages): when an enemy appears,
 -- on which lane (0-2), how strong, and the drop box it leaves when destroyed. element is Battle.BattleMain.AttributeType (RED 1, BLUE 2, GREEN 3,

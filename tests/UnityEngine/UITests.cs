@@ -61,13 +61,20 @@ namespace Tests.UnityEngineStandIn
             int clicks = 0;
             button.onClick.AddListener(() => clicks++);
 
-            EventSystem.Drag(item, new Vector2(20, 100));
+            Drag(item, new Vector2(20, 100));
             Assert.Equal(new Vector2(0, 100), content.anchoredPosition);
             Assert.Equal(0, clicks);
-            EventSystem.Drag(item, new Vector2(0, 10));
+            Drag(item, new Vector2(0, 10));
             Assert.Equal(1, clicks);
             Assert.True(EventSystem.Click(item));
             Assert.Equal(2, clicks);
+        }
+
+        // A drag's steps (press, move, release) one after another.
+        static void Drag(GameObject target, Vector2 move)
+        {
+            var steps = EventSystem.Drag(target, move);
+            while (steps.MoveNext()) { }
         }
 
         [Fact]

@@ -6,7 +6,8 @@
 //   dump [all]         the loaded scenes' active objects as an indented tree (the renderer's stand-in);
 //                      `all` shows every object, inactive ones too
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
-//                      (NAME#N: the Nth object of that name in the dump's order)
+//                      (NAME#N: the Nth object of that name in the dump's order): the finger goes down there
+//                      a frame before the click and lets go with it
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   drag FROM TO       drags the object FROM onto the object TO (names as in `dump all`, NAME#N as for click):
 //                      the event system's drag, and the finger goes down on FROM, moves to TO and lets go there
@@ -123,13 +124,23 @@ namespace UnityPlayer
                 case "": break;
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
-                    // The first candidate that takes the tap (one under a blocking layer doesn't); one that
-                    // destroys itself as it is clicked took it too.
-                    Vector2 at = default;
-                    bool clicked = Finder.Clickable(arg).Any(g => { at = g.transform.position; return UnityEngine.EventSystems.EventSystem.Click(g); });
-                    output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
-                    // The finger also touches the screen there: Input reports it down the next frame, up after.
-                    if (clicked) Press(at);
+                    // As a finger taps: Input reports it down the next frame; the click and the finger's lift come
+                    // after that frame, and the next command waits for them. The first candidate that takes the tap
+                    // (one under a blocking layer doesn't); one that destroys itself as it is clicked, or that the
+                    // finger's touch took away (a tap-to-close layer), took it too.
+                    var candidates = Finder.Clickable(arg).ToList();
+                    if (candidates.Count == 0) { output.WriteLine($"nothing to click: {arg}"); break; }
+                    Vector2 at = candidates[0].transform.position;
+                    Engine.SetPointer(at, true);
+                    int down = Engine.FrameCount;
+                    later.Add((down + 1, () =>
+                    {
+                        bool clicked = candidates.Any(g => !g || UnityEngine.EventSystems.EventSystem.Click(g));
+                        output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
+                        output.Flush();
+                        Engine.SetPointer(at, false);
+                    }));
+                    dragEnds = down + 2;
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);
@@ -176,12 +187,6 @@ namespace UnityPlayer
 
         // Where the main camera shows an object on the screen.
         static Vector2 OnScreen(GameObject go) => Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
-
-        static void Press(Vector2 at)
-        {
-            Engine.SetPointer(at, true);
-            Engine.Post(() => Engine.Post(() => Engine.SetPointer(at, false)));
-        }
 
         public void Dispose() => Server?.Dispose();
     }

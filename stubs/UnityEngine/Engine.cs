@@ -509,7 +509,15 @@ namespace UnityEngine
         }
 
         // Loads the scenes asked for since the last frame (the player calls it once before its first frame).
+        // Scenes loaded together all wake before each is reported loaded, in the order asked.
         public static void LoadPendingScenes()
+        {
+            var done = new List<(SceneData, LoadSceneMode)>();
+            try { LoadPendingScenes(done); }
+            finally { foreach (var (scene, mode) in done) Guard(() => SceneManager.Loaded(new Scene(scene), mode), null); }
+        }
+
+        static void LoadPendingScenes(List<(SceneData, LoadSceneMode)> done)
         {
             while (pendingLoads.Count > 0)
             {
@@ -536,7 +544,7 @@ namespace UnityEngine
                 finally { suspend--; }
                 foreach (var r in roots) Activate(r);
                 op.isDoneValue = true;
-                Guard(() => SceneManager.Loaded(new Scene(scene), mode), null);
+                done.Add((scene, mode));
             }
         }
 

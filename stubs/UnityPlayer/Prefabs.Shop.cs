@@ -81,9 +81,11 @@ namespace UnityPlayer
             // The point shop: the product lists are prefabs; the tabs are toggles in a group, each wired to
             // the method that shows its list or sub-scene (4 and 5 are the in-app purchase and the billing
             // point services, as OnLoaded numbers them). Nothing here has room items (DataStore.RoomItemData
-            // is never loaded; the room is Home), so the room tab is hidden.
+            // is never loaded; the room is Home), so the room tab is hidden. The shop unloads its tabs' scenes and
+            // itself (autoUnloadScene off), opened from the header or the footer.
             ["DRAVILOR.Shop.ShopSceneRootController"] = c =>
             {
+                ((Y3.Scene.SceneRootController)c).autoUnloadScene = false;
                 foreach (var list in new[] { "buyItemListPrefab", "buyAccessoryListPrefab", "buyCardListPrefab", "buyRoomItemListPrefab" }) PrefabAsset(c, list);
                 var group = Child<ToggleGroup>(c, "tabs");
                 var buttons = (System.Collections.IList)Field(c.GetType(), "buttons").GetValue(c);

@@ -44,15 +44,28 @@ namespace Tests.Player
         }
 
         [Fact]
-        public void AnItemBoughtInThePointShopCostsItsPriceAndIsHeld()
+        public void AnItemBoughtInThePointShopFromTheFooterCostsItsPriceAndIsHeldAndTheShopKeepsItsTabsThroughGemsAndServices()
         {
             var data = Player.HomeReady();
             try
             {
                 var before = User(data);
-                var output = Player.Play(data, Player.ToHome + "click Shop\nwait 3\nclick Plain Noodles\nwait 1\nclick Buy 1\nwait 2\ndump\nquit\n");
+                var output = Player.Play(data, Player.ToHome + "click Shop\nwait 3\nclick Plain Noodles\nwait 1\nclick Buy 1\nwait 2\ndump\n"
+                                               + "click GemsTab\nwait 3\ndump\nclick ServicesTab\nwait 3\ndump\nclick ItemsTab\nwait 2\ndump\nquit\n");
                 Assert.Contains("label \"Bought Plain Noodles x1.\"", output);
                 Assert.Contains($"gameCoinPtTxt \"{before.Money - 100:N0}\"", output);
+                // Each tab's scene opens under the shop, whose tabs stay; back on the items, the tab's scene is gone.
+                var tabs = output.Split("clicked ");
+                foreach (var (tab, scene) in new[] { ("GemsTab", "ShopIABItemScene"), ("ServicesTab", "ShopAccountingItemScene") })
+                {
+                    var dump = tabs.Single(d => d.StartsWith(tab));
+                    Assert.Contains($"{tab} [toggle on]", dump);
+                    Assert.Contains($"[App/Scenes/Shop/{scene}]", dump);
+                }
+                var items = tabs.Single(d => d.StartsWith("ItemsTab"));
+                Assert.Contains("ItemsTab [toggle on]", items);
+                Assert.Contains("txtName \"Plain Noodles\"", items);
+                Assert.DoesNotContain("ShopAccountingItemScene", items);
                 var after = User(data);
                 Assert.Equal(before.Money - 100, after.Money);
                 Assert.Equal(before.EnhancementItems.Single(i => i.MasterId == 1).Quantity + 1, after.EnhancementItems.Single(i => i.MasterId == 1).Quantity);

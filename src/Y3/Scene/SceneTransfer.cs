@@ -17,7 +17,8 @@ namespace Y3.Scene
     ///   page (those the last navigation loaded); header and footer live on in DontDestroyOnLoad. It is
     ///   pushed on History, which Back pops to reload the entry below.
     /// - An overlay (the shop, the header) opens over the current scenes and leaves History alone; a load
-    ///   made while an overlay is open belongs to it (the shop's tabs), until the overlay is unloaded.
+    ///   made while an overlay is open belongs to it (the shop's tabs), until the overlay is unloaded; so does
+    ///   one made while a page whose root doesn't unload automatically (autoUnloadScene off) is open.
     /// - A load that waits for StartSceneLoad adds a scene to the current page (a page's additional scenes).
     /// - A scene leaves through its SceneRootController's OnUnload (its transition, then the unload), after
     ///   an ICacheable root's Cache is stored; a loaded scene's root (or the one that moved itself to
@@ -149,7 +150,10 @@ namespace Y3.Scene
         static void Start(Request r)
         {
             overlayScenes.RemoveAll(s => !s.isLoaded);
-            if (r.mode == LoadSceneMode.Additive && !r.back && !r.partOfPage && overlayScenes.Count > 0) r.overlay = true;
+            // A page whose root doesn't unload automatically (the shop, which unloads its tabs' scenes itself) holds
+            // the loads made while it is open, as an overlay does.
+            bool held = overlayScenes.Count > 0 || pageScenes.Any(s => s.isLoaded && GetSceneRootController(s) is SceneRootController c && !c.autoUnloadScene);
+            if (r.mode == LoadSceneMode.Additive && !r.back && !r.partOfPage && held) r.overlay = true;
             transfers++;
             if (Navigation(r)) navigations++;
             if (runner == null)

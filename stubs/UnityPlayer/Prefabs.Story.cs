@@ -53,6 +53,8 @@ namespace UnityPlayer
                 StoryElements(c, "enemyElements");
                 Children(c, "starsOverall", 3, (e, i) => Set(e, "spriteContainer", new[] { StoryArt("star_off"), StoryArt("star_on") }));
             },
+            // The clear dialog: its three reward slots.
+            ["StageClearDialog"] = c => StoryParts(c, "itemReward", 3, null),
             // The supporter list and its stage's enemy elements.
             ["SelectFriendPage"] = c =>
             {

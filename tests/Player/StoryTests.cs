@@ -81,5 +81,40 @@ namespace Tests.Player
             }
             finally { Directory.Delete(data, true); }
         }
+
+        [Fact]
+        public void AnEpisodesFirstClearAndItsAllStarsListTheServersRewardsAndABookRewardOpensItsMemory()
+        {
+            var data = Player.HomeReady();
+            try
+            {
+                // The first chapter and the forest's battle cleared with every score: the clearing's scenario ends episode 3.
+                var state = global::GameServer.State.Load(Path.Combine(data, "server"));
+                state.Users[0].Stages.AddRange(Enumerable.Range(1001, 6).Select(id => new global::GameServer.StageProgress { StageId = id, Finished = true, ClearCount = 1, Scores = { 1, 2, 3 } }));
+                state.Save(Path.Combine(data, "server"));
+                var before = User(data);
+                var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#2\nwait 4\nclick BaseQuest(Clone)#2\nwait 3\nclick OK\nwait 6\n"
+                                               + "click openMenuButton\nwait 1\nclick Skip\nwait 8\ndump\nquit\n");
+                var dialogs = output.Substring(output.IndexOf("clicked Skip")).Split("stageClearDialog(Clone)");
+                Assert.Equal(3, dialogs.Length);
+                // The first clear: the finished rewards of the episode's last battle, whose book opens its memory dialog.
+                Assert.Contains("chapterName \"Into the Trees\"", dialogs[1]);
+                Assert.Contains("firstLabel \"Coins\"", dialogs[1]);
+                Assert.Contains("secondLabel \"x1500   \"", dialogs[1]);
+                Assert.Contains("firstLabel \"Into the Forest\"", dialogs[1]);
+                Assert.Contains("storyAlbumDialog(Clone)", dialogs[1]);
+                Assert.Contains("storyTitle \"Into the Forest\"", dialogs[1]);
+                // All stars: the episode's completed rewards, which the server gave with the clear (the gems besides the scenario's score).
+                var slots = dialogs[2].Split("itemReward");
+                foreach (var (name, count) in new[] { ("Gems", 50), ("Feast Noodles", 2), ("Star Flower", 1) })
+                    Assert.Contains(slots, slot => slot.Contains($"firstLabel \"{name}\"") && slot.Contains($"secondLabel \"x{count}   \""));
+                var after = User(data);
+                static int Held(System.Collections.Generic.List<global::GameServer.Item> items, long id) => items.FirstOrDefault(i => i.MasterId == id)?.Quantity ?? 0;
+                Assert.Equal(before.FreeBillingPoint + 10 + 50, after.FreeBillingPoint);
+                Assert.Equal(Held(before.EnhancementItems, 3) + 2, Held(after.EnhancementItems, 3));
+                Assert.Equal(Held(before.EvolutionItems, 10130) + 1, Held(after.EvolutionItems, 10130));
+            }
+            finally { Directory.Delete(data, true); }
+        }
     }
 }

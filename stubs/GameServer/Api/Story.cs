@@ -295,6 +295,7 @@ namespace GameServer
             var t = Settle(user, transactionId, QuestKind(isEvent), stageId);
             if (t.Count == 0) throw new ApiError(409, "E3111", "the quest was not started");
             var stage = Master.ById(Prefix(isEvent) + "stages", stageId);
+            bool completedBefore = Completed(user, stage, isEvent);
             var progress = Progress(user, stageId, isEvent);
             if (progress == null) user.Stages.Add(progress = new StageProgress { StageId = stageId, Event = isEvent });
             progress.Finished = true;
@@ -327,6 +328,19 @@ namespace GameServer
                 if (category == 0 || quantity == 0) continue;
                 bool discarded = GiveOrBox(user, category, stage.Long("finished_reward_" + n + "_content_id"), quantity, stage.Str("title"));
                 drops.Add(Obj("item_category", category, "item_master_id", stage.Long("finished_reward_" + n + "_content_id"), "drop_box_type", 0, "discarded", discarded, "quantity", quantity));
+            }
+            // The episode's stages of this difficulty all finished, with every score of their battles, for the first time:
+            // its completed rewards.
+            var difficulty = Master.Rows("SELECT * FROM " + Prefix(isEvent) + "episode_difficulties WHERE " + Prefix(isEvent) + "episode_id = $1 AND difficulty = $2",
+                stage.Long(Prefix(isEvent) + "episode_id"), stage.Int("difficulty")).FirstOrDefault();
+            bool completed = difficulty != null && !completedBefore && Completed(user, stage, isEvent);
+            for (int n = 1; n <= 3 && completed; n++)
+            {
+                int category = difficulty.Int("score_completed_reward_" + n + "_item_category_id"), quantity = difficulty.Int("score_completed_reward_" + n + "_quantity");
+                if (category == 0 || quantity == 0) continue;
+                long id = difficulty.Long("score_completed_reward_" + n + "_content_id");
+                bool discarded = GiveOrBox(user, category, id, quantity, stage.Str("title"));
+                drops.Add(Obj("item_category", category, "item_master_id", id, "drop_box_type", 0, "discarded", discarded, "quantity", quantity));
             }
             var destroyed = result.Keys.Contains("destroyed_wave_timeline_ids") && result["destroyed_wave_timeline_ids"] != null && result["destroyed_wave_timeline_ids"].IsArray
                 ? result["destroyed_wave_timeline_ids"].Cast<JsonData>().Select(x => x.ToString().Trim('"')).ToList() : new List<string>();
@@ -394,6 +408,16 @@ namespace GameServer
                 "stage", StageJson(user, stageId, isEvent),
                 "battle_result", Obj("deck", Obj("id", (int)t.DeckId, "cards", Arr(resultCards)), "familiarities", Arr(familiarities), "user", userJson,
                     "drop_rewards", Arr(drops), "score_rewards", Arr(scoreRewards), "supporters", Arr(supporters)));
+        }
+
+        /// <summary>The stage's episode at its difficulty has every stage finished and as many scores as three a battle.</summary>
+        bool Completed(User user, Row stage, bool isEvent)
+        {
+            var stages = Master.Rows("SELECT id, kind FROM " + Prefix(isEvent) + "stages WHERE " + Prefix(isEvent) + "episode_id = $1 AND difficulty = $2",
+                stage.Long(Prefix(isEvent) + "episode_id"), stage.Int("difficulty"));
+            var progress = stages.Select(s => Progress(user, s.Long("id"), isEvent)).ToList();
+            return progress.All(p => p?.Finished == true)
+                && progress.Sum(p => p.Scores.Count) >= 3 * stages.Count(s => s.Int("kind") != (int)StoryConstants.StoryType.Scene);
         }
 
         /// <summary>Gives a reward; an enhancement item the box has no room for goes to the present box (discarded from the result).</summary>

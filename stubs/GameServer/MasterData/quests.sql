@@ -23,19 +23,19 @@ CREATE TABLE episode_release_conditions (id INTEGER PRIMARY KEY, episode_id INTE
 INSERT INTO episode_release_conditions VALUES (1, 1, NULL), (2, 2, 1), (3, 3, 2);
 
 -- Rewards for finishing every score of an episode's stages at one difficulty (0 normal, 1 hard, 2 extreme: the
--- stage map's difficulty buttons).
+-- stage map's difficulty buttons), given once.
 CREATE TABLE episode_difficulties (id INTEGER PRIMARY KEY, difficulty INTEGER,
   score_completed_reward_1_quantity INTEGER, score_completed_reward_1_content_id INTEGER, score_completed_reward_1_item_category_id INTEGER,
   score_completed_reward_2_quantity INTEGER, score_completed_reward_2_content_id INTEGER, score_completed_reward_2_item_category_id INTEGER,
   score_completed_reward_3_quantity INTEGER, score_completed_reward_3_content_id INTEGER, score_completed_reward_3_item_category_id INTEGER,
   episode_id INTEGER);
 INSERT INTO episode_difficulties VALUES
-  (1, 0, 50, 0, enum_of('ItemCategory', 'BillingPoint'), 3, 2, enum_of('ItemCategory', 'EnhancementItem'), 1, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1),
-  (2, 0, 50, 0, enum_of('ItemCategory', 'BillingPoint'), 3, 2, enum_of('ItemCategory', 'EnhancementItem'), 1, 10120, enum_of('ItemCategory', 'EvolutionItem'), 2),
-  (3, 0, 50, 0, enum_of('ItemCategory', 'BillingPoint'), 2, 3, enum_of('ItemCategory', 'EnhancementItem'), 1, 10130, enum_of('ItemCategory', 'EvolutionItem'), 3);
+  (1, 0, 50, 1, enum_of('ItemCategory', 'BillingPoint'), 3, 2, enum_of('ItemCategory', 'EnhancementItem'), 1, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1),
+  (2, 0, 50, 1, enum_of('ItemCategory', 'BillingPoint'), 3, 2, enum_of('ItemCategory', 'EnhancementItem'), 1, 10120, enum_of('ItemCategory', 'EvolutionItem'), 2),
+  (3, 0, 50, 1, enum_of('ItemCategory', 'BillingPoint'), 2, 3, enum_of('ItemCategory', 'EnhancementItem'), 1, 10130, enum_of('ItemCategory', 'EvolutionItem'), 3);
 
 -- Scores: 1 the scenario was watched, 2 the battle was won in time, 3 nobody fell. The rewards of each score come
--- once; the finished rewards with every clear.
+-- once; the finished rewards with every clear. A currency's content id is 1 (0 is an empty slot to the client).
 CREATE TABLE stages (id INTEGER PRIMARY KEY, number INTEGER, position TEXT, kind INTEGER, difficulty INTEGER,
   stamina_usage INTEGER, title TEXT, difficulty_rating TEXT,
   score_reward_1_content_id INTEGER, score_reward_1_item_category_id INTEGER, score_reward_1_quantity INTEGER,
@@ -49,29 +49,29 @@ CREATE TABLE stages (id INTEGER PRIMARY KEY, number INTEGER, position TEXT, kind
   episode_id INTEGER, chapter_id INTEGER);
 INSERT INTO stages VALUES
   (1001, 1, '120,300', 3, 0, 0, 'A Letter', '', 0, enum_of('ItemCategory', 'BillingPoint'), 10, 0, 0, 0, 0, 0, 0,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', '', '', 'sc001_001_a', '', 1, 1),
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', '', '', 'sc001_001_a', '', 1, 1),
   (1002, 2, '360,220', 1, 0, 5, 'Shadows at the Station', '1', 1, enum_of('ItemCategory', 'EnhancementItem'), 2,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 800, 1, enum_of('ItemCategory', 'EnhancementItem'), 1, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 800, 1, enum_of('ItemCategory', 'EnhancementItem'), 1, 0, 0, 0,
    enum_of('Element', 'Red'), 0, 0, 'battle_bg_01', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'sc001_002_a', '', 1, 1),
   (1003, 3, '600,320', 2, 0, 8, 'The Station Master', '2', 2, enum_of('ItemCategory', 'EnhancementItem'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 2,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 1200, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 1200, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1, 0, 0, 0,
    enum_of('Element', 'Red'), enum_of('Element', 'Blue'), 0, 'battle_bg_01', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', 'sc001_003_b', 1, 1),
   (1004, 1, '150,250', 1, 0, 6, 'Stone Steps', '2', 1, enum_of('ItemCategory', 'EnhancementItem'), 2,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 1, enum_of('ItemCategory', 'StaminaItem'), 1,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 900, 0, 0, 0, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 900, 0, 0, 0, 0, 0, 0,
    enum_of('Element', 'Blue'), 0, 0, 'battle_bg_02', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 2, 1),
   (1005, 2, '420,200', 2, 0, 8, 'The Shrine Keeper', '3', 2, enum_of('ItemCategory', 'EnhancementItem'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 2,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 1500, 4, enum_of('ItemCategory', 'Accessory'), 1, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 1500, 4, enum_of('ItemCategory', 'Accessory'), 1, 0, 0, 0,
    enum_of('Element', 'Blue'), enum_of('Element', 'Yellow'), 0, 'battle_bg_02', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'sc001_005_a', '', 2, 1),
   (1006, 1, '200,280', 1, 0, 8, 'Whispering Path', '3', 2, enum_of('ItemCategory', 'EnhancementItem'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 2,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 1500, 0, 0, 0, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 1500, 5, enum_of('ItemCategory', 'AdventureBook'), 1, 0, 0, 0,
    enum_of('Element', 'Green'), 0, 0, 'battle_bg_03', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 3, 2),
   (1007, 2, '480,240', 3, 0, 0, 'A Clearing', '', 0, enum_of('ItemCategory', 'BillingPoint'), 10, 0, 0, 0, 0, 0, 0,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', '', '', 'sc002_007_a', '', 3, 2);
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 500, 0, 0, 0, 0, 0, 0, 0, 0, 0, '', '', '', '', '', 'sc002_007_a', '', 3, 2);
 
 CREATE TABLE stage_release_conditions (id INTEGER PRIMARY KEY, stage_id INTEGER, finish_stage_id INTEGER);
 INSERT INTO stage_release_conditions VALUES

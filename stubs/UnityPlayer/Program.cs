@@ -48,7 +48,8 @@ namespace UnityPlayer
         public GameServer.Server Server { get; private set; }
         float waitUntil;
         string waitFor;
-        int dragEnds;
+        // The frame by which a click's or drag's finger has lifted: the next command waits for it.
+        int fingerLifted;
         // What the finger does before a coming frame: (the frame count it waits for, the move).
         readonly System.Collections.Generic.List<(int frame, Action act)> later = new System.Collections.Generic.List<(int, Action)>();
         bool quit;
@@ -100,7 +101,7 @@ namespace UnityPlayer
                     output.WriteLine($"found {waitFor}");
                     (waitFor, waitUntil) = (null, start);
                 }
-                if (start >= waitUntil && Engine.FrameCount >= dragEnds)
+                if (start >= waitUntil && Engine.FrameCount >= fingerLifted)
                 {
                     if (waitFor != null) output.WriteLine($"not found: {waitFor}");
                     waitFor = null;
@@ -140,7 +141,7 @@ namespace UnityPlayer
                         output.Flush();
                         Engine.SetPointer(at, false);
                     }));
-                    dragEnds = down + 2;
+                    fingerLifted = down + 2;
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);
@@ -161,7 +162,7 @@ namespace UnityPlayer
                     later.Add((now + 1, () => Engine.SetPointer(b, true)));
                     later.Add((now + 2, () => Engine.SetPointer(b, false)));
                     // The next command waits for the finger to lift, so that drags in a row are each one of their own.
-                    dragEnds = now + 3;
+                    fingerLifted = now + 3;
                     break;
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);

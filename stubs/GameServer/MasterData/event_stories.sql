@@ -27,8 +27,8 @@ CREATE TABLE special_episode_difficulties (id INTEGER PRIMARY KEY, difficulty IN
   score_completed_reward_3_quantity INTEGER, score_completed_reward_3_content_id INTEGER, score_completed_reward_3_item_category_id INTEGER,
   special_episode_id INTEGER, episode_id INTEGER);
 INSERT INTO special_episode_difficulties VALUES
-  (1, 0, 30, 0, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'GachaTicket'), 1, 2, enum_of('ItemCategory', 'StaminaItem'), 1, NULL),
-  (2, 0, 10, 0, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'StaminaItem'), 1, 10110, enum_of('ItemCategory', 'EvolutionItem'), 2, NULL);
+  (1, 0, 30, 1, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'GachaTicket'), 1, 2, enum_of('ItemCategory', 'StaminaItem'), 1, NULL),
+  (2, 0, 10, 1, enum_of('ItemCategory', 'BillingPoint'), 1, 1, enum_of('ItemCategory', 'StaminaItem'), 1, 10110, enum_of('ItemCategory', 'EvolutionItem'), 2, NULL);
 
 CREATE TABLE special_stages (id INTEGER PRIMARY KEY, number INTEGER, position TEXT, kind INTEGER, difficulty INTEGER,
   stamina_usage INTEGER, title TEXT, difficulty_rating TEXT,
@@ -44,15 +44,15 @@ CREATE TABLE special_stages (id INTEGER PRIMARY KEY, number INTEGER, position TE
 INSERT INTO special_stages VALUES
   (5001, 1, '200,260', 100, 0, 10, 'Drifting Lights', '2', 1, enum_of('ItemCategory', 'GachaTicket'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 1, enum_of('ItemCategory', 'StaminaItem'), 1,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 1000, 0, enum_of('ItemCategory', 'FriendPoint'), 20, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 1000, 1, enum_of('ItemCategory', 'FriendPoint'), 20, 0, 0, 0,
    enum_of('Element', 'Yellow'), 0, 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', 'ev001_001_a', '', 1, 9001, NULL, NULL),
   (5002, 2, '520,220', 100, 0, 12, 'The River Spirit', '3', 10110, enum_of('ItemCategory', 'EvolutionItem'), 2,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 3,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 2000, 0, enum_of('ItemCategory', 'BraveCoin'), 10, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 2000, 1, enum_of('ItemCategory', 'BraveCoin'), 10, 0, 0, 0,
    enum_of('Element', 'Yellow'), enum_of('Element', 'Violet'), 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 1, 9001, NULL, NULL),
   (5101, 1, '300,260', 0, 0, 2, 'Ruins Patrol', '1', 1, enum_of('ItemCategory', 'EnhancementItem'), 1,
    0, enum_of('ItemCategory', 'BillingPoint'), 5, 10110, enum_of('ItemCategory', 'EvolutionItem'), 1,
-   0, enum_of('ItemCategory', 'GameCoinPoint'), 800, 0, 0, 0, 0, 0, 0,
+   1, enum_of('ItemCategory', 'GameCoinPoint'), 800, 0, 0, 0, 0, 0, 0,
    enum_of('Element', 'Violet'), 0, 0, 'battle_bg_04', 'bgm_normal', 'bgm_wave3', 'bgm_wave3', 'bgm_boss', '', '', 2, 9002, NULL, NULL);
 
 CREATE TABLE special_stage_conditions (id INTEGER PRIMARY KEY, stage_id INTEGER, finish_stage_id INTEGER,

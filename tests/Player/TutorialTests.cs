@@ -60,7 +60,7 @@ namespace Tests.Player
                 // its evolution, its cutscene (a tap counts once it has played) and result.
                 output = Player.Play(data, Title + Taps("Next", "Close", "Card(Clone)") + Pointed("CardEnhancement") + Pointed("CardThumbnail(Clone):#0")
                                         + Taps("Next", "Close") + Pointed("SelectItemCell(Clone):#0") + Pointed("maxButton") + Pointed("submit")
-                                        + Taps("ok(Clone)", "Close", "Card(Clone)") + Pointed("CardEvolution") + Pointed("CardThumbnail(Clone):#0")
+                                        + Taps("ok(Clone)", "FullScreenTap(Clone)", "Close", "Card(Clone)") + Pointed("CardEvolution") + Pointed("CardThumbnail(Clone):#0")
                                         + Taps("Next", "Close", "success(Clone)", "ok(Clone)")
                                         + "waitfor FullScreenTap(Clone) 30\nwait 1\n" + Repeat("click FullScreenTap(Clone)\nwaitfor ok 1\n", 10)
                                         // The friend gacha, its draw and result; the card hub's deck list and its pointer on pair 2's supporter.

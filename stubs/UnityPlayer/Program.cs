@@ -6,7 +6,8 @@
 //   dump [all]         the loaded scenes' active objects as an indented tree (the renderer's stand-in);
 //                      `all` shows every object, inactive ones too
 //   click NAME         clicks the active Button, Toggle or pointer handler whose object name or text is NAME
-//                      (NAME#N: the Nth object of that name in the dump's order)
+//                      (NAME#N: the Nth object of that name in the dump's order): the finger goes down there
+//                      a frame before the click and lets go with it
 //   type NAME TEXT     sets an InputField's text and ends the edit
 //   drag FROM TO       drags the object FROM onto the object TO (names as in `dump all`, NAME#N as for click):
 //                      the finger goes down on FROM, moves to TO and lets go there, the event system's drag with it
@@ -47,7 +48,8 @@ namespace UnityPlayer
         public GameServer.Server Server { get; private set; }
         float waitUntil;
         string waitFor;
-        int dragEnds;
+        // The frame by which a click's or drag's finger has lifted: the next command waits for it.
+        int fingerLifted;
         // What the finger does before a coming frame: (the frame count it waits for, the move).
         readonly System.Collections.Generic.List<(int frame, Action act)> later = new System.Collections.Generic.List<(int, Action)>();
         bool quit;
@@ -99,7 +101,7 @@ namespace UnityPlayer
                     output.WriteLine($"found {waitFor}");
                     (waitFor, waitUntil) = (null, start);
                 }
-                if (start >= waitUntil && Engine.FrameCount >= dragEnds)
+                if (start >= waitUntil && Engine.FrameCount >= fingerLifted)
                 {
                     if (waitFor != null) output.WriteLine($"not found: {waitFor}");
                     waitFor = null;
@@ -123,13 +125,23 @@ namespace UnityPlayer
                 case "": break;
                 case "dump": Dump.Write(output, arg == "all"); break;
                 case "click":
-                    // The first candidate that takes the tap (one under a blocking layer doesn't); one that
-                    // destroys itself as it is clicked took it too.
-                    Vector2 at = default;
-                    bool clicked = Finder.Clickable(arg).Any(g => { at = g.transform.position; return UnityEngine.EventSystems.EventSystem.Click(g); });
-                    output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
-                    // The finger also touches the screen there: Input reports it down the next frame, up after.
-                    if (clicked) Press(at);
+                    // As a finger taps: Input reports it down the next frame; the click and the finger's lift come
+                    // after that frame, and the next command waits for them. The first candidate that takes the tap
+                    // (one under a blocking layer doesn't); one that destroys itself as it is clicked, or that the
+                    // finger's touch took away (a tap-to-close layer), took it too.
+                    var candidates = Finder.Clickable(arg).ToList();
+                    if (candidates.Count == 0) { output.WriteLine($"nothing to click: {arg}"); break; }
+                    Vector2 at = candidates[0].transform.position;
+                    Engine.SetPointer(at, true);
+                    int down = Engine.FrameCount;
+                    later.Add((down + 1, () =>
+                    {
+                        bool clicked = candidates.Any(g => !g || UnityEngine.EventSystems.EventSystem.Click(g));
+                        output.WriteLine(clicked ? $"clicked {arg}" : $"nothing to click: {arg}");
+                        output.Flush();
+                        Engine.SetPointer(at, false);
+                    }));
+                    fingerLifted = down + 2;
                     break;
                 case "type":
                     var words = arg.Split(' ', 2);
@@ -152,7 +164,7 @@ namespace UnityPlayer
                     later.Add((now + 1, () => { Engine.SetPointer(b, true); steps.MoveNext(); }));
                     later.Add((now + 2, () => { Engine.SetPointer(b, false); steps.MoveNext(); }));
                     // The next command waits for the finger to lift, so that drags in a row are each one of their own.
-                    dragEnds = now + 3;
+                    fingerLifted = now + 3;
                     break;
                 case "wait":
                     waitUntil = Time.realtimeSinceStartup + float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
@@ -178,12 +190,6 @@ namespace UnityPlayer
 
         // Where the main camera shows an object on the screen.
         static Vector2 OnScreen(GameObject go) => Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
-
-        static void Press(Vector2 at)
-        {
-            Engine.SetPointer(at, true);
-            Engine.Post(() => Engine.Post(() => Engine.SetPointer(at, false)));
-        }
 
         public void Dispose() => Server?.Dispose();
     }

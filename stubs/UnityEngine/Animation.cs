@@ -2,8 +2,8 @@
 // renderer. Nothing moves: an Animator keeps its parameters and the state it was told to play, and a
 // state's time runs with the game clock over the length of its clip, so what the code waits on ends
 // (a blank clip is 0 long: its state is at its end at once). A state is its controller's clip of that name:
-// an enabled animator enters the first clip (the default state), a trigger enters the clip of its name where
-// there is one (the transition it fires), and a clip's events call their functions on the animator's object
+// an enabled animator enters the first clip (the default state), a trigger or a bool set true enters the clip
+// of its name where there is one (the transition it fires), and a clip's events call their functions on the animator's object
 // as the state's time passes them. A particle system keeps its settings and playing state and emits no
 // particles.
 using System;
@@ -107,7 +107,11 @@ namespace UnityEngine
             if (m_Controller != null && m_Controller.animationClips.Any(c => c != null && c.name == name)) Play(name);
         }
         public void ResetTrigger(string name) => triggers.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+            parameters[name] = value;
+            if (value && state != name && m_Controller != null && m_Controller.animationClips.Any(c => c != null && c.name == name)) Play(name);
+        }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         public void Play(string stateName) => Play(stateName, -1, 0f);

@@ -209,5 +209,59 @@ namespace UnityPlayer
             go.transform.SetParent(parent.transform, false);
             return go.AddComponent(parent.GetType().Assembly.GetType(type));
         }
+
+        // The win result's rewards: its panels are off until it plays them, and the clips whose events its
+        // steps wait on end by telling their object (the winners' animation turns the page; the team and
+        // reward panels, a pair's rank bonus and a clear bonus star, shown on "Show", end their show); the
+        // supporter panel's cancel button.
+        static readonly Dictionary<string, Action<Component>> battleRewards = new Dictionary<string, Action<Component>>
+        {
+            ["Battle.BattleResult.BattleResultWinController"] = c =>
+            {
+                foreach (var panel in new[] { "teamResultCtr", "itemResultCtr", "friendResultCtr" }) ((Component)StoryGet(c, panel)).gameObject.SetActive(false);
+                StoryButton(((Component)StoryGet(c, "friendResultCtr")).gameObject, "Cancel", c, "OnFriendRequestCancel");
+            },
+            ["BattleWinAnimationController"] = c => BattleAnimator(c, null, BattleClip("Win", 4f, "NextPage")),
+            ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c => BattleAnimator(c, "animator", BattleClip("Show", 1f, "OnShowAnimationFinish")),
+            ["Battle.BattleResult.UI.BattleResultRankBonusInfo"] = c => BattleAnimator(c, "anime", BattleClip("Show", 1f, "OnAnimationFinish")),
+            ["Battle.BattleResult.UI.BattleResultClearBonusInfo"] = c => BattleAnimator(c, "anime", BattleClip("Hide", 0f), BattleClip("Show", 0.5f, "OnShowAnimationFinish")),
+            // The reward panel's drop is a template, off, that holds its script; a drop's thumbnails are their prefabs.
+            ["Battle.BattleResult.UI.BattleResultItemPanelController"] = c =>
+            {
+                BattleAnimator(c, "animator", BattleClip("Show", 1f, "OnShowAnimationFinish"));
+                var item = (GameObject)StoryGet(c, "itemPrefab");
+                item.SetActive(false);
+                item.AddComponent(c.GetType().Assembly.GetType("Battle.BattleResult.UI.BattleResultTreasureItemInfo"));
+            },
+            ["Battle.BattleResult.UI.BattleResultTreasureItemInfo"] = c =>
+            {
+                Prefab(c, "cardThumbPrefab", CardThumbnail.prefabPath);
+                Prefab(c, "accessoryThumbPrefab", AccessoryThumbnail.prefabPath);
+                Prefab(c, "enhancementThumbPrefab", EnhancementItemThumbnail.prefabPath);
+                Prefab(c, "itemThumbPrefab", ItemThumbnail.prefabPath);
+            },
+        };
+
+        // A clip of that name and length, whose event at its end calls the function where one is given.
+        static AnimationClip BattleClip(string name, float length, string function = null)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            if (function != null) clip.AddEvent(new AnimationEvent { time = length, functionName = function });
+            return clip;
+        }
+
+        // The animator on the component's own object (the field's, where one is named), its controller's
+        // clips the given ones, the first its default state.
+        static Animator BattleAnimator(Component c, string field, params AnimationClip[] clips)
+        {
+            if (field != null) Drop(c, field);
+            var animator = c.GetComponent<Animator>();
+            if (!animator) animator = c.gameObject.AddComponent<Animator>();
+            var controller = (RuntimeAnimatorController)Activator.CreateInstance(typeof(RuntimeAnimatorController), true);
+            Set(controller, "m_Clips", clips);
+            animator.runtimeAnimatorController = controller;
+            if (field != null) Set(c, field, animator);
+            return animator;
+        }
     }
 }

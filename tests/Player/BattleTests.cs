@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests.Player
@@ -46,6 +47,10 @@ namespace Tests.Player
                 var win = dumps[1].Split("clicked Next");
                 Assert.Contains($"addExpText \"{after.Exp - before.Exp}\"", win[0]);
                 Assert.Contains($"addMoneyText \"{after.Money - before.Money}\"", win[0]);
+                // Its rewards played: the money counted up, each drop opened to its count and thumbnail (the enhancement items given).
+                Assert.Contains($"currentMoneyText \"{after.Money}\"", win[0]);
+                var drops = Regex.Matches(win[0], "stackText \"(\\d+)\"\\s+itemThumnailRootPanel\\s+itemThumnailRoot\\s+EnhancementItemThumbnail");
+                Assert.Equal(after.EnhancementItems.Sum(i => i.Quantity) - before.EnhancementItems.Sum(i => i.Quantity), drops.Sum(m => int.Parse(m.Groups[1].Value)));
                 // Back on the story's stage map, the stage cleared and its rewards held.
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", win[1]);
                 Assert.Contains(after.Stages, s => s.StageId == 1002 && s.Finished);

@@ -33,7 +33,7 @@ namespace Tests.Player
             {
                 var before = User(data);
                 var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
-                                               + "drag PlayerPair(Clone)#1 pos_1_6\nwait 20\ndump\nwait 70\ndump\nclick Next\nwait 5\ndump\nquit\n");
+                                               + "drag PlayerPair(Clone)#1 pos_1_6\nwait 20\ndump\nwaitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
                 var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");

@@ -242,6 +242,32 @@ namespace UnityPlayer
             },
         };
 
+        // The field's items: a pair meets one with its ItemHitCollider, a trigger about its feet, and an item
+        // with its own trigger, a child that tells the item who touched it.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleItems = new Dictionary<string, Action<UnityEngine.Object>>
+        {
+            ["Prefabs/Battle/BattleMain/PlayerPair"] = a => BattleTrigger((GameObject)a, "ItemHitCollider"),
+            ["Prefabs/Battle/BattleMain/BattleItem"] = a =>
+                BattleTrigger((GameObject)a, "collider").AddComponent(Game("Battle.BattleMain.BattleItemColliderController")),
+        };
+
+        // An item's look (its effect, Battle_Common_Common_005 to 011) stays until its "disappears" clip, whose
+        // end removes it.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleItemLooks = Enumerable.Range(5, 7).ToDictionary(
+            n => "Effects/Prefabs/Battle_Common_Common_" + n.ToString("000"), n => (Action<UnityEngine.Object>)(a =>
+                BattleAnimator(((GameObject)a).AddComponent(Game("BattleItemController")), null,
+                    BattleClip("idle", 0f), BattleClip("disappears", 0.5f, "OnDestroy"))));
+
+        // A child of the prefab that is a trigger circle 0.6 across each way (two meet within half a cell).
+        static GameObject BattleTrigger(GameObject parent, string name)
+        {
+            var go = Engine.AddPlaceholderChild(parent.transform, name);
+            var circle = go.AddComponent<CircleCollider2D>();
+            circle.isTrigger = true;
+            circle.radius = 0.6f;
+            return go;
+        }
+
         // A clip of that name and length, whose event at its end calls the function where one is given.
         static AnimationClip BattleClip(string name, float length, string function = null)
         {

@@ -258,7 +258,7 @@ namespace UnityPlayer
                 BattleAnimator(((GameObject)a).AddComponent(Game("BattleItemController")), null,
                     BattleClip("idle", 0f), BattleClip("disappears", 0.5f, "OnDestroy"))));
 
-        // A child of the prefab that is a trigger circle 0.6 across each way (two meet within half a cell).
+        // A child of the prefab that is a trigger circle of radius 0.6 (two meet within half a cell).
         static GameObject BattleTrigger(GameObject parent, string name)
         {
             var go = Engine.AddPlaceholderChild(parent.transform, name);

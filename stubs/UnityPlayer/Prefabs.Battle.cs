@@ -213,13 +213,15 @@ namespace UnityPlayer
         // The win result's rewards: its panels are off until it plays them, and the clips whose events its
         // steps wait on end by telling their object (the winners' animation turns the page; the team and
         // reward panels, a pair's rank bonus and a clear bonus star, shown on "Show", end their show); the
-        // supporter panel's cancel button.
+        // supporter panel's cancel button; a tap on the rank-up panel goes on.
         static readonly Dictionary<string, Action<Component>> battleRewards = new Dictionary<string, Action<Component>>
         {
             ["Battle.BattleResult.BattleResultWinController"] = c =>
             {
-                foreach (var panel in new[] { "teamResultCtr", "itemResultCtr", "friendResultCtr" }) ((Component)StoryGet(c, panel)).gameObject.SetActive(false);
+                foreach (var panel in new[] { "teamResultCtr", "itemResultCtr", "rankupResultCtr", "friendResultCtr" }) ((Component)StoryGet(c, panel)).gameObject.SetActive(false);
                 StoryButton(((Component)StoryGet(c, "friendResultCtr")).gameObject, "Cancel", c, "OnFriendRequestCancel");
+                var rankup = (Component)StoryGet(c, "rankupResultCtr");
+                StoryButton(rankup.gameObject, null, rankup, "OnNext");
             },
             ["BattleWinAnimationController"] = c => BattleAnimator(c, null, BattleClip("Win", 4f, "NextPage")),
             ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c => BattleAnimator(c, "animator", BattleClip("Show", 1f, "OnShowAnimationFinish")),

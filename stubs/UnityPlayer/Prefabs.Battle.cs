@@ -233,7 +233,7 @@ namespace UnityPlayer
                 BattleAnimator(c, "animator", BattleClip("Show", 1f, "OnShowAnimationFinish"));
                 var item = (GameObject)StoryGet(c, "itemPrefab");
                 item.SetActive(false);
-                item.AddComponent(c.GetType().Assembly.GetType("Battle.BattleResult.UI.BattleResultTreasureItemInfo"));
+                item.AddComponent(Game("Battle.BattleResult.UI.BattleResultTreasureItemInfo"));
             },
             ["Battle.BattleResult.UI.BattleResultTreasureItemInfo"] = c =>
             {

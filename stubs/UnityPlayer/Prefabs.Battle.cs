@@ -215,9 +215,9 @@ namespace UnityPlayer
         static readonly Dictionary<string, Action<Component>> battleSkills = new Dictionary<string, Action<Component>>
         {
             // Each shake, sound wave and quake of the background goes back to idling at its end.
-            ["Battle.BattleMain.BattleMainSceneController"] = c => BattleAnimator((Component)StoryGet(StoryGet(c, "fieldManager"), "BGAnimator"),
+            ["Battle.BattleMain.BattleMainSceneController"] = c => ClipAnimator((Component)StoryGet(StoryGet(c, "fieldManager"), "BGAnimator"), null,
                 new[] { "Idling", "IsShakeL", "IsShakeM", "IsShakeS", "IsSoundWave", "IsQuake" }
-                    .Select(n => n == "Idling" ? BattleClipOf(n, 0f) : BattleClipOf(n, 0.5f, (0.5f, "OnIdle", null))).ToArray()),
+                    .Select(n => n == "Idling" ? ClipOf(n, 0f) : ClipOf(n, 0.5f, (0.5f, "OnIdle", null))).ToArray()),
             // The skill info sits above the skill buttons (a flick up from a button ends on it).
             ["Battle.BattleMain.BattleUI"] = c => ((Component)StoryGet(c, "saInfo")).transform.parent.localPosition = new Vector3(0, 5, 0),
             // A skill button's event trigger: the press starts the flick, the drag moves it, letting go ends it.
@@ -259,22 +259,7 @@ namespace UnityPlayer
 
         // An animator on the component's object whose one state is a clip of that length with these events.
         static void BattleClip(Component c, float length, params (float time, string function, string arg)[] events) =>
-            BattleAnimator(c, BattleClipOf(c.GetType().Name, length, events));
-
-        // An animator on the component's object whose states are these clips (the first its default).
-        static void BattleAnimator(Component c, params AnimationClip[] clips)
-        {
-            var controller = (RuntimeAnimatorController)Activator.CreateInstance(typeof(RuntimeAnimatorController), true);
-            Set(controller, "m_Clips", clips);
-            (c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>()).runtimeAnimatorController = controller;
-        }
-
-        static AnimationClip BattleClipOf(string name, float length, params (float time, string function, string arg)[] events)
-        {
-            var clip = new AnimationClip { name = name, length = length };
-            foreach (var (time, function, arg) in events) clip.AddEvent(new AnimationEvent { time = time, functionName = function, stringParameter = arg });
-            return clip;
-        }
+            ClipAnimator(c, null, ClipOf(c.GetType().Name, length, events));
 
         // The skill button's event trigger (pointer down, drag, pointer up to its manager's OnDragStart, OnDrag, OnDragEnd).
         sealed class SAButtonTrigger : MonoBehaviour, UnityEngine.EventSystems.IPointerDownHandler, UnityEngine.EventSystems.IDragHandler,
@@ -283,6 +268,66 @@ namespace UnityPlayer
             public void OnPointerDown(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDragStart(e);
             public void OnDrag(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDrag(e);
             public void OnPointerUp(UnityEngine.EventSystems.PointerEventData e) => GetComponent<SAButtonManager>().OnDragEnd(e);
+        }
+
+        // The win result's rewards: its panels are off until it plays them, and the clips whose events its
+        // steps wait on end by telling their object (the winners' animation turns the page; the team and
+        // reward panels, a pair's rank bonus and a clear bonus star, shown on "Show", end their show); the
+        // supporter panel's cancel button; a tap on the rank-up panel goes on.
+        static readonly Dictionary<string, Action<Component>> battleRewards = new Dictionary<string, Action<Component>>
+        {
+            ["Battle.BattleResult.BattleResultWinController"] = c =>
+            {
+                foreach (var panel in new[] { "teamResultCtr", "itemResultCtr", "rankupResultCtr", "friendResultCtr" }) ((Component)StoryGet(c, panel)).gameObject.SetActive(false);
+                StoryButton(((Component)StoryGet(c, "friendResultCtr")).gameObject, "Cancel", c, "OnFriendRequestCancel");
+                var rankup = (Component)StoryGet(c, "rankupResultCtr");
+                StoryButton(rankup.gameObject, null, rankup, "OnNext");
+            },
+            ["BattleWinAnimationController"] = c => ClipAnimator(c, null, ClipOf("Win", 4f, (4f, "NextPage", null))),
+            ["Battle.BattleResult.UI.BattleResultTeamPanelController"] = c => ClipAnimator(c, "animator", ClipOf("Show", 1f, (1f, "OnShowAnimationFinish", null))),
+            ["Battle.BattleResult.UI.BattleResultRankBonusInfo"] = c => ClipAnimator(c, "anime", ClipOf("Show", 1f, (1f, "OnAnimationFinish", null))),
+            ["Battle.BattleResult.UI.BattleResultClearBonusInfo"] = c => ClipAnimator(c, "anime", ClipOf("Hide", 0f), ClipOf("Show", 0.5f, (0.5f, "OnShowAnimationFinish", null))),
+            // The reward panel's drop is a template, off, that holds its script; a drop's thumbnails are their prefabs.
+            ["Battle.BattleResult.UI.BattleResultItemPanelController"] = c =>
+            {
+                ClipAnimator(c, "animator", ClipOf("Show", 1f, (1f, "OnShowAnimationFinish", null)));
+                var item = (GameObject)StoryGet(c, "itemPrefab");
+                item.SetActive(false);
+                item.AddComponent(Game("Battle.BattleResult.UI.BattleResultTreasureItemInfo"));
+            },
+            ["Battle.BattleResult.UI.BattleResultTreasureItemInfo"] = c =>
+            {
+                Prefab(c, "cardThumbPrefab", CardThumbnail.prefabPath);
+                Prefab(c, "accessoryThumbPrefab", AccessoryThumbnail.prefabPath);
+                Prefab(c, "enhancementThumbPrefab", EnhancementItemThumbnail.prefabPath);
+                Prefab(c, "itemThumbPrefab", ItemThumbnail.prefabPath);
+            },
+        };
+
+        // The field's items: a pair meets one with its ItemHitCollider, a trigger about its feet, and an item
+        // with its own trigger, a child that tells the item who touched it.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleItems = new Dictionary<string, Action<UnityEngine.Object>>
+        {
+            ["Prefabs/Battle/BattleMain/PlayerPair"] = a => BattleTrigger((GameObject)a, "ItemHitCollider"),
+            ["Prefabs/Battle/BattleMain/BattleItem"] = a =>
+                BattleTrigger((GameObject)a, "collider").AddComponent(Game("Battle.BattleMain.BattleItemColliderController")),
+        };
+
+        // An item's look (its effect, Battle_Common_Common_005 to 011) stays until its "disappears" clip, whose
+        // end removes it.
+        static readonly Dictionary<string, Action<UnityEngine.Object>> battleItemLooks = Enumerable.Range(5, 7).ToDictionary(
+            n => "Effects/Prefabs/Battle_Common_Common_" + n.ToString("000"), n => (Action<UnityEngine.Object>)(a =>
+                ClipAnimator(((GameObject)a).AddComponent(Game("BattleItemController")), null,
+                    ClipOf("idle", 0f), ClipOf("disappears", 0.5f, (0.5f, "OnDestroy", null)))));
+
+        // A child of the prefab that is a trigger circle of radius 0.6 (two meet within half a cell).
+        static GameObject BattleTrigger(GameObject parent, string name)
+        {
+            var go = Engine.AddPlaceholderChild(parent.transform, name);
+            var circle = go.AddComponent<CircleCollider2D>();
+            circle.isTrigger = true;
+            circle.radius = 0.6f;
+            return go;
         }
     }
 }

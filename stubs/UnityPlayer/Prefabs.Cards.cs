@@ -53,13 +53,13 @@ namespace UnityPlayer
             // The confirmation and the result are dialogs of their own prefabs.
             ["Y3.Card.Enhancement.ItemSettingPage"] = c => { Prefab(c, "confirmPrefab"); Prefab(c, "resultModal", "Layouts/Prefabs/Card/EnhancementResult"); },
             // The enhancement's cutscene: its clip has the eater speak two seconds in.
-            ["CardPowerUpController"] = c => { Objects(c, "successEffect", 2); CardClips(c.gameObject, ("CardPowerUp", 3f, new[] { (2f, "Voice2On") })); },
+            ["CardPowerUpController"] = c => { Objects(c, "successEffect", 2); ClipAnimator(c, null, ClipOf("CardPowerUp", 3f, (2f, "Voice2On", null))); },
             // The accessory enhancement's effect: its clip has the character speak a second in.
-            ["AccesoryEffectController"] = c => CardClips(c.gameObject, ("ElementPowerUp", 3.5f, new[] { (1f, "VoiceOn") })),
+            ["AccesoryEffectController"] = c => ClipAnimator(c, null, ClipOf("ElementPowerUp", 3.5f, (1f, "VoiceOn", null))),
             // The card auto-combine over a draw's result: its clip (and each replay's, for the next card) goes on to the
             // skip state at its end.
-            ["CardAutoCombineController"] = c => CardClips(c.gameObject, ("CardAutoCombine", 2f, new[] { (2f, "AimationTriggerSkip") }),
-                ("skip", 0f, new (float, string)[0]), ("replay", 2f, new[] { (2f, "AimationTriggerSkip") })),
+            ["CardAutoCombineController"] = c => ClipAnimator(c, null, ClipOf("CardAutoCombine", 2f, (2f, "AimationTriggerSkip", null)),
+                ClipOf("skip", 0f), ClipOf("replay", 2f, (2f, "AimationTriggerSkip", null))),
             ["Y3.Card.Enhancement.CardInfoView"] = c => { Fresh(c, "expFill"); Fresh(c, "arrows"); Fresh(c, "elementImg"); },
             // Evolution: the cards in Evolution mode (those that can evolve stand out).
             ["DRAVILOR.Card.Evolution.CardEvolutionSceneRootController"] = c =>
@@ -76,13 +76,13 @@ namespace UnityPlayer
             ["Y3.Card.Evolution.ResultCardInfoDisplay"] = c =>
             {
                 EvolutionStars(c); Children(c, "evoIconFlash", 4, null);
-                CardClips(((Component)StoryGet(c, "timelineCallback")).gameObject, ("EvolutionResult", 1.5f, new[] { (1f, "TimeLineCallbacker") }));
+                ClipAnimator((Component)StoryGet(c, "timelineCallback"), null, ClipOf("EvolutionResult", 1.5f, (1f, "TimeLineCallbacker", null)));
                 foreach (Transform slot in Part((Component)StoryGet(c, "supportSlotDisplay"), "SlotContainer"))
                 {
                     var unlock = new GameObject("unlock", typeof(RectTransform));
                     unlock.transform.SetParent(slot, false);
                     unlock.AddComponent<UnlockEffect>();
-                    CardClips(unlock, ("SlotUnlock", 1f, new[] { (0.5f, "UnlockEvent"), (1f, "NextEvent") }));
+                    ClipAnimator(unlock.transform, null, ClipOf("SlotUnlock", 1f, (0.5f, "UnlockEvent", null), (1f, "NextEvent", null)));
                     unlock.SetActive(false);
                 }
             },
@@ -208,25 +208,6 @@ namespace UnityPlayer
         };
 
         static void ThumbList(Component c) { Fresh(c, "view"); Prefab(c, "thumbnailPrefab"); }
-
-        // The object's animator, its states the clips (each a name, a length and the functions its events call at
-        // their times), the first its default state.
-        static Animator CardClips(GameObject go, params (string name, float length, (float at, string function)[] events)[] clips)
-        {
-            var animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
-            animator.runtimeAnimatorController = new CardClipController(clips.Select(c =>
-            {
-                var clip = new AnimationClip { name = c.name, length = c.length };
-                foreach (var (at, function) in c.events) clip.AddEvent(new AnimationEvent { time = at, functionName = function });
-                return clip;
-            }).ToArray());
-            return animator;
-        }
-
-        sealed class CardClipController : RuntimeAnimatorController
-        {
-            public CardClipController(AnimationClip[] clips) => m_Clips = clips;
-        }
 
         static void EvolutionStars(Component c) => Under(Part(c, "evolIconContainer"), typeof(Toggle), "star", 4);
 

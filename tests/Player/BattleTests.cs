@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests.Player
@@ -35,7 +36,7 @@ namespace Tests.Player
                 // button is flicked up.
                 var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
                                                + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor piece(Clone)#2 40\ndrag SAButton(Clone)#1 saInfo\nwait 1\ndump\nwait 6\ndump\n"
-                                               + "waitfor Next 100\nwait 5\ndump\nclick Next\nwait 5\ndump\nquit\n");
+                                               + "waitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
                 var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");
@@ -44,18 +45,21 @@ namespace Tests.Player
                 Assert.Contains("badgeText \"4\"", battle[0]);
                 Assert.DoesNotContain("badgeText \"4\"", battle[1]);
                 Assert.Contains("DamageCount(Clone)\n              digit0\n                text \"", battle[1]);
-                // The special attack's cut-in plays, then ends and the battle goes on; nothing in it throws (the result's
-                // accessory thumbnails are another part's).
+                // The special attack's cut-in plays, then ends and the battle goes on; nothing in the battle or its result throws.
                 var flick = battle[1].Split("dragged SAButton(Clone)#1 to saInfo")[1].Split("[BattleMainScene]");
                 Assert.Contains("CutIn2DCanvas\n              Battle_Screen_Common_001(Clone)", flick[1]);
                 Assert.Contains("skillNameText \"Rising Strike<size=80>Lv.</size>1\"", flick[1]);
                 Assert.DoesNotContain("Battle_Screen_Common_001(Clone)", flick[2]);
-                Assert.DoesNotContain(output.Split('\n'), l => l.StartsWith("Exception in") && !l.Contains("(AccessoryThumbnail)"));
+                Assert.DoesNotContain(output.Split('\n'), l => l.StartsWith("Exception in"));
                 // The win result: the experience and money the server gave for the stage.
                 var after = User(data);
                 var win = dumps[1].Split("clicked Next");
                 Assert.Contains($"addExpText \"{after.Exp - before.Exp}\"", win[0]);
                 Assert.Contains($"addMoneyText \"{after.Money - before.Money}\"", win[0]);
+                // Its rewards played: the money counted up, each drop opened to its count and thumbnail (the enhancement items given).
+                Assert.Contains($"currentMoneyText \"{after.Money}\"", win[0]);
+                var drops = Regex.Matches(win[0], "stackText \"(\\d+)\"\\s+itemThumnailRootPanel\\s+itemThumnailRoot\\s+EnhancementItemThumbnail");
+                Assert.Equal(after.EnhancementItems.Sum(i => i.Quantity) - before.EnhancementItems.Sum(i => i.Quantity), drops.Sum(m => int.Parse(m.Groups[1].Value)));
                 // Back on the story's stage map, the stage cleared and its rewards held.
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", win[1]);
                 Assert.Contains(after.Stages, s => s.StageId == 1002 && s.Finished);

@@ -19,18 +19,18 @@ namespace Tests.Player
                                        + "drag gyuki Jerky3Word#2\nwait 3\ndrag gyuki Jerky3Word#1\nwait 3\ndrag gyuki Jerky7Word\nwait 3\ndump all\nwait 24\ndump\nquit\n");
                 var dumps = output.Split("[App/Scenes/Download/FirstResourceDownloadScene]");
                 Assert.Equal(4, dumps.Length);
-                Assert.Contains("Name \"結城 友奈\"", dumps[1]);
-                Assert.Contains("Message \"『結城友奈は勇者である』の主人公。", dumps[1]);
+                Assert.Contains($"Name \"{TipsTextData.GetCharacterName(1)}\"", dumps[1]);
+                Assert.Contains($"Message \"{TipsTextData.GetChacatrerMessage(1).Substring(0, 17)}", dumps[1]);
                 Assert.Contains("gyuki image=gyuki", dumps[1]);
                 // Three of its four words are eaten and gone, and the third meal levels the mascot up.
                 var first = dumps[2].Substring(dumps[2].IndexOf("tipBS#1"), dumps[2].IndexOf("tipBS#2") - dumps[2].IndexOf("tipBS#1"));
                 Assert.Single(first.Split('\n'), l => l.Contains("Jerky"));
                 Assert.Contains("LevelupEffect(Clone)", dumps[2]);
                 // The first tip is gone, the second in its place and the third waits with its words.
-                Assert.DoesNotContain("結城 友奈", dumps[3]);
-                Assert.Contains("Name \"東郷 美森\"", dumps[3]);
+                Assert.DoesNotContain(TipsTextData.GetCharacterName(1), dumps[3]);
+                Assert.Contains($"Name \"{TipsTextData.GetCharacterName(2)}\"", dumps[3]);
                 Assert.Contains("tipBS#3", dumps[3]);
-                Assert.Contains("Name \"犬吠埼 風\"", dumps[3]);
+                Assert.Contains($"Name \"{TipsTextData.GetCharacterName(3)}\"", dumps[3]);
                 Assert.DoesNotContain("Exception", output);
             }
             finally { Directory.Delete(data, true); }

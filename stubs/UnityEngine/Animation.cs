@@ -104,13 +104,13 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             triggers.Add(name);
-            if (m_Controller != null && m_Controller.animationClips.Any(c => c != null && c.name == name)) Play(name);
+            if (ClipNamed(name) != null) Play(name);
         }
         public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value)
         {
             parameters[name] = value;
-            if (value && state != name && m_Controller != null && m_Controller.animationClips.Any(c => c != null && c.name == name)) Play(name);
+            if (value && state != name && ClipNamed(name) != null) Play(name);
         }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
@@ -148,8 +148,8 @@ namespace UnityEngine
         public void SetTime(double time) => enteredAt = Time.time - (float)time;
 
         // The current state's clip: the controller's clip of that name, else a blank one named after it.
-        AnimationClip Clip => m_Controller?.animationClips.FirstOrDefault(c => c != null && c.name == state)
-                              ?? new AnimationClip { name = state };
+        AnimationClip Clip => ClipNamed(state) ?? new AnimationClip { name = state };
+        AnimationClip ClipNamed(string name) => m_Controller?.animationClips.FirstOrDefault(c => c != null && c.name == name);
         float Length => Clip.length;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -325,26 +325,24 @@ namespace GameServer
 
             var before = Obj("before_exp", user.Exp, "before_level", user.Level, "before_money", user.Money, "before_friend_point", user.FriendPoint);
             var drops = new List<JsonData>();
-            for (int n = 1; n <= 3; n++)
+            // A row's three rewards (PREFIX{n}_item_category_id, _content_id and _quantity), given and listed among the drops.
+            void GiveDrops(Row row, string prefix)
             {
-                int category = stage.Int("finished_reward_" + n + "_item_category_id"), quantity = stage.Int("finished_reward_" + n + "_quantity");
-                if (category == 0 || quantity == 0) continue;
-                bool discarded = GiveOrBox(user, category, stage.Long("finished_reward_" + n + "_content_id"), quantity, stage.Str("title"));
-                drops.Add(Obj("item_category", category, "item_master_id", stage.Long("finished_reward_" + n + "_content_id"), "drop_box_type", 0, "discarded", discarded, "quantity", quantity));
+                for (int n = 1; n <= 3; n++)
+                {
+                    int category = row.Int(prefix + n + "_item_category_id"), quantity = row.Int(prefix + n + "_quantity");
+                    if (category == 0 || quantity == 0) continue;
+                    long id = row.Long(prefix + n + "_content_id");
+                    bool discarded = GiveOrBox(user, category, id, quantity, stage.Str("title"));
+                    drops.Add(Obj("item_category", category, "item_master_id", id, "drop_box_type", 0, "discarded", discarded, "quantity", quantity));
+                }
             }
+            GiveDrops(stage, "finished_reward_");
             // The episode's stages of this difficulty all finished, with every score of their battles, for the first time:
             // its completed rewards.
             var difficulty = Master.Rows("SELECT * FROM " + Prefix(isEvent) + "episode_difficulties WHERE " + Prefix(isEvent) + "episode_id = $1 AND difficulty = $2",
                 stage.Long(Prefix(isEvent) + "episode_id"), stage.Int("difficulty")).FirstOrDefault();
-            bool completed = difficulty != null && !completedBefore && Completed(user, stage, isEvent);
-            for (int n = 1; n <= 3 && completed; n++)
-            {
-                int category = difficulty.Int("score_completed_reward_" + n + "_item_category_id"), quantity = difficulty.Int("score_completed_reward_" + n + "_quantity");
-                if (category == 0 || quantity == 0) continue;
-                long id = difficulty.Long("score_completed_reward_" + n + "_content_id");
-                bool discarded = GiveOrBox(user, category, id, quantity, stage.Str("title"));
-                drops.Add(Obj("item_category", category, "item_master_id", id, "drop_box_type", 0, "discarded", discarded, "quantity", quantity));
-            }
+            if (difficulty != null && !completedBefore && Completed(user, stage, isEvent)) GiveDrops(difficulty, "score_completed_reward_");
             var destroyed = result.Keys.Contains("destroyed_wave_timeline_ids") && result["destroyed_wave_timeline_ids"] != null && result["destroyed_wave_timeline_ids"].IsArray
                 ? result["destroyed_wave_timeline_ids"].Cast<JsonData>().Select(x => x.ToString().Trim('"')).ToList() : new List<string>();
             var boxes = Master.Rows("SELECT id, drop_box_type FROM stage_waves WHERE stage_id = $1 AND event = $2", stageId, isEvent ? 1 : 0)

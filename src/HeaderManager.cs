@@ -187,10 +187,9 @@ public class HeaderManager : SceneRootController
             if (TouchEffect.Instance != null) TouchEffect.Instance.isActive = true;
             // アプリを適切に設定にもどす.
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
-            // Leaving battle turns off the event system found in the scene, so input stays blocked
-            // until something enables it again.
+            // Leaving battle hands input back: the event system found in the scene is turned on.
             var eventSystem = FindObjectOfType<EventSystem>();
-            eventSystem.enabled = false;
+            eventSystem.enabled = true;
         }
     }
 

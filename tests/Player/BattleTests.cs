@@ -36,7 +36,7 @@ namespace Tests.Player
                 // button is flicked up.
                 var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
                                                + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor piece(Clone)#2 40\ndrag SAButton(Clone)#1 saInfo\nwait 1\ndump\nwait 6\ndump\n"
-                                               + "waitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nquit\n");
+                                               + "waitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nclick Home\nwait 4\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
                 var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");
@@ -62,6 +62,8 @@ namespace Tests.Player
                 Assert.Equal(after.EnhancementItems.Sum(i => i.Quantity) - before.EnhancementItems.Sum(i => i.Quantity), drops.Sum(m => int.Parse(m.Groups[1].Value)));
                 // Back on the story's stage map, the stage cleared and its rewards held.
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", win[1]);
+                // Input is the user's again: the footer's Home is tapped and Home opens.
+                Assert.Contains("[App/Scenes/HomeScene]", win[1].Split("\nclicked Home\n")[1]);
                 Assert.Contains(after.Stages, s => s.StageId == 1002 && s.Finished);
                 Assert.True(after.Exp > before.Exp);
                 Assert.True(after.EnhancementItems.Sum(i => i.Quantity) > before.EnhancementItems.Sum(i => i.Quantity));

@@ -29,8 +29,14 @@ namespace Tests.Player
                 var password = Regex.Match(menu, "passField \\[input \"(\\w+)\"\\]").Groups[1].Value;
                 Assert.NotEmpty(password);
 
-                // After a restart the title reaches Home and the BGM is still muted (the SE as it was).
-                var settings = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Settings\nwait 2\ndump\nquit\n");
+                // After a restart the title reaches Home; the menu's Title shows the title alone, whose tap reaches Home again with
+                // its header and footer, and the BGM is still muted (the SE as it was).
+                var settings = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Title\nwait 4\ndump\n" + Player.ToHome
+                                                   + "click Menu\nwait 3\nclick Settings\nwait 2\ndump\nquit\n");
+                var title = settings.Split("clicked Title")[1].Split("clicked TapArea")[0];
+                Assert.Contains("[App/Scenes/StartScene]", title);
+                Assert.DoesNotContain("HeaderManager", title);
+                Assert.DoesNotContain("FooterManager", title);
                 Assert.Matches("bgmSlider\\s+volumeLabelPanel\\s+volumeLabel \"0\"", settings);
                 Assert.Matches("seSlidder\\s+volumeLabelPanel\\s+volumeLabel \"50\"", settings);
 

@@ -132,11 +132,15 @@ namespace Y3.Scene
 
         public static void ClearHistory() => History.Clear();
 
-        /// <summary>Drops every load under way or waiting and forgets which scenes are the page's and the overlays'.</summary>
+        /// <summary>
+        /// Drops every load under way or waiting, forgets which scenes are the page's and the overlays', and tears down
+        /// the loaded scenes' roots that live on in DontDestroyOnLoad (the header's and the footer's).
+        /// </summary>
         public static void KillAll()
         {
             if (runner != null) runner.StopAllCoroutines();
             foreach (var r in loading) r.rx?.OnCompleted();
+            foreach (var root in handed.Where(c => c != null && c.gameObject.scene.name == "DontDestroyOnLoad")) UnityEngine.Object.Destroy(root.gameObject);
             waiting.Clear(); loading.Clear(); pageScenes.Clear(); overlayScenes.Clear(); streamed.Clear();
             transfers = navigations = 0;
         }

@@ -97,15 +97,15 @@ namespace Y3.Friend
 			var stringA = approval.Substring(0, 4);
 			var stringB = approval.Substring(4, 2);
 
-			var text = approvalButton.GetComponentInChildren<Text>();
+			var text = approvalButton.GetComponentInChildren<Text>(true);
 			text.fontSize = 32;
 			text.lineSpacing = 0.5f;
 			text.text = string.Format("{0}\n{1}", stringA, stringB);
 
 			hitArea.gameObject.SetActive(false);
 
-			rejectButton.GetComponentInChildren<Text>().text = ConvertUtil.ConvertToString(Y3.Utils.TextData.IDs.Fr_UI_Reject);
-			requestButton.GetComponentInChildren<Text>().text = ConvertUtil.ConvertToString(Y3.Utils.TextData.IDs.Fr_UI_Send);
+			rejectButton.GetComponentInChildren<Text>(true).text = ConvertUtil.ConvertToString(Y3.Utils.TextData.IDs.Fr_UI_Reject);
+			requestButton.GetComponentInChildren<Text>(true).text = ConvertUtil.ConvertToString(Y3.Utils.TextData.IDs.Fr_UI_Send);
 		}
 
 		public override void SetData(UserInfoData d)

@@ -34,12 +34,16 @@ namespace Tests.Player
                 var before = User(data);
                 // The pair touched readies its special attack; once the gauge holds a piece (a second one charging), its
                 // button is flicked up.
-                var output = Player.Play(data, Player.ToHome + ToBattle + "dump\n"
+                var output = Player.Play(data, Player.ToHome + ToBattle + "dump\nclick Home\nwait 1\n"
                                                + "drag PlayerPair(Clone)#1 pos_1_6\nwaitfor piece(Clone)#2 40\ndrag SAButton(Clone)#1 saInfo\nwait 1\ndump\nwait 6\ndump\n"
-                                               + "waitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nclick Home\nwait 4\ndump\nquit\n");
+                                               + "waitfor Cancel 150\ndump\nclick Next\nwait 5\ndump\nclick backButton\nwait 3\nclick Home\nwait 4\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultWinScene]");
                 Assert.Equal(2, dumps.Length);
                 var battle = dumps[0].Split("dragged PlayerPair(Clone)#1 to pos_1_6");
+                // The battle hides the header and the footer: the footer's Home is not there to leave it.
+                Assert.DoesNotContain("  HeaderManager\n", battle[0]);
+                Assert.DoesNotContain("  FooterManager\n", battle[0]);
+                Assert.Contains("nothing to click: Home", battle[0]);
                 // The battle runs: its timer, the boss coming after the enemies the pairs beat, their damage.
                 Assert.Contains("timeText \"1:", battle[0]);
                 Assert.Contains("badgeText \"4\"", battle[0]);
@@ -62,8 +66,9 @@ namespace Tests.Player
                 Assert.Equal(after.EnhancementItems.Sum(i => i.Quantity) - before.EnhancementItems.Sum(i => i.Quantity), drops.Sum(m => int.Parse(m.Groups[1].Value)));
                 // Back on the story's stage map, the stage cleared and its rewards held.
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", win[1]);
-                // Input is the user's again: the footer's Home is tapped and Home opens.
-                Assert.Contains("[App/Scenes/HomeScene]", win[1].Split("\nclicked Home\n")[1]);
+                // The header is back and input is the user's again: its back button leads to the chapters, whose footer's Home
+                // is tapped and Home opens.
+                Assert.Contains("[App/Scenes/HomeScene]", win[1].Split("clicked backButton\nclicked Home\n")[1]);
                 Assert.Contains(after.Stages, s => s.StageId == 1002 && s.Finished);
                 Assert.True(after.Exp > before.Exp);
                 Assert.True(after.EnhancementItems.Sum(i => i.Quantity) > before.EnhancementItems.Sum(i => i.Quantity));
@@ -81,13 +86,16 @@ namespace Tests.Player
                 var before = User(data);
                 // The pairs go to the top lane, one a cell, away from the boss's lane (2): it walks through to the tree.
                 var output = Player.Play(data, Player.ToHome + ToBattle + "drag PlayerPair(Clone)#1 pos_0_5\nwait 1\ndrag PlayerPair(Clone)#2 pos_0_6\nwait 1\n"
-                                               + "drag PlayerPair(Clone)#3 pos_0_7\nwait 1\ndrag PlayerPair(Clone)#4 pos_0_9\nwaitfor Return 180\ndump\nclick Return\nwaitfor SelectStagePage 20\ndump\nquit\n");
+                                               + "drag PlayerPair(Clone)#3 pos_0_7\nwait 1\ndrag PlayerPair(Clone)#4 pos_0_9\nwaitfor Return 180\ndump\nclick Return\nwaitfor SelectStagePage 20\ndump\n"
+                                               + "click backButton\nwait 3\nclick Home\nwait 4\ndump\nquit\n");
                 var dumps = output.Split("\n[App/Scenes/Battle/BattleResultLoseScene]");
                 Assert.Equal(2, dumps.Length);
                 var lose = dumps[1].Split("clicked Return");
-                // The lose result's hint, then back on the story's stage map.
+                // The lose result's hint, then back on the story's stage map, the header back: its back button leads to the
+                // chapters, whose footer's Home opens Home.
                 Assert.Contains("hintText \"", lose[0]);
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", lose[1]);
+                Assert.Contains("[App/Scenes/HomeScene]", lose[1].Split("clicked backButton\nclicked Home\n")[1]);
                 // The server settled the quest as a defeat: nothing cleared, nothing given.
                 var after = User(data);
                 Assert.DoesNotContain(after.Stages, s => s.StageId == 1002);

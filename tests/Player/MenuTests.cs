@@ -19,9 +19,10 @@ namespace Tests.Player
                 var menu = Player.Play(data, Player.ToHome + "click Menu\nwait 3\nclick Profile\nwait 3\nclick changeName\nwait 1\ntype input Mika\nclick ok\nwait 2\n"
                                                + "dump\nclick ok\nwait 1\nclick close\nwait 2\nclick Settings\nwait 2\nclick volumeButton#1\nclick volumeButton#1\nclick Save\nwait 2\n"
                                                + "click Transfer\nwait 2\nclick Publish\nwait 2\ndump\n"
-                                               // Then a stage of the story's first chapter and one of the event's chapter keep their positions.
-                                               + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick Skip\nwait 4\nclick Story\nwait 4\n"
-                                               + "click EventTab\nwait 1\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick ok\nwait 4\n"
+                                               // Then a stage of the story's first chapter and, after a restart (its stage map hides the footer), one of
+                                               // the event's chapter keep their positions.
+                                               + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick Skip\nwait 4\nquit\n");
+                Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick EventTab\nwait 1\nclick StagePrefab(Clone)#1\nwait 4\nclick BaseQuest(Clone)#1\nwait 2\nclick ok\nwait 4\n"
                                                + "click selectButton\nwait 4\nclick attackButton\nwait 1\nclick ok\nwait 2\nquit\n");
                 Assert.Contains("userName \"Mika\"", menu);
                 Assert.Equal("Mika", global::GameServer.State.Load(Path.Combine(data, "server")).Users[0].Nickname);

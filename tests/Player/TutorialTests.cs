@@ -69,13 +69,13 @@ namespace Tests.Player
                                         // The drawn card as the supporter, its dialog; the story's first chapter, the stage map's dialog.
                                         + Pointed("CardThumbnail(Clone):#1") + Pointed("okBtn") + "waitfor closeButton 30\nwait 0.5\ndump\nclick closeButton\n"
                                         + Tap("Story(Clone)") + Pointed("StagePrefab(Clone)") + "waitfor closeButton 30\nwait 0.5\ndump\nclick closeButton\n"
-                                        // The tutorial over, the footer's Home: the day's login bonuses, then Home.
-                                        + "wait 2\nclick Home\nwaitfor LoginBonusRootController 30\nwait 1\ndump\n" + Taps("Next", "ok", "Next", "ok")
+                                        // The tutorial over, the header's back (the stage map hides the footer): the day's login bonuses, then Home.
+                                        + "wait 2\nclick backButton\nwaitfor LoginBonusRootController 30\nwait 1\ndump\n" + Taps("Next", "ok", "Next", "ok")
                                         + "waitfor HomeSceneRootController 30\nwait 2\ndump\nquit\n");
                 var dialogs = output.Split("clicked closeButton");
                 Assert.Contains("description \"Your new card now supports your leader. Next, the story. Tap Story.\"", dialogs[0]);
                 Assert.Contains("description \"Choose a stage and start your story!\"", dialogs[1]);
-                var bonus = output.Substring(output.IndexOf("clicked Home"));
+                var bonus = output.Substring(output.IndexOf("clicked backButton"));
                 Assert.Contains("[App/Scenes/LoginBonus/LoginBonusScene]", bonus);
                 Assert.Contains("daily(Clone)", bonus);
                 home = output.Substring(output.LastIndexOf("[App/Scenes/HomeScene]"));

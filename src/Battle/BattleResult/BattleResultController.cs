@@ -130,6 +130,11 @@ namespace Battle.BattleResult
             biscuit.Utils.SingletonMonoBehaviour<ModalController>.Instance.SortingLayerMode = ModalController.SortingLayerModeType.Normal;
             // Resets speed-up or pause effects so later scenes run at normal speed.
             Time.timeScale = 1f;
+            // The header and the footer that the battle hid come back (the header may not exist in this scene).
+            if (HeaderManager.Instance != null)
+            {
+                HeaderManager.Instance.ChangeToBattle(false);
+            }
         }
     }
 }

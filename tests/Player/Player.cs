@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Tests.Player
@@ -27,12 +28,19 @@ namespace Tests.Player
             return output + err.Result;
         }
 
-        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-
-        static readonly Lazy<string> prepared = new Lazy<string>(() =>
+        // A new data folder, which each test starts with: a test that would run into the game day's change (04:00 local
+        // time, as the server and Home count it) waits for it first.
+        public static string NewFolder()
         {
-            // A new user registers, names itself and downloads; then, past the tutorial on the server,
-            // logs in once and takes the day's login bonuses.
+            var change = DateTime.Today.AddHours(DateTime.Now.Hour < 4 ? 4 : 28) - DateTime.Now;
+            if (change < TimeSpan.FromMinutes(7)) Thread.Sleep(change + TimeSpan.FromSeconds(1));
+            return Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+        }
+
+        // A new user registers, names itself and downloads; then, past the tutorial on the server,
+        // logs in once and takes the day's login bonuses.
+        static string Prepare()
+        {
             var data = NewFolder();
             Play(data, "wait 2\nclick TapArea\nwait 4\nclick ok\nwait 3\ntype input Aki\nclick ok\nwait 2\nclick ok\nwait 4\nclick ok\nwait 20\nquit\n");
             var state = global::GameServer.State.Load(Path.Combine(data, "server"));
@@ -41,13 +49,22 @@ namespace Tests.Player
             state.Save(Path.Combine(data, "server"));
             Play(data, "wait 2\nclick TapArea\nwait 4\nclick Next\nwait 2\nclick ok\nwait 2\nclick Next\nwait 2\nclick ok\nwait 4\nquit\n");
             return data;
-        });
+        }
 
-        // A copy of a data folder whose user reaches Home with ToHome.
+        static string prepared;
+        static DateTime preparedDay;
+
+        // A copy of a data folder whose user reaches Home with ToHome. A user prepared on an earlier game day, who has not
+        // had this day's login bonus, is prepared anew.
         public static string HomeReady()
         {
             var copy = NewFolder();
-            Copy(prepared.Value, copy);
+            if (prepared == null || preparedDay != DateTime.Now.AddHours(-4).Date)
+            {
+                preparedDay = DateTime.Now.AddHours(-4).Date;
+                prepared = Prepare();
+            }
+            Copy(prepared, copy);
             return copy;
         }
 

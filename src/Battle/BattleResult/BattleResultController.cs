@@ -105,11 +105,6 @@ namespace Battle.BattleResult
         {
             DataStore.StoryResultData = null;
             DataStore.ClearBattleData();
-            // The header may not exist in this scene, hence the null check.
-            if (HeaderManager.Instance != null)
-            {
-                HeaderManager.Instance.ChangeToBattle(false);
-            }
             FinalizeBattleScene();
             // The history is rebuilt so that going back from the card screen leads home instead of
             // into the battle.

@@ -32,7 +32,7 @@ namespace Tests.Player
         // time, as the server and Home count it) waits for it first.
         public static string NewFolder()
         {
-            var change = DateTime.Today.AddHours(DateTime.Now.Hour < 4 ? 4 : 28) - DateTime.Now;
+            var change = GameDay.AddHours(28) - DateTime.Now;
             if (change < TimeSpan.FromMinutes(7)) Thread.Sleep(change + TimeSpan.FromSeconds(1));
             return Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
         }
@@ -51,6 +51,9 @@ namespace Tests.Player
             return data;
         }
 
+        // The day the game counts: it starts at 04:00.
+        static DateTime GameDay => DateTime.Now.AddHours(-4).Date;
+
         static string prepared;
         static DateTime preparedDay;
 
@@ -59,9 +62,9 @@ namespace Tests.Player
         public static string HomeReady()
         {
             var copy = NewFolder();
-            if (prepared == null || preparedDay != DateTime.Now.AddHours(-4).Date)
+            if (prepared == null || preparedDay != GameDay)
             {
-                preparedDay = DateTime.Now.AddHours(-4).Date;
+                preparedDay = GameDay;
                 prepared = Prepare();
             }
             Copy(prepared, copy);

@@ -27,7 +27,7 @@ namespace Tests.Player
         };
 
         [Fact]
-        public void AScenarioStageDownloadsPlaysByItselfInAutoModeUntilItsFinishThenByTapsShowsItsLogSkipsAndIsClearedBackOnTheStageMap()
+        public void AScenarioStageDownloadsPlaysByItselfInAutoModeUntilItsFinishThenByTapsShowsItsLogSkipsAndIsClearedBackOnTheStageMapWhoseBackLeadsToTheChapters()
         {
             var data = Player.HomeReady();
             try
@@ -35,7 +35,8 @@ namespace Tests.Player
                 var output = Player.Play(data, Player.ToHome + "click Story\nwait 3\nclick StagePrefab(Clone)#1\nwait 3\n"
                     + "click BaseQuest(Clone)#1\nwait 3\ndump\nclick OK\nwait 6\ndump\nclick openMenuButton\nwait 1\nclick Auto\nwait 2\n"
                     + "click autoModeFinishButton\nwait 4\ndump\nclick Next\nwait 4\ndump\n"
-                    + "click openMenuButton\nwait 1\nclick Log\nwait 1\ndump\nclick Close\nwait 1\nclick Skip\nwait 8\ndump\nquit\n");
+                    + "click openMenuButton\nwait 1\nclick Log\nwait 1\ndump\nclick Close\nwait 1\nclick Skip\nwait 8\ndump\n"
+                    + "click backButton\nwait 4\ndump\nclick Home\nwait 4\ndump\nquit\n");
                 Assert.Contains("シナリオデータダウンロード", After(output, "BaseQuest(Clone)#1"));
                 // The second line comes by itself in auto mode and stays once it is finished.
                 var shown = new[] { After(output, "OK"), After(output, "autoModeFinishButton"), After(output, "Next") };
@@ -54,6 +55,9 @@ namespace Tests.Player
                 Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", map);
                 Assert.Contains("SelectStagePage", map);
                 Assert.DoesNotContain("ScenarioViewScene", map);
+                // One back from the stage map reaches the chapters (not the stage map or the scenario again), whose footer leads Home.
+                Assert.Contains("[App/Scenes/Story/StoryScene]", After(output, "backButton"));
+                Assert.Contains("[App/Scenes/HomeScene]", After(output, "Home"));
                 var stage = global::GameServer.State.Load(Path.Combine(data, "server")).Users[0].Stages.Single(s => s.StageId == 1001);
                 Assert.True(stage.Finished);
             }

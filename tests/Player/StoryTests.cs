@@ -68,7 +68,7 @@ namespace Tests.Player
                 const string books = "click storyBtn\nwait 2\nclick button#1\nwait 1\nclick button#1\nwait 1\ndump\n";
                 var output = Player.Play(data, Player.ToHome + "click Story\nwait 4\nclick StagePrefab(Clone)#1\nwait 4\nclick openSubScenarioButton\nwait 4\ndump\n"
                                                + "click closeBtn\nwait 1\n" + books + "click button#1\nwait 1\nclick ok\nwait 3\nclick ok\nwait 6\ndump\n"
-                                               + "click openMenuButton\nwait 1\nclick Skip\nwait 6\n" + books + "quit\n");
+                                               + "click openMenuButton\nwait 1\nclick Skip\nwait 6\n" + books + "click backButton\nwait 2\nclick backButton\nwait 2\nclick backButton\nwait 4\ndump\nquit\n");
                 var dumps = output.Split("clicked ");
                 // The stage map's button opens the album on its days.
                 Assert.Contains("titleTxt \"Days\"", dumps.Single(d => d.StartsWith("openSubScenarioButton")));
@@ -83,6 +83,8 @@ namespace Tests.Player
                 Assert.Contains("[App/Scenes/StoryAlbum/StoryAlbumScene]", after);
                 Assert.DoesNotContain("album_new", Book(after, "A Letter"));
                 Assert.Contains("album_new", Book(after, "Shadows at the Station"));
+                // Back from the album's pages, the header's back leads to the stage map the album was opened from.
+                Assert.Contains("[App/Scenes/Story/StoryScene_Sub]", dumps.Last());
                 var user = global::GameServer.State.Load(Path.Combine(data, "server")).Users[0];
                 Assert.Equal(new long[] { 1 }, user.AdventureBooksRead);
             }

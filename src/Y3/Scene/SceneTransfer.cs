@@ -15,7 +15,8 @@ namespace Y3.Scene
     /// the scene before the colon and hands the suffix to OnLoaded when no other data is given.
     /// - A navigation replaces scenes: a single load every scene, an additive load the scenes of the current
     ///   page (those the last navigation loaded); header and footer live on in DontDestroyOnLoad. It is
-    ///   pushed on History, which Back pops to reload the entry below.
+    ///   pushed on History, which Back pops to reload the entry below; a single load of a scene History
+    ///   holds (a scenario's way back to where it was opened) takes that entry's place, those above it dropped.
     /// - An overlay (the shop, the header) opens over the current scenes and leaves History alone; a load
     ///   made while an overlay is open belongs to it (the shop's tabs), until the overlay is unloaded; so does
     ///   one made while a page whose root doesn't unload automatically (autoUnloadScene off) is open.
@@ -176,7 +177,13 @@ namespace Y3.Scene
         {
             if (Navigation(r))
             {
-                if (r.addHistory && !r.back) History.Push(new History(r.path, r.mode));
+                if (r.addHistory && !r.back)
+                {
+                    // A single load of a scene that History holds goes back to its entry (those above it dropped).
+                    if (r.mode == LoadSceneMode.Single && History.Any(h => ScenePath(h.scenePath) == ScenePath(r.path)))
+                        while (ScenePath(History.Pop().scenePath) != ScenePath(r.path)) { }
+                    History.Push(new History(r.path, r.mode));
+                }
                 LatestScenePath = r.path;
                 var type = r.immediately ? SceneTransitionRoot.TRANSITION_TYPE.NONE : SceneTransitionRoot.TRANSITION_TYPE.FADE;
                 var leaving = r.mode == LoadSceneMode.Single ? Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt).ToList() : pageScenes.ToList();

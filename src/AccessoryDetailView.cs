@@ -119,7 +119,7 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
     #region Update
 
     /// <summary>
-    /// Fraction of the fill bar's full width. Fixed at 1 in Awake.
+    /// Full width of the fill bar, read from its size in Awake.
     /// </summary>
     private float barWidth;
 
@@ -159,7 +159,7 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
     /// </summary>
     void Awake()
     {
-        this.barWidth = 1;
+        this.barWidth = this.lvFill.rectTransform.sizeDelta.x;
 
         this.submitButton.gameObject.SetActive(false);
         this.coinInfo.gameObject.SetActive(false);
@@ -371,14 +371,15 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
         if (!isLevelMax) {
             this.lvFill.color = Y3.Data.ColorPreset.Yellow;
             // Capped at 1 so quantity above next_quantity does not overflow the bar. Example:
-            // quantity 30 of 60 gives half width, grown from 0 over 0.5s. The size is multiplied
-            // each call, so it relies on sizeDelta being full width beforehand.
+            // quantity 30 of 60 gives half width, grown from 0 over 0.5s. The width is taken
+            // from barWidth, the full width read in Awake.
             var per = this.barWidth * Mathf.Min(1f, (float)d.quantity / (float)d.next_quantity);
-            size.x *= per;
+            size.x = per;
             this.lvFill.rectTransform.sizeDelta = new Vector2(0, size.y);
             this.lvFill.rectTransform.DOSizeDelta(size, 0.5f);
         } else {
             this.lvFill.color = Y3.Data.ColorPreset.Pink;
+            size.x = this.barWidth;
             this.lvFill.rectTransform.sizeDelta = size;
         }
 
@@ -388,6 +389,10 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
 
     private void SetImage(Y3.Data.MasterAccessoryData m, bool playMotion = true)
     {
+        if (DOTween.Kill(this) > 0 || this.phaseVerocity > 0) {
+            this.phaseVerocity = 0;
+            this.mainImage.rectTransform.localPosition = this.imageAlign;
+        }
         var swtfImage = Y3.GameResourceManager.Instance.GetAccessoryImage(m.unique_id, this.mainImage.rectTransform);
         // Taken as the resting point for the drop-in motion and the jitter in Update.
         this.imageAlign = this.mainImage.rectTransform.localPosition;
@@ -423,6 +428,7 @@ public class AccessoryDetailView : BaseDetailView, ModalBase
                             this.phaseVerocity = x;
                         }, 0f, 0.025f, 1f)
                 )
+                .SetTarget(this)
             ;
             #endregion
         }

@@ -1,7 +1,8 @@
 // Stand-in for DOTween's entry points and chained settings (DG.Tweening): DOTween.To/Punch/Sequence/
-// PauseAll, DOVirtual, TweenSettingsExtensions and TweenExtensions. As in DOTween, the extensions accept
+// PauseAll/Kill, DOVirtual, TweenSettingsExtensions and TweenExtensions. As in DOTween, the extensions accept
 // a null or killed tween and then do nothing.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace DG.Tweening.Core
@@ -60,6 +61,14 @@ namespace DG.Tweening
         {
             foreach (var t in TweenRunner.Playing) t.Pause();
         }
+
+        // Kills the tweens whose target (set by a shortcut or SetTarget) is the given object.
+        public static int Kill(object target, bool complete = false)
+        {
+            var found = TweenRunner.Playing.Where(t => Equals(t.target, target)).ToList();
+            foreach (var t in found) t.Kill(complete);
+            return found.Count;
+        }
     }
 
     public static class DOVirtual
@@ -86,6 +95,7 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { if (Live(t)) t.loopType = loopType; return t.SetLoops(loops); }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { if (Live(t)) t.autoKill = autoKillOnCompletion; return t; }
         public static T SetRelative<T>(this T t) where T : Tween { if (Live(t)) t.relative = true; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { if (Live(t)) t.target = target; return t; }
 
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (Live(t)) t.onStart = action; return t; }
         public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (Live(t)) t.onPlay = action; return t; }

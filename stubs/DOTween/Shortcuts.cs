@@ -11,6 +11,8 @@ namespace DG.Tweening
         static float Snap(float v, bool snapping) => snapping ? Mathf.Round(v) : v;
         static Vector3 Snap(Vector3 v, bool snapping) => snapping ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v;
 
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+
         static Tweener V3(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, bool snapping = false) =>
             DOTween.Make(get, v => set(Snap(v, snapping)), end, duration, Vector3.LerpUnclamped, (a, b) => a + b, target);
 

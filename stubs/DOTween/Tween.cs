@@ -70,7 +70,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal bool active = true, playing = true, autoKill = true, relative, unscaled, started, complete;
-        internal UnityEngine.Object target;
+        internal object target;
         internal Sequence sequence;
         internal TweenCallback onStart, onPlay, onPause, onComplete, onKill;
 
@@ -317,7 +317,7 @@ namespace DG.Tweening
             {
                 if (!t.active || t.sequence != null || !t.playing || t.createdFrame >= frame) continue;
                 // A tween whose target was destroyed is killed, as DOTween's safe mode does.
-                if (!ReferenceEquals(t.target, null) && t.target == null) { t.Kill(false); continue; }
+                if (t.target is UnityEngine.Object o && o == null) { t.Kill(false); continue; }
                 try { t.Advance(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime); }
                 catch (Exception e) { Debug.LogException(e); t.Kill(false); }
             }

@@ -48,6 +48,11 @@ public class AccessoryThumbnail : BaseThumb<AccessoryData>
     long imageId;
 
     /// <summary>
+    /// Full size of the potential bar, taken from the prefab on first use.
+    /// </summary>
+    Vector2? fillFullSize;
+
+    /// <summary>
     /// Reset may already have run before Awake. This flag keeps Awake from clearing a thumbnail
     /// that was set up early.
     /// </summary>
@@ -185,15 +190,16 @@ public class AccessoryThumbnail : BaseThumb<AccessoryData>
         potentialTxt.text = string.Format("{0}/{1}", current, maxStr);
         // The bar's width from the prefab is its full length. It is scaled by the ratio, capped at
         // 1. For example, 3/4 on a 200 wide bar goes from 0 to 150 over 0.5 seconds.
-        var size = fill.rectTransform.sizeDelta;
+        if (fillFullSize == null) fillFullSize = fill.rectTransform.sizeDelta;
+        fill.rectTransform.DOKill();
+        var size = fillFullSize.Value;
         try
         {
             if (max > 0)
             {
                 fill.color = ColorPreset.Yellow;
                 var per= Mathf.Min((float)current / max , 1);
-                // The fill is scaled from its current width. If this runs again before the widths
-                // settle, the bar may shrink further each time.
+                // The fill is scaled from its full width, so running this again gives the same result.
                 size.x = size.x * per;
                 fill.rectTransform.sizeDelta = new Vector2(0, size.y);
                 fill.rectTransform.DOSizeDelta(size, 0.5f);

@@ -23,7 +23,7 @@ public class AssetSample : MonoBehaviour
 		manager.UnLoadBundle("data/package-b", true);
 		manager.LoadBundleAsync("data/scenario_123", true, (info) =>
 		{
-			manager.GetAsync<Sprite>("scenario_123", "PackageA-PIC", (obj) => { image.sprite = obj; });
+			manager.GetAsync<Sprite>("data/scenario_123", "PackageA-PIC", (obj) => { image.sprite = obj; });
 		});
 	}
 

@@ -275,15 +275,14 @@ namespace Battle.BattleMain
                 //データ一時退避処理
                 questData = DataStore.TheBattleData.quest != null ? DataStore.TheBattleData.quest : BattlePrepareController.quest.stage;
                 chapterData = DataStore.TheBattleData.chapter != null ? DataStore.TheBattleData.chapter : BattlePrepareController.quest.episode;
-                // The master lookup always reads DataStore.TheBattleData.quest, even when the
-                // fallback above supplied questData.
-                masterQuestData = MasterDataStore.GetStageData(DataStore.TheBattleData.quest.master_id, DataStore.TheBattleData.quest.clientEventFlag);
+                // The master lookup reads questData, whichever source supplied it above.
+                masterQuestData = MasterDataStore.GetStageData(questData.master_id, questData.clientEventFlag);
             }
             // A missing master stage is only logged. Start then reads
             // masterQuestData.battle_background.
             if (masterQuestData == null)
             {
-                Debug.LogError("Find Error MasterQuestdata. id=" + DataStore.TheBattleData.quest.master_id);
+                Debug.LogError("Find Error MasterQuestdata. id=" + questData.master_id);
             }
 
             //グリッドの初期化を行う。

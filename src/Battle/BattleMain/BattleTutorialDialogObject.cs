@@ -136,16 +136,23 @@ namespace Battle.BattleMain
 			
 			Conductor.PlaySE(SEList.system_se_003);
 
-			// A split dialog is destroyed without sending the dismiss event; the callback still
-			// runs in both cases.
+			// The image part of a split dialog is followed by its untitled pages; the callback runs
+			// once, when the last dialog closes.
 			if (pageData == null) {
 				// ページがオーダーメイド処理されていない場合(通常)は、ポップアップを閉じる
 				DismissPopup ();
 			} else {
 				// ダイアログを閉じる
-				Destroy (daialog.gameObject);
+				var restPages = pageData.Where (page => page.title == null).ToList ();
 				pageData.Clear ();
 				pageData = null;
+				if (restPages.Count == 0) {
+					DismissPopup ();
+				} else {
+					Destroy (daialog.gameObject);
+					SetDialog (restPages);
+					return;
+				}
 			}
 
 			// 閉じたときの処理

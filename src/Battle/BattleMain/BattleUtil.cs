@@ -392,11 +392,11 @@ namespace Battle.BattleMain
                 }
             }
 
-            // The membership test compares PlayerChara against the target list, which holds
-            // PlayerPair entries for players.
+            // A chara counts as a target when listed itself or as the front or back of a listed
+            // PlayerPair.
             foreach (PlayerChara chara in PlayerManager.Instance.Charas.Values)
             {
-                if (!targets.Contains(chara))
+                if (!targets.Contains(chara) && !targets.Exists(t => t is PlayerPair && ((t as PlayerPair).CharaFront == chara || (t as PlayerPair).CharaBack == chara)))
                 {
                     Paint(chara.CharaSpriteRenderRoot, Color.white);
                 }

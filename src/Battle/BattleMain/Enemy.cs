@@ -2641,6 +2641,7 @@ namespace Battle.BattleMain
 		
 		public void InitHpParSet()
 		{
+			this.hpParActiveSkills.Clear();
 			var peekSkills = this.PassiveSkills.Where(e => e.info != null && e.info.triggerType == PassiveSkillInfo.PassiveTrigerType.HP_PAR);
 			
 			if (peekSkills == null)

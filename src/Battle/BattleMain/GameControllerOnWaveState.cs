@@ -92,9 +92,12 @@ namespace Battle.BattleMain
             switch (boss.pop_type)
             {
                 case 2:
+                    bossSpawnType = 2;
                     bossSpawnTime = boss.pop_value;
+                    BattleMainSceneController.GameController.GlobalState.BossSpawnCount = Mathf.CeilToInt(boss.pop_value);
                     break;
                 default:
+                    bossSpawnType = 0;
                     BattleMainSceneController.GameController.GlobalState.BossSpawnCount = Mathf.FloorToInt(boss.pop_value);
                     break;
             }
@@ -114,6 +117,11 @@ namespace Battle.BattleMain
             if (!entity.IsWaitStartEffect)
             {
                 GameTime.BattleWaveTime += Time.deltaTime;
+                if (bossSpawnType == 2 && bossSpawnTime > 0f)
+                {
+                    bossSpawnTime = Mathf.Max(0f, bossSpawnTime - Time.deltaTime);
+                    entity.GlobalState.BossSpawnCount = Mathf.CeilToInt(bossSpawnTime);
+                }
             }
             entity.battleUI.UpdateTreeHP(entity.GlobalState.KikiHp);
 
@@ -237,8 +245,8 @@ namespace Battle.BattleMain
 
             if (BattleMainSceneController.GameController.GlobalState != null)
             {
-                // bossSpawnType is never assigned in this class, so it stays 0 and the count
-                // branch is always used.
+                // bossSpawnType is set on Enter from the boss pop type; type 2 shows the
+                // remaining time, others show the count.
                 if (bossSpawnType == 2)
                 {
                     entity.battleUI.UpdateBossNoticeCount(Mathf.CeilToInt(bossSpawnTime));

@@ -63,6 +63,7 @@ namespace Battle.BattleMain
         bool isBoss;
         BarColorSet colorSet;
         float checkTimer;
+        bool isFrameHalved;
 
         void Start()
         {
@@ -177,9 +178,10 @@ namespace Battle.BattleMain
                 //Boss
                 case 1:
                     LayoutElement le = fream.GetComponent<LayoutElement>();
-                    if (null != le)
+                    if (null != le && !isFrameHalved)
                     {
                         le.preferredWidth *= 0.5f;
+                        isFrameHalved = true;
                     }
                     break;
                 case 3:

@@ -81,9 +81,9 @@ namespace Battle.BattleMain
 				//スタンさせる
 				case TelegramType.PlayerCharaStan:
 					{
-						// A stun is added only when one already exists, so a stun-free character
-						// is never stunned by this message.
-						if(entity.Pair.StatusMgr.IsAilStatusExist(AilmentType.STAN))
+						// A stun is added only when none already exists, so existing stuns
+						// are not stacked by this message.
+						if(!entity.Pair.StatusMgr.IsAilStatusExist(AilmentType.STAN))
 						{
 							SkillPartInfo info = SkillPartInfo.CreateStanSkillPartInfo(telegram.extraMsg.AddValue);
 							entity.Pair.StatusMgr.AddBuffPart(info);

@@ -994,10 +994,12 @@ namespace Battle.BattleMain
 			// Pushes off the top row (2) or the bottom row (0) are ignored.
 			if( checkY == 2 && line == BattleGridManager.CHECK_LINE.UP)
 			{
+				isKnockbackNaw = false;
 				return;
 			}
 			if( checkY == 0 && line == BattleGridManager.CHECK_LINE.DOWN)
 			{
+				isKnockbackNaw = false;
 				return;
 			}
 
@@ -1018,10 +1020,10 @@ namespace Battle.BattleMain
 			switch(line){
 				case BattleGridManager.CHECK_LINE.UP:
 					moveY = 1;
-					pos = this.Position + Vector2.up* (BattleGridManager.Instance.LineH*rate);		break;
+					pos = this.Position + Vector2.up* (BattleGridManager.Instance.LineH);		break;
 				case BattleGridManager.CHECK_LINE.DOWN:
 					moveY = -1;
-					pos = this.Position + Vector2.down* (BattleGridManager.Instance.LineH*rate);		break;
+					pos = this.Position + Vector2.down* (BattleGridManager.Instance.LineH);		break;
 				case BattleGridManager.CHECK_LINE.LEFT:
 					moveX = -1 * rate;
 					pos = this.Position + Vector2.left* (BattleGridManager.Instance.LineW*rate);	
@@ -1171,10 +1173,10 @@ namespace Battle.BattleMain
 
 
 
-			this.AttributeType = charaInfos[0].base_info.element;
+			this.AttributeType = (charaInfos[0] ?? charaInfos[1]).base_info.element;
 			this.charaInfos = charaInfos;
 
-			this.friendType = charaInfos[0].friend_type;
+			this.friendType = (charaInfos[0] ?? charaInfos[1]).friend_type;
 
 
 			// The pair is registered in the grid and the manager before its characters exist.

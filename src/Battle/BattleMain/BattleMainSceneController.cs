@@ -333,7 +333,7 @@ namespace Battle.BattleMain
             var destroyedEnemyCountList = GameController.GlobalState.DestroyedEnemyCounts;
             var destroyedPlayerCharaCountList = GameController.GlobalState.DeadPlayerCharaCounts;
             var acquiredExpCountList = GameController.GlobalState.GetExpCounts;
-            for (int i = 0; i < BattlePrepareController.quest.deck.cards.Length; i++)
+            for (int i = 0; BattlePrepareController.quest.deck != null && i < BattlePrepareController.quest.deck.cards.Length; i++)
             {
                 var currentPlayerCard = BattlePrepareController.quest.deck.cards[i];
                 destroyedEnemyCountList.Add (currentPlayerCard.id, 0);

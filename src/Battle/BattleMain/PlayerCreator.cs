@@ -14,6 +14,7 @@ namespace Battle.BattleMain
         public void CreatePlayers()
         {
             Debug.Log("CreatePlayers");
+            if (BattlePrepareController.quest.deck == null) return;
             // Deck orders run 1 to 4, so pair_order is matched against order minus one; an order
             // with no card is skipped rather than stopping the loop.
             for (int pair_order = 0; pair_order < 4; pair_order++)

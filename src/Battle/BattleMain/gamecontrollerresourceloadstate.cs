@@ -247,7 +247,7 @@ public class GameControllerResourceLoadState : BattleObjectState<BattleMainScene
 					}
 				}
 				// キャラクターモデル
-				path = String.Format("battle/model_{0:00}", character_type);
+				path = String.Format("battle/model_{0:00}", (int)data.base_info.character_type);
 				if (!this.loadList.ContainsKey(path))
 				{
 					this.loadList.Add(path, false);
@@ -380,8 +380,11 @@ public class GameControllerResourceLoadState : BattleObjectState<BattleMainScene
 		int loadNum = 0;
 		int loadedCounter = 0;
 		
-		// Reads deck.cards without a null check, unlike the other methods, so a quest with no deck
-		// throws here, and LOAD_COMPLETE is then never reached.
+		// A quest with no deck has no card sprites to preload, so the coroutine ends at once.
+		if(BattlePrepareController.quest.deck == null)
+		{
+			yield break;
+		}
 		foreach(BattleCardData card in BattlePrepareController.quest.deck.cards)
 		{
 			// バトルキャラクター画像
@@ -470,6 +473,10 @@ public class GameControllerResourceLoadState : BattleObjectState<BattleMainScene
 		// waitFlg is never changed, so this wait ends right away.
 		bool waitFlg = false;
 		
+		if(BattlePrepareController.quest.deck == null)
+		{
+			yield break;
+		}
 		// Loads one card image, then one model, yielding a frame after each to spread the work
 		// across frames.
 		foreach(BattleCardData card in BattlePrepareController.quest.deck.cards)

@@ -339,7 +339,7 @@ namespace Battle.BattleResult
                     }
                     param.sub = new BattleResultCharaParameter();
                     param.sub.id = r.support.master_id;
-                    param.sub.charaId = r.support.master_id;
+                    param.sub.charaId = suportCharaInfo.character_id;
                     param.sub.currentLevel = r.support.level;
                     param.sub.prevLevel = r.support.before_level;
                     param.sub.maxLevel = suportCharaInfo.max_level;

@@ -100,11 +100,11 @@ namespace Battle.BattleResult.UI
             ended = true;
             
             var clip = anime.GetCurrentAnimatorClipInfo(0);
-            if (clip != null)
+            if (clip != null && clip.Length > 0)
             {
                 Observable.NextFrame().Subscribe(_ =>
                     {
-                        anime.SetTime(clip.Length);
+                        anime.SetTime(clip[0].clip.length);
                     });
             }
         }

@@ -1098,8 +1098,6 @@ namespace Battle
                         {
                             knockbackTargets.Add(target);
                         }
-
-                        knockbackTargets.Add(target);
                     }
                 }
 

@@ -112,6 +112,7 @@ public class CardThumbListController : BaseThumbnailListController<CardData> {
 		view.SetOpenListDetailViewButtonText( sortLabels[sortType] );
         var currentsortType = sortType;
         var currentattributeType = attributeType;
+        var currentrangeType = rangeType;
 
         // The dialog changes the fields directly as toggles fire; cancel restores the values saved
         // at open, and success rebuilds the grid from them.
@@ -119,6 +120,7 @@ public class CardThumbListController : BaseThumbnailListController<CardData> {
             .OnInit((component, OnSuccess, OnFailure) => {
                 currentsortType = sortType;
                 currentattributeType = attributeType;
+                currentrangeType = rangeType;
                 var settingView = component["base"].FetchComponent<SettingView>();
                 settingView.Clear();
 
@@ -150,12 +152,13 @@ public class CardThumbListController : BaseThumbnailListController<CardData> {
                 );
             })
             .OnSuccess((component) => {
-                SetThumbnail(models, thumbnailPrefab);
+                SetThumbnail(this.data, thumbnailPrefab);
                 view.SetOpenListDetailViewButtonText( sortLabels[sortType] );
             })
             .OnCancel(() => {
                 sortType = currentsortType;
                 attributeType = currentattributeType;
+                rangeType = currentrangeType;
             });
 	}
 

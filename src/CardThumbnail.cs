@@ -102,6 +102,7 @@ public class CardThumbnail : BaseThumb<CardData>
         upIcon.gameObject.SetActive(false);
         removeIcon.gameObject.SetActive(false);
         basePSD.gameObject.SetActive(true);
+        mainImage.color = Color.white;
 
         UpdateLeaderIcon(false);
     }

@@ -210,6 +210,11 @@ namespace DRAVILOR.Data {
             WWW www = new WWW( ToStreamingAssetsPath(dbname) );
             while (!www.isDone) ;
             
+            if (!string.IsNullOrEmpty(www.error)) {
+                Debug.LogError("failed to read " + dbname + ": " + www.error);
+                return;
+            }
+            
             // Overwrites any earlier copy so SQLite opens a plain file path.
             File.WriteAllBytes( ToPersistentDataPath(dbname), www.bytes );
             Load( ToPersistentDataPath(dbname), dbname );

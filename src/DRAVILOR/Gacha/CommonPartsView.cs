@@ -43,8 +43,8 @@ namespace DRAVILOR.Gacha
                 description.text = data.description;
                 periodText.text = UnixTime.FromUnixTime(data.end_at).ToString("MM/dd HH:mm") + ConvertUtil.ConvertToString(TextData.IDs.Until);
             }
-            // Runs even when data is null, so a null product throws here.
-            cardDetailButton.GetComponentInChildren<ExText>().TextDataId = data.kind == Kind.First ? TextData.IDs.Gh_Top_SD_Character : TextData.IDs.Gh_Top_Accessory;
+            // Only updated when a product is given.
+            if (data != null) cardDetailButton.GetComponentInChildren<ExText>().TextDataId = data.kind == Kind.First ? TextData.IDs.Gh_Top_SD_Character : TextData.IDs.Gh_Top_Accessory;
             // Old listeners are removed first so repeated calls never stack handlers.
             gachaDetailButton.onClick.RemoveAllListeners();
             cardDetailButton.onClick.RemoveAllListeners();
@@ -86,6 +86,10 @@ namespace DRAVILOR.Gacha
         /// </summary>
         void ShowCardDetail(GachaProductData data)
         {
+            if (data == null)
+            {
+                return;
+            }
             List<object> pickupList = null;
             MasterGachas master = MasterDataStore.GetGachas(data.id);
             if (master != null && master.pickup_id != null && master.pickup_type != null)
@@ -113,11 +117,11 @@ namespace DRAVILOR.Gacha
                 }
 
                 // The detail opens on the first entry and can page through the whole pickup list.
-                if (pickupList[0] is CardData)
+                if (pickupList.Count > 0 && pickupList[0] is CardData)
                 {
                     ModalUtil.CardOpne(pickupList[0] as CardData, pickupList, 0);
                 }
-                else if (pickupList[0] is AccessoryData)
+                else if (pickupList.Count > 0 && pickupList[0] is AccessoryData)
                 {
                     ModalUtil.AccessoryOpen(pickupList[0] as AccessoryData, false, AccessoryThumbnail.DisplayMode.List, pickupList, 0);
                 }

@@ -9,23 +9,23 @@ namespace DRAVILOR.View.Thumb
 	/// </summary>
 	public abstract class BaseThumb<T> : RecycleScrollView.BaseItem<T>
 	{
+		private Text[] hiddenTexts = new Text[0];
+
 		public virtual void HideTextItem()
 		{
 			// GetComponentsInChildren skips inactive objects by default, so texts already hidden
-			// here are not found again by this call.
+			// here are not found again by this call; the ones hidden are kept for ShowTextItem.
 			Text[] texts = this.GetComponentsInChildren<Text>();
 			foreach (Text t in texts) {
 				t.gameObject.SetActive (false);
 			}
-
+			hiddenTexts = texts;
 		}
 
 		public virtual void ShowTextItem()
 		{
-			// Only texts whose objects are still active are found, so texts hidden by HideTextItem
-			// are not shown again by this call.
-			Text[] texts = this.GetComponentsInChildren<Text>();
-			foreach (Text t in texts) {
+			// Shows again only the texts that HideTextItem hid.
+			foreach (Text t in hiddenTexts) {
 				t.gameObject.SetActive (true);
 			}
 		}

@@ -85,6 +85,7 @@ public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
             .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return Tuple.Create(arg1, arg2); })
             .Select(arg => arg.Item1 - arg.Item2 >= 0)
             .Where(_ => !isUseQuestStamina)
+            .Do(x => isReady = x)
             .SubscribeToInteractable(attackButton)
             .AddTo(this);
 
@@ -92,6 +93,7 @@ public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
             .CombineLatest(useStamina.AsObservable(), (arg1, arg2) => { return Tuple.Create(arg1, arg2); })
             .Select(arg => arg.Item1 - arg.Item2 >= 0)
             .Where(_ => isUseQuestStamina)
+            .Do(x => isReady = x)
             .SubscribeToInteractable(attackButton)
             .AddTo(this);
 
@@ -404,6 +406,7 @@ public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
     }
     public void HideLoding()
     {
+        loaing.SetLoading(false);
         if (LoadingManager.Instance.isDisplaying)
         {
             LoadingManager.Instance.Hide();
@@ -440,17 +443,17 @@ public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
             loaing.SetLoading(true);
 
             var entity = new EntityRequest();
-            BaseEntity<WeekdayStaminaRecoveryTransactionCreate>.ProcessAPIRx(entity, APIType.POST).Subscribe(
+            BaseEntity<WeekdayStaminaRecoveryTransactionCreate>.ProcessAPIRx(entity, APIType.POST, ApiErrorCallback, ApiTimeoutCallback).Subscribe(
              (res) =>
              {
-                 // Failures here are silent: the loading indicator stays on and isReady is
-                 // unchanged.
+                 // Failures go to ApiErrorCallback / ApiTimeoutCallback, which hide the loading
+                 // indicator.
                  if (!res.hasError && res.result != null)
                  {
                      var id = res.result.transaction.id;
                      var request = new WeekdayStaminaRecoveryTransactionUpdate.Request { id = id };
 
-                     BaseEntity<WeekdayStaminaRecoveryTransactionUpdate>.ProcessAPIRx(request, APIType.PUT).Subscribe(
+                     BaseEntity<WeekdayStaminaRecoveryTransactionUpdate>.ProcessAPIRx(request, APIType.PUT, ApiErrorCallback, ApiTimeoutCallback).Subscribe(
                          (res2) =>
                          {
                              if (!res2.hasError && res2.result != null)
@@ -478,7 +481,7 @@ public class DeckSelectPreparePage : Y3.View.BaseView, Y3.View.IPageViewOnAppear
     {
         if (StorySceneController.AttackingFlag) return;
 
-        // Not ready means stamina was short when the page opened; normal stamina goes through the
+        // Not ready means stamina is short for this stage; normal stamina goes through the
         // shop price lookup and a paid point dialog, event stamina through the weekday refill
         // dialog.
         if (!isReady)

@@ -23,11 +23,11 @@ public class EffectScaler : MonoBehaviour
         transform.localScale *= scaleFactor;
 
         var list = GetComponentsInChildren<ParticleSystem>(true)
-            .Where(ps => ps.scalingMode == ParticleSystemScalingMode.Hierarchy);
+            .Where(ps => ps.scalingMode == ParticleSystemScalingMode.Local);
 
-        // These systems then use only their own transform's scale, not the root scale just
+        // These systems then use the hierarchy scale, including the root scale just
         // applied.
         foreach (var ps in list)
-            ps.scalingMode = ParticleSystemScalingMode.Local;
+            ps.scalingMode = ParticleSystemScalingMode.Hierarchy;
     }
 }

@@ -116,8 +116,8 @@ namespace Elranix
             // Rejoins decimals split by the "." rule, so "1 . 5" becomes "1.5" again.
             src = Regex.Replace(src, @"([0-9]+)\t\.\t([0-9]+)", @"$1.$2");
 
-            // Collapses tab runs so no empty tokens appear between adjacent operators.
-            src = Regex.Replace(src, @"\t+", "\t");
+            // Collapses tab runs and the whitespace around them so no empty tokens appear between adjacent operators.
+            src = Regex.Replace(src, @"\s*\t[\s\t]*", "\t");
             // The "=" and "!" rules split "==" and "!="; this rejoins them after tabs are
             // collapsed.
             src = src.Replace("=\t=", "==");
@@ -420,6 +420,10 @@ namespace Elranix
         /// </summary>
         public Token sParameter(List<Token> input, ref int i, string opr)
         {
+            if (i < input.Count && input[i].obj.ToString() == ")")
+            {
+                return new Node(opr, new Token[0]);
+            }
             var ret = new Node(opr, new Token[] { this.sRoot(input, ref i) });
             while (i < input.Count)
             {

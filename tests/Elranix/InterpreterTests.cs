@@ -67,9 +67,11 @@ namespace Tests.ElranixScript
             ip.Init();
             var printed = new List<string>();
             ip.onError += printed.Add;
-            ip.LoadCSV("set,b=new(box)\r\nset,b.n=b.n*4+1\r\n,,,\r\nset,\"msg=\"\"n, now \"\"+b.n\"\r\nconsole,msg\r\n");
+            ip.LoadCSV("set,b=new(box)\r\nset,b.n=b.n*4+1\r\n,,,\r\nset,\"msg=\"\"n, now \"\"+b.n\"\r\nconsole,msg\r\nset,twice=(b.n + 1) * 2\r\n");
             ip.Run();
             Assert.Equal(new[] { "n, now 5" }, printed);
+            // A cell's spaces around an operator are no part of the expression.
+            Assert.Equal(12f, ip.HeapValue("twice"));
         }
     }
 }

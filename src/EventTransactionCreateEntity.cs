@@ -34,12 +34,14 @@ public class EventTransactionCreateEntity : BaseEntity<EventTransactionCreateEnt
         /// <returns></returns>
         public override string RequestJson () 
         {
-            // With no support card or no deck, a body with both fields null is sent and the rest
-            // of the request is skipped.
+            // With no support card or no deck, a body with only these two fields is sent (a missing
+            // one as null) and the rest of the request is skipped.
             if(transaction.supporting_deck_card_id == 0 || transaction.using_deck_id == 0)
             {
                 // transaction must be set before this is called, or the field access throws.
-                return "{\"supporting_deck_card_id\":null, \"using_deck_id\":null}";
+                return string.Format("{{\"supporting_deck_card_id\":{0}, \"using_deck_id\":{1}}}",
+                    transaction.supporting_deck_card_id == 0 ? "null" : transaction.supporting_deck_card_id.ToString(),
+                    transaction.using_deck_id == 0 ? "null" : transaction.using_deck_id.ToString());
             }
 
             return base.RequestJson();

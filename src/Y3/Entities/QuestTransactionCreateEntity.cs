@@ -19,10 +19,12 @@ namespace Y3.Entities
 
 			public override string RequestJson()
 			{
-				// If either id is 0, both are sent as explicit JSON nulls instead of the
-				// serialised transaction.
+				// If either id is 0, only these two fields are sent (a missing one as an explicit
+				// JSON null) instead of the serialised transaction.
 				if (transaction.supporting_deck_card_id == 0 || transaction.using_deck_id == 0)
-					return "{\"supporting_deck_card_id\":null, \"using_deck_id\":null}";
+					return string.Format("{{\"supporting_deck_card_id\":{0}, \"using_deck_id\":{1}}}",
+						transaction.supporting_deck_card_id == 0 ? "null" : transaction.supporting_deck_card_id.ToString(),
+						transaction.using_deck_id == 0 ? "null" : transaction.using_deck_id.ToString());
 				
 				return base.RequestJson();
 			}

@@ -339,7 +339,7 @@ public class FriendProfile : MonoBehaviour
 			string nicname = ConvertUtil.RemoveNewLine(serverString);
 			// The PUT sends both fields, so the current message is resent unchanged along with the
 			// new name.
-			string message = userMessage.text;
+			string message = userMessage.text != DefaultText ? userMessage.text : string.Empty;
 			LoadingManager.Instance.Show();
 			ProcessProfileEntity(nicname, message, (ProfileData data) => 
 			{

@@ -26,7 +26,7 @@ public class LinkedDictionaryNode
 
     public bool IsNode(int idx)
     {
-        if (idx > link.Count)
+        if (idx < 1 || idx > link.Count)
         {
             return false;
         }

@@ -14,6 +14,10 @@ public class LoadingControl : MonoBehaviour
 
     public void ShowSimpleLoading(GameObject parent_object)
     {
+        if (loadingInstance != null)
+        {
+            Destroy(loadingInstance);
+        }
         GameObject instance = Instantiate(loadingResource);
         instance.transform.SetParent(parent_object.transform, false);
         instance.SetActive(true);
@@ -41,6 +45,7 @@ public class LoadingControl : MonoBehaviour
         // Throws if no overlay is showing, since loadingInstance is null then.
         loadingInstance.SetActive(false);
         loadingInstance.transform.parent = null;
+        Destroy(loadingInstance);
         loadingInstance = null;
     }
 }

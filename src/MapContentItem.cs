@@ -143,6 +143,7 @@ public class MapContentItem : MonoBehaviour
             {
                 if (qdata == null || qdata.Data == null)
                 {
+                    stageMasterData = SelectStagePage.FindNextQuestInLinkFirstOrDefault(stageMasterData, chapter.Data.id, difficulty, null, false);
                     continue;
                 }
                 stageMasterData = SelectStagePage.FindNextQuestInLinkFirstOrDefault(stageMasterData, chapter.Data.id, difficulty, null, false);

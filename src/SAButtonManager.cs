@@ -344,6 +344,7 @@ public class SAButtonManager : MonoBehaviour
     // 慣性の初速が速すぎるので、0.1倍する
 
     if (!isDrag || GameTime.IsStopped || BattleMainSceneController.GameController.IsCleared()) {
+      isDrag = false;
       StartCoroutine(this.DragEndAnim ());
       return;
     }
@@ -355,6 +356,7 @@ public class SAButtonManager : MonoBehaviour
       isDrag = false;
       isSkill = true;
     }
+    isDrag = false;
     StartCoroutine(this.InertiaAnim ());
   }
 

@@ -434,8 +434,8 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 					if(lastQuest.MasterData().QuestType == StoryConstants.StoryType.Scene)
 					{
 						// For a trailing scene, walk back to the last non-scene stage so the clear
-						// dialog shows a battle's data. This assumes such a stage exists, because
-						// prev.id is read after the loop.
+						// dialog shows a battle's data. If no such stage exists, the played stage
+						// itself is shown.
 						var prev = lastQuest.MasterData().PrevQuest();
 						while(prev != null)
 						{
@@ -448,7 +448,7 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 								break;
 							}
 						}
-						ShowClearDialog(DataStore.StoryData.FindStage(prev.id).Data,
+						ShowClearDialog(prev != null ? DataStore.StoryData.FindStage(prev.id).Data : quest,
 							StageClearDialog.ClearType.StageClear);
 					}
 					else
@@ -557,8 +557,7 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 					if(!episode.Stages.TryGetValue(firstQuest.id, out dataStage))
 					{
 						firstQuest = lastNode;
-						if(firstQuest == null)
-							continue;
+						continue;
 					}
 					totalCurrentStar += dataStage.Data.StarCount();
 
@@ -659,7 +658,7 @@ public class SelectStagePage : BaseView, IPageViewOnAppear, IPageViewOnDissapear
 							}).OnSuccess((c) =>
 							{
 								SceneTransfer.LoadSceneSingle("App/Scenes/StoryAlbum/StoryAlbumScene", null, null, false, false);
-							});
+							}).OnModalAppear(ModalControllerAnimation.ModalAnimFadeIn).OnModalDisapppear(ModalControllerAnimation.ModalAnimFadeOut).ShowPopup();
 						}
 						else if(l.Item2 == ItemCategory.AdventureBook)
                         {

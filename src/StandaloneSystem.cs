@@ -61,17 +61,17 @@ public class StandaloneSystem
 	}
 
 	/// <summary>
-	/// Finds the handler by the response type's name. For example, T = GachaEntity runs the method
-	/// "GachaEntity" with (request, callback). Handler names must match exactly and must not be
-	/// overloaded, because GetMethod throws on an ambiguous name and a missing name leaves method
-	/// null.
+	/// Finds the handler whose last parameter is Action&lt;T&gt;. For example, T = GachaEntity runs the
+	/// method taking Action&lt;GachaEntity&gt; with (request, callback), or with (callback) alone if it
+	/// takes no request. Each response type must have one handler, and a missing handler leaves
+	/// method null.
 	/// </summary>
 	public static void Invole<T>(object request, Action<T> callback)
 	{
 		var name = typeof(T).Name;
 		Type type = typeof(StandaloneSystem);
-		MethodInfo method = type.GetMethod(name);
-		method.Invoke(null, new object[] { request, callback });
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.GetParameters().Length > 0 && m.GetParameters().Last().ParameterType == typeof(Action<T>));
+		method.Invoke(null, method.GetParameters().Length == 1 ? new object[] { callback } : new object[] { request, callback });
 	}
 
 	#region Accessory

@@ -248,7 +248,7 @@ public class StartSceneController : SceneRootController
             // only for review servers.
             api.EnableBasicAuth = true;
 
-            string api_end_point = res.requirement_version.api_server;
+            string api_end_point = res.requirement_version.api_server ?? string.Empty;
             // A server value ending in a slash gets "api/v1", and one without gets "/api/v1".
             // Either way exactly one slash comes before "api": "host/" and "host" both become
             // "host/api/v1".

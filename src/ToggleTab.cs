@@ -120,7 +120,7 @@ public class ToggleTab : MonoBehaviour
 
     private void ChangeEnable(bool boo)
     {
-        list.ForEach(toggle => toggle.enabled = boo);
+        list.ForEach(toggle => { if (toggle != null) toggle.enabled = boo; });
     }
 
     public Toggle CreateToggle(int idx, bool isOn = false, string labelText = null, bool justOne = false)
@@ -130,7 +130,7 @@ public class ToggleTab : MonoBehaviour
         {
             return null;
         }
-        if (this.togglePrefabObject3Type != null)
+        if (this.togglePrefabObject3Type != null && this.togglePrefabObject3Type.Length > 0)
         {
             // The first toggle uses prefab 0 and the second uses prefab 2. From the third on,
             // prefab 1 is used and the toggle is inserted. justOne forces prefab 1 but does not

@@ -59,7 +59,7 @@ namespace UnityEngine.UI
             if (parentScrollRect != null)
             {
                 // A drag that ends within 30 pixels of its start still counts as a click.
-                if ((start - eventData.position).sqrMagnitude < clickToDragOffset)
+                if ((start - eventData.position).sqrMagnitude < clickToDragOffset && IsActive() && IsInteractable())
                 {
                     onClick.Invoke();
                 }

@@ -87,6 +87,7 @@ namespace Y3.BraveSystem
 			itemView.gameObject.SetActive (require.itemIdType != EvolutionItemData.IDType.None);
 
 			braveCoinView.Quantity = require.cost;
+			braveCoinView.gameObject.SetActive (comp.level < comp.max_level);
 
 			button.interactable = require.canEnhance;
 		}

@@ -320,6 +320,8 @@ namespace Y3.Card.Enhancement
                     {
                         //	強化画面に戻る
                         controller.GotoSelectItem();
+                        SingletonMonoBehaviour<BackKeyManager>.Instance.BlockBackKey = false;
+                        SingletonMonoBehaviour<ModalController>.Instance.IsCompleteBlockBackKeyNoChange = false;
                         return;
                     }
 

@@ -104,7 +104,7 @@ INSERT INTO cards (id, image_id, base_card_id, character_id, name, nickname, lea
    0, 0, 0, 0.5, 0.5, 100, 40, 'c05_get', 'c05_home_1', '', '', 'c05_skill', 0, 0, '', 0);
 
 -- Exp a card needs to end each level: a curve, one row a level, in a level category per rarity (a card's
--- level_category is its rarity, as the enhancement result reads it), up to the rarity's highest max_level,
+-- level_category is its rarity), up to the rarity's highest max_level,
 -- whose row's max_exp is -1 (the top level).
 CREATE TABLE card_levels (id INTEGER PRIMARY KEY, level_category INTEGER, level INTEGER, max_exp INTEGER);
 WITH RECURSIVE n(level) AS (SELECT 1 UNION ALL SELECT level + 1 FROM n WHERE level < 60),

@@ -77,7 +77,7 @@ namespace Y3.Card.Enhancement
                     /// Numerial Motion
                     var tmpCard = LogicUtil.CalcParamByLevel(lvl, startCard);
 
-                    var masters = MasterDataStore.GetCardLevelData().Where(i => i.level_category == startCard.MasterData().rarity);
+                    var masters = MasterDataStore.GetCardLevelData().Where(i => i.level_category == startCard.MasterData().level_category);
 
                     var tmpMaster = masters.Where(arg => arg.level == lvl).FirstOrDefault();
 

@@ -99,7 +99,7 @@ namespace Y3.Card.Evolution
 
         protected virtual void SetEvolIcon(Y3.Data.CardData card)
         {
-            var icons = evolIconContainer.GetComponentsInChildren<Toggle>();
+            var icons = evolIconContainer.GetComponentsInChildren<Toggle>(true);
             foreach (var icon in icons)
                 icon.gameObject.SetActive(false);
 
@@ -233,7 +233,7 @@ namespace Y3.Card.Evolution
         {
             supportSlotDisplay.SpLabel.text = card.support_point.ToString();
             supportSlotDisplay.SpLabel.color = card.support_point > cardData.support_point ? Y3.Data.ColorPreset.Green : Y3.Data.ColorPreset.Brown;
-            var slots = supportSlotDisplay.SlotContainer.GetComponentsInChildren<Image>().ToList();
+            var slots = supportSlotDisplay.SlotContainer.GetComponentsInChildren<Image>(true).ToList();
             foreach (Image slot in slots)
             {
                 slot.gameObject.SetActive(false);

@@ -377,17 +377,18 @@ namespace Y3.Data
         }
 
         /// <summary>
-        /// Pops results newest-first, so when several results touch the same card or user values,
-        /// the oldest result is written last and wins.
+        /// Applies results oldest-first, so when several results touch the same card or user values,
+        /// the newest result is written last and wins.
         /// </summary>
         public static void UpdateWithBattleResult()
         {
             if(resultStack.Count <= 0)
                 return;
 
-            while(resultStack.Count > 0)
+            var ordered = resultStack.Reverse().ToList();
+            resultStack.Clear();
+            foreach (var everything in ordered)
             {
-                var everything = resultStack.Pop();
                 if(everything.deck != null && everything.deck.cards != null && everything.deck.cards.Length > 0 )
                 {
                     foreach (var data in everything.deck.cards)

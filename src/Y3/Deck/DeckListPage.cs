@@ -154,13 +154,14 @@ namespace Y3.Deck
 						page = num;
 					}
 					// Click handlers are subscribed only on freshly created views. Reused views
-					// keep the handlers from their first setup, which captured that earlier deck's
-					// id and leader.
+					// keep the handlers from their first setup, which read the view's current deck
+					// id and leader at click time.
 					if (!flag)
 					{
-						DeckData data = item.Value;
+						PartyListView view = partyListView;
 						partyListView.AsClickObservable(true).Subscribe(delegate(DeckPairView arg)
 						{
+							DeckData data = DataStore.DeckData[view.DeckId];
 							GotoNextPage(new object[]
 							{
 								0,
@@ -171,6 +172,7 @@ namespace Y3.Deck
 						});
 						partyListView.AsClickObservable(false).Subscribe(delegate(DeckPairView arg)
 						{
+							DeckData data = DataStore.DeckData[view.DeckId];
 							GotoNextPage(new object[]
 							{
 								1,

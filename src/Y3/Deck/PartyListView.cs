@@ -275,7 +275,7 @@ namespace Y3.Deck
 			}
 
 			// The last remaining main card cannot be removed.
-			if (count == 1 && pair != null && selectedSetId == null)
+			if (type == SlotType.MAIN && count == 1 && pair != null && selectedSetId == null)
 				return DeckMessageType.ONLY_ONE_CARD_LEFT;
 
 			if (pair != null)

@@ -626,7 +626,7 @@ namespace Y3.Deck {
 									return false;
 								});
 								testData.setId = data.id;
-								testData.user_card_id = cardObj.id;
+								testData.user_card_id = cardObj != null ? (long?)cardObj.id : null;
 								testData.support_user_card_id = null;
 								testData.accessory_ids = null;
 							} else {

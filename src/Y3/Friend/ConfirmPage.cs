@@ -58,7 +58,7 @@ namespace Y3.Friend
 			}
 
 			// Existing friends get no request handler; the method returns before subscribing.
-			c.RequestButton.interactable = !d.IsFriend;
+			c.RequestButton.interactable = c.RequestButton.interactable && !d.IsFriend;
 			if(!c.RequestButton.interactable)
 			{
 				return;

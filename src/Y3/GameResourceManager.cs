@@ -58,6 +58,7 @@ namespace Y3
         {
             foreach (var value in sdImages.Values)
             {
+                if (value == null) continue;
                 Resources.UnloadAsset(value.texture);
                 Resources.UnloadAsset(value);
             }

@@ -75,6 +75,7 @@ namespace Y3.Home
 		//外部指定シーンにしたいときは指定
 		public void Setup(CardData[] cards, string sceneName = null){
 			currentSceneName = sceneName;
+			viewInfo.Clear();
 
 			foreach(var card in cards){
 				if(card.master_id <= 0){

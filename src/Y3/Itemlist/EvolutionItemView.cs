@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Y3.Data;
@@ -40,6 +41,8 @@ namespace Y3.Itemlist
         [SerializeField]
         private Image iconC;
 
+        private readonly Dictionary<Image, IDisposable> longTapSubscriptions = new Dictionary<Image, IDisposable>();
+
         public class ViewModel
         {
             public string name;
@@ -79,6 +82,12 @@ namespace Y3.Itemlist
 
         private void SetData(EvolutionItemData d, Text text, Image img)
         {
+            IDisposable previous;
+            if (longTapSubscriptions.TryGetValue(img, out previous))
+            {
+                previous.Dispose();
+                longTapSubscriptions.Remove(img);
+            }
             if (d != null)
             {
                 text.text = d.GetDisplayQuantity().ToString();
@@ -86,7 +95,7 @@ namespace Y3.Itemlist
                 img.transform.parent.gameObject.SetActive(true);
 
                 // long tap
-                img.transform.parent.GetComponent<UnityEngine.UI.Button>().transform.OnLongPointerDownAsObservable().Subscribe(_ =>
+                longTapSubscriptions[img] = img.transform.parent.GetComponent<UnityEngine.UI.Button>().transform.OnLongPointerDownAsObservable().Subscribe(_ =>
                 {
                     ModalUtil.ItemOpen(d.MasterData().name, d.MasterData().description);
                 });

@@ -290,7 +290,7 @@ namespace Y3.Itemlist
                 views.Add(bravecoin);
             }
 
-            var evollist = DataStore.EvolutionItemData.Values
+            var evollist = DataStore.EvolutionItemData == null ? new List<EvolutionItemData>() : DataStore.EvolutionItemData.Values
                 .Where(arg => arg.master_id >= EvolutionItemData.StoryStartID)
                 .OrderBy(arg => arg.master_id)
                 .ToList();

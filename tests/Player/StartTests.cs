@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.Player
 {
-    // The start's other paths: a later download, the splash, the download's tips and mascot.
+    // The start's other paths: a later download, the splash, the download's tips and mascot, an unreadable settings file.
     public class StartTests
     {
         [Fact]
@@ -31,6 +31,22 @@ namespace Tests.Player
                 Assert.Contains($"Name \"{TipsTextData.GetCharacterName(2)}\"", dumps[3]);
                 Assert.Contains("tipBS#3", dumps[3]);
                 Assert.Contains($"Name \"{TipsTextData.GetCharacterName(3)}\"", dumps[3]);
+                Assert.DoesNotContain("Exception", output);
+            }
+            finally { Directory.Delete(data, true); }
+        }
+
+        [Fact]
+        public void ASettingsFileThatDoesNotDecryptOnThisDeviceLeavesTheDefaultsAndTheTitleGoesOn()
+        {
+            var data = Player.NewFolder();
+            try
+            {
+                // A settings file brought from another device, or damaged, does not decrypt here.
+                Directory.CreateDirectory(Path.Combine(data, "persistent"));
+                File.WriteAllText(Path.Combine(data, "persistent", "UserSetting.yyy"), "AAAA");
+                var output = Player.Play(data, "wait 2\nclick TapArea\nwait 4\ndump\nquit\n");
+                Assert.Contains("RegulationAgreePopup(Clone)", output);
                 Assert.DoesNotContain("Exception", output);
             }
             finally { Directory.Delete(data, true); }

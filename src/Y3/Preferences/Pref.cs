@@ -74,7 +74,7 @@ namespace Y3.Preferences
 
         /// <summary>
         /// A missing or unreadable file leaves output as new T() defaults. If the XML fails to
-        /// parse, XMLToObject returns null and output becomes null.
+        /// parse, XMLToObject returns null and output also keeps the defaults.
         /// </summary>
         public static void LoadPref(out T output)
         {
@@ -103,7 +103,11 @@ namespace Y3.Preferences
             // there.
             string decodedXMLdata = AESThenHMAC.SimpleDecryptWithPassword(xmldata2, SystemInfo.deviceUniqueIdentifier, 0);
 
-            output = BasePref<T>.XMLToObject<T>(decodedXMLdata, typeof(T));
+            T loaded = BasePref<T>.XMLToObject<T>(decodedXMLdata, typeof(T));
+            if (loaded != null)
+            {
+                output = loaded;
+            }
 
         }
 
@@ -116,6 +120,10 @@ namespace Y3.Preferences
             string profileFileName = Path.Combine(Application.persistentDataPath, typeof(T).ToString() + ".yyy");
 
             string data = BasePref<T>.GetXMLFromObject(this);
+            if (string.IsNullOrEmpty(data))
+            {
+                return;
+            }
 
             string encodedXMLdata = AESThenHMAC.SimpleEncryptWithPassword(data, SystemInfo.deviceUniqueIdentifier, null);
             byte[] byteArray = Encoding.UTF8.GetBytes(encodedXMLdata);

@@ -16,9 +16,9 @@ namespace Y3.Scene {
 			List<IEventListener> list;
 			if(!listeners.TryGetValue(type, out list)) return;
 			
-			// Called in the order added. Changing this type's list from inside a handler throws,
-			// since the list is being enumerated.
-			foreach(var l in list){
+			// Called in the order added. Changing this type's list from inside a handler takes effect
+			// from the next send, since a copy of the list is enumerated.
+			foreach(var l in list.ToArray()){
 				l.DispatchEvent (arg);
 			}
 		}

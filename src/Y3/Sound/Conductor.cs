@@ -196,7 +196,7 @@ namespace Y3.Sound
 			/// <summary>
 			/// Fires play-end callbacks once their player reaches PlayEnd, then drops them. It
 			/// walks backwards so RemoveAt does not skip entries. A player stopped by Stop or Clear
-			/// does not reach PlayEnd, so its callback stays in the list.
+			/// does not reach PlayEnd, so its callback stays in the list until that player plays again.
 			/// </summary>
 			public void Update()
 			{
@@ -574,6 +574,9 @@ namespace Y3.Sound
                 item.name = seName;
                 item.player.SetVolume(seVolumeBase * seVolumeSetting);
                 item.player.Loop(isLoop);
+                if(item.player.GetStatus() == CriAtomExPlayer.Status.Stop){
+                    callbacks.RemoveAll(c => c.player == item.player);
+                }
                 item.player.Start();
 
 				if(playEndCallback != null)
@@ -657,6 +660,9 @@ namespace Y3.Sound
                 item.player.SetCue(null, voiceName);
                 item.name = voiceName;
                 item.player.SetVolume(voiceVolumeBase * voiceVolumeSetting);
+                if(item.player.GetStatus() == CriAtomExPlayer.Status.Stop){
+                    callbacks.RemoveAll(c => c.player == item.player);
+                }
                 item.player.Start();
 
 
@@ -831,8 +837,8 @@ namespace Y3.Sound
 				
 				public StackItem GetSource(int index)
 				{
-					// Only the upper bound is checked; a negative index throws.
-					if(index >= _stack.Length){
+					// An index outside the stack returns null.
+					if(index < 0 || index >= _stack.Length){
 						return null;
 					}
 					return _stack[index];

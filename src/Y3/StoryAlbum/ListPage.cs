@@ -102,6 +102,7 @@ namespace Y3.StoryAlbum {
                     SwitchHeader(false);
                     SwitchScrollRect(chapterList);
                     CreateChaperList(list);
+                    backBtn.onClick.RemoveAllListeners();
                     backBtn.onClick.AddListener(() => {
                         Sound.Conductor.PlaySE(DRAVILOR.Sound.SEList.system_se_cancel_button);
                         GotoBackPage();

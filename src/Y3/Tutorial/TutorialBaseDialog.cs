@@ -127,7 +127,7 @@ namespace Y3.Tutorial {
 		string AutoLineBreak(string inputText) {
 			string s = "\n";
 			char ch = Convert.ToChar(s);
-			return inputText.Replace(ch, Convert.ToChar(Environment.NewLine));
+			return inputText.Replace(ch.ToString(), Environment.NewLine);
 		}
 
 		/// <summary>

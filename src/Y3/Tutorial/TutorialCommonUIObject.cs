@@ -29,6 +29,9 @@ namespace Y3.Tutorial {
 			Observable.ThrottleFrame<long>(Observable.Timer(TimeSpan.FromMilliseconds(0)), 1).Subscribe(x => {
 				HeaderManager.Instance.EnableEventSystem(true);
 				GameObject target = commonUI.GetButton(button, isClone);
+				if (target == null) {
+					return;
+				}
 				// A plain Button finishes the step on click. Other Selectables finish it on a long
 				// press. ThrottleFirst drops repeated taps within 1 s.
 				if (target.GetComponent<Button>()) {

@@ -102,7 +102,7 @@ namespace Y3.Tutorial {
 				return;
 			}
 			Conductor.PlaySE(SEList.system_se_003);
-			if (pageData == null) { DismissPopup(); }
+			if (pageData == null || !pageData.Any(page => page.title == null)) { DismissPopup(); }
 			else {
 				Destroy(daialog.gameObject);
 				SetDialog(pageData.Where(page => page.title == null).ToList());

@@ -42,7 +42,9 @@ namespace Y3.UI {
 	            Instance.isModal = value;
 	            // The button is shown only in modal mode, where it catches taps that would
 	            // otherwise reach the UI behind it.
-	            Instance.button.gameObject.SetActive(value);
+	            if (Instance.button != null) {
+	                Instance.button.gameObject.SetActive(value);
+	            }
 	        }
 	    }
 

@@ -108,8 +108,10 @@ namespace Y3.Utils
                     // A LEFT flick moves to the next item and a RIGHT flick to the previous one.
                     // The old page slides out the other way, and the neighbour opens only when
                     // that slide completes.
+                    bool flicked = false;
                     Action<FlickType> flickFunc = obj =>
                     {
+                        if (flicked) return;
                         // Once a page turn has been attempted, closing this modal as a failure
                         // plays no sound either.
                         modal.playFailCloseSE = false;
@@ -122,6 +124,7 @@ namespace Y3.Utils
                             if (index + 1 < cnt)
                             {
                                 index += 1;
+                                flicked = true;
                                 var next = listOfCards[index];
                                 trans.DOAnchorPosX(-ModalController.Instance.CanvasSize.x * 2, 0.3f)
                                 .OnComplete(
@@ -156,6 +159,7 @@ namespace Y3.Utils
                             if (index - 1 >= 0)
                             {
                                 index -= 1;
+                                flicked = true;
                                 var next = listOfCards[index];
                                 trans.DOAnchorPosX(ModalController.Instance.CanvasSize.x * 2, 0.3f)
                                 .OnComplete(
@@ -255,8 +259,10 @@ namespace Y3.Utils
                         trans.DOAnchorPosX(0, 0.3f);
                     }
 
+                    bool flicked = false;
                     Action<FlickType> flickFunc = (obj) =>
                     {
+                        if (flicked) return;
                         // This works like the card flick handler, except that no swipe sound plays
                         // and the fail-close sound is left on.
                         index = listOfAcc.IndexOf(accessory);
@@ -267,6 +273,7 @@ namespace Y3.Utils
                             if (index + 1 < cnt)
                             {
                                 index += 1;
+                                flicked = true;
                                 var next = listOfAcc[index];
                                 trans.DOAnchorPosX(-ModalController.Instance.CanvasSize.x * 2, 0.3f)
                                 .OnComplete(
@@ -294,6 +301,7 @@ namespace Y3.Utils
                             if (index - 1 >= 0)
                             {
                                 index -= 1;
+                                flicked = true;
                                 var next = listOfAcc[index];
                                 trans.DOAnchorPosX(ModalController.Instance.CanvasSize.x * 2, 0.3f)
                                 .OnComplete(

@@ -81,7 +81,7 @@ namespace Y3.View
         private bool disablePageView = false;
         [SerializeField]
         private ScenePathList.ShortCuts[] additionalSceneLoad;
-        private bool allLoaded = true;
+        private bool allLoaded = false;
 
         private Queue<PageOverrideCommand> pageOverrideCmd;
 
@@ -127,11 +127,11 @@ namespace Y3.View
                 var histories = new List<Stack<PageHistory>>();
                 string activeId = null;
                 var lastVal = this.GetCurrentActiveWindow();
-                var pageId = lastVal.PageId;
+                var pageId = lastVal == null ? null : lastVal.PageId;
                 foreach (var root in this.sceneRoots)
                 {
                     histories.Add(root.pageHistory);
-                    if (root.viewList.ContainsKey(pageId))
+                    if (pageId != null && root.pageHistory.Count > 0 && root.viewList.ContainsKey(pageId))
                     {
                         // Stack<T> enumerates from the top down, so Last() is the oldest entry,
                         // the first one pushed, not the most recent.
@@ -206,11 +206,15 @@ namespace Y3.View
                                     SceneRootController root;
                                     this.GetPageViewAcrossScene(lastVal.stack.target, out acrossPageView, out root);
                                     // Each saved stack goes back to the root that owns its oldest
-                                    // entry's target page. If no loaded root has that page, root
-                                    // stays null here.
+                                    // entry's target page; a stack whose page no loaded root has is
+                                    // skipped.
+                                    if (root == null)
+                                    {
+                                        continue;
+                                    }
                                     root.pageHistory = stacks;
                                     root.isUsingAcrossScene = true;
-                                    if (root.viewList.ContainsKey(pageId))
+                                    if (pageId != null && root.viewList.ContainsKey(pageId))
                                     {
                                         popTo = acrossPageView;
                                     }
@@ -241,10 +245,11 @@ namespace Y3.View
                             this.pageHistory = this.loadingStacksAndHistory["history"] as Stack<PageHistory>;
                             // Last() is the oldest history entry. Its target page is activated,
                             // and the data of its previous stack goes to OnAppearWindow.
-                            var lastVal = this.pageHistory.Last();
-                            var prev = lastVal.previousStack == null ? null : lastVal.previousStack.data;
-                            this.viewList[lastVal.stack.target].gameObject.SetActive(true);
-                            this.viewList[lastVal.stack.target].GetChildrens(this.viewList[lastVal.stack.target].transform).ToList().ForEach(
+                            var lastVal = this.pageHistory.Count > 0 ? this.pageHistory.Last() : null;
+                            var prev = lastVal == null || lastVal.previousStack == null ? null : lastVal.previousStack.data;
+                            var target = lastVal == null ? this.initialView : lastVal.stack.target;
+                            this.viewList[target].gameObject.SetActive(true);
+                            this.viewList[target].GetChildrens(this.viewList[target].transform).ToList().ForEach(
                                 trans =>
                                 {
                                     ExecuteEvents.Execute<IPageViewOnAppear>(trans.gameObject, null, (b, c) => b.OnAppearWindow(prev));
@@ -316,6 +321,7 @@ namespace Y3.View
                 }
             }
 
+            var hasOverride = this.pageOverrideCmd != null;
             if (this.viewList == null)
             {
                 this.viewList = new Dictionary<string, PageView>();
@@ -407,7 +413,7 @@ namespace Y3.View
                         // queue or saved history will choose the first page. Otherwise every page
                         // starts hidden, and the initial page's id is kept as the root of any
                         // override history.
-                        if (this.pageOverrideCmd == null && this.loadingStacksAndHistory == null)
+                        if (!hasOverride && this.loadingStacksAndHistory == null)
                         {
                             view.gameObject.SetActive(initialAct);
 
@@ -796,6 +802,7 @@ namespace Y3.View
                 {
                     ExecuteEvents.Execute<IPageViewOnAppear>(trans.gameObject, null, (b, c) => b.OnAppearWindow(data));
                 });
+                this.isAnimating = false;
             }
         }
 

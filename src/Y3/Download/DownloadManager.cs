@@ -199,6 +199,11 @@ namespace Y3.Download {
         /// </summary>
         private void AssetBundleListCheck(string listUrl) {
             AssetManager.CheckServerManifest(listUrl, list => {
+                 // A list that could not be read goes to the error callback; only an empty url means no bundles.
+                 if (list == null && !String.IsNullOrEmpty(listUrl)) {
+                     onApiErrorCallback(new APIClient.ErrorInfo(0, string.Empty));
+                     return;
+                 }
                  this.assetBundleTarget = list;
                  // The total adds up across stages. For example, 3 master files, 2 sounds and 5
                  // bundles report 10.

@@ -169,8 +169,8 @@ namespace biscuit.ABControl
                 return;
             }
 
-            // The callback reports success only when a list was parsed; a missing file never calls
-            // it.
+            // The callback reports success only when a list was parsed; a missing file reports
+            // failure.
             StartCoroutine(ReadManifestLocal(ToLocalPath(fileName), (AssetBundleInfoList loadList) =>
             {
                 this.infoList = loadList;
@@ -207,7 +207,7 @@ namespace biscuit.ABControl
             {
                 // The diff is computed against the local list held at the time the server reply
                 // arrives.
-                AssetBundleInfoList diffList = CreateDiffManifest(loadList);
+                AssetBundleInfoList diffList = loadList != null ? CreateDiffManifest(loadList) : null;
                 if (callback != null)
                 {
                     callback(diffList);
@@ -258,15 +258,17 @@ namespace biscuit.ABControl
                 FileStream stream = null;
                 byte[] buffer = null;
 
-                // When the file does not exist no callback is made, so callers waiting on it get
-                // nothing.
+                // When the file does not exist the callback receives null.
                 if (File.Exists(fileName))
                 {
                     stream = File.OpenRead(fileName);
                     buffer = new byte[stream.Length];
-                    // Yielding the IAsyncResult does not wait on the read; the work continues in
-                    // the callback on the read thread.
-                    yield return stream.BeginRead(buffer, 0, (int)stream.Length, async_result =>
+                    // The coroutine polls until the read completes, then parses on the main thread.
+                    var async_result = stream.BeginRead(buffer, 0, (int)stream.Length, null, null);
+                    while (!async_result.IsCompleted)
+                    {
+                        yield return null;
+                    }
                     {
                         if (async_result.IsCompleted)
                         {
@@ -318,7 +320,11 @@ namespace biscuit.ABControl
                                 callback(null);
                             }
                         }
-                    }, null);
+                    }
+                }
+                else if (callback != null)
+                {
+                    callback(null);
                 }
             }
         }
@@ -423,10 +429,13 @@ namespace biscuit.ABControl
                     }
                     var manifestData = www.downloadHandler.data;
 
-                    // Network errors are not checked; an empty or error body reaches the JSON
-                    // parser as is.
-                    var json = Encoding.UTF8.GetString(manifestData);
-                    var loadList = JsonUtility.FromJson<AssetBundleInfoList>(json);
+                    // A failed request or an empty body gives a null list.
+                    AssetBundleInfoList loadList = null;
+                    if (string.IsNullOrEmpty(www.error) && www.responseCode < 400 && manifestData != null && manifestData.Length > 0)
+                    {
+                        var json = Encoding.UTF8.GetString(manifestData);
+                        loadList = JsonUtility.FromJson<AssetBundleInfoList>(json);
+                    }
                     if (callback != null)
                     {
                         callback(loadList);
@@ -631,9 +640,8 @@ namespace biscuit.ABControl
                 {
                     Debug.Log(assetName);
                     Debug.Log(name + Path.GetExtension(assetName));
-                    // Compared against the full stored path, so this only matches when the asset
-                    // lies at the bundle root.
-                    if (name + Path.GetExtension(assetName) == assetName)
+                    // Compares the full stored path or the file name, so assets in subfolders match too.
+                    if (name + Path.GetExtension(assetName) == assetName || name + Path.GetExtension(assetName) == Path.GetFileName(assetName))
                     {
                         AssetBundleRequest req = bundle.LoadAssetAsync<T>(assetName);
                         yield return req;
@@ -686,7 +694,7 @@ namespace biscuit.ABControl
                  * Unity5で拡張子がない場合の動作が変わった為、対応 */
                 foreach (string assetName in loadAssets[bundleName].GetAllAssetNames())
                 {
-                    // Compares file names only, so assets in subfolders match too, unlike the
+                    // Compares file names only, so assets in subfolders match too, as in the
                     // async path.
                     if (name + Path.GetExtension(assetName) == Path.GetFileName(assetName))
                     {
@@ -818,6 +826,15 @@ namespace biscuit.ABControl
                     }
 
                     data = www.downloadHandler.data;
+                    if (!string.IsNullOrEmpty(www.error) || www.responseCode >= 400)
+                    {
+                        Debug.LogWarningFormat("{0} download failed: {1}", bundleName, www.error);
+                        if (callback != null)
+                        {
+                            callback(null);
+                        }
+                        yield break;
+                    }
                     if (data != null)
                     {
                         // Deleted then written so a partial old file is never kept beside new
@@ -870,37 +887,58 @@ namespace biscuit.ABControl
                 bool wait_flg = true;
                 FileStream stream = null;
                 byte[] buffer = null;
-                // Parse throws when encrypt_type is empty or not a CRYPT_TYPE name, unlike the
-                // sync path which handles empty.
-                switch ((CRYPT_TYPE)Enum.Parse(typeof(CRYPT_TYPE), info.encrypt_type))
+                // As in the sync path, unencrypted files are used as read and an empty
+                // encrypt_type with encrypt set means AES.
+                if (!info.encrypt)
                 {
-                    case CRYPT_TYPE.AES:
-                        data = File.ReadAllBytes(cachePath);
-                        // Decrypts on a worker thread; the flag is cleared on completion so the
-                        // wait below can end.
-                        Observable.Start(() => { data = AES.DecryptAes(data); }).Subscribe(
-                        (res) =>
-                        {
-                            wait_flg = false;
-                        });
-                        break;
-                    case CRYPT_TYPE.GK:
-                        // Without a key holder the flag is never cleared and the wait below never
-                        // ends.
-                        if (gk != null)
-                        {
-                            stream = File.OpenRead(cachePath);
-                            buffer = new byte[stream.Length];
-                            yield return stream.BeginRead(buffer, 0, buffer.Length, async_result =>
+                    data = File.ReadAllBytes(cachePath);
+                    wait_flg = false;
+                }
+                else if (string.IsNullOrEmpty(info.encrypt_type))
+                {
+                    data = AES.DecryptAes(File.ReadAllBytes(cachePath));
+                    wait_flg = false;
+                }
+                else
+                {
+                    switch ((CRYPT_TYPE)Enum.Parse(typeof(CRYPT_TYPE), info.encrypt_type))
+                    {
+                        case CRYPT_TYPE.AES:
+                            data = File.ReadAllBytes(cachePath);
+                            // Decrypts on a worker thread; the flag is cleared on completion so the
+                            // wait below can end.
+                            Observable.Start(() => { data = AES.DecryptAes(data); }).Subscribe(
+                            (res) =>
                             {
-                                // The key must be set before each decode since the holder is
-                                // shared across loads.
-                                gk.SetKey(LHBParam.YUYUYU.key, LHBParam.YUYUYU.iv);
-                                data = gk.FromLFB(buffer);
                                 wait_flg = false;
-                            }, null);
-                        }
-                        break;
+                            });
+                            break;
+                        case CRYPT_TYPE.GK:
+                            // Without a key holder the data is used as read, as in the sync path.
+                            if (gk != null)
+                            {
+                                stream = File.OpenRead(cachePath);
+                                buffer = new byte[stream.Length];
+                                yield return stream.BeginRead(buffer, 0, buffer.Length, async_result =>
+                                {
+                                    // The key must be set before each decode since the holder is
+                                    // shared across loads.
+                                    gk.SetKey(LHBParam.YUYUYU.key, LHBParam.YUYUYU.iv);
+                                    data = gk.FromLFB(buffer);
+                                    wait_flg = false;
+                                }, null);
+                            }
+                            else
+                            {
+                                data = File.ReadAllBytes(cachePath);
+                                wait_flg = false;
+                            }
+                            break;
+                        default:
+                            data = File.ReadAllBytes(cachePath);
+                            wait_flg = false;
+                            break;
+                    }
                 }
                 // Waits until the decrypt finishes on whichever thread did it.
                 yield return new WaitUntil(() => { return !wait_flg; });

@@ -100,6 +100,9 @@ namespace biscuit.Network
 
 		private Dictionary<string, string> _customHeader = new Dictionary<string, string>();
 
+		// Requests disposed by CheckTimeOut; the value tells whether a retry or timeout callback took them.
+		private Dictionary<UnityWebRequest, bool> _timedOutRequests = new Dictionary<UnityWebRequest, bool>();
+
 		private BasicAuthInfo _basicAuthInfo;
 
 		private GK gk = null;
@@ -151,7 +154,7 @@ namespace biscuit.Network
 			gk = _gk;
 		}
 
-		public int TimeoutSec{ set; get; }
+		public int TimeoutSec{ set { timeoutSec = value; } get { return timeoutSec; } }
 
 
 		public string EndPoint
@@ -260,7 +263,7 @@ namespace biscuit.Network
 	   		};
 	        yield return CheckTimeOut( webRequest, retry, timeoutCallback );
 
-	        OnDataLoaded( webRequest, retry, successCallback, failedCallback );
+	        if( !TimedOut( webRequest, failedCallback ) ) OnDataLoaded( webRequest, retry, successCallback, failedCallback );
 		}
 
 		public void Get( string apiAction, Action<string> successCallback = null, Action<ErrorInfo> failedCallback = null, Action<Action> timeoutCallback = null )
@@ -281,7 +284,7 @@ namespace biscuit.Network
 	   		};
 	        yield return CheckTimeOut( webRequest, retry, timeoutCallback );
 
-	        OnDataLoaded( webRequest, retry, successCallback, failedCallback );
+	        if( !TimedOut( webRequest, failedCallback ) ) OnDataLoaded( webRequest, retry, successCallback, failedCallback );
 		}
 
 		public void Put( string apiAction, string requestData = null, Action<string> successCallback = null, Action<ErrorInfo> failedCallback = null, Action<Action> timeoutCallback = null  )
@@ -301,7 +304,7 @@ namespace biscuit.Network
 			webRequest.Send();
 			yield return CheckTimeOut( webRequest, retry, timeoutCallback );
 
-	        OnDataLoaded( webRequest, retry, successCallback, failedCallback );
+	        if( !TimedOut( webRequest, failedCallback ) ) OnDataLoaded( webRequest, retry, successCallback, failedCallback );
 		}
 
 		public void Delete( string apiAction, string requestData = null, Action<string> successCallback = null, Action<ErrorInfo> failedCallback = null, Action<Action> timeoutCallback = null )
@@ -321,7 +324,7 @@ namespace biscuit.Network
 			webRequest.Send();
 			yield return CheckTimeOut( webRequest, retry, timeoutCallback );
 
-	        OnDataLoaded( webRequest, retry, successCallback, failedCallback );
+	        if( !TimedOut( webRequest, failedCallback ) ) OnDataLoaded( webRequest, retry, successCallback, failedCallback );
 		}
 
 		/// <summary>
@@ -332,6 +335,18 @@ namespace biscuit.Network
 		{
 			timeouRetrytCount++;
 			return timeouRetrytCount <= DEFAULT_TIMEOUT_RETRY_LIMIT;
+		}
+
+		private bool TimedOut( UnityWebRequest webRequest, Action<ErrorInfo> failedCallback )
+		{
+			bool handled;
+			if( !_timedOutRequests.TryGetValue( webRequest, out handled ) ) return false;
+			_timedOutRequests.Remove( webRequest );
+			if( !handled && failedCallback != null )
+			{
+				failedCallback( new ErrorInfo( (long)APIResponceCode.RequestTimeout, string.Empty ) );
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -351,6 +366,7 @@ namespace biscuit.Network
 				{
 					Debug.LogWarningFormat( "Network Unreachable. [count {0}], [url {1}]", timeouRetrytCount, request.url );
 					request.Dispose();
+					_timedOutRequests[request] = true;
 					if( CanRetry() && retryCallBack != null )
 					{
 						Debug.LogWarningFormat( "Network Unreachable. -> Retry" );
@@ -359,6 +375,9 @@ namespace biscuit.Network
                     {
 						Debug.LogWarningFormat( "Network Unreachable. <OVER!>" );
 						timeOutCallback( retryCallBack );
+					}else
+					{
+						_timedOutRequests[request] = false;
 					}
                     Debug.Log( "CheckTimeOut" + (Time.time - requestTime));
                     break;

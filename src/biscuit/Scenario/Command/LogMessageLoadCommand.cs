@@ -74,7 +74,7 @@ namespace biscuit.Scenario.Command {
 					string voice_name = command [i].args [1].arg;
 					// Any value other than "false", case-insensitively, stops other voices during
 					// playback.
-					bool stop_other_play = command [i].args [3].arg.ToLower () != "false";
+					bool stop_other_play = command [i].Length () < 4 || command [i].args [3].arg.ToLower () != "false";
 					if (actor_name != null && voice_name != null && actor_name != string.Empty && voice_name != string.Empty) {
 						biscuit.Scenario.Common.VoiceData voice = new biscuit.Scenario.Common.VoiceData (_intep.audio);
 						voice.Setup (voice_name, 1.0f, 0.0f, false);

@@ -108,6 +108,17 @@ namespace biscuit.Scenario.Common
 		/// <summary>フェードコルーチンの参照を取っておく.</summary>
 		Dictionary<string, System.Collections.IEnumerator> fadeFuncs = new Dictionary<string, System.Collections.IEnumerator>();
 
+		/// <summary>Stops and forgets a running fade registered under the name.</summary>
+		private void CancelFade(string name)
+		{
+			System.Collections.IEnumerator running;
+			if (this.fadeFuncs.TryGetValue(name, out running))
+			{
+				StopCoroutine(running);
+				this.fadeFuncs.Remove(name);
+			}
+		}
+
 		/// <summary>タイミングの都合上上書き用.</summary>
 		public void InitializeExt()
 		{
@@ -208,6 +219,7 @@ namespace biscuit.Scenario.Common
 		/// <param name="name">Name.</param>
 		public void PlayBGM(string name, float volume)
 		{
+			this.CancelFade("bgm");
 			// Stopping first means an unknown name leaves BGM silent rather than playing the old
 			// track.
 			if (this.bgm.isPlaying) 
@@ -240,8 +252,9 @@ namespace biscuit.Scenario.Common
 				source.Stop();
 			});
 
-			// Dictionary.Add throws if a "bgm" fade is still running, so stop, pause and resume
-			// must not overlap.
+			// A "bgm" fade that is still running is cancelled first, so stop, pause and resume
+			// may overlap.
+			this.CancelFade("bgm");
 			this.fadeFuncs.Add("bgm", coro);
 			StartCoroutine(coro);
 
@@ -253,6 +266,7 @@ namespace biscuit.Scenario.Common
 			{
 				source.Pause();
 			});
+			this.CancelFade("bgm");
 
 			this.fadeFuncs.Add("bgm", coro);
 			StartCoroutine(coro);
@@ -260,6 +274,7 @@ namespace biscuit.Scenario.Common
 
 		public void ResumeBGM(float duration)
 		{
+			this.CancelFade("bgm");
 			this.bgm.volume = 0f;
 			this.bgm.UnPause();
 			var coro = Fade("bgm", this.bgm, duration, 0f, this.defaultBGMVolume, null);
@@ -305,8 +320,8 @@ namespace biscuit.Scenario.Common
 
 			var coro = Fade(name, slot.source, duration ,0f, volume, null);
 
-			// Throws if a fade for the same name is still running.
-			this.fadeFuncs.Add(name, coro);
+			// A fade for the same name on another slot keeps running; this entry replaces it.
+			this.fadeFuncs[name] = coro;
 			StartCoroutine(coro);
 		}
 
@@ -435,11 +450,8 @@ namespace biscuit.Scenario.Common
 						if(endCallback != null)
 							endCallback();
 					});
-					// When another fade holds this name, the stop fade is dropped and the voice
-					// keeps playing.
-					if(this.fadeFuncs.ContainsKey(name)) {
-						return;
-					}
+					// A fade still holding this name is cancelled so the stop fade takes over.
+					this.CancelFade(name);
 					this.fadeFuncs.Add(name, coro);
 					StartCoroutine(coro);
 				}
@@ -525,7 +537,7 @@ namespace biscuit.Scenario.Common
 		}
 		
 		/// <summary>
-		/// StopBGM adds a "bgm" fade, so Cleanup throws if a BGM fade is already running.
+		/// StopBGM replaces any running "bgm" fade with an immediate stop.
 		/// </summary>
 		public void Cleanup()
 		{

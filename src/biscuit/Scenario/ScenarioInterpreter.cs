@@ -300,6 +300,7 @@ public class ScenarioInterpreter : Elranix.Interpreter{
 						biscuit.Scenario.Common.DataLoader.LoadLive2DTexture(name + "/" + tname, true);
 					}
 
+					if(jsonObj.motions != null)
 					foreach(var row in jsonObj.motions){
 						foreach(var motionJson in row.Value){
 							// Motion files are loaded with the last flag false, unlike the model,

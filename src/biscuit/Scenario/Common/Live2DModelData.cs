@@ -54,8 +54,7 @@ namespace biscuit.Scenario.Common
 			var model = model_data.model;
 			ret.mocData = DataLoader.LoadLive2DMocData( name + "/" + model );
 
-			// Throws if the JSON has no textures array; motions is also iterated without a null
-			// check.
+			// Throws if the JSON has no textures array.
 			ret.textureFiles = new Texture2D[model_data.textures.Length];
 
 			int texturecount = 0;
@@ -68,6 +67,7 @@ namespace biscuit.Scenario.Common
 				texturecount++;
 			}
 
+			if( model_data.motions != null )
 			foreach( var kv in model_data.motions )
 			{
 				var motion = new MotionData();

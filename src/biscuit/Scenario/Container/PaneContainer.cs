@@ -40,10 +40,14 @@ namespace biscuit.Scenario.Container
     public void CopyRegisterOriginalEntities(PaneContainer pane)
     {
       // The dictionary is shared by reference, not copied, so originals registered later through
-      // either container appear in both; entities for those types are not created here, so
-      // FindEntity<T> or CreateEntity<T> on this container throws until RegisterOriginalEntity<T>
-      // runs on it.
+      // either container appear in both; entity tables are created here only for the types
+      // already registered at this point.
       originalEntities = pane.originalEntities;
+      foreach (System.Type type in originalEntities.Keys) {
+        if (!entities.ContainsKey(type)) {
+          entities[type] = new Dictionary<string, BaseEntity>();
+        }
+      }
     }
 
     /// <summary>
@@ -299,9 +303,9 @@ namespace biscuit.Scenario.Container
     /// コンテナを削除する
     /// </summary>
     public void Delete () {
-      // Originals are only forgotten, not deleted; when shared through
-      // CopyRegisterOriginalEntities, clearing here also empties the other container's originals.
-      originalEntities.Clear();
+      // Originals are only forgotten, not deleted; a fresh dictionary replaces the current one so
+      // a container sharing it through CopyRegisterOriginalEntities keeps its originals.
+      originalEntities = new Dictionary<System.Type, BaseEntity>();
       foreach (Dictionary<string, BaseEntity> dic in entities.Values) {
         // Deletes each entity while enumerating keys; the key collection itself is not modified
         // until Clear afterwards.

@@ -212,9 +212,9 @@ namespace biscuit.Scenario.Effect
                 // it repeats.
                 seq.Append(DOTween.Punch(() => { return bgView.transform.localPosition; }, x =>
                 {
-                    bgView.transform.localPosition = new Vector3(x.x * (time / duration) * shakeScale, bgView.transform.localPosition.y, bgView.transform.localPosition.z);
-                    x *= ScenarioConfig.Instance.CanvasScale;
-                    actorView.transform.localPosition = new Vector3(x.x * (time / duration) * shakeScale, actorView.transform.localPosition.y, actorView.transform.localPosition.z);
+                    bgView.transform.localPosition = new Vector3(beforeBgPos.x + (x.x - beforeBgPos.x) * (time / duration) * shakeScale, bgView.transform.localPosition.y, bgView.transform.localPosition.z);
+                    x = (x - beforeBgPos) * ScenarioConfig.Instance.CanvasScale;
+                    actorView.transform.localPosition = new Vector3(beforeActorPos.x + x.x * (time / duration) * shakeScale, actorView.transform.localPosition.y, actorView.transform.localPosition.z);
                     // Fires cb once, on the first update after the ramp passes duration.
                     if (!called && duration < time)
                     {

@@ -64,6 +64,7 @@ namespace biscuit.Scenario.Entity
         public virtual void SetScaleAnimation(float scaleX, float scaleY, float duration, string ease, bool rebound, int loop, Action onFinish =null)
         {
             Vector3 startScale = transform.localScale;
+            bool completed = false;
             var seq = DOTween.Sequence();
             seq.Append(transform.DOScale(new Vector3(1 * scaleX, 1 * scaleY, 1), duration));
             if (rebound)
@@ -79,6 +80,7 @@ namespace biscuit.Scenario.Entity
             {
                 // Completion never fires while looping infinitely; such sequences leave the list
                 // only through StopScaleAnimation.
+                completed = true;
                 scaleAnimations.Remove(seq);
                 if (onFinish != null)
                     onFinish();
@@ -87,6 +89,8 @@ namespace biscuit.Scenario.Entity
             // duration rather than snapped.
             seq.OnKill(() =>
             {
+                if (completed)
+                    return;
                 var seqTorikesi = DOTween.Sequence();
                 seqTorikesi.Append(transform.DOScale(new Vector3(1 * startScale.x, 1 * startScale.y, 1), duration));
             });
@@ -111,6 +115,7 @@ namespace biscuit.Scenario.Entity
             // World euler angles are captured but the rebound and kill restore apply them as local
             // rotation; they agree only when the parent is unrotated.
             Vector3 startRotate = transform.eulerAngles;
+            bool completed = false;
             var seq = DOTween.Sequence();
             seq.Append(transform.DOBlendableLocalRotateBy(new Vector3(0, 0, rotate), duration, RotateMode.FastBeyond360));
             if (rebound)
@@ -123,12 +128,15 @@ namespace biscuit.Scenario.Entity
             seq.SetEase(TweenUtil.GetEase(ease));
             seq.OnComplete(() =>
             {
+                completed = true;
                 rotateAnimations.Remove(seq);
                 if (onFinish != null)
                     onFinish();
             });
             seq.OnKill(() =>
             {
+                if (completed)
+                    return;
                 var seqTorikesi = DOTween.Sequence();
                 seqTorikesi.Append(transform.DOLocalRotate(startRotate, duration, RotateMode.FastBeyond360));
             });
@@ -214,6 +222,7 @@ namespace biscuit.Scenario.Entity
         {
             var rect = this.gameObject.GetComponent<RectTransform>();
             var startPos = rect.anchoredPosition;
+            bool completed = false;
 
             var seq = DOTween.Sequence();
             // Offset is taken from the position at call time; a rebound returns to that position.
@@ -230,6 +239,7 @@ namespace biscuit.Scenario.Entity
             seq.SetEase(TweenUtil.GetEase(ease));
             seq.OnComplete(() =>
             {
+                completed = true;
                 moveAnimations.Remove(seq);
                 if (onFinish != null)
                     onFinish();
@@ -238,6 +248,8 @@ namespace biscuit.Scenario.Entity
             // instead of stopping in place.
             seq.OnKill(() =>
             {
+                if (completed)
+                    return;
                 var seqTorikesi = DOTween.Sequence();
                 seqTorikesi.Append(rect.DOAnchorPosX(startPos.x, duration));
                 seqTorikesi.Join(rect.DOAnchorPosY(startPos.y, duration));

@@ -124,12 +124,12 @@ namespace biscuit.Scenario.Entity
                 return;
             }
 
-            // The incoming caption's group alpha is set to 0 while only its image is faded in, so
-            // it stays invisible unless its group alpha is changed elsewhere.
+            // The incoming caption's group alpha is set to 0 and then faded in while this one
+            // fades out.
             a.cg.alpha = 0;
             var seq = DOTween.Sequence();
             seq.Append(cg.DOFade(0, duration));
-            seq.Join(a.image.DOFade(1, duration));
+            seq.Join(a.cg.DOFade(1, duration));
             seq.SetEase(TweenUtil.GetEase("linear"));
             seq.AppendCallback(() =>
             {

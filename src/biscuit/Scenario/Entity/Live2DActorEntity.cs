@@ -283,8 +283,10 @@ namespace biscuit.Scenario.Entity
 
             seq.SetEase(TweenUtil.GetEase(ease));
 
+            var completed = false;
             seq.OnComplete(() =>
             {
+                completed = true;
                 moveAnimations.Remove(seq);
                 if (onFinish != null)
                     onFinish();
@@ -294,6 +296,8 @@ namespace biscuit.Scenario.Entity
             // stopping mid-move.
             seq.OnKill(() =>
             {
+                if (completed)
+                    return;
                 var kill = DOTween.Sequence();
                 kill.Append(rect.DOLocalMoveX(startPos.x, duration));
                 kill.Join(rect.DOLocalMoveY(startPos.y, duration));
@@ -412,11 +416,12 @@ namespace biscuit.Scenario.Entity
             // The entity is shown before fading in and hidden only after fading out, so the fade
             // is visible either way.
             var endValue = !flg ? 0.0f : 1.0f;
-            // The fade starts from alphaColor, and no method shown writes to that field.
+            // The fade starts from alphaColor, which holds the last alpha the fade applied.
             live2DModel.getDrawParam().setBaseColor(alphaColor, 1, 1, 1);
             var seq = DOTween.Sequence();
             seq.Append(DOVirtual.Float(alphaColor, endValue, duration, (value) =>
             {
+                alphaColor = value;
                 live2DModel.getDrawParam().setBaseColor(value, 1, 1, 1);
             }));
             seq.AppendCallback(() =>

@@ -12,6 +12,35 @@ namespace Tests.Scenario
     {
         public ScenarioInterpreterTests() { Engine.Reset(); }
 
+        // The scenario's files: no actor but "plain" has a model, whose description names no motions, and the
+        // previous scenario voices a line without the optional fourth argument.
+        class Loader : DefaultDataLoader, IDataLoader
+        {
+            public new string LoadIgnoreText(string path, bool cache = false) => null;
+            public new string LoadLive2DModelJson(string path, bool cache = false) =>
+                path == "plain/model.json" ? "{\"model\":\"plain.moc\",\"textures\":[]}" : null;
+            public new byte[] LoadLive2DMocData(string path, bool cache = false) => new byte[0];
+            public new string LoadScenarioText(string path, bool cache = false) => "voice_play hero v001\nmes hero v002 Hello\n";
+        }
+
+        [Fact]
+        public void APreloadSkipsAMissingModelAndALogLoadTakesAVoiceWithoutItsOptionalArgument()
+        {
+            ScenarioPane.PaneOriginal = Object.Instantiate(Resources.Load<GameObject>("pane")).GetComponent<ScenarioPane>();
+            DataLoader.SetLoader(new Loader());
+            var ip = new GameObject("scenario").AddComponent<ScenarioInterpreter>();
+            ip.Init();
+            string finished = null;
+            ip.onError += e => Assert.Fail(e);
+            ip.onFinish += r => finished = r;
+            ip.LoadText("pane_create main 0\npane_select main\nauto_load\nlog_message_load prev\nend done\nactor ghost\nactor plain\n");
+            ip.Run();
+
+            Assert.True(Engine.RunUntil(() => finished != null, 5));
+            Assert.Equal("done", finished);
+            Assert.Equal("Hello", ip.currentPane.MessageLog.Single().Message);
+        }
+
         [Fact]
         public void ScenarioLinesReachTheirCommandsAndTheMessageTypesOut()
         {

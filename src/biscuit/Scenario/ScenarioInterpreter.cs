@@ -288,10 +288,10 @@ public class ScenarioInterpreter : Elranix.Interpreter{
 
                     // L2Dモデルの読み込みが先行するとフリーズするのでここで読み込んでおく
 					string jsonText = biscuit.Scenario.Common.DataLoader.LoadLive2DModelJson(name + "/model.json", true);
-					// A missing model is only logged; execution carries on and hands the null text
-					// to the JSON mapper on the next line.
+					// A missing model is logged and skipped, so the rest of the script still loads.
 					if(jsonText == null){
 						Debug.LogError("Not Found Live2D Data: " + name);
+						continue;
 					}
 					biscuit.Scenario.Common.Live2DModelDataJson jsonObj = LitJson.JsonMapper.ToObject<biscuit.Scenario.Common.Live2DModelDataJson>(jsonText);
 					biscuit.Scenario.Common.DataLoader.LoadLive2DMocData(name + "/" + jsonObj.model, true);

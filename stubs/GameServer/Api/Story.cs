@@ -225,7 +225,7 @@ namespace GameServer
         /// <summary>
         /// A card's battle values (CardBaseInfo): its grown stats and its character's battle row. The
         /// card's Range (Near 1, Middle 2, Far 3) is the battle's AttackType of the same number (SHORT 1,
-        /// MIDLE 2, LONG 3), its Element the AttributeType of the same number (Battle/BattleMain/BattleConstants.2.cs).
+        /// MIDLE 2, LONG 3), its Element the AttributeType of the same number (Battle/BattleMain/BattleTypes.cs).
         /// </summary>
         JsonData BaseInfo(JsonData card)
         {

@@ -253,7 +253,7 @@ namespace Battle.BattleMain
         /// <summary>
         /// 現在のゲーム速度
         /// </summary>
-        private float CurrentTimeSpeed = 1f;
+        private float CurrentTimeSpeed = BattleConstants.DEFAULT_GAME_SPEED;
 
         void Awake()
         {
@@ -406,12 +406,12 @@ namespace Battle.BattleMain
                 // Tutorial hints fire once each, in order: the battle start hint, then the boss
                 // count hint, then the boss hint after a boss cut-in has been seen and closed.
                 // Each hint is gated by the tutorial progress value.
-                if (!IsWaitStartEffect && !battleStartTutoFlg && (int)TutorialRootController.CurrentState <= 400)
+                if (!IsWaitStartEffect && !battleStartTutoFlg && (int)TutorialRootController.CurrentState <= (int)TutorialState.Battle)
                 {
                     battleStartTutoFlg = true;
                     Tutrial(TutorialState.Battle);
                 }
-                if (battleStartTutoFlg && GlobalState.BossSpawnCount <= 10 && !bossCountTutoFlg && (int)TutorialRootController.CurrentState <= 410)
+                if (battleStartTutoFlg && GlobalState.BossSpawnCount <= 10 && !bossCountTutoFlg && (int)TutorialRootController.CurrentState <= (int)TutorialState.Battle1_1)
                 {
                     bossCountTutoFlg = true;
                     Tutrial(TutorialState.Battle1_1);
@@ -422,7 +422,7 @@ namespace Battle.BattleMain
                 {
                     bossAnnounceTutoFlg = true;
                 }
-                if (bossCountTutoFlg && bossAnnounceTutoFlg && !AnnounceCutInBossBattle.activeSelf && !AnnounceCutInBossVertexBattle.activeSelf && (int)TutorialRootController.CurrentState <= 420)
+                if (bossCountTutoFlg && bossAnnounceTutoFlg && !AnnounceCutInBossBattle.activeSelf && !AnnounceCutInBossVertexBattle.activeSelf && (int)TutorialRootController.CurrentState <= (int)TutorialState.Battle1_2)
                 {
                     // Cleared again, so a later boss cut-in can trigger the hint again while the
                     // progress value still allows it.
@@ -446,14 +446,14 @@ namespace Battle.BattleMain
             var isChanged = false;
             // Toggles between only 1x and 1.5x. Any other scale, such as 0 while paused, resets to
             // 1x.
-            if (Time.timeScale == 1f)
+            if (Time.timeScale == BattleConstants.DEFAULT_GAME_SPEED)
             {
-                Time.timeScale = 1.5f;
+                Time.timeScale = BattleConstants.HIGH_GAME_SPEED;
                 isChanged = true;
             }
             else
             {
-                Time.timeScale = 1f;
+                Time.timeScale = BattleConstants.DEFAULT_GAME_SPEED;
             }
             // Remembers the chosen speed, so that resuming from pause restores it instead of 1x.
             CurrentTimeSpeed = Time.timeScale;

@@ -739,7 +739,7 @@ namespace Battle.BattleMain
 				val *= this.StatusMgr.GetMulStatus(idKey);
 				// Defense may go negative down to -5000, which raises the damage taken in
 				// CalcDamage.
-				return Mathf.Clamp((int)val, -5000, int.MaxValue);
+				return Mathf.Clamp((int)val, BattleConstants.MIN_DEFENCE, int.MaxValue);
 			}
 		}
 		
@@ -1192,7 +1192,7 @@ namespace Battle.BattleMain
 				// 1.69 and -2 levels gives × 0.59.
 				if (checkLevel > 0)
 				{
-					criticalCorrection = Mathf.Pow(1.3f, Mathf.Abs(checkLevel));
+					criticalCorrection = Mathf.Pow(BattleConstants.CRITICAL_POW_BATTLE_LEVEL_ABOVE, Mathf.Abs(checkLevel));
 				}
 				else if (checkLevel <= 0)
 				{

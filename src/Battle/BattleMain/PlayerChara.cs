@@ -99,7 +99,7 @@ public class PlayerChara : PlayerCharaStatus
 			calDeffense *= Pair.StatusMgr.GetMulStatus (status);
 			// Defense may go negative down to -5000, and CalcDamage then adds the shortfall to the
 			// damage taken.
-			return Mathf.Clamp ((int)calDeffense, -5000, int.MaxValue);
+			return Mathf.Clamp ((int)calDeffense, BattleConstants.MIN_DEFENCE, int.MaxValue);
 		}
 	}
 
@@ -581,9 +581,9 @@ public class PlayerChara : PlayerCharaStatus
 			var checkRate = 1.0f;
 			var battleLevelDiff = enemy.battleLevel - this.battleLevel;
 			if (battleLevelDiff > 0) {
-				checkRate = Mathf.Pow (1.3f, (float)Mathf.Abs (battleLevelDiff));
+				checkRate = Mathf.Pow (BattleConstants.CRITICAL_POW_BATTLE_LEVEL_ABOVE, (float)Mathf.Abs (battleLevelDiff));
 			} else if (battleLevelDiff <= 0) {
-				checkRate = Mathf.Pow (0.7692308f, (float)Mathf.Abs (battleLevelDiff));
+				checkRate = Mathf.Pow (BattleConstants.CRITICAL_POW_BATTLE_LEVEL_BELOW, (float)Mathf.Abs (battleLevelDiff));
 			}
 
 			// 結集条件

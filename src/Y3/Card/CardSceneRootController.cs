@@ -90,27 +90,26 @@ namespace Y3.Card
 			// evolution (3) up to the gacha, the deck (1) from the gacha's result on. State 610
 			// depends on whether there is scene history. For states above 910, index stays -1, and
 			// indexing the button array then throws.
-			int num = (int)TutorialRootController.CurrentState;
+			int state = (int)TutorialRootController.CurrentState;
 			int index = -1;
-			if (num <= 600)
+			if (state <= (int)TutorialState.Card)
 			{
 				index = 2;
 			}
-			else if (num == 610)
+			else if (state == (int)TutorialState.Enhancement)
 			{
 				index = ((SceneTransfer.History.Count != 0) ? 3 : 2);
 			}
-			else if (num < 710)
+			else if (state < (int)TutorialState.GachaResult)
 			{
 				index = 3;
 			}
-			else if (num <= 910)
+			else if (state <= (int)TutorialState.Stage)
 			{
 				index = 1;
 			}
 			Button[] buttons = buttonBase.GetComponentsInChildren<Button>();
-			Button[] array = buttons;
-			foreach (Button button in array)
+			foreach (Button button in buttons)
 			{
 				button.interactable = false;
 			}

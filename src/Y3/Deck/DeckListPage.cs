@@ -424,10 +424,8 @@ namespace Y3.Deck
 				{
 					break;
 				}
-				// This always has two entries, while the inner loop runs to
-				// DeckConstants.AccessorySize. Slot 0 checks OPT_1 and every later slot checks
-				// OPT_2.
-				deckCardData3.accessory_ids = new long?[2];
+				// Slot 0 checks OPT_1 and every later slot checks OPT_2.
+				deckCardData3.accessory_ids = new long?[DeckConstants.AccessorySize];
 				for (int m = 0; m < DeckConstants.AccessorySize; m++)
 				{
 					if (list2.Count<AccessoryData>() == 0)

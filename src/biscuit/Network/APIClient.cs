@@ -88,7 +88,7 @@ namespace biscuit.Network
 
 		private bool _enableBasicAuth = false;
 		private bool _useEndPoint = true;
-		private int timeoutSec = 20;
+		private int timeoutSec = DEFAULT_TIMEOUT_SEC;
 		private string _endPoint = "http://localhost:8080/";
 		private string _cookie = string.Empty;
 

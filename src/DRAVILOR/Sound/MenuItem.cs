@@ -20,21 +20,21 @@ namespace DRAVILOR.Sound
     public static GameObject CreateSoundObject()
     {
       string name = "SoundObject";
-      GameObject gameObject1 = GameObject.Find(name);
+      GameObject existing = GameObject.Find(name);
       // GameObject.Find only sees active objects, so an inactive existing copy is not detected and
       // a second one is created.
-      if ((Object) gameObject1 != (Object) null)
+      if (existing != null)
       {
-        Debug.LogWarning((object) "SoundObject already exists.");
-        return (GameObject) null;
+        Debug.LogWarning("SoundObject already exists.");
+        return null;
       }
       // The prefab must sit at Resources/Prefabs/SoundObject. If it does not, Resources.Load
       // returns null and Instantiate throws.
-      GameObject gameObject2 = Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/SoundObject"));
+      GameObject soundObject = Object.Instantiate<GameObject>(Resources.Load<GameObject>(SOUND_PREFAB));
       // The clone is renamed to drop Unity's "(Clone)" suffix, so the name check above finds it on
       // the next call.
-      gameObject2.name = name;
-      return gameObject2;
+      soundObject.name = name;
+      return soundObject;
     }
   }
 }

@@ -91,26 +91,26 @@ namespace Y3.Deck
 					 }
 					 DataStore.DeckData = obj.result.decks.ToDictionary((DeckData arg) => arg.id, (DeckData arg) => arg);
 				 }
-				 int num = this.pageScroll.CurrentPage.Value;
+				 int page = this.pageScroll.CurrentPage.Value;
 				 // A LastPage of 0 or more is consumed once and then reset to -1, so the restored
 				 // page is used only on the first load after returning.
 				 if (DeckSelectPreparePage.LastPage >= 0)
 				 {
-					 num = DeckSelectPreparePage.LastPage;
+					 page = DeckSelectPreparePage.LastPage;
 					 DeckSelectPreparePage.LastPage = -1;
 				 }
 				 this.isLoaded = true;
 				 this.pageScroll.playSE = false;
-				 this.SetupView(num);
+				 this.SetupView(page);
 				 this.loadingObject.SetLoading(false);
 			 });
 		}
 
 		public override void OnAppearWindow(object data)
 		{
-			int num = this.pageScroll.CurrentPage.Value;
+			int page = this.pageScroll.CurrentPage.Value;
 			this.pageScroll.playSE = false;
-			this.SetupView(num);
+			this.SetupView(page);
 			if (Y3.Tutorial.TutorialRootController.Tutee)
 			{
 				this.SetupTutorial(data);
@@ -131,7 +131,7 @@ namespace Y3.Deck
 			}
 			this.deckDataList.Clear();
 			PartyListView[] componentsInChildren = this.pageScroll.GetContent().GetComponentsInChildren<PartyListView>();
-			int num = 0;
+			int index = 0;
 			long lastBattleDeck = SingletonMonoBehaviour<UserManager>.Instance.Cache.LastBattleDeck;
 			using (Dictionary<long, DeckData>.Enumerator enumerator = DataStore.DeckData.GetEnumerator())
 			{
@@ -140,28 +140,27 @@ namespace Y3.Deck
 				{
 					item = enumerator.Current;
 					this.deckDataList.Add(item.Value);
-					bool flag = num < componentsInChildren.Length;
+					bool reuse = index < componentsInChildren.Length;
 					// Existing PartyListView children are reused by index. New pages are
 					// instantiated only once the existing ones run out, and leftover pages are
 					// destroyed after the loop.
-					PartyListView partyListView = (PartyListView)((!flag) ? Instantiate(this.partyPrefab, this.pageScroll.GetContent(), false) : componentsInChildren[num]);
+					PartyListView partyListView = (PartyListView)((!reuse) ? Instantiate(this.partyPrefab, this.pageScroll.GetContent(), false) : componentsInChildren[index]);
 					partyListView.gameObject.SetActive(true);
 					partyListView.SetData(item.Value, true);
 					// The page of the last deck used in battle overrides the requested page, so
 					// the view always jumps to that deck when it is present.
 					if (item.Value.id == lastBattleDeck)
 					{
-						page = num;
+						page = index;
 					}
 					// Click handlers are subscribed only on freshly created views. Reused views
 					// keep the handlers from their first setup, which read the view's current deck
 					// id and leader at click time.
-					if (!flag)
+					if (!reuse)
 					{
-						PartyListView view = partyListView;
 						partyListView.AsClickObservable(true).Subscribe(delegate(DeckPairView arg)
 						{
-							DeckData data = DataStore.DeckData[view.DeckId];
+							DeckData data = DataStore.DeckData[partyListView.DeckId];
 							GotoNextPage(new object[]
 							{
 								0,
@@ -172,7 +171,7 @@ namespace Y3.Deck
 						});
 						partyListView.AsClickObservable(false).Subscribe(delegate(DeckPairView arg)
 						{
-							DeckData data = DataStore.DeckData[view.DeckId];
+							DeckData data = DataStore.DeckData[partyListView.DeckId];
 							GotoNextPage(new object[]
 							{
 								1,
@@ -183,12 +182,12 @@ namespace Y3.Deck
 						});
 					}
 					partyListView.TriggerLeaderChange();
-					num++;
+					index++;
 				}
 			}
-			for (; num < componentsInChildren.Length; num++)
+			for (; index < componentsInChildren.Length; index++)
 			{
-				UnityEngine.Object.DestroyImmediate(componentsInChildren[num].gameObject);
+				UnityEngine.Object.DestroyImmediate(componentsInChildren[index].gameObject);
 			}
 			this.pageScroll.SetPage(page, true);
 			if (Y3.Tutorial.TutorialRootController.Tutee)
@@ -308,28 +307,28 @@ namespace Y3.Deck
 		{
 			int value = this.pageScroll.CurrentPage.Value;
 			DeckData deckData = this.deckDataList.ElementAt(value);
-			List<CardData> list = DataStore.CardData.Values.ToList<CardData>();
-			List<AccessoryData> list2 = DataStore.AccessoryData.Values.ToList<AccessoryData>();
-			list.Sort(delegate(CardData x, CardData y)
+			List<CardData> cards = DataStore.CardData.Values.ToList<CardData>();
+			List<AccessoryData> accessories = DataStore.AccessoryData.Values.ToList<AccessoryData>();
+			cards.Sort(delegate(CardData x, CardData y)
 			{
-				long num = x.hit_point + x.attack;
-				long num2 = y.hit_point + y.attack;
+				long scoreX = x.hit_point + x.attack;
+				long scoreY = y.hit_point + y.attack;
 				// Cards of the chosen element get their stat sum multiplied by 1000 before the
 				// evolution factor, so they outrank almost any off-element card. With id 0, which
 				// no element matches, the order rests on stats alone.
-				num *= ((x.MasterData().element != id) ? 1L : 1000L);
-				num2 *= ((y.MasterData().element != id) ? 1L : 1000L);
-				num *= (long)x.evolution_level;
-				num2 *= (long)y.evolution_level;
+				scoreX *= ((x.MasterData().element != id) ? 1L : 1000L);
+				scoreY *= ((y.MasterData().element != id) ? 1L : 1000L);
+				scoreX *= x.evolution_level;
+				scoreY *= y.evolution_level;
 				// Comparing y against x sorts descending, so the strongest candidate comes first.
 				// For example, 500 hp + 300 atk on-element at evolution 2 scores 1,600,000, while
 				// 5000 + 3000 off-element at evolution 2 scores 16,000.
-				return num2.CompareTo(num);
+				return scoreY.CompareTo(scoreX);
 			});
-			list2.Sort(delegate(AccessoryData x, AccessoryData y)
+			accessories.Sort(delegate(AccessoryData x, AccessoryData y)
 			{
-				int num = Mathf.Max(x.hit_point, x.attack);
-				return Mathf.Max(y.hit_point, y.attack).CompareTo(num);
+				int scoreX = Mathf.Max(x.hit_point, x.attack);
+				return Mathf.Max(y.hit_point, y.attack).CompareTo(scoreX);
 			});
 			// This check runs after both lists are sorted, so that sorting work is wasted when the
 			// deck is too small.
@@ -338,7 +337,7 @@ namespace Y3.Deck
 				UnityEngine.Debug.LogError("cards need to be 3");
 				return;
 			}
-			DeckCardData[] array = new DeckCardData[]
+			DeckCardData[] slots = new DeckCardData[]
 			{
 				new DeckCardData
 				{
@@ -353,89 +352,88 @@ namespace Y3.Deck
 					setId = 2L
 				}
 			};
-			DeckCardData[] array2 = array;
-			int[] array3 = new int[3];
+			int[] openSlots = new int[3];
 			for (int i = 0; i < 3; i++)
 			{
-				DeckCardData deckCardData = array2[i];
-				if (list.Count<CardData>() == 0)
+				DeckCardData slot = slots[i];
+				if (cards.Count<CardData>() == 0)
 				{
 					break;
 				}
-				CardData cardData = list.First<CardData>();
-				int num = 0;
-				bool flag;
+				CardData cardData = cards.First<CardData>();
+				int index = 0;
+				bool isNewCharacter;
 				// Walks down the sorted list until it finds a card whose character_id is not
 				// already used by an earlier slot. If it reaches the end of the list, this slot
 				// stays empty.
 				for (;;)
 				{
-					flag = true;
+					isNewCharacter = true;
 					for (int j = 0; j < i; j++)
 					{
-						long? user_card_id = array2[j].user_card_id;
-						if (user_card_id != null && array2[j].user_card_id != null)
+						long? user_card_id = slots[j].user_card_id;
+						if (user_card_id != null && slots[j].user_card_id != null)
 						{
-							CardData cardData2 = DataStore.GetCardData(array2[j].user_card_id);
-							MasterCardData masterData = cardData2.MasterData();
+							CardData slotCard = DataStore.GetCardData(slots[j].user_card_id);
+							MasterCardData masterData = slotCard.MasterData();
 							if (cardData.MasterData().character_id == masterData.character_id)
 							{
-								flag = false;
+								isNewCharacter = false;
 								break;
 							}
 						}
 					}
-					if (flag)
+					if (isNewCharacter)
 					{
 						break;
 					}
-					if (num + 1 >= list.Count)
+					if (index + 1 >= cards.Count)
 					{
 						cardData = null;
 						break;
 					}
-					cardData = list.ElementAt(++num);
+					cardData = cards.ElementAt(++index);
 				}
 				if (cardData != null)
 				{
-					deckCardData.user_card_id = new long?(cardData.id);
-					list.Remove(cardData);
-					array3[i] = LogicUtil.CheckOpenSlotByEvolution(cardData);
+					slot.user_card_id = new long?(cardData.id);
+					cards.Remove(cardData);
+					openSlots[i] = LogicUtil.CheckOpenSlotByEvolution(cardData);
 				}
 			}
 			for (int k = 0; k < 3; k++)
 			{
-				DeckCardData deckCardData2 = array2[k];
-				if (list.Count<CardData>() == 0)
+				DeckCardData slot = slots[k];
+				if (cards.Count<CardData>() == 0)
 				{
 					break;
 				}
 				// A supporter is assigned only when the main card's evolution unlocks that slot. A
-				// slot whose main card was never filled keeps 0 in array3.
-				if (LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, array3[k]))
+				// slot whose main card was never filled keeps 0 in openSlots.
+				if (LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, openSlots[k]))
 				{
-					deckCardData2.support_user_card_id = DeckListPageExtension.FindAvailable<CardData>(list, deckCardData2);
+					slot.support_user_card_id = DeckListPageExtension.FindAvailable<CardData>(cards, slot);
 				}
 			}
 			for (int l = 0; l < 3; l++)
 			{
-				DeckCardData deckCardData3 = array2[l];
-				if (list2.Count<AccessoryData>() == 0)
+				DeckCardData slot = slots[l];
+				if (accessories.Count<AccessoryData>() == 0)
 				{
 					break;
 				}
 				// Slot 0 checks OPT_1 and every later slot checks OPT_2.
-				deckCardData3.accessory_ids = new long?[DeckConstants.AccessorySize];
+				slot.accessory_ids = new long?[DeckConstants.AccessorySize];
 				for (int m = 0; m < DeckConstants.AccessorySize; m++)
 				{
-					if (list2.Count<AccessoryData>() == 0)
+					if (accessories.Count<AccessoryData>() == 0)
 					{
 						break;
 					}
 					DeckConstants.SlotType slotType = (m != 0) ? DeckConstants.SlotType.OPT_2 : DeckConstants.SlotType.OPT_1;
-					if (LogicUtil.CheckIsSlotOpen(slotType, array3[l]))
+					if (LogicUtil.CheckIsSlotOpen(slotType, openSlots[l]))
 					{
-						deckCardData3.accessory_ids[m] = DeckListPageExtension.FindAvailable<AccessoryData>(list2, deckCardData3);
+						slot.accessory_ids[m] = DeckListPageExtension.FindAvailable<AccessoryData>(accessories, slot);
 					}
 				}
 			}
@@ -450,18 +448,18 @@ namespace Y3.Deck
 					queue.Enqueue(cardDataWithSupport.id);
 				}
 			}
-			List<DeckCardData> list3 = new List<DeckCardData>();
+			List<DeckCardData> requestSlots = new List<DeckCardData>();
 			// This dequeues three times. It relies on the leader plus the deck's cards giving at
 			// least three distinct ids, or Dequeue throws.
-			for (int num2 = 0; num2 < array2.Length; num2++)
+			for (int i = 0; i < slots.Length; i++)
 			{
-				long num3 = queue.Dequeue();
-				DeckCardData deckCardData4 = array2[num2];
-				deckCardData4.deck_card_id = new long?(num3);
-				list3.Add(deckCardData4);
+				long deckCardId = queue.Dequeue();
+				DeckCardData slot = slots[i];
+				slot.deck_card_id = new long?(deckCardId);
+				requestSlots.Add(slot);
 			}
 			this.loadingObject.SetLoading(true);
-			BaseEntity<DeckUpdateEntity>.Put(new DeckUpdateEntity.Request(deckData.id, list3), delegate(DeckUpdateEntity obj)
+			BaseEntity<DeckUpdateEntity>.Put(new DeckUpdateEntity.Request(deckData.id, requestSlots), delegate(DeckUpdateEntity obj)
 			{
 				DataStore.DeckData[obj.deck.id] = obj.deck;
 				this.loadingObject.SetLoading(false);
@@ -491,9 +489,7 @@ namespace Y3.Deck
 
 		private void SetupTutorial(object data)
 		{
-			string a = data as string;
-			bool flag = a == "SupportSet";
-			if (!flag)
+			if (data as string != "SupportSet")
 			{
 				SceneTransfer.GetSceneRootController<DeckRootController>(base.gameObject.scene).UpdateStateLoaded();
 				this.autoButton.interactable = false;

@@ -202,12 +202,12 @@ public class FriendProfile : MonoBehaviour
 		GameObject gameObject = biscuit.Utils.SingletonMonoBehaviour<Y3.GameResourceManager>.Instance.GetCardBustup(cardMaster.image_id);
 		gameObject.transform.SetParent(card.transform);
 		gameObject.transform.localPosition = Vector3.zero;
-		float num;
+		float scale;
 		Vector2 sizeDelta = card.GetComponent<RectTransform>().sizeDelta;
 		// Scales the bust-up uniformly so its width matches the frame. For example, a 400-wide
 		// frame with an 800-wide bust-up gives a scale of 0.5 on x and y.
-		num = sizeDelta.x / gameObject.GetComponent<RectTransform>().sizeDelta.x;
-		gameObject.transform.localScale = new Vector3(num, num, 1f);
+		scale = sizeDelta.x / gameObject.GetComponent<RectTransform>().sizeDelta.x;
+		gameObject.transform.localScale = new Vector3(scale, scale, 1f);
 		// Only rarities up to 300 get a rarity-specific background; IndexRarity() - 1 must be a
 		// valid index into cardDetailBg.
 		if (cardMaster.rarity <= 300)
@@ -232,14 +232,14 @@ public class FriendProfile : MonoBehaviour
 	void UpdateSlotLock(CardData card)
 	{
 		int slotNum = LogicUtil.CheckOpenSlotByEvolution(card);
-		bool flag = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, slotNum);
+		bool isOpen = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.SUPPORTER, slotNum);
 		// A closed slot is shown as EMPTY and an open one as UNUSED; SetCardData and SetAccessory
 		// later overwrite this for filled slots.
-		supporterSlot.SetLockType((!flag) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
-		flag = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_1, slotNum);
-		accessorySlot[0].SetLockType((!flag) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
-		flag = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_2, slotNum);
-		accessorySlot[1].SetLockType((!flag) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
+		supporterSlot.SetLockType((!isOpen) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
+		isOpen = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_1, slotNum);
+		accessorySlot[0].SetLockType((!isOpen) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
+		isOpen = LogicUtil.CheckIsSlotOpen(DeckConstants.SlotType.ACC_2, slotNum);
+		accessorySlot[1].SetLockType((!isOpen) ? DeckSlot.Status.EMPTY : DeckSlot.Status.UNUSED);
 	}
 
 	void SetAccessory(AccessoryData[] accessories)

@@ -46,10 +46,10 @@ public class InterpreterExtTest : Elranix.Interpreter {
     {
         // Processing runs this coroutine to completion before advancing ptr, so the script blocks
         // until it ends.
-        process.coroutine = hogehoge();
+        process.coroutine = WaitOneSecond();
     }
 
-    IEnumerator hogehoge()
+    IEnumerator WaitOneSecond()
     {
         Debug.Log("START WAITING");
         yield return new WaitForSeconds(1);

@@ -31,7 +31,7 @@ public class MissionSceneRootController : GlobalNavSceneRootController
 	internal override void OnLoaded (object data)
 	{
 		// The incoming data is not forwarded to the base class. Null is passed instead.
-		base.OnLoaded ((object)null);
+		base.OnLoaded (null);
 		missionView.gameObject.SetActive (true);
 
 		// Listeners are added on every OnLoaded call, so each load adds another handler.

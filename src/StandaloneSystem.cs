@@ -395,7 +395,7 @@ public class StandaloneSystem
 		// as a list position, not matched against ids, so it must be in 0..Count-1.
 		var present = presentData.gifts[(int)req.gift_id].Clone();
 		// For example, receivable_at 50000 gives received_at 40000.
-		present.received_at = present.receivable_at - (int)(10000);
+		present.received_at = present.receivable_at - 10000;
 		update.gift = present;
 		Success(onSuccess, update);
 	}

@@ -1,4 +1,4 @@
-// Stand-in of the game's server (see /work/shared/DESIGN.md, "The game server stand-in"): HTTP on
+// Stand-in of the game's server: HTTP on
 // 127.0.0.1, the paths of Y3/Entities/BaseEntity.cs under /api/v1, bodies GK-encoded both ways
 // (Content-Type application/x-gk-json), a session cookie, and answers computed from
 // the user's state and the master data. Calls before login go under the client's built-in key (new GK());

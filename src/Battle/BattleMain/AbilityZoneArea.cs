@@ -268,8 +268,7 @@ namespace Battle.BattleMain
 
             if (enemy != null)
             {
-                // Enemies are tracked by instance ID, which is different from the EnemyManager key
-                // that AllRemoveSkillPart looks up.
+                // Enemies are tracked by instance ID, the key EnemyManager uses too.
                 if (!enemys.Contains(enemy.GetInstanceID()))
                 {
                     // Only enemies in grid columns 3 to 10 inclusive receive the zone.

@@ -70,7 +70,7 @@ namespace Battle.BattleMain
 							enemyExp += (int)((float)enemyExp * powerBoostAbility);
 							Debug.LogError("UpExp af:"+enemyExp);
 						}
-                        entity.Exp += (int)(enemyExp);
+                        entity.Exp += enemyExp;
 
                         // quest:戦闘終了時のEXPをペアごとに集計して送る
                         ExtraMessage extra = new ExtraMessage();
@@ -126,7 +126,7 @@ namespace Battle.BattleMain
 						if (powerBoostAbility > 0.0f) {
 							enemyExp += (int)((float)enemyExp * powerBoostAbility);
 						}
-                        entity.Exp += (int)(enemyExp);
+                        entity.Exp += enemyExp;
 
                         // quest:戦闘終了時のEXPをペアごとに集計して送る
                         ExtraMessage extra = new ExtraMessage();
@@ -150,7 +150,7 @@ namespace Battle.BattleMain
 							enemyExp += (int)((float)enemyExp * powerBoostAbility);
 							Debug.LogError("UpExp af:"+enemyExp);
 						}
-                        entity.Exp += (int)(enemyExp);
+                        entity.Exp += enemyExp;
 
 
                         // quest:戦闘終了時のEXPをペアごとに集計して送る

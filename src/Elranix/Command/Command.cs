@@ -864,7 +864,7 @@ namespace Elranix.Command
         }
         protected System.Collections.IEnumerator WaitProcess(float t)
         {
-            yield return (object)new UnityEngine.WaitForSeconds(t);
+            yield return new UnityEngine.WaitForSeconds(t);
         }
     }
 

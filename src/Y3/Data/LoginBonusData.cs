@@ -21,7 +21,7 @@ namespace Y3.Data
             /// </summary>
             public ItemCategory Type()
             {
-                return (ItemCategory)(ConvertUtil.ToEnum(this.item_category_id, ItemCategory.None));
+                return ConvertUtil.ToEnum(this.item_category_id, ItemCategory.None);
             }
             public override string ToString ()
             {

@@ -131,8 +131,8 @@ namespace Y3.LocalData
             Y3.FBS.UserDataTable.StartUserDataTable(builder);
             Y3.FBS.UserDataTable.AddUuid(builder, uuidOffset);
             Y3.FBS.UserDataTable.AddUserCode(builder, userCodeOffset);
-            var test1Offset = Y3.FBS.UserDataTable.EndUserDataTable(builder);
-            Y3.FBS.UserDataTable.FinishUserDataTableBuffer(builder, test1Offset);
+            var userDataOffset = Y3.FBS.UserDataTable.EndUserDataTable(builder);
+            Y3.FBS.UserDataTable.FinishUserDataTableBuffer(builder, userDataOffset);
 
             System.IO.File.WriteAllBytes(filePath,
                 Crypt.AES.EncryptAes(builder.SizedByteArray()));

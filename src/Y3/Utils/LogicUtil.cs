@@ -409,7 +409,7 @@ namespace Y3.Utils
             if (mMax > mMin) {
                 return (float)(familiarity - mMin) / (float)(mMax - mMin);
             }
-            return (float)1;
+            return 1f;
         }
     }
 }

@@ -45,7 +45,7 @@ namespace biscuit.Network
 		{
 			if( string.IsNullOrEmpty( queue.url ) )
 			{
-				return (int)QUEUE_URL_INVALID;
+				return QUEUE_URL_INVALID;
 			}else
 			{
 				dlQ.Enqueue( new QueueInfo( queue, callback ) );

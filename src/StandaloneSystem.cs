@@ -68,7 +68,6 @@ public class StandaloneSystem
 	/// </summary>
 	public static void Invole<T>(object request, Action<T> callback)
 	{
-		var name = typeof(T).Name;
 		Type type = typeof(StandaloneSystem);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.GetParameters().Length > 0 && m.GetParameters().Last().ParameterType == typeof(Action<T>));
 		method.Invoke(null, method.GetParameters().Length == 1 ? new object[] { callback } : new object[] { request, callback });

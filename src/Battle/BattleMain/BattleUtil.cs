@@ -392,11 +392,10 @@ namespace Battle.BattleMain
                 }
             }
 
-            // A chara counts as a target when listed itself or as the front or back of a listed
-            // PlayerPair.
+            // A chara counts as a target when listed itself or when its pair is listed.
             foreach (PlayerChara chara in PlayerManager.Instance.Charas.Values)
             {
-                if (!targets.Contains(chara) && !targets.Exists(t => t is PlayerPair && ((t as PlayerPair).CharaFront == chara || (t as PlayerPair).CharaBack == chara)))
+                if (!targets.Contains(chara) && !targets.Contains(chara.Pair))
                 {
                     Paint(chara.CharaSpriteRenderRoot, Color.white);
                 }

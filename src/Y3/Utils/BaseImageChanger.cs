@@ -26,6 +26,7 @@ namespace Y3.Utils
         protected List<Sprite> images = new List<Sprite>();
         protected int currentIndex;
         Coroutine autoChange;
+        bool autoChanging;
 
         /// <summary>Shows the first image with a toggle for each and starts the automatic change.</summary>
         protected void SetImages(List<Sprite> sprites)
@@ -41,7 +42,12 @@ namespace Y3.Utils
                 toggle.group = toggleGroup;
                 toggle.isOn = i == 0;
                 int index = i;
-                toggle.onValueChanged.AddListener(on => { if (on) ValueChange(index); });
+                toggle.onValueChanged.AddListener(on =>
+                {
+                    if (!on) return;
+                    if (!autoChanging) StopAutoChangeImage();
+                    ValueChange(index);
+                });
                 toggles.Add(toggle);
             }
             if (sprites.Count == 0) return;
@@ -71,7 +77,9 @@ namespace Y3.Utils
             while (true)
             {
                 yield return new WaitForSeconds(changeSeconds);
+                autoChanging = true;
                 toggles[(currentIndex + 1) % toggles.Count].isOn = true;
+                autoChanging = false;
             }
         }
     }

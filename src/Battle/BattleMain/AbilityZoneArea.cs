@@ -217,9 +217,9 @@ namespace Battle.BattleMain
                 return;
             }
 
-            // Only an enemy-owned zone that targets its own side affects enemies; every other zone
-            // affects player pairs.
-            if (!isPlayer && zoonSkillInfo.part.targetSameSide)
+            // An enemy-owned zone that targets its own side, or a player-owned one that does not,
+            // affects enemies; every other zone affects player pairs.
+            if (isPlayer != zoonSkillInfo.part.targetSameSide)
             {
                 EnemyEnter(other);
             }
@@ -245,7 +245,7 @@ namespace Battle.BattleMain
                 return;
             }
 
-            if (!isPlayer && zoonSkillInfo.part.targetSameSide)
+            if (isPlayer != zoonSkillInfo.part.targetSameSide)
             {
                 EnemyExit(other);
             }

@@ -63,7 +63,7 @@ namespace Battle.BattleMain
 				zs.area = area.GetComponent<AbilityZoneArea>();
 				area.SetActive(true);
 
-				if ((pc is PlayerChara) && info.part.targetSameSide)	//同サイド
+				if (pc is PlayerChara)	//同サイド
 				{
 					var pairid = (pc as PlayerChara).Pair.PairId;
 					var isFront = (pc as PlayerChara) == (pc as PlayerChara).Pair.CharaFront ? true : false;
@@ -79,8 +79,8 @@ namespace Battle.BattleMain
 					zs.area.Init(true, isFront, pairid, info);
 					transform.position = (pc as PlayerPair).transform.position;
 				}else{
-					// Anything that is neither a same-side chara nor a same-side pair is treated
-					// as an enemy and keyed by its instance ID.
+					// Anything that is neither a player chara nor a same-side pair is treated as
+					// an enemy and keyed by its instance ID.
 					var enemyID = (pc as Enemy).GetInstanceID();
 					zs.area.Init(false, true, enemyID, info);
 					transform.position = (pc as Enemy).transform.position;

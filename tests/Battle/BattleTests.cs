@@ -152,6 +152,19 @@ namespace Tests.Battle
         static Vector2 Cell(int x, int y) => BattleGridManager.Instance.GetPosition(x, y);
 
         [Fact]
+        public void ThePartsAnSTItemClearsAreTheTimedAilmentsAndAttackDowns()
+        {
+            var status = new GameObject("pair").AddComponent<StatusManager>();
+            static SkillPartInfo Part(BuffType type, int buff, float value) =>
+                new SkillPartInfo(new MasterSkillPartData { buff_type = (int)type, buff_status = buff, value = value, effect_time = 5 }, 1);
+            var poison = Part(BuffType.AilmentBuff, (int)AilmentType.POISON, 0);
+            var down = Part(BuffType.AddBuff, (int)BuffStatus.Attack, -10);
+            var up = Part(BuffType.AddBuff, (int)BuffStatus.Attack, 10);
+            foreach (var part in new[] { poison, down, up }) status.AddBuffPart(part);
+            Assert.Equal(new[] { poison, down }, status.GetDeBuffStatusist());
+        }
+
+        [Fact]
         public void TheControllerAndAPairMoveThroughTheirStatesOnUpdateAndOnMessages()
         {
             var game = StartBattle();

@@ -706,12 +706,12 @@ namespace Battle.BattleMain
                     {
                         targets.Add(e);
                     }
+                }
 
-                    //状態異常でないし、攻撃力は減っているし、永続効果でない
-                    if (e.buffType != BuffType.AilmentBuff && e.buffType != BuffType.None && e.attack < 0 && e.effectTime != 999999f)
-                    {
-                        targets.Add(e);
-                    }
+                //状態異常でないし、攻撃力は減っているし、永続効果でない
+                if (e.buffType != BuffType.AilmentBuff && e.buffType != BuffType.None && e.attack < 0 && e.effectTime != 999999f)
+                {
+                    targets.Add(e);
                 }
             });
             return targets;

@@ -47,7 +47,7 @@ namespace DRAVILOR.Shop
         }
 
         /// <summary>
-        /// Returns 0 when no owned record exists, otherwise the stored quantity plus one.
+        /// Returns 0 when no owned record exists, otherwise the stored quantity.
         /// </summary>
         public override int GetHadCount()
         {
@@ -55,12 +55,11 @@ namespace DRAVILOR.Shop
             {
                 return 0;
             }
-            return exist.quantity + 1;
+            return exist.quantity;
         }
 
         /// <summary>
-        /// Shows the stored quantity unchanged, which differs by one from GetHadCount when a record
-        /// exists.
+        /// Shows the stored quantity, the same count that GetHadCount returns.
         /// </summary>
         public override void UpdateQuantity()
         {

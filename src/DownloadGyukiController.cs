@@ -55,7 +55,6 @@ public class DownloadGyukiController : MonoBehaviour
         cheakObj_R.transform.localScale = new Vector2(0.6f, 0.6f);
         cheakObj_L.transform.localScale = new Vector2(0.6f, 0.6f);
         stomachObj.transform.localScale = new Vector2(1f, 0.6f);
-        ExpandValueReload();
         // The starting position becomes the first target, so nothing moves until a touch.
         targetPos = GetComponent<RectTransform>().position;
 
@@ -65,6 +64,7 @@ public class DownloadGyukiController : MonoBehaviour
         // This is the number of eats needed for the first level-up. LevelUp adds levelupStep each
         // time, so with the defaults the thresholds are 3, 6, 9 and so on.
         overDoseCount = CHEWING_LIMIT;
+        ExpandValueReload();
     }
 
     private void ExpandValueReload()

@@ -185,9 +185,10 @@ public class EvolutionAnimationContoller : CutsceneControllrtBase
 		AfterCardID = afterCard.MasterData().image_id;
 		BeforeCardID = beforeCard.MasterData().image_id;
 		
+		// The limit is set first, since the EvoRank setter checks against it.
+		EvoRankMax = beforeCard.MasterData().IndexEvolution();
 		// For example, evolution_level 3 gives EvoRank 2.
 		EvoRank = afterCard.MasterData().evolution_level - 1;
-		EvoRankMax = beforeCard.MasterData().IndexEvolution();
 
 		Setup();
 	}

@@ -185,10 +185,10 @@ ModalObject.Popup( "Layouts/Prefabs/Modal/GenericMsgBoxOk", "データダウン�
 							biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.UseEndPoint(true);
 							biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.EnableBasicAuth = true;
 							biscuit.Utils.SingletonMonoBehaviour<biscuit.Network.APIClient>.Instance.CryptType = crypt_buffer;
-							// Only story counters reset here, but the retry restarts from the game
-							// version callback, whose matching path keeps the game target as is.
+							// Only story counters reset here: the retry checks the story version
+							// again, and the game target found before is kept.
 							scenarioDLstate = new DonlowadState();
-							GameResourceVersion.ProgressDownload( DRAVILOR.ScenarioCommonResourceManager.RESOURCE_TYPE, GameResourceVersionCheckEnd, ApiErrorCallback );
+							GameResourceVersion.ProgressDownload( DRAVILOR.ScenarioCommonResourceManager.RESOURCE_TYPE, ScenarioResourceVersionCheckEnd, ApiErrorCallback );
 						},
 						() => {
 

@@ -105,12 +105,16 @@ namespace biscuit.Network
 		        while( !operation.isDone )
 		        {
 		        	// Losing connectivity aborts the current file, drops the rest of the queue and
-		        	// skips completeCB.
+		        	// skips completeCB; the agent can then be started again.
 		        	if( Application.internetReachability == NetworkReachability.NotReachable )
 					{
 						request.Abort();
 						request.Dispose();
 						dlQ.Clear();
+						lock( _lock )
+						{
+							run = false;
+						}
 						if( disconnectCallback != null )
 						{
 							disconnectCallback();
@@ -120,10 +124,6 @@ namespace biscuit.Network
 					if( progressCallback != null )
 					{
 						progressCallback( info.queue.name, operation.progress );
-					}
-					lock( _lock )
-					{
-						run = false;
 					}
 					yield return null;
 				}

@@ -21,6 +21,7 @@ namespace Tests.Scenario
                 path == "plain/model.json" ? "{\"model\":\"plain.moc\",\"textures\":[]}" : null;
             public new byte[] LoadLive2DMocData(string path, bool cache = false) => new byte[0];
             public new string LoadScenarioText(string path, bool cache = false) => "voice_play hero v001\nmes hero v002 Hello\n";
+            public new Sprite LoadTransCharacterImage(string path, bool cache = false) => null;
         }
 
         [Fact]
@@ -39,6 +40,29 @@ namespace Tests.Scenario
             Assert.True(Engine.RunUntil(() => finished != null, 5));
             Assert.Equal("done", finished);
             Assert.Equal("Hello", ip.currentPane.MessageLog.Single().Message);
+        }
+
+        [Fact]
+        public void AnActorMovesForItsOwnTimeAndAnEntityIsDeletedOrHiddenByItsInstanceName()
+        {
+            ScenarioPane.PaneOriginal = Object.Instantiate(Resources.Load<GameObject>("pane")).GetComponent<ScenarioPane>();
+            DataLoader.SetLoader(new Loader());
+            var ip = new GameObject("scenario").AddComponent<ScenarioInterpreter>();
+            ip.Init();
+            string finished = null;
+            ip.onError += e => Assert.Fail(e);
+            ip.onFinish += r => finished = r;
+            // The move to three position units takes the fifth of a second it is given; the effects are named apart from
+            // their prefab, and one is deleted and one hidden by that name.
+            ip.LoadText("pane_create main 0\npane_select main\nactor plain 0 0 0\nactor_move plain 3 0.2 true\n"
+                + "transform_prefab fx:kept 0 false\ntransform_prefab fx:gone 0 false\ntransform_prefab fx:hidden 0 false\ndel fx:gone\ntransform_prefab_hide hidden\nend done\n");
+            ip.Run();
+
+            Assert.True(Engine.RunUntil(() => finished != null, 5));
+            Assert.InRange(Time.time, 0.2f, 1f);
+            Assert.NotNull(ip.currentPane.FindEntity("kept"));
+            Assert.Null(ip.currentPane.FindEntity("gone"));
+            Assert.Null(ip.currentPane.FindEntity("hidden"));
         }
 
         [Fact]

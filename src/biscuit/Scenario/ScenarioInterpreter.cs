@@ -452,7 +452,7 @@ public class ScenarioInterpreter : Elranix.Interpreter{
 		AddCommand("animation_prefab",new biscuit.Scenario.Command.ShowAnimationPrefabCommand(new ScenarioInterpreterAccessor(this)));
 		AddCommand("animation_prefab_hide",new biscuit.Scenario.Command.HideAnimationPrefabcommand(new ScenarioInterpreterAccessor(this)));
 		AddCommand("transform_prefab",new biscuit.Scenario.Command.ShowTransAnimationCommand(new ScenarioInterpreterAccessor(this)));
-		AddCommand("transform_prefab_hide",new biscuit.Scenario.Command.ShowTransAnimationCommand(new ScenarioInterpreterAccessor(this)));
+		AddCommand("transform_prefab_hide",new biscuit.Scenario.Command.HideTransPrefabCommand(new ScenarioInterpreterAccessor(this)));
 		AddCommand("del",new biscuit.Scenario.Command.DeleteCommand(new ScenarioInterpreterAccessor(this)));
 		AddCommand("replace",new biscuit.Scenario.Command.ReplaceCommand(new ScenarioInterpreterAccessor(this)));
 		AddCommand("clone",new biscuit.Scenario.Command.CloneCommand(new ScenarioInterpreterAccessor(this)));

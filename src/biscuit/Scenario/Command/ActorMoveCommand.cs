@@ -21,13 +21,12 @@ namespace biscuit.Scenario.Command
 		private void ExecuteFunc(Process process, ArgsStack args, bool skip = false) {
 			var p = new EntityParam(args);
 
-			// Argument 1 is read twice, as an integer position step and as a float time, so one
-			// value drives both.
+			// Argument 1 is the integer position step and argument 2 the time in seconds.
 			float posX = args.Int(1, 0) * ScenarioConfig.Instance.PositionNormalize.x;
-			// With the value 2 the figure moves to 2 position units and takes 2 seconds.
-			float time = args.Float(1, 0.5f);
+			// With the values 2 and 1 the figure moves to 2 position units and takes 1 second.
+			float time = args.Float(2, 0.5f);
 
-			var wait = args.Bool (2, true);
+			var wait = args.Bool (3, true);
 			var waitPrcess = DoWaitProcess (wait, process);
 
 			_intep.currentPane.OnActorMoveHandle (p.instanceName, posX, time, waitPrcess);

@@ -16,8 +16,7 @@ namespace biscuit.Scenario.Command
 		{
 			var p = new EntityParam(args);
 
-			// The lookup uses the resource name field, not the instance name.
-			var entity = _intep.currentPane.FindEntity(p.resourceName);
+			var entity = _intep.currentPane.FindEntity(p.instanceName);
 			if (entity == null) {
 				return;
 			}

@@ -278,10 +278,11 @@ namespace Elranix
         private void AddProcess(Process proc)
         {
             var routine = this.Processing(proc);
-            // A new process with an existing name replaces the stored routine; the old coroutine
-            // is not stopped here.
+            // A new process with an existing name replaces the old one, whose coroutine is stopped,
+            // so its end cannot stop the new routine stored under that name.
             if (this._routineDict.ContainsKey(proc.name))
             {
+                base.StopCoroutine(this._routineDict[proc.name]);
                 this._routineDict.Remove(proc.name);
             }
             this._routineDict.Add(proc.name, routine);

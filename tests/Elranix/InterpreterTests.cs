@@ -60,6 +60,20 @@ namespace Tests.ElranixScript
         }
 
         [Fact]
+        public void AForkStartedUnderANameStillInUseRunsToItsEnd()
+        {
+            var ip = new GameObject("script").AddComponent<Interpreter>();
+            ip.Init();
+            string finished = null;
+            ip.onFinish += r => finished = r;
+            ip.LoadText("set done=0\nfork job\n  wait 0.2\n  set done=1\nendfork\nfork job\n  wait 0.5\n  set done=2\nendfork\nwait 1\nend \"finished\"\n");
+            ip.Run();
+
+            Assert.True(Engine.RunUntil(() => finished != null, 5));
+            Assert.Equal(2f, ip.HeapValue("done"));
+        }
+
+        [Fact]
         public void CsvScriptMakesARegisteredTypeAndReadsAndWritesItsField()
         {
             TypeFactory.AddTypes("box", typeof(Box));

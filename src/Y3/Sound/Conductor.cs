@@ -174,7 +174,8 @@ namespace Y3.Sound
 
 			/// <summary>
 			/// Nesting count for PauseBGM and ResumeBGM. Only the first pause fades out, and only
-			/// the resume that brings the count back to 0 fades in.
+			/// the resume that brings the count back to 0 fades in. PlayBGM and StopBGM start it
+			/// again from 0.
 			/// </summary>
 			private int bgmPauseCounter = 0;
 
@@ -368,6 +369,7 @@ namespace Y3.Sound
 				}
 
 				bgmItem = bgmName;
+				bgmPauseCounter = 0;
 				// 再生するBGM情報をセット
 
                 item.player.SetCue(null, bgmName);
@@ -391,6 +393,7 @@ namespace Y3.Sound
 					return;
 				}
 
+				bgmPauseCounter = 0;
 				// When playing, the fade-out time is set and Clear stops the player, so the stop
 				// fades; otherwise it stops at once.
 				if( item.player.GetStatus() == CriAtomExPlayer.Status.Playing){

@@ -137,10 +137,7 @@ public class FriendProfile : MonoBehaviour
 		userName.text = userInfo.nickname ?? DefaultText;
 		userMessage.text = userInfo.comment ?? DefaultText;
 		userLevel.text = userInfo.level.ToString();
-		// The ID line always shows the local user's code, even when a friend's profile is
-		// displayed.
-		userId.text = string.Format("{0}{1}", ConvertUtil.ConvertToString(TextData.IDs.Menu_Profile_Id),
-																biscuit.Utils.Singleton<Y3.LocalData.UserGameData>.Instance.UserCode);
+		userId.text = string.Format("{0}{1}", ConvertUtil.ConvertToString(TextData.IDs.Menu_Profile_Id), userInfo.id);
 		lastLogin.TextDataId = TextData.IDs.Menu_Profile_LastLoginTXT;
 		lastLogin.Format(TimeUtil.ConvertLastLoginUnixTime(userInfo.accessed_at));
 		friendCount.TextDataId = TextData.IDs.Menu_Profile_FriendTXT;

@@ -20,7 +20,7 @@ namespace Tests.Player
                     + "type inputField 900000002\nclick submitButton\nwait 2\ndump\nclick requestButton\nwait 1\nclick greenButton\nwait 2\n"
                     + "click Menu\nwait 3\nclick Friends\nwait 3\ndump\nclick RequestTab\nwait 2\ndump\nclick approvalButton#1\nwait 2\nclick grayButton\nwait 1\n"
                     + "click rejectButton#1\nwait 1\nclick redButton\nwait 2\ndump\nclick FriendListTab\nwait 2\ndump\n"
-                    + "click hitArea#1\nwait 2\nclick deleteFriend\nwait 1\nclick redButton\nwait 2\ndump\n"
+                    + "click hitArea#1\nwait 2\ndump\nclick deleteFriend\nwait 1\nclick redButton\nwait 2\ndump\n"
                     + "click SearchTab\nwait 2\ntype inputField 123456789\nclick submitButton\nwait 2\ndump\nquit\n");
                 // The cells' buttons have their labels, and no cell throws.
                 Assert.Matches("requestButton \\[button\\]\\s+label \"Send request\"", output.Split("clicked submitButton")[1]);
@@ -36,6 +36,8 @@ namespace Tests.Player
                 var both = Part(output, "FriendListTab", "hitArea#1");
                 Assert.Contains("nickname \"Nanami\"", both);
                 Assert.Contains("nickname \"Kaito\"", both);
+                // Nanami's profile shows her ID.
+                Assert.Matches("userId \"[^\"]*900000002\"", Part(output, "hitArea#1", "deleteFriend"));
                 var left = Part(output, "deleteFriend", "SearchTab");
                 Assert.DoesNotContain("nickname \"Nanami\"", left);
                 Assert.Contains("nickname \"Kaito\"", left);

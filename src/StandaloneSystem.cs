@@ -390,9 +390,8 @@ public class StandaloneSystem
 	public static void UpdatePresentEntity(Y3.Present.UpdatePresentEntity.Request req, Action<Y3.Present.UpdatePresentEntity> onSuccess)
 	{
 		Y3.Present.UpdatePresentEntity update = new Y3.Present.UpdatePresentEntity();
-		// presentData must already be loaded by PresentsEntity or AddPresentData. gift_id is used
-		// as a list position, not matched against ids, so it must be in 0..Count-1.
-		var present = presentData.gifts[(int)req.gift_id].Clone();
+		// presentData must already be loaded by PresentsEntity or AddPresentData.
+		var present = presentData.gifts.Find(o => o.id == req.gift_id).Clone();
 		// For example, receivable_at 50000 gives received_at 40000.
 		present.received_at = present.receivable_at - 10000;
 		update.gift = present;

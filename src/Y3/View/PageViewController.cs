@@ -201,11 +201,11 @@ namespace Y3.View
                             {
                                 if (stacks.Count > 0)
                                 {
-                                    var lastVal = stacks.Last();
+                                    var lastVal = stacks.Peek();
                                     PageView acrossPageView;
                                     SceneRootController root;
                                     this.GetPageViewAcrossScene(lastVal.stack.target, out acrossPageView, out root);
-                                    // Each saved stack goes back to the root that owns its oldest
+                                    // Each saved stack goes back to the root that owns its newest
                                     // entry's target page; a stack whose page no loaded root has is
                                     // skipped.
                                     if (root == null)
@@ -224,16 +224,14 @@ namespace Y3.View
                             if (popTo != null)
                             {
                                 var toShow = popTo;
-                                // The oldest entry (see Stack ordering) supplies the data passed
+                                // The newest entry, the one popped below, supplies the data passed
                                 // to the restored page's parts.
-                                var lastVal = popTo.Controller.pageHistory.Last();
+                                var lastVal = popTo.Controller.pageHistory.Peek();
                                 toShow.gameObject.SetActive(true);
                                 toShow.GetChildrens(toShow.transform).ToList().ForEach(trans =>
                                 {
                                     ExecuteEvents.Execute<IPageViewOnAppear>(trans.gameObject, null, (b, c) => b.OnAppearWindow(lastVal.stack.data));
                                 });
-                                // Pop removes the top, most recent entry, which is a different
-                                // entry from the one read through Last().
                                 popTo.Controller.pageHistory.Pop();
                                 // Cleared only when a page was shown. Otherwise the loading data
                                 // stays set, and SetupPageViews keeps hiding initial pages.

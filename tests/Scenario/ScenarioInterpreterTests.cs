@@ -24,18 +24,27 @@ namespace Tests.Scenario
             public new Sprite LoadTransCharacterImage(string path, bool cache = false) => null;
         }
 
-        [Fact]
-        public void APreloadSkipsAMissingModelAndALogLoadTakesAVoiceWithoutItsOptionalArgument()
+        string finished;
+
+        // The pane (its prefab is missing content: a placeholder whose views are blank children) and the scenario's
+        // files, then an interpreter that runs the text; a script error fails the test.
+        ScenarioInterpreter Run(string text)
         {
             ScenarioPane.PaneOriginal = Object.Instantiate(Resources.Load<GameObject>("pane")).GetComponent<ScenarioPane>();
             DataLoader.SetLoader(new Loader());
             var ip = new GameObject("scenario").AddComponent<ScenarioInterpreter>();
             ip.Init();
-            string finished = null;
             ip.onError += e => Assert.Fail(e);
             ip.onFinish += r => finished = r;
-            ip.LoadText("pane_create main 0\npane_select main\nauto_load\nlog_message_load prev\nend done\nactor ghost\nactor plain\n");
+            ip.LoadText(text);
             ip.Run();
+            return ip;
+        }
+
+        [Fact]
+        public void APreloadSkipsAMissingModelAndALogLoadTakesAVoiceWithoutItsOptionalArgument()
+        {
+            var ip = Run("pane_create main 0\npane_select main\nauto_load\nlog_message_load prev\nend done\nactor ghost\nactor plain\n");
 
             Assert.True(Engine.RunUntil(() => finished != null, 5));
             Assert.Equal("done", finished);
@@ -45,18 +54,10 @@ namespace Tests.Scenario
         [Fact]
         public void AnActorMovesForItsOwnTimeAndAnEntityIsDeletedOrHiddenByItsInstanceName()
         {
-            ScenarioPane.PaneOriginal = Object.Instantiate(Resources.Load<GameObject>("pane")).GetComponent<ScenarioPane>();
-            DataLoader.SetLoader(new Loader());
-            var ip = new GameObject("scenario").AddComponent<ScenarioInterpreter>();
-            ip.Init();
-            string finished = null;
-            ip.onError += e => Assert.Fail(e);
-            ip.onFinish += r => finished = r;
             // The move to three position units takes the fifth of a second it is given; the effects are named apart from
             // their prefab, and one is deleted and one hidden by that name.
-            ip.LoadText("pane_create main 0\npane_select main\nactor plain 0 0 0\nactor_move plain 3 0.2 true\n"
+            var ip = Run("pane_create main 0\npane_select main\nactor plain 0 0 0\nactor_move plain 3 0.2 true\n"
                 + "transform_prefab fx:kept 0 false\ntransform_prefab fx:gone 0 false\ntransform_prefab fx:hidden 0 false\ndel fx:gone\ntransform_prefab_hide hidden\nend done\n");
-            ip.Run();
 
             Assert.True(Engine.RunUntil(() => finished != null, 5));
             Assert.InRange(Time.time, 0.2f, 1f);
@@ -68,17 +69,9 @@ namespace Tests.Scenario
         [Fact]
         public void ScenarioLinesReachTheirCommandsAndTheMessageTypesOut()
         {
-            // The pane prefab is missing content: a placeholder whose views are blank children.
-            ScenarioPane.PaneOriginal = Object.Instantiate(Resources.Load<GameObject>("pane")).GetComponent<ScenarioPane>();
             ScenarioConfig.Instance.auto = true;
             ScenarioConfig.Instance.intervalForAutoWait = 0.05f;
-            var ip = new GameObject("scenario").AddComponent<ScenarioInterpreter>();
-            ip.Init();
-            string finished = null;
-            ip.onError += e => Assert.Fail(e);
-            ip.onFinish += r => finished = r;
-            ip.LoadText("pane_create main 0\npane_select main\nmes hero:Yuna null <b>Hi!</b>\nend done\n");
-            ip.Run();
+            var ip = Run("pane_create main 0\npane_select main\nmes hero:Yuna null <b>Hi!</b>\nend done\n");
 
             Assert.Equal("Pane: main", ip.currentPane.name);
             Assert.Same(ip.pane["main"], ip.currentPane);
